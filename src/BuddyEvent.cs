@@ -1,0 +1,12 @@
+using UnityEngine.Events;
+using System;
+using UnityEngine;
+using UnityEngine.UI;
+
+/// <summary>
+/// Class BuddyEvent.
+/// </summary>
+[Serializable]
+public class BuddyEvent : UnityEvent<bool>
+{
+}

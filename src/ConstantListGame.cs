@@ -1,0 +1,20 @@
+using UnityEngine;
+using UnityEngine.UI;
+using System.Collections.Generic;
+public class ConstantListGame : MonoBehaviour
+{
+	public static ConstantListGame Instane;
+    public List<Sprite> listAvatarSprite;
+    // Use this for initialization
+    void Awake () {
+        Instane = this;
+    }
+
+	// Update is called once per frame
+	void Update () {
+		
+	}
+
+    void Start(){
+    }
+}

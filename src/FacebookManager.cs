@@ -1,0 +1,6 @@
+using Facebook.Unity;
+using UnityEngine;
+
+public class FacebookManager : MonoBehaviour
+{
+}

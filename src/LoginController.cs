@@ -1,0 +1,168 @@
+using Facebook.Unity;
+using I2.Loc;
+using Sfs2X.Entities;
+using System;
+using System.Collections;
+using UnityEngine;
+using UnityEngine.Networking;
+using UnityEngine.UI;
+
+public class LoginController : MonoBehaviour
+{
+	public static readonly string LOGIN_BTN_TEXT_CONTINUE = "LOGIN_BTN_CONTINUE";
+
+	public static readonly string LOGIN_BTN_TEXT_LOGINFB = "LOGIN_BTN_LOGINFB";
+
+	public static readonly string LOGIN_BTN_TEXT_CONTINUE_FB = "LOGIN_BTN_CONTINUE_FB";
+
+	public Text errorText;
+
+	public GameObject _baseForm;
+
+	public GameObject _loginEmailForm;
+
+	public GameObject _registerForm;
+
+	public InputField inputEmailLoginForm;
+
+	public InputField inputPasswordLoginForm;
+
+	public InputField inputEmailRegisterForm;
+
+	public InputField inputPasswordRegisterForm;
+
+	private bool isShowErrorMsg;
+
+	private float timeToShow = 5f;
+
+	public Button buttonPlayNow;
+
+	public Button buttonFacebook;
+
+	public GameObject panelLoading;
+
+	public Transform transformLogin;
+
+	public GameObject popupNotice;
+
+	private string url_policy = "http://site.example/policy/privacy_policy.html";
+
+	private bool isShowErrorPopup;
+
+	private bool leftApp;
+
+	private void Start()
+	{
+		panelLoading.GetComponent<LoadingController>().SetOnLoadingTimeout(delegate
+		{
+			ShowNoInternetPopup();
+		});
+	}
+
+	private void Update()
+	{
+		if (isShowErrorMsg)
+		{
+			StartCoroutine(HideErrorMsg());
+		}
+	}
+
+	private IEnumerator HideErrorMsg()
+	{
+		isShowErrorMsg = false;
+		yield return new WaitForSeconds(timeToShow);
+		errorText.text = string.Empty;
+	}
+
+	public void ChangeToEmailLoginForm()
+	{
+		_baseForm.gameObject.SetActive(value: false);
+		_loginEmailForm.gameObject.SetActive(value: true);
+	}
+
+	public void ChangeToRegisterForm()
+	{
+		_baseForm.gameObject.SetActive(value: false);
+		_registerForm.gameObject.SetActive(value: true);
+	}
+
+	public void ChangeToBaseForm()
+	{
+		_baseForm.gameObject.SetActive(value: true);
+		_loginEmailForm.gameObject.SetActive(value: false);
+		_registerForm.gameObject.SetActive(value: false);
+	}
+
+	public void ShowLoading(bool isShow)
+	{
+		if (!isShowErrorPopup && !(panelLoading == null))
+		{
+			panelLoading.GetComponent<LoadingController>().ShowLoading(isShow);
+		}
+	}
+
+	public void SetTextFBButton(bool isLoggedIn)
+	{
+		if (!(buttonFacebook != null) || !isLoggedIn)
+		{
+		}
+	}
+
+	public void ShowNoInternetPopup()
+	{
+		ShowLoading(isShow: false);
+		GameObject gameObject = UnityEngine.Object.Instantiate(popupNotice);
+		string title = "ERROR";
+		string text = "There is no Internet connection";
+		gameObject.GetComponent<PopupErrorScript>().SetTitle(title);
+		gameObject.GetComponent<PopupErrorScript>().SetMessage(text);
+		gameObject.transform.SetAsLastSibling();
+		PopupErrorScript component = gameObject.GetComponent<PopupErrorScript>();
+		component.SetOnCallback(delegate
+		{
+			SceneLoader.LoadScene("LoginScene");
+		});
+		gameObject.transform.SetParent(transformLogin, worldPositionStays: false);
+		isShowErrorPopup = true;
+	}
+
+	public void ShowNoticePopup(string msg)
+	{
+		ShowLoading(isShow: false);
+		GameObject gameObject = UnityEngine.Object.Instantiate(popupNotice);
+		string title = "Register";
+		PopupErrorScript component = gameObject.GetComponent<PopupErrorScript>();
+		component.SetTitle(title);
+		component.SetMessage(msg);
+		gameObject.transform.SetAsLastSibling();
+		PopupErrorScript component2 = gameObject.GetComponent<PopupErrorScript>();
+		component2.SetOnCallback(delegate
+		{
+			SceneLoader.LoadScene("LoginScene");
+		});
+		gameObject.transform.SetParent(transformLogin, worldPositionStays: false);
+		isShowErrorPopup = true;
+	}
+
+	public void onClickPolicy()
+	{
+		StartCoroutine(OpenPolicyUrl());
+	}
+
+	private IEnumerator OpenPolicyUrl()
+	{
+		Application.OpenURL(url_policy);
+		yield return new WaitForSeconds(1f);
+		if (leftApp)
+		{
+			leftApp = false;
+			yield break;
+		}
+		Application.OpenURL(url_policy);
+	}
+
+	private void OnApplicationPause()
+	{
+		leftApp = true;
+	}
+}

@@ -1,0 +1,10 @@
+using System;
+using UnityEngine;
+
+[Serializable]
+public class LoginResponseEntity
+{
+    public int errorCode;
+    public string msg;
+    public string data;
+}

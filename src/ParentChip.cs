@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class ParentChip
+{
+    public GameObject gameObject;
+    public long money;
+}

@@ -1,0 +1,194 @@
+using UnityEngine;
+
+public class ShanButtonController : MonoBehaviour {
+
+	public ShanPanelBtDealer shanPanelBtDealer;
+	public ShanPanelBtUserNormal shanPanelBtUserNormal;
+	public ShanPanelBTBetController shanPanelBTBetController;
+	public SlidingNumber viewMoneyBank;
+	
+	private bool isDealer;
+
+	public bool IsDealer {
+		get {
+			return isDealer;
+		}
+		set {
+			isDealer = value;
+		}
+	}
+	
+	// Use this for initialization
+	void Start () {
+		
+	}
+		
+	// Update is called once per frame
+	void Update () {
+			
+	}
+	
+		private bool isShowBTCard;
+		private bool isShowBTBet;
+	
+	#region Config button BET
+	
+	
+	
+	public void onShowButonBet(){
+			shanPanelBTBetController.onShowPannelBet ();	
+			isShowBTBet = true;
+		}
+
+		public void onHideButtonBet(){
+			shanPanelBTBetController.onHidePanelBet ();	
+			isShowBTBet = false; 
+		}
+		
+		public bool isBtRaiseIsBetSummit(){
+			return shanPanelBTBetController.IsbtRiseSummit;
+		}
+		
+		public long getMoneyRaiseSelect(){
+			return shanPanelBTBetController.MoneySelectRaise;
+		}
+		
+		public long getMoneyBtMin(){
+			return shanPanelBTBetController.MoneyMinDeck;
+		}
+		
+		public long getMoneyBtMedium(){
+			return shanPanelBTBetController.MoneyMediumDeck;
+		}
+		
+		public long getMoneyBtBig(){
+			return shanPanelBTBetController.MoneyBigDeck;
+		}
+		
+		public long getMoneyMax(){
+			return shanPanelBTBetController.MoneyAllIn;
+		}
+
+		public void setButtonBet(long moneyDeck,ShanQuickBet  shanQuickBet){
+			shanPanelBTBetController.setMoneyView (moneyDeck,shanQuickBet);
+		}
+		
+	#endregion
+	
+	
+	public int getIndexButtonSelect(){
+			if (isDealer) {
+				return shanPanelBtDealer.ChoseButton;
+			} else {
+				return shanPanelBtUserNormal.ChoseButton;
+			}
+		}
+		
+		public void onShowGetMoreCard(){
+			// dai ca
+			if (isDealer) {
+				shanPanelBtDealer.onShowGetMoreCard();
+			} else {
+				shanPanelBtUserNormal.onShowGetMoreCard();
+			}
+			isShowBTCard = true;
+		}
+		
+		public void onHideGetMoreCard(){
+			// dai ca
+			if (isDealer) {
+				shanPanelBtDealer.onHideGetMoreCard ();
+			} else {
+				shanPanelBtUserNormal.onHideGetMoreCard();
+			}
+			isShowBTCard = false;
+		}
+		
+		public void onHideGetMoreCardPlayer(){
+			
+			shanPanelBtUserNormal.onHideGetMoreCard();
+			
+		}
+		
+		public void onHideGetMoreCardDealer(){
+			shanPanelBtDealer.onHideGetMoreCard();
+		}
+		
+		public void onHideShow3Card(){
+			if (isDealer) {
+				shanPanelBtDealer.onHideShow3Card();
+			}
+		}
+		
+		public void onLightOnGetMoreCard(){
+			if (isDealer) {
+				if (shanPanelBtDealer.ChoseButton == 1) {
+					shanPanelBtDealer.onLightOfGetMoreCard();
+				} else {
+					shanPanelBtDealer.onLightOnGetMoreCard();
+				}
+			} else {
+				if (shanPanelBtUserNormal.ChoseButton == 1) {
+					shanPanelBtUserNormal.onLightOffGetMoreCard();
+				} else {
+					shanPanelBtUserNormal.onLightOnGetMoreCard();
+				}
+			}
+		}
+		
+		public void onLightOnShow3Card(){
+			if (isDealer) {
+				if (shanPanelBtDealer.ChoseButton == 0) {
+					shanPanelBtDealer.onLightOfShow3Card();
+				} else {
+					shanPanelBtDealer.onLightShow3Card();
+				}
+			}
+		}
+		
+		public void onLightOnShowCancel(){
+			if (!isDealer) {
+				shanPanelBtUserNormal.onLightOnCancel();
+			}
+		}
+		
+		public void onLightOnShowAll(){
+			if (isDealer) {
+				if (shanPanelBtDealer.ChoseButton == 2) {
+					shanPanelBtDealer.onLightOfShowAll();
+				} else {
+					shanPanelBtDealer.onLightShowAll();
+				}
+			}
+		}
+		
+		public void onHideBtCardChangeState(int gameState){
+			 
+			if (isShowBTCard && gameState == ShanUtils.STATE_MSG_SHOWDOWN) {
+				onHideGetMoreCard();
+			}
+		}
+		
+		public void onHideBtChipChangeState(int gameState){
+			if (isShowBTBet && gameState == ShanUtils.STATE_MSG_DEALCARDS) {
+				onHideButtonBet ();
+			}
+		}
+		
+		public void onHideBtChipChangeState(){
+			if (isShowBTBet) {
+			onHideButtonBet ();
+			}
+		}
+		
+		public void onViewMoneyBank(long moneyBank){
+			
+			viewMoneyBank.SetNumber(moneyBank);
+		}
+		
+		public void resetButtonSelect(){
+			shanPanelBtDealer.Reset ();
+			shanPanelBtUserNormal.Reset ();
+		}
+	
+}

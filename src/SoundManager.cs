@@ -1,0 +1,73 @@
+using UnityEngine;
+public class SoundManager : MonoBehaviour
+{
+    public static SoundManager Instance;
+
+    public AudioSource audioBackground;
+    public AudioClip clickBt;
+    public GameObject soundActionPrefab;
+
+    private bool isAudioOn = true;
+
+    void Awake()
+    {
+        Instance = this;
+    }
+
+    // Use this for initialization
+    void Start()
+    {
+        if (PlayerPrefs.GetInt("SELRILIA.Music") == ConstantData.SWITCH_ON)
+        {
+            isAudioOn = true;
+        }
+        else
+        {
+            isAudioOn = false;
+        }
+
+        if (!isAudioOn)
+        {
+            audioBackground.loop = false;
+            audioBackground.Stop();
+        }
+    }
+
+    // Update is called once per frame
+    void Update()
+    {
+
+    }
+
+    public void onChangeOnOffSoundNew()
+    {
+        if (!isAudioOn)
+        {
+            audioBackground.loop = true;
+            audioBackground.Play();
+            isAudioOn = true;
+        }
+        else
+        {
+            audioBackground.loop = false;
+            audioBackground.Stop();
+            isAudioOn = false;
+        }
+    }
+
+    public void playSoundOneShot(AudioClip clipSound)
+    {
+        if (isAudioOn)
+        {
+            var playClick = Instantiate(soundActionPrefab);
+            AudioSource auCompment = playClick.GetComponent<AudioSource>();
+            auCompment.PlayOneShot(clipSound);
+            Destroy(playClick, 5.0f);
+        }
+    }
+
+    public void onClickSoundAction()
+    {
+        playSoundOneShot(clickBt);
+    }
+}
