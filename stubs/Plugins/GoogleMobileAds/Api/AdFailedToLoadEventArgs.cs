@@ -1,3 +1,4 @@
+// Stand-in for the Google Mobile Ads SDK (GoogleMobileAds.Api): this event type was kept with the project; the rest is in MobileAds.cs.
 /*
  * Event data carrying the text describing why an ad failed to load.
  */
