@@ -318,7 +318,7 @@ public class Main9K : MonoBehaviour
                 if (roomObj != null)
                 {
                     List<User> listUserInGame = roomObj.PlayerList;
-                    game9K.finishGame(winner, winMoney, cardsFinish, userMoneyFinish, listUserInGame);
+                    game9K.finishGame(winner, winMoney, (SFSArray)cardsFinish, (SFSArray)userMoneyFinish, listUserInGame);
                 }
             }
             else if (cmd == CMD_TIP)

@@ -56,8 +56,8 @@ public class PanelProfileScript : MonoBehaviour
                 {
                     GameObject avatarItem = Instantiate(avatarItemPrefab) as GameObject;
 
-                    AvatarItemScript avatarItemScript = avatarItem.GetComponent<AvatarItemScript>();
-                    avatarItemScript.imageAvatar.sprite = avatars[i];
+                    AvatarItemController avatarItemScript = avatarItem.GetComponent<AvatarItemController>();
+                    avatarItemScript.img_avatar.sprite = avatars[i];
                     avatarItemScript.Index = i;
                     avatarItemScript.SetOnSelectCallback((idx) =>
                     {
@@ -85,9 +85,9 @@ public class PanelProfileScript : MonoBehaviour
         {
             foreach (Transform transAvatar in this.transformAvatar.transform)
             {
-                if (transAvatar.GetComponent<AvatarItemScript>().Index == ServerConnection.Instance.sfs.MySelf.GetVariable(UserDef.USER_AVATAR_TYPE_VARIABLE).GetIntValue())
+                if (transAvatar.GetComponent<AvatarItemController>().Index == ServerConnection.Instance.sfs.MySelf.GetVariable(UserDef.USER_AVATAR_TYPE_VARIABLE).GetIntValue())
                 {
-                    transAvatar.GetComponent<AvatarItemScript>().SetCurrentAvatar();
+                    transAvatar.GetComponent<AvatarItemController>().onSetSelectItem(true);
                     break;
                 }
             }

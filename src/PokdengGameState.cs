@@ -575,7 +575,7 @@ public class PokdengGameState : MonoBehaviour
         {
             long moneyUser = shanFunction.getMoneyDeck(sfs.LastJoinedRoom);
             long moneyPlayer = shanFunction.getMoneyUser(sfs.MySelf);
-            ShanQuickBet shanQuickBet = shanFunction.getQuickBet(sfs.MySelf);
+            samgong.SamgongQuickBet shanQuickBet = shanFunction.getQuickBet(sfs.MySelf);
             shanButtonController.setButtonBet(moneyUser, shanQuickBet);
         }
         pokdengChipManager.onDrawMoneyBank(moneyBank);

@@ -58,8 +58,8 @@ public class ProfileScript : PanelTransition {
                 if (avatars[i] != null)
                 {
                     GameObject avatarItem = Instantiate(avatarItemPrefab);
-                    AvatarItemScript avatarItemScript = avatarItem.GetComponent<AvatarItemScript>();
-                    avatarItemScript.imageAvatar.sprite = avatars[i];
+                    AvatarItemController avatarItemScript = avatarItem.GetComponent<AvatarItemController>();
+                    avatarItemScript.img_avatar.sprite = avatars[i];
                     avatarItemScript.Index = i;
                     avatarItemScript.SetOnSelectCallback(delegate (int idx){
                         currentIndex = idx;
@@ -81,9 +81,9 @@ public class ProfileScript : PanelTransition {
             foreach (Transform item in panelContentListAvatar.transform)
             {
                 // set avatar da chon
-                if (item.GetComponent<AvatarItemScript>().Index == ServerConnection.Instance.sfs.MySelf.GetVariable("avatarType").GetIntValue())
+                if (item.GetComponent<AvatarItemController>().Index == ServerConnection.Instance.sfs.MySelf.GetVariable("avatarType").GetIntValue())
                 {
-                    item.GetComponent<AvatarItemScript>().SetCurrentAvatar();
+                    item.GetComponent<AvatarItemController>().onSetSelectItem(true);
                     break;
                 }
             }

@@ -123,7 +123,7 @@ public class ServerConnection : MonoBehaviour
             ISFSObject data = dataObject.GetSFSObject("data");
             if(data!=null && data.ContainsKey("money") && data.ContainsKey("totalRemaining"))
             {
-                ListGameManager.Instance.onUpdateFreeChipFromVideoAd(data);
+                ListGameManager.Instance.onUpdateFreeChipFromVideoAd((SFSObject)data);
             }
 
         }

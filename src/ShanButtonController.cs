@@ -4,7 +4,7 @@ public class ShanButtonController : MonoBehaviour {
 
 	public ShanPanelBtDealer shanPanelBtDealer;
 	public ShanPanelBtUserNormal shanPanelBtUserNormal;
-	public ShanPanelBTBetController shanPanelBTBetController;
+	public samgong.SamgongPanelBTBetController shanPanelBTBetController;
 	public SlidingNumber viewMoneyBank;
 	
 	private bool isDealer;
@@ -69,7 +69,7 @@ public class ShanButtonController : MonoBehaviour {
 			return shanPanelBTBetController.MoneyAllIn;
 		}
 
-		public void setButtonBet(long moneyDeck,ShanQuickBet  shanQuickBet){
+		public void setButtonBet(long moneyDeck,samgong.SamgongQuickBet  shanQuickBet){
 			shanPanelBTBetController.setMoneyView (moneyDeck,shanQuickBet);
 		}
 		

@@ -249,7 +249,7 @@ public class ShanDistributeCard : MonoBehaviour
             pointCardObject.transform.localScale = scaleOne;
             if (!isShanNew)
             {
-                ShanPointCardController shanPointCard = pointCardObject.GetComponent<ShanPointCardController>();
+                PokdengPointCardController shanPointCard = pointCardObject.GetComponent<PokdengPointCardController>();
                 shanPointCard.viewPointCard(pointCard);
             }
              
@@ -262,7 +262,7 @@ public class ShanDistributeCard : MonoBehaviour
         if (mapPlayerPointView.ContainsKey(playerId))
         {
             GameObject pointCardObject = mapPlayerPointView[playerId];
-            ShanPointCardController shanPointCard = pointCardObject.GetComponent<ShanPointCardController>();
+            PokdengPointCardController shanPointCard = pointCardObject.GetComponent<PokdengPointCardController>();
             shanPointCard.viewPointCard(pointCard);
         }
     }

@@ -67,7 +67,7 @@ public class ShanFunction : MonoBehaviour
      * mức cược nhanh quy định của Phòng -- với mỗi user có quy định mức cược nhanh riêng
      * hiển thị nút cược nhanh
      */
-    public ShanQuickBet getQuickBet(User user)
+    public samgong.SamgongQuickBet getQuickBet(User user)
     {
         // uid là chủ phòng trả về null ( ko trr về ShanQuickBet -- ko có tiền cược)
         if (isDealer(user))
@@ -80,12 +80,12 @@ public class ShanFunction : MonoBehaviour
             return null;
         }
 
-        ShanQuickBet quickBet = null;
+        samgong.SamgongQuickBet quickBet = null;
 
         ISFSObject playerInfo = (SFSObject) user.GetVariable("playerInfo").Value;
         if (playerInfo.ContainsKey("shanQuickBet"))
         {
-            quickBet = new ShanQuickBet();
+            quickBet = new samgong.SamgongQuickBet();
            
             ISFSObject user_quickBetto = (SFSObject) playerInfo.GetSFSObject("shanQuickBet");
 

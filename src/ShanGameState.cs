@@ -590,7 +590,7 @@ public class ShanGameState : MonoBehaviour
         {
             long moneyDeck = shanFunction.getMoneyDeck(sfs.LastJoinedRoom);
             long moneyPlayer = shanFunction.getMoneyUser(sfs.MySelf);
-            ShanQuickBet quickBet = shanFunction.getQuickBet(sfs.MySelf);
+            samgong.SamgongQuickBet quickBet = shanFunction.getQuickBet(sfs.MySelf);
             if (quickBet != null)
             {
                 shanButtonController.setButtonBet(moneyDeck, quickBet);

@@ -6,7 +6,7 @@ namespace samgong
     {
         public ShanPanelBtDealer shanPanelBtDealer;
         public ShanPanelBtUserNormal shanPanelBtUserNormal;
-        public ShanPanelBTBetController shanPanelBTBetController;
+        public SamgongPanelBTBetController shanPanelBTBetController;
         public SlidingNumber viewMoneyBank;
 
         private int countClickGetCard;
@@ -93,7 +93,7 @@ namespace samgong
             return shanPanelBTBetController.MoneyAllIn;
         }
 
-        public void setButtonBet(long moneyDeck, ShanQuickBet shanQuickBet)
+        public void setButtonBet(long moneyDeck, SamgongQuickBet shanQuickBet)
         {
             shanPanelBTBetController.setMoneyView(moneyDeck, shanQuickBet);
         }

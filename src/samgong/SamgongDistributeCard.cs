@@ -283,7 +283,7 @@ namespace samgong
 
                 if(isPoint)
                 {
-                    ShanPointCardController shanPointCardController = pointCard1.GetComponent<ShanPointCardController>();
+                    PokdengPointCardController shanPointCardController = pointCard1.GetComponent<PokdengPointCardController>();
                     shanPointCardController.viewPointCard(pointCard);
                 }
        
@@ -369,7 +369,7 @@ namespace samgong
                 {
                     GameObject pointCurrent = this.mapPlayerPointView[playerId];
                     pointCurrent.transform.position = posViewPoint;
-                    ShanPointCardController shanPointCardController = pointCurrent.GetComponent<ShanPointCardController>();
+                    PokdengPointCardController shanPointCardController = pointCurrent.GetComponent<PokdengPointCardController>();
                     shanPointCardController.viewPointCard(pointCard);
                 }
             }

@@ -665,7 +665,7 @@ namespace samgong
             {
                 long moneyBankDealer = shanFunction.getMoneyDeck(sfs.LastJoinedRoom);
                 long moneyPlayer = shanFunction.getMoneyUser(sfs.MySelf);
-                ShanQuickBet quickBet = shanFunction.getQuickBet(sfs.MySelf);
+                SamgongQuickBet quickBet = shanFunction.getQuickBet(sfs.MySelf);
                 if (quickBet != null)
                 {
                     shanButtonController.setButtonBet(moneyBankDealer, quickBet);

@@ -1,12 +1,10 @@
 // Stand-in for Unity's JsonUtility: maps the fields Unity serializes (public or [SerializeField], of serializable types) to and from JSON.
 using System;
 using System.Collections;
-using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Reflection;
-using System.Runtime.CompilerServices;
 using System.Text;
 using System.Text.Encodings.Web;
 using System.Text.Json;
@@ -15,338 +13,156 @@ namespace UnityEngine
 {
     public static class JsonUtility
     {
-        // Unity stops following nested serializable classes at this depth (their fields are then left out).
+        // Unity leaves out serializable classes nested deeper than this.
         private const int MaxDepth = 10;
 
-        private static readonly ConcurrentDictionary<Type, FieldInfo[]> fieldCache = new ConcurrentDictionary<Type, FieldInfo[]>();
-
         public static string ToJson(object obj)
-        {
-            return ToJson(obj, false);
-        }
-
-        public static string ToJson(object obj, bool prettyPrint)
         {
             if (obj == null)
             {
                 return string.Empty;
             }
-            Type type = obj.GetType();
-            if (obj is Object && !(obj is MonoBehaviour))
-            {
-                throw new ArgumentException("JsonUtility.ToJson does not support engine types.");
-            }
-            JsonWriterOptions options = new JsonWriterOptions
-            {
-                Indented = prettyPrint,
-                IndentSize = 4,
-                NewLine = "\n",
-                Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping
-            };
             MemoryStream buffer = new MemoryStream();
-            using (Utf8JsonWriter writer = new Utf8JsonWriter(buffer, options))
+            using (Utf8JsonWriter writer = new Utf8JsonWriter(buffer, new JsonWriterOptions { Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping }))
             {
-                writer.WriteStartObject();
-                // A primitive, a string, an array or a list is no object with fields: Unity writes "{}".
-                if (!IsLeaf(type) && !IsSequence(type))
-                {
-                    WriteFields(writer, obj, type, 0);
-                }
-                writer.WriteEndObject();
+                WriteObject(writer, obj, obj.GetType(), 0);
             }
             return Encoding.UTF8.GetString(buffer.ToArray());
         }
 
         public static T FromJson<T>(string json)
         {
-            return (T)FromJson(json, typeof(T));
-        }
-
-        public static object FromJson(string json, Type type)
-        {
             if (string.IsNullOrEmpty(json))
             {
-                return null;
+                return default(T);
             }
-            if (type == null)
-            {
-                throw new ArgumentNullException("type");
-            }
-            if (type.IsAbstract || type.IsInterface || typeof(Object).IsAssignableFrom(type) || IsLeaf(type) || IsSequence(type) || type.ContainsGenericParameters)
-            {
-                throw new ArgumentException("Cannot deserialize JSON to new instances of type '" + type.Name + ".'");
-            }
-            using (JsonDocument doc = Parse(json))
-            {
-                if (doc.RootElement.ValueKind != JsonValueKind.Object)
-                {
-                    throw new ArgumentException("JSON must represent an object type.");
-                }
-                object result = NewInstance(type);
-                ReadFields(doc.RootElement, result, type, 0);
-                return result;
-            }
-        }
-
-        private static JsonDocument Parse(string json)
-        {
+            JsonDocument doc;
             try
             {
-                return JsonDocument.Parse(json, new JsonDocumentOptions { MaxDepth = 256 });
+                doc = JsonDocument.Parse(json);
             }
             catch (JsonException ex)
             {
                 throw new ArgumentException("JSON parse error: " + ex.Message, ex);
             }
+            using (doc)
+            {
+                if (doc.RootElement.ValueKind != JsonValueKind.Object)
+                {
+                    throw new ArgumentException("JSON must represent an object type.");
+                }
+                object result = Activator.CreateInstance(typeof(T), true);
+                ReadObject(doc.RootElement, result, typeof(T), 0);
+                return (T)result;
+            }
         }
-
-        // ---- which fields Unity serializes ----
 
         // Instance fields, base class first, that are public or [SerializeField], not readonly, const or [NonSerialized],
-        // and of a type Unity serializes. The engine's own base classes contribute none.
-        private static FieldInfo[] SerializedFields(Type type)
+        // and of a type Unity serializes. The engine's own base classes (MonoBehaviour...) contribute none.
+        private static List<FieldInfo> Fields(Type type)
         {
-            return fieldCache.GetOrAdd(type, delegate(Type t)
+            List<FieldInfo> fields = new List<FieldInfo>();
+            for (Type c = type; c != null && c != typeof(object) && c != typeof(ValueType) && !(typeof(Object).IsAssignableFrom(c) && c.Assembly == typeof(Object).Assembly); c = c.BaseType)
             {
-                List<Type> chain = new List<Type>();
-                for (Type c = t; c != null && c != typeof(object) && c != typeof(ValueType); c = c.BaseType)
+                int at = 0;
+                foreach (FieldInfo f in c.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
-                    if (typeof(Object).IsAssignableFrom(c) && c.Assembly == typeof(Object).Assembly)
+                    if (!f.IsInitOnly && !f.IsDefined(typeof(NonSerializedAttribute), false) && (f.IsPublic || f.IsDefined(typeof(SerializeField), true)) && IsSerializable(f.FieldType, true))
                     {
-                        break;
-                    }
-                    chain.Insert(0, c);
-                }
-                List<FieldInfo> fields = new List<FieldInfo>();
-                HashSet<string> names = new HashSet<string>(StringComparer.Ordinal);
-                foreach (Type c in chain)
-                {
-                    foreach (FieldInfo f in c.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                    {
-                        if (f.IsInitOnly || f.IsLiteral || f.IsDefined(typeof(NonSerializedAttribute), false))
-                        {
-                            continue;
-                        }
-                        if (!f.IsPublic && !f.IsDefined(typeof(SerializeField), true))
-                        {
-                            continue;
-                        }
-                        if (!IsSerializableFieldType(f.FieldType))
-                        {
-                            continue;
-                        }
-                        if (names.Add(f.Name))
-                        {
-                            fields.Add(f);
-                        }
+                        fields.Insert(at++, f);
                     }
                 }
-                return fields.ToArray();
-            });
+            }
+            return fields;
         }
 
-        private static bool IsSerializableFieldType(Type t)
+        // Numbers, bools, strings, enums, [Serializable] classes and structs of the project, and arrays or lists of those.
+        private static bool IsSerializable(Type t, bool allowSequence)
         {
             Type element = ElementType(t);
             if (element != null)
             {
-                return ElementType(element) == null && IsSerializableValueType(element);
+                return allowSequence && IsSerializable(element, false);
             }
-            return IsSerializableValueType(t);
+            return IsLeaf(t) || (!t.IsAbstract && !typeof(Object).IsAssignableFrom(t) && t.Assembly != typeof(object).Assembly && t.IsDefined(typeof(SerializableAttribute), false));
         }
 
-        private static bool IsSerializableValueType(Type t)
-        {
-            if (IsLeaf(t))
-            {
-                return true;
-            }
-            if (typeof(Object).IsAssignableFrom(t))
-            {
-                // References to engine objects are written by Unity as instance ids, which mean nothing outside one run.
-                return false;
-            }
-            return IsSerializableComposite(t);
-        }
-
-        private static bool IsSerializableComposite(Type t)
-        {
-            if (t.IsPrimitive || t.IsEnum || t.IsPointer || t.IsAbstract || t.IsInterface || t.IsArray || t.ContainsGenericParameters)
-            {
-                return false;
-            }
-            if (typeof(Delegate).IsAssignableFrom(t) || t.Assembly == typeof(object).Assembly)
-            {
-                // The runtime's own types (Dictionary, decimal, DateTime...) are not serialized by Unity, [Serializable] or not.
-                return false;
-            }
-            return t.IsDefined(typeof(SerializableAttribute), false);
-        }
-
-        // Numbers, bools, chars, strings and enums: values written as one JSON token.
         private static bool IsLeaf(Type t)
         {
             return t.IsPrimitive || t.IsEnum || t == typeof(string);
         }
 
-        private static bool IsSequence(Type t)
-        {
-            return ElementType(t) != null;
-        }
-
-        // The element type of a one-dimensional array or of a List<T>; null for anything else.
+        // The element type of an array or of a List<T>; null for anything else.
         private static Type ElementType(Type t)
         {
             if (t.IsArray)
             {
-                return t.GetArrayRank() == 1 ? t.GetElementType() : null;
+                return t.GetElementType();
             }
-            if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>))
-            {
-                return t.GetGenericArguments()[0];
-            }
-            return null;
+            return t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>) ? t.GetGenericArguments()[0] : null;
         }
 
-        private static object NewInstance(Type type)
+        private static void WriteObject(Utf8JsonWriter writer, object obj, Type type, int depth)
         {
-            if (type.IsValueType)
+            writer.WriteStartObject();
+            foreach (FieldInfo f in Fields(type))
             {
-                return Activator.CreateInstance(type);
-            }
-            ConstructorInfo ctor = type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null);
-            if (ctor != null)
-            {
-                return ctor.Invoke(null);
-            }
-            return RuntimeHelpers.GetUninitializedObject(type);
-        }
-
-        // ---- writing ----
-
-        private static void WriteFields(Utf8JsonWriter writer, object obj, Type type, int depth)
-        {
-            foreach (FieldInfo f in SerializedFields(type))
-            {
-                if (depth >= MaxDepth && !IsLeaf(f.FieldType) && !IsSequence(f.FieldType))
+                if (depth < MaxDepth || IsLeaf(f.FieldType) || ElementType(f.FieldType) != null)
                 {
-                    continue;
+                    writer.WritePropertyName(f.Name);
+                    WriteValue(writer, f.GetValue(obj), f.FieldType, depth);
                 }
-                writer.WritePropertyName(f.Name);
-                WriteValue(writer, f.GetValue(obj), f.FieldType, depth);
             }
+            writer.WriteEndObject();
         }
 
         private static void WriteValue(Utf8JsonWriter writer, object value, Type type, int depth)
         {
+            Type element = ElementType(type);
             if (type == typeof(string))
             {
                 writer.WriteStringValue((string)value ?? string.Empty);
-                return;
             }
-            if (type == typeof(bool))
+            else if (type == typeof(bool))
             {
                 writer.WriteBooleanValue((bool)value);
-                return;
             }
-            if (type.IsEnum)
+            else if (type == typeof(float))
             {
-                WriteInteger(writer, Convert.ChangeType(value, Enum.GetUnderlyingType(type), CultureInfo.InvariantCulture));
-                return;
+                writer.WriteNumberValue((float)value);
             }
-            if (type == typeof(float))
+            else if (type == typeof(double))
             {
-                WriteReal(writer, (float)value, ((float)value).ToString("R", CultureInfo.InvariantCulture));
-                return;
+                writer.WriteNumberValue((double)value);
             }
-            if (type == typeof(double))
+            else if (IsLeaf(type))
             {
-                WriteReal(writer, (double)value, ((double)value).ToString("R", CultureInfo.InvariantCulture));
-                return;
+                // Integers, enums as their number, chars as their code.
+                writer.WriteNumberValue(value is char ? (char)value : Convert.ToDecimal(value, CultureInfo.InvariantCulture));
             }
-            if (type == typeof(char))
-            {
-                writer.WriteNumberValue((int)(char)value);
-                return;
-            }
-            if (type.IsPrimitive)
-            {
-                WriteInteger(writer, value);
-                return;
-            }
-            Type element = ElementType(type);
-            if (element != null)
+            else if (element != null)
             {
                 writer.WriteStartArray();
-                IEnumerable items = value as IEnumerable;
-                if (items != null)
+                foreach (object item in (IEnumerable)value ?? new object[0])
                 {
-                    foreach (object item in items)
-                    {
-                        if (!IsLeaf(element) && depth + 1 >= MaxDepth)
-                        {
-                            writer.WriteStartObject();
-                            writer.WriteEndObject();
-                            continue;
-                        }
-                        WriteValue(writer, item, element, depth + 1);
-                    }
+                    WriteValue(writer, item, element, depth + 1);
                 }
                 writer.WriteEndArray();
-                return;
-            }
-            // Unity has no null for serializable classes: a null one is written with its default field values.
-            object composite = value ?? NewInstance(type);
-            writer.WriteStartObject();
-            WriteFields(writer, composite, type, depth + 1);
-            writer.WriteEndObject();
-        }
-
-        private static void WriteInteger(Utf8JsonWriter writer, object value)
-        {
-            if (value is ulong)
-            {
-                writer.WriteNumberValue((ulong)value);
             }
             else
             {
-                writer.WriteNumberValue(Convert.ToInt64(value, CultureInfo.InvariantCulture));
+                // Unity has no null for serializable classes: a null one is written with its default field values.
+                WriteObject(writer, value ?? Activator.CreateInstance(type, true), type, depth + 1);
             }
         }
 
-        // Reals always carry a fraction or an exponent, as Unity writes them (0.0, 1.5, 1E+20).
-        private static void WriteReal(Utf8JsonWriter writer, double value, string text)
+        private static void ReadObject(JsonElement json, object target, Type type, int depth)
         {
-            if (double.IsNaN(value) || double.IsInfinity(value))
-            {
-                // JSON has no token for these; Unity's writer emits them bare, which no reader accepts. Keep them readable.
-                writer.WriteStringValue(text);
-                return;
-            }
-            if (text.IndexOfAny(new char[] { '.', 'E', 'e' }) < 0)
-            {
-                text += ".0";
-            }
-            writer.WriteRawValue(text, true);
-        }
-
-        // ---- reading ----
-
-        private static void ReadFields(JsonElement json, object target, Type type, int depth)
-        {
-            foreach (FieldInfo f in SerializedFields(type))
+            foreach (FieldInfo f in Fields(type))
             {
                 JsonElement value;
-                if (!json.TryGetProperty(f.Name, out value))
-                {
-                    continue;
-                }
-                if (depth >= MaxDepth && !IsLeaf(f.FieldType) && !IsSequence(f.FieldType))
-                {
-                    continue;
-                }
                 object result;
-                if (TryRead(value, f.FieldType, f.GetValue(target), depth, out result))
+                if (json.TryGetProperty(f.Name, out value) && TryRead(value, f.FieldType, f.GetValue(target), depth, out result))
                 {
                     f.SetValue(target, result);
                 }
@@ -357,56 +173,28 @@ namespace UnityEngine
         private static bool TryRead(JsonElement json, Type type, object existing, int depth, out object result)
         {
             result = null;
+            Type element = ElementType(type);
             if (type == typeof(string))
             {
-                if (json.ValueKind == JsonValueKind.String)
-                {
-                    result = json.GetString();
-                    return true;
-                }
-                return false;
+                result = json.ValueKind == JsonValueKind.String ? json.GetString() : null;
             }
-            if (type == typeof(bool))
+            else if (type == typeof(bool))
             {
-                if (json.ValueKind == JsonValueKind.True || json.ValueKind == JsonValueKind.False)
-                {
-                    result = json.GetBoolean();
-                    return true;
-                }
-                return false;
+                result = json.ValueKind == JsonValueKind.True || json.ValueKind == JsonValueKind.False ? (object)json.GetBoolean() : null;
             }
-            if (type.IsEnum)
+            else if (IsLeaf(type))
             {
-                object number;
-                if (TryReadNumber(json, Enum.GetUnderlyingType(type), out number))
-                {
-                    result = Enum.ToObject(type, number);
-                    return true;
-                }
-                return false;
+                result = json.ValueKind == JsonValueKind.Number ? ReadNumber(json, type) : null;
             }
-            if (type.IsPrimitive)
+            else if (element != null && json.ValueKind == JsonValueKind.Array)
             {
-                return TryReadNumber(json, type, out result);
-            }
-            Type element = ElementType(type);
-            if (element != null)
-            {
-                if (json.ValueKind != JsonValueKind.Array)
-                {
-                    return false;
-                }
                 IList list = (IList)Activator.CreateInstance(typeof(List<>).MakeGenericType(element));
                 foreach (JsonElement item in json.EnumerateArray())
                 {
                     object value;
                     if (!TryRead(item, element, null, depth + 1, out value))
                     {
-                        value = element.IsValueType ? Activator.CreateInstance(element) : (element == typeof(string) ? string.Empty : null);
-                        if (value == null && !IsLeaf(element))
-                        {
-                            value = NewInstance(element);
-                        }
+                        value = element == typeof(string) ? string.Empty : Activator.CreateInstance(element, true);
                     }
                     list.Add(value);
                 }
@@ -414,106 +202,29 @@ namespace UnityEngine
                 {
                     Array array = Array.CreateInstance(element, list.Count);
                     list.CopyTo(array, 0);
-                    result = array;
+                    list = array;
                 }
-                else
-                {
-                    result = list;
-                }
-                return true;
+                result = list;
             }
-            if (json.ValueKind != JsonValueKind.Object)
+            else if (element == null && json.ValueKind == JsonValueKind.Object && depth < MaxDepth)
             {
-                return false;
+                result = existing ?? Activator.CreateInstance(type, true);
+                ReadObject(json, result, type, depth + 1);
             }
-            object composite = existing ?? NewInstance(type);
-            ReadFields(json, composite, type, depth + 1);
-            result = composite;
-            return true;
+            return result != null;
         }
 
-        // Any JSON number fits any numeric field: integers are truncated from reals and wrap like a C# unchecked cast.
-        private static bool TryReadNumber(JsonElement json, Type type, out object result)
+        // Reals are truncated for integer fields.
+        private static object ReadNumber(JsonElement json, Type type)
         {
-            result = null;
-            if (json.ValueKind != JsonValueKind.Number)
+            if (type == typeof(float) || type == typeof(double))
             {
-                return false;
+                return Convert.ChangeType(json.GetDouble(), type, CultureInfo.InvariantCulture);
             }
-            if (type == typeof(float))
-            {
-                result = (float)json.GetDouble();
-                return true;
-            }
-            if (type == typeof(double))
-            {
-                result = json.GetDouble();
-                return true;
-            }
-            if (type == typeof(bool))
-            {
-                return false;
-            }
-            long integer;
-            ulong unsigned;
-            if (json.TryGetInt64(out integer))
-            {
-                unsigned = unchecked((ulong)integer);
-            }
-            else if (json.TryGetUInt64(out unsigned))
-            {
-                integer = unchecked((long)unsigned);
-            }
-            else
-            {
-                double real = Math.Truncate(json.GetDouble());
-                integer = real >= long.MaxValue ? long.MaxValue : (real <= long.MinValue ? long.MinValue : (long)real);
-                unsigned = unchecked((ulong)integer);
-            }
-            unchecked
-            {
-                if (type == typeof(int))
-                {
-                    result = (int)integer;
-                }
-                else if (type == typeof(long))
-                {
-                    result = integer;
-                }
-                else if (type == typeof(short))
-                {
-                    result = (short)integer;
-                }
-                else if (type == typeof(byte))
-                {
-                    result = (byte)integer;
-                }
-                else if (type == typeof(sbyte))
-                {
-                    result = (sbyte)integer;
-                }
-                else if (type == typeof(ushort))
-                {
-                    result = (ushort)integer;
-                }
-                else if (type == typeof(uint))
-                {
-                    result = (uint)integer;
-                }
-                else if (type == typeof(ulong))
-                {
-                    result = unsigned;
-                }
-                else if (type == typeof(char))
-                {
-                    result = (char)integer;
-                }
-                else
-                {
-                    return false;
-                }
-            }
-            return true;
+            decimal d = Math.Truncate(json.GetDecimal());
+            Type t = type.IsEnum ? Enum.GetUnderlyingType(type) : type;
+            object n = t == typeof(char) ? (char)d : Convert.ChangeType(d, t, CultureInfo.InvariantCulture);
+            return type.IsEnum ? Enum.ToObject(type, n) : n;
         }
     }
 }
