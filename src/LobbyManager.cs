@@ -173,58 +173,19 @@ public class LobbyManager
 
     public bool IsGameAutoJr(string groupId)
     {
-        GameAutoJRConfigEntity config = GameAutoJrConfig;
-        if (config == null)
-        {
-            return false;
-        }
-        switch (groupId)
-        {
-            case "hilo":
-                return config.game_hilo;
-            case "9k":
-                return config.game_9k;
-            case "9k2":
-                return config.game_9k2;
-            case "baucua":
-                return config.game_baucua;
-            case "shankoemee":
-                return config.game_shankoemee;
-            case "pokdeng":
-                return config.game_pokdeng;
-            case "samgong":
-                return config.game_samgong;
-            default:
-                return false;
-        }
+        return GameFlag(GameAutoJrConfig, groupId);
     }
 
     public bool IsGameHighlight(string gameName)
     {
-        GameHighlightConfigEntity config = GameHighlightConfig;
-        if (config == null)
-        {
-            return false;
-        }
-        switch (gameName)
-        {
-            case "hilo":
-                return config.game_hilo;
-            case "9k":
-                return config.game_9k;
-            case "9k2":
-                return config.game_9k2;
-            case "baucua":
-                return config.game_baucua;
-            case "shankoemee":
-                return config.game_shankoemee;
-            case "pokdeng":
-                return config.game_pokdeng;
-            case "samgong":
-                return config.game_samgong;
-            default:
-                return false;
-        }
+        return GameFlag(GameHighlightConfig, gameName);
+    }
+
+    /** The config's game_<groupId> flag; false when the config is not read or has no such game. */
+    private static bool GameFlag(object config, string groupId)
+    {
+        System.Reflection.FieldInfo flag = config == null ? null : config.GetType().GetField("game_" + groupId);
+        return flag != null && (bool)flag.GetValue(config);
     }
 
     public List<BomMauItemEntity> getListItemPay()
