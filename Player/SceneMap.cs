@@ -1,4 +1,6 @@
 // The scene map: which root scripts each scene holds (the scenes themselves were never written).
+// Each Object(...) is one more root object; the singletons that keep themselves across scenes
+// (DontDestroyOnLoad) and that nothing else creates start with the first scene.
 using UnityHost;
 
 namespace Player
@@ -9,7 +11,19 @@ namespace Player
 
         public static void Register()
         {
-            Engine.RegisterScene("AwakeScene", typeof(ResourceManager));
+            Engine.RegisterScene("AwakeScene", typeof(ResourceManager))
+                .Object(typeof(LoadAssetBundle))
+                .Object(typeof(OneSignalController))
+                .Object(typeof(IAPManager))
+                .Object(typeof(AdmodManager))
+                .Object(typeof(AdsFreeChipManager));
+            Engine.RegisterScene("maintenance", typeof(MaintenanceManager));
+            Engine.RegisterScene("LoginScene", typeof(LoginController), typeof(LoginManager));
+            Engine.RegisterScene("PreloadScene", typeof(PreloadDataScript), typeof(PreloadHandleEvents));
+            Engine.RegisterScene("ListGameScene", typeof(ListGameManager), typeof(LobbyUserInfoManager))
+                .Object(typeof(ConstantListGame))
+                .Object(typeof(DisconnectController))
+                .List(typeof(ConstantListGame), "listAvatarSprite", 1);
         }
     }
 }

@@ -62,7 +62,7 @@ public class LinkAccountController : MonoBehaviour
             string url = LoginConfig.GetRegisterUrl() + "?email=" + UnityWebRequest.EscapeURL(email) + "&password=" + UnityWebRequest.EscapeURL(pass)
                     + "&device_id=" + deviceId + "&sig=" + key_to_sig
             + "&time_first_login=" + key_time_start + "&total_sig=" + key_sig_total;
-            StartCoroutine(GetRegister(url));
+            ListGameManager.Instance.StartCoroutine(GetRegister(url));
         }
     }
 

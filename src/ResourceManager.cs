@@ -141,6 +141,7 @@ public class ResourceManager : MonoBehaviour
 
         StartCoroutine(readConfigClient(languageSystem));
         yield return new WaitUntil(() => isGetConfigClientDone);
+        LoadAssetBundle.Instance.onDownLoadAssetLang(languageSystem);
 
         bool isLoadLogin = true;
         if (ConfigClientManager.ClientConfig.isForceUpdate)

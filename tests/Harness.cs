@@ -17,6 +17,8 @@ namespace Tests
     {
         public const int WebPort = 18080;
         public static readonly List<string> Log = new List<string>();
+        public static Servers.GameServer Game;
+        public static Servers.WebServer Web;
 
         static Harness()
         {
@@ -30,14 +32,43 @@ namespace Tests
             };
         }
 
-        public static void Start()
+        /// <summary>Starts the game-server and web stand-ins afresh, then the first scene.</summary>
+        public static void StartOnline()
+        {
+            StopServers();
+            Servers.Accounts.Clear();
+            Game = new Servers.GameServer(Servers.GameServer.DefaultPort);
+            Web = new Servers.WebServer(WebPort, Servers.WebServer.DefaultDataFolder);
+            Game.Start();
+            Web.Start();
+            Start();
+        }
+
+        public static void StopServers()
+        {
+            if (Game != null)
+            {
+                Game.Stop();
+                Web.Stop();
+                Game = null;
+                Web = null;
+            }
+        }
+
+        /// <summary>Starts the first scene from a clean engine; keepData keeps the saved PlayerPrefs (a new start of the app).</summary>
+        public static void Start(bool keepData = false)
         {
             Engine.Reset();
             lock (Log)
             {
                 Log.Clear();
             }
-            AppSettings.PersistentDataPath = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
+            // A new start of the app: GUIManager's listeners (a static of the project) start empty again.
+            typeof(GUIManager).GetField("m_sInstance", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).SetValue(null, null);
+            if (!keepData)
+            {
+                AppSettings.PersistentDataPath = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
+            }
             Player.SceneMap.Register();
             Engine.LoadScene(Player.SceneMap.FirstScene);
         }
@@ -56,6 +87,38 @@ namespace Tests
                 Thread.Sleep(1);
             }
             return condition();
+        }
+
+        /// <summary>Runs the start-up with both stand-ins until the login scene is connected to the game server.</summary>
+        public static void ToLogin()
+        {
+            StartOnline();
+            Assert.True(RunUntil(() => Engine.ActiveSceneName == "LoginScene" && ServerConnection.Instance.sfs != null && ServerConnection.Instance.sfs.IsConnected));
+            RunUntil(() => false, 0.2);
+        }
+
+        /// <summary>Logs in with play now and waits for the new lobby.</summary>
+        public static void LoginAsGuest()
+        {
+            ToLogin();
+            Engine.Find<LoginManager>().OnPlayNowBtnClicked();
+            Assert.True(RunUntil(() => Engine.ActiveSceneName == "ListGameScene"));
+        }
+
+        public static bool Received(string request)
+        {
+            lock (Game.Received)
+            {
+                return Game.Received.Exists(r => r.StartsWith(request, StringComparison.Ordinal));
+            }
+        }
+
+        public static bool Requested(string url)
+        {
+            lock (Web.Requests)
+            {
+                return Web.Requests.Exists(r => r.Contains(url));
+            }
         }
 
         public static bool Shows(string text)

@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityHost;
 using Xunit;
 
@@ -8,10 +9,58 @@ namespace Tests
         [Fact]
         public void AwakeSceneWithNoWebServiceShowsTheCannotConnectPopup()
         {
+            Harness.StopServers();
             Harness.Start();
             Assert.Equal("AwakeScene", Engine.ActiveSceneName);
             Assert.True(Harness.RunUntil(() => Harness.Shows("Internet")), string.Join("\n", Engine.Show(null)));
             Assert.Equal("AwakeScene", Engine.ActiveSceneName);
+        }
+
+        [Fact]
+        public void StartUpLoadsConfigTranslationsAndSpritesThenTheLoginScene()
+        {
+            Harness.StartOnline();
+            Assert.True(Harness.RunUntil(() => Engine.ActiveSceneName == "LoginScene"));
+            Assert.Equal("127.0.0.1", ConfigClientManager.ClientConfig.host_smartfox);
+            Assert.NotEmpty(TextLanguageManager.MapText);
+            Assert.NotEmpty(TextureManager.MapTexture);
+        }
+
+        [Fact]
+        public void AnOlderAppVersionGetsTheForcedUpdatePopupAndTheStoreLink()
+        {
+            AppSettings.Version = "0.9";
+            try
+            {
+                Harness.StartOnline();
+                Assert.True(Harness.RunUntil(() => Harness.Shows("you must update")));
+                Assert.Equal("AwakeScene", Engine.ActiveSceneName);
+                Engine.Find<ResourceManager>().callBackUpdateClient();
+                Assert.Contains(Harness.Log, l => l.Contains("market://details?id=" + AppSettings.Identifier));
+            }
+            finally
+            {
+                AppSettings.Version = "1.0";
+            }
+        }
+
+        [Fact]
+        public void TheLanguageBundleOfTheClientConfigIsDownloaded()
+        {
+            Harness.StartOnline();
+            Assert.True(Harness.RunUntil(() => LoadAssetBundle.Instance != null && LoadAssetBundle.Instance.IsDownloadAssetBundleLang));
+            Assert.True(LoadAssetBundle.Instance.AssetBundleLang.Contains(ConfigClientManager.ClientConfig.mapDesToName["event_fb_share_code"]));
+        }
+
+        [Fact]
+        public void TheMaintenanceSceneCountsDownThenGoesBackToTheStart()
+        {
+            Harness.StopServers();
+            Harness.Start();
+            MaintenanceConstant.TimeCountDown = 2;
+            Engine.LoadScene("maintenance");
+            Assert.True(Harness.RunUntil(() => Harness.Shows("00h:00m:02s")));
+            Assert.True(Harness.RunUntil(() => Engine.ActiveSceneName == "AwakeScene"));
         }
     }
 }

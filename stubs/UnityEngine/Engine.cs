@@ -11,16 +11,23 @@ using Object = UnityEngine.Object;
 
 namespace UnityHost
 {
-    /// <summary>One scene of the scene map: the scripts on its root object, and the lists it fills.</summary>
+    /// <summary>One scene of the scene map: the scripts on each of its root objects, and the lists it fills.</summary>
     public class SceneDefinition
     {
         public readonly string Name;
-        public readonly List<Type> Scripts = new List<Type>();
+        public readonly List<Type[]> Objects = new List<Type[]>();
         internal readonly Dictionary<string, int> ListSizes = new Dictionary<string, int>();
 
         public SceneDefinition(string name)
         {
             Name = name;
+        }
+
+        /// <summary>Adds one more root object holding these scripts (named after the first).</summary>
+        public SceneDefinition Object(params Type[] scripts)
+        {
+            Objects.Add(scripts);
+            return this;
         }
 
         /// <summary>Gives the serialized list or array field of a script that many placeholders.</summary>
@@ -75,8 +82,7 @@ namespace UnityHost
 
         public static SceneDefinition RegisterScene(string name, params Type[] rootScripts)
         {
-            SceneDefinition def = new SceneDefinition(name);
-            def.Scripts.AddRange(rootScripts);
+            SceneDefinition def = new SceneDefinition(name).Object(rootScripts);
             scenes[name] = def;
             return def;
         }
@@ -119,18 +125,28 @@ namespace UnityHost
             }
             sceneShared.Clear();
             currentScene = def;
-            GameObject root = new GameObject(def.Name, true);
-            root.activeFlag = false;
-            foreach (Type script in def.Scripts)
+            List<GameObject> roots = new List<GameObject>();
+            foreach (Type[] scripts in def.Objects)
             {
-                Component c = AddComponent(root, script, false);
-                sceneShared[script] = c;
+                GameObject root = new GameObject(roots.Count == 0 ? def.Name : scripts[0].Name, true);
+                root.activeFlag = false;
+                foreach (Type script in scripts)
+                {
+                    sceneShared[script] = AddComponent(root, script, false);
+                }
+                roots.Add(root);
             }
-            foreach (Component c in root.components.ToArray())
+            foreach (GameObject root in roots)
             {
-                FillFields(c);
+                foreach (Component c in root.components.ToArray())
+                {
+                    FillFields(c);
+                }
             }
-            root.SetActive(true);
+            foreach (GameObject root in roots)
+            {
+                root.SetActive(true);
+            }
             SceneManager.RaiseSceneLoaded(new Scene(def.Name));
         }
 
@@ -638,7 +654,7 @@ namespace UnityHost
         private static GameObject CloneTree(GameObject source, Dictionary<Object, Object> map)
         {
             GameObject copy = new GameObject(source.name, source.placeholder);
-            copy.activeFlag = source == null ? true : source.activeFlag;
+            copy.cloned = true;
             map[source] = copy;
             map[source.transform] = copy.transform;
             copy.transform.localPosition = source.transform.localPosition;
@@ -827,8 +843,16 @@ namespace UnityHost
             {
                 return shared;
             }
+            // Scene content hangs under the root object of its owner, so that hiding one panel does not hide
+            // the panels it refers to; the content of a clone (a prefab's) stays inside the clone.
+            Transform parent = owner.transform;
+            while (!owner.cloned && parent.parent != null)
+            {
+                parent = parent.parent;
+            }
             GameObject go = new GameObject(name, true);
-            go.transform.SetParent(owner.transform, false);
+            go.cloned = owner.cloned;
+            go.transform.SetParent(parent, false);
             if (type == typeof(GameObject))
             {
                 return go;

@@ -101,6 +101,7 @@ namespace UnityEngine
     {
         internal bool activeFlag = true;
         internal bool placeholder;
+        internal bool cloned;
         internal bool keepOnLoad;
         internal readonly List<Component> components = new List<Component>();
         private Transform objectTransform;

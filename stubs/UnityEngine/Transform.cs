@@ -76,6 +76,7 @@ namespace UnityEngine
                 while (children.Count <= index)
                 {
                     GameObject child = new GameObject("Child" + children.Count, true);
+                    child.cloned = go.cloned;
                     child.transform.SetParent(this, false);
                 }
             }
@@ -103,6 +104,7 @@ namespace UnityEngine
                 if (next == null && current.go.placeholder)
                 {
                     GameObject made = new GameObject(part, true);
+                    made.cloned = current.go.cloned;
                     made.transform.SetParent(current, false);
                     next = made.transform;
                 }
