@@ -53,7 +53,7 @@ namespace Tests
             Harness.Game.Drop(Harness.Game.LoggedInUsers.Single());
             Assert.True(Harness.RunUntil(() => Harness.Shows("WaitingPrefab(Clone)")));
             Assert.True(Harness.RunUntil(() => !Harness.Shows("WaitingPrefab(Clone)")));
-            Assert.Equal("ListGameScene", Engine.ActiveSceneName);
+            Assert.True("ListGameScene" == Engine.ActiveSceneName, string.Join("\n", Harness.Log));
         }
 
         [Fact]
