@@ -65,6 +65,7 @@ namespace Facebook.Unity
     public static class FB
     {
         private static string localUserId;
+        private static string localToken;
 
         public static bool IsInitialized { get; private set; }
 
@@ -100,8 +101,10 @@ namespace Facebook.Unity
                 if (localUserId == null)
                 {
                     localUserId = RandomNumber(15);
+                    localToken = RandomHex(32);
                 }
-                AccessToken token = new AccessToken(RandomHex(32), localUserId, permissions);
+                // The local user keeps one token, so the web stand-in finds the same account each sign-in.
+                AccessToken token = new AccessToken(localToken, localUserId, permissions);
                 AccessToken.CurrentAccessToken = token;
                 result = new LoginResult(token, null);
             }
