@@ -24,6 +24,20 @@ namespace Player
                 .Object(typeof(ConstantListGame))
                 .Object(typeof(DisconnectController))
                 .List(typeof(ConstantListGame), "listAvatarSprite", 1);
+            Engine.RegisterScene("ListRoom", typeof(ListRoomManager));
+            Engine.RegisterScene("IAPScene", typeof(ShopManager));
+            Engine.RegisterScene("HiloLobbyScene", typeof(LobbySceneController), typeof(LobbyHilloController));
+            Engine.RegisterScene("GameLobbyScene", typeof(GameLobbyController));
+            Engine.RegisterScene("SafeScene", typeof(SafeSceneScript));
+            Engine.RegisterScene("BuddyScene", typeof(BuddySceneScript), typeof(BuddyHandleResponeEvent));
+            Engine.RegisterScene("HiloScene", typeof(HiloGameState), typeof(HiloGameController));
+            Engine.RegisterScene("BauCuaScene", typeof(BauCuaGameState), typeof(PlayerBauCuaController));
+            Engine.RegisterScene("Game9KScene", typeof(Main9K));
+            Engine.RegisterScene("Game9K2Scene", typeof(Main9K2));
+            Engine.RegisterScene("ShanScene", typeof(ShanGameState), typeof(ShanPlayerManager));
+            Engine.RegisterScene("PokdengScene", typeof(PokdengGameState), typeof(PokdengPlayerManager));
+            Engine.RegisterScene("SamgongScene", typeof(samgong.SamgongGameState), typeof(samgong.SamgongPlayerManager));
+            Engine.RegisterScene("TienLenScene", typeof(GameManager));
         }
     }
 }

@@ -41,7 +41,15 @@ namespace Servers
             this.port = port;
             CreateRoom("default", "lobby", false, 1000, null, false);
             RegisterStartupCommands();
+            RegisterLobbyCommands();
+            RegisterOldLobbyCommands();
         }
+
+        /// <summary>The new lobby's, room list's, mail's and shop's commands (Game/LobbyCommands.cs).</summary>
+        partial void RegisterLobbyCommands();
+
+        /// <summary>The old lobby's, room browser's, safe's, buddies' and gifts' commands (Game/OldLobbyCommands.cs).</summary>
+        partial void RegisterOldLobbyCommands();
 
         /// <summary>Seconds a logged-in session whose socket dropped is held for the client to resume it
         /// (CONNECTION_RETRY / CONNECTION_RESUME on the client). 0: the client loses the connection at once.</summary>
