@@ -23,13 +23,44 @@ namespace Player
             Engine.RegisterScene("ListGameScene", typeof(ListGameManager), typeof(LobbyUserInfoManager))
                 .Object(typeof(ConstantListGame))
                 .Object(typeof(DisconnectController))
-                .List(typeof(ConstantListGame), "listAvatarSprite", 1);
-            Engine.RegisterScene("ListRoom", typeof(ListRoomManager));
-            Engine.RegisterScene("IAPScene", typeof(ShopManager));
-            Engine.RegisterScene("HiloLobbyScene", typeof(LobbySceneController), typeof(LobbyHilloController));
-            Engine.RegisterScene("GameLobbyScene", typeof(GameLobbyController));
-            Engine.RegisterScene("SafeScene", typeof(SafeSceneScript));
-            Engine.RegisterScene("BuddyScene", typeof(BuddySceneScript), typeof(BuddyHandleResponeEvent));
+                .Object(typeof(MailController))
+                .Object(typeof(NoticeFreeChipController))
+                .Object(typeof(SoundManager))
+                .Object(typeof(ChangeAvatarController))
+                .Panel(typeof(ListGameManager), "panelLoading", typeof(LoadingController))
+                .Nested(typeof(ListGameManager), "tx_notiMail")
+                .List(typeof(ConstantListGame), "listAvatarSprite", 2);
+            Engine.RegisterScene("ListRoom", typeof(ListRoomManager))
+                .Panel(typeof(ListRoomManager), "panelLoading", typeof(LoadingController))
+                .List(typeof(ListRoomManager), "listItemMusty", 10)
+                .List(typeof(ItemMustyController), "listSpriteBet", 10);
+            Engine.RegisterScene("IAPScene", typeof(ShopManager))
+                .Panel(typeof(ShopManager), "panelLoading", typeof(LoadingController))
+                .List(typeof(ShopItemPayControll), "listSpriteGoldBg", 6);
+            Engine.RegisterScene("HiloLobbyScene", typeof(LobbySceneController), typeof(LobbyHilloController))
+                .Object(typeof(PanelSettingController))
+                .Object(typeof(ShareCodeMain))
+                .Panel(typeof(LobbySceneController), "panelDailyGift", typeof(DailyLoginMain))
+                .Panel(typeof(LobbySceneController), "panelFreeChip", typeof(FreeChipMain))
+                .Hidden(typeof(LobbySceneController), "bottomBar")
+                .Hidden(typeof(LobbySceneController), "bottomBarNoShop")
+                .Hidden(typeof(GameItemScript), "highlight")
+                .List(typeof(LobbySceneController), "avatarsSprite", 2)
+                .List(typeof(AvatarScript), "avatarsSprite", 2)
+                .List(typeof(DailyLoginMain), "listDayGift", 7)
+                .List(typeof(DailyLoginMain), "listPoint", 7);
+            Engine.RegisterScene("GameLobbyScene", typeof(GameLobbyController))
+                .Panel(typeof(GameLobbyController), "panelDailyGift", typeof(DailyLoginMain))
+                .Panel(typeof(GameLobbyController), "panelFreeChip", typeof(FreeChipMain))
+                .List(typeof(GameLobbyController), "tablesSprite", 2)
+                .List(typeof(CreateTableController), "listButtons", 5)
+                .List(typeof(DailyLoginMain), "listDayGift", 7)
+                .List(typeof(DailyLoginMain), "listPoint", 7);
+            Engine.RegisterScene("SafeScene", typeof(SafeSceneScript))
+                .List(typeof(SafeSceneScript), "spritesChip", 6);
+            Engine.RegisterScene("BuddyScene", typeof(BuddySceneScript), typeof(BuddyHandleResponeEvent))
+                .List(typeof(BuddySceneScript), "BtnSprites", 2)
+                .List(typeof(AvatarScript), "avatarsSprite", 2);
             Engine.RegisterScene("HiloScene", typeof(HiloGameState), typeof(HiloGameController));
             Engine.RegisterScene("BauCuaScene", typeof(BauCuaGameState), typeof(PlayerBauCuaController));
             Engine.RegisterScene("Game9KScene", typeof(Main9K));

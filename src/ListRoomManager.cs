@@ -215,7 +215,7 @@ public class ListRoomManager : MonoBehaviour
 
 	public void onCLickShop()
 	{
-		PlayerPrefs.SetString("SELRILIA.Scence.last.shop", "ListRoom");
+		PlayerPrefs.SetString(ConstantData.KEY_SCENCE_LAST_SHOP, "ListRoom");
 		SceneManager.LoadScene("IAPScene");
 	}
 

@@ -63,13 +63,13 @@ public class ResourceManager : MonoBehaviour
 
 
         //Nhan Dang Ngon Ngu
-        if (PlayerPrefs.GetString("TVP.systemLanguage") == string.Empty)
+        if (PlayerPrefs.GetString("SELRILIA.systemLanguage") == string.Empty)
         {
-            PlayerPrefs.SetString("TVP.systemLanguage", languageSystem);
+            PlayerPrefs.SetString("SELRILIA.systemLanguage", languageSystem);
         }
         else
         {
-            languageSystem = PlayerPrefs.GetString("TVP.systemLanguage");
+            languageSystem = PlayerPrefs.GetString("SELRILIA.systemLanguage");
         }
         if (isDebug)
         {
@@ -78,7 +78,7 @@ public class ResourceManager : MonoBehaviour
         if (!listLangureText.ContainsKey(languageSystem))
         {
             languageSystem = "en";
-            PlayerPrefs.SetString("TVP.systemLanguage", languageSystem);
+            PlayerPrefs.SetString("SELRILIA.systemLanguage", languageSystem);
         }
 
         //Change text game

@@ -125,5 +125,37 @@ namespace Tests
         {
             return Engine.Show(text).Count > 0;
         }
+
+        /// <summary>The account the scripts logged in with.</summary>
+        public static Servers.Account Me
+        {
+            get { return Servers.Accounts.Find(a => a.Name == UnityEngine.PlayerPrefs.GetString("SELRILIA.LoginName")); }
+        }
+
+        /// <summary>Logs in with play now, then opens the old lobby as the game scenes' exits do.</summary>
+        public static void ToOldLobby()
+        {
+            LoginAsGuest();
+            Engine.LoadScene("HiloLobbyScene");
+            RunUntil(() => false, 0.2);
+        }
+
+        /// <summary>Logs another user in with its own SmartFox client (events dispatched as they arrive).</summary>
+        public static Sfs2X.SmartFox LoginOther(Servers.Account account)
+        {
+            Sfs2X.SmartFox other = new Sfs2X.SmartFox();
+            other.ThreadSafeMode = false;
+            bool loggedIn = false;
+            other.AddEventListener(Sfs2X.Core.SFSEvent.LOGIN, e => loggedIn = true);
+            other.AddEventListener(Sfs2X.Core.SFSEvent.CONNECTION, e =>
+            {
+                Sfs2X.Entities.Data.SFSObject session = new Sfs2X.Entities.Data.SFSObject();
+                session.PutUtfString("session", Servers.Accounts.NewSession(account));
+                other.Send(new Sfs2X.Requests.LoginRequest(account.Name, string.Empty, "ProjectG", session));
+            });
+            other.Connect("127.0.0.1", Servers.GameServer.DefaultPort);
+            Assert.True(RunUntil(() => loggedIn));
+            return other;
+        }
     }
 }

@@ -31,6 +31,8 @@ namespace Servers
         private readonly List<GameRoom> rooms = new List<GameRoom>();
         private readonly Dictionary<int, List<int>> buddies = new Dictionary<int, List<int>>();
         private readonly Dictionary<int, List<int>> buddyRequests = new Dictionary<int, List<int>>();
+        /// <summary>Per account, the game room its last session ended in (the login's is_last_joined_room).</summary>
+        private readonly Dictionary<int, int> lastGameRooms = new Dictionary<int, int>();
         private TcpListener listener;
         private int nextUserId;
         private int nextRoomId;
@@ -211,6 +213,11 @@ namespace Servers
             {
                 return;
             }
+            GameRoom game = c.Rooms.Find(r => r.IsGame);
+            if (game != null)
+            {
+                lastGameRooms[c.Account.UserId] = game.Id;
+            }
             foreach (GameRoom room in new List<GameRoom>(c.Rooms))
             {
                 LeaveRoom(c, room, false);
@@ -219,6 +226,13 @@ namespace Servers
             c.Account = null;
             c.Suspended = false;
             NotifyBuddiesOnline(account, false);
+        }
+
+        /// <summary>The game room the account's last session ended in, while it is still there.</summary>
+        private GameRoom LastGameRoom(Account account)
+        {
+            int roomId;
+            return lastGameRooms.TryGetValue(account.UserId, out roomId) ? rooms.Find(r => r.Id == roomId) : null;
         }
 
         private void Resume(Connection connection, SFSObject data)
@@ -365,8 +379,8 @@ namespace Servers
             {
                 defaultRooms.AddSFSObject(Wire.Room(room, false));
             }
-            // what LoginManager.OnLogin reads; no game room is kept across logins, so is_last_joined_room is false
-            SFSObject data = Wire.Obj("err_code", 0, "err_msg", string.Empty, "is_last_joined_room", false,
+            // what LoginManager.OnLogin reads; is_last_joined_room: the game room the last session ended in is still there
+            SFSObject data = Wire.Obj("err_code", 0, "err_msg", string.Empty, "is_last_joined_room", LastGameRoom(account) != null,
                 "userId", account.UserId);
             c.Send("login", Wire.Obj(
                 "zone", zone, "user", Wire.User(c, 0), "data", data, "rooms", defaultRooms,

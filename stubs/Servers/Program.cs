@@ -1,6 +1,6 @@
 // The servers' console: starts the game-server stand-in on 127.0.0.1:9933 and the web stand-in (an HTTP
 // proxy) on 127.0.0.1, then reads: send <cmd> <json> [room <id>|user <name>], uvar <user> <name> <json>,
-// rvar <roomId> <name> <json>, quit.
+// rvar <roomId> <name> <json>, mail <user> <money> <from> [note], quit.
 using System;
 
 namespace Servers
@@ -29,6 +29,7 @@ namespace Servers
                             break;
                         case "uvar":
                         case "rvar":
+                        case "mail":
                             Console.WriteLine(game.Console(w[0], rest));
                             break;
                         case "quit":
@@ -38,7 +39,7 @@ namespace Servers
                         case "":
                             break;
                         default:
-                            Console.WriteLine("commands: send <cmd> <json> [room <id>|user <name>], uvar <user> <name> <json>, rvar <roomId> <name> <json>, quit");
+                            Console.WriteLine("commands: send <cmd> <json> [room <id>|user <name>], uvar <user> <name> <json>, rvar <roomId> <name> <json>, mail <user> <money> <from> [note], quit");
                             break;
                     }
                 }

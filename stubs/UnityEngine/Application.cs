@@ -45,7 +45,7 @@ namespace UnityEngine
 
         public static RuntimePlatform platform
         {
-            get { return RuntimePlatform.LinuxPlayer; }
+            get { return UnityHost.AppSettings.Platform; }
         }
 
         public static void OpenURL(string url)
@@ -66,5 +66,8 @@ namespace UnityHost
         public static string Version = "1.0";
 
         public static string Identifier = "com.example.cardgame";
+
+        // The player the scripts run in; only a test may set another (the store hands purchases on by platform).
+        public static UnityEngine.RuntimePlatform Platform = UnityEngine.RuntimePlatform.LinuxPlayer;
     }
 }

@@ -17,6 +17,9 @@ namespace UnityHost
         public readonly string Name;
         public readonly List<Type[]> Objects = new List<Type[]>();
         internal readonly Dictionary<string, int> ListSizes = new Dictionary<string, int>();
+        internal readonly Dictionary<string, Type[]> PanelScripts = new Dictionary<string, Type[]>();
+        internal readonly HashSet<string> HiddenFields = new HashSet<string>();
+        internal readonly HashSet<string> NestedFields = new HashSet<string>();
 
         public SceneDefinition(string name)
         {
@@ -34,6 +37,30 @@ namespace UnityHost
         public SceneDefinition List(Type owner, string field, int count)
         {
             ListSizes[owner.Name + "." + field] = count;
+            return this;
+        }
+
+        /// <summary>Puts these scripts, from the scene's start, on the object that a serialized GameObject field of
+        /// a script refers to (a panel that carries its own script).</summary>
+        public SceneDefinition Panel(Type owner, string field, params Type[] scripts)
+        {
+            PanelScripts[owner.Name + "." + field] = scripts;
+            return this;
+        }
+
+        /// <summary>Starts the object that a serialized GameObject field of a script refers to inactive, as the scene
+        /// has it until the script shows it.</summary>
+        public SceneDefinition Hidden(Type owner, string field)
+        {
+            HiddenFields.Add(owner.Name + "." + field);
+            return this;
+        }
+
+        /// <summary>Puts the object that a serialized field of a script refers to inside a blank object of its own (a
+        /// badge or frame that the script shows and hides through transform.parent), as the scene nests it.</summary>
+        public SceneDefinition Nested(Type owner, string field)
+        {
+            NestedFields.Add(owner.Name + "." + field);
             return this;
         }
     }
@@ -798,14 +825,36 @@ namespace UnityHost
                     }
                     else if (typeof(Object).IsAssignableFrom(ft))
                     {
-                        f.SetValue(c, MakePlaceholder(ft, f.Name, c.gameObject));
+                        object placeholder = MakePlaceholder(ft, f.Name, c.gameObject);
+                        f.SetValue(c, placeholder);
+                        GameObject panel = placeholder as GameObject;
+                        Type[] scripts;
+                        if (panel != null && currentScene != null && currentScene.PanelScripts.TryGetValue(t.Name + "." + f.Name, out scripts))
+                        {
+                            foreach (Type script in scripts)
+                            {
+                                AddComponent(panel, script, true);
+                            }
+                        }
+                        if (panel != null && currentScene != null && currentScene.HiddenFields.Contains(t.Name + "." + f.Name))
+                        {
+                            panel.SetActive(false);
+                        }
+                        GameObject nested = panel ?? (placeholder is Component ? ((Component)placeholder).gameObject : null);
+                        if (nested != null && currentScene != null && currentScene.NestedFields.Contains(t.Name + "." + f.Name))
+                        {
+                            GameObject holder = new GameObject(f.Name + "Parent", true);
+                            holder.cloned = nested.cloned;
+                            holder.transform.SetParent(nested.transform.parent, false);
+                            nested.transform.SetParent(holder.transform, false);
+                        }
                     }
                     else if (ft.IsArray)
                     {
                         Array array = Array.CreateInstance(ft.GetElementType(), count);
                         for (int i = 0; i < count; i++)
                         {
-                            array.SetValue(MakePlaceholder(ft.GetElementType(), f.Name + i, c.gameObject), i);
+                            array.SetValue(MakePlaceholder(ft.GetElementType(), f.Name + i, c.gameObject, true), i);
                         }
                         f.SetValue(c, array);
                     }
@@ -814,7 +863,7 @@ namespace UnityHost
                         IList list = (IList)Activator.CreateInstance(ft);
                         for (int i = 0; i < count; i++)
                         {
-                            list.Add(MakePlaceholder(ft.GetGenericArguments()[0], f.Name + i, c.gameObject));
+                            list.Add(MakePlaceholder(ft.GetGenericArguments()[0], f.Name + i, c.gameObject, true));
                         }
                         f.SetValue(c, list);
                     }
@@ -826,7 +875,9 @@ namespace UnityHost
             }
         }
 
-        private static object MakePlaceholder(Type type, string name, GameObject owner)
+        /// <summary>A blank stand-in for scene content; a field of a project script type shares the scene's one
+        /// instance of that script, while each item of a list (distinct) is an object of its own.</summary>
+        private static object MakePlaceholder(Type type, string name, GameObject owner, bool distinct = false)
         {
             if (!typeof(Object).IsAssignableFrom(type) || type.IsAbstract || type == typeof(Object))
             {
@@ -839,7 +890,7 @@ namespace UnityHost
                 return asset;
             }
             Component shared;
-            if (!IsEngineType(type) && sceneShared.TryGetValue(type, out shared) && !shared.destroyed)
+            if (!distinct && !IsEngineType(type) && sceneShared.TryGetValue(type, out shared) && !shared.destroyed)
             {
                 return shared;
             }

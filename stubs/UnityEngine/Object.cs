@@ -42,7 +42,7 @@ namespace UnityEngine
         public override bool Equals(object other)
         {
             Object o = other as Object;
-            if (other != null && o == null)
+            if (other != null && (object)o == null)
             {
                 return false;
             }

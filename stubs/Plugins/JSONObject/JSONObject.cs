@@ -1,10 +1,7 @@
-// Stand-in for the free "JSONObject" Unity asset (global namespace): a JSON tree whose parsing is done by System.Text.Json.
-using System;
+// Stand-in for the free "JSONObject" Unity asset (global namespace): the parse tree that src reads
+// (list, keys, str, n, i, b), with the parsing handed to System.Text.Json.
 using System.Collections;
 using System.Collections.Generic;
-using System.IO;
-using System.Text;
-using System.Text.Encodings.Web;
 using System.Text.Json;
 
 public class JSONObject : IEnumerable
@@ -27,76 +24,25 @@ public class JSONObject : IEnumerable
     public long i;
     public bool b;
 
-    // Set when a NUMBER was written without fraction or exponent, so that ToString gives i back exactly.
-    private bool integral;
-
-    public JSONObject()
+    private JSONObject()
     {
     }
 
-    /// <summary>
-    /// Parses <paramref name="str"/>. A negative <paramref name="maxDepth"/> means no depth limit; levels below a
-    /// non-negative limit are kept as their raw JSON text when <paramref name="storeExcessLevels"/> is set and
-    /// dropped (NULL) otherwise. Unless <paramref name="strict"/>, comments and trailing commas are allowed.
-    /// Text that is not JSON gives a NULL object with an empty list.
-    /// </summary>
+    /// <summary>Parses the text; invalid JSON gives a NULL object with an empty list. The depth and
+    /// strictness options are taken as the project passes them (no limit, not strict).</summary>
     public JSONObject(string str, int maxDepth = -2, bool storeExcessLevels = false, bool strict = false)
     {
-        if (string.IsNullOrEmpty(str))
-        {
-            return;
-        }
-        JsonDocumentOptions options = new JsonDocumentOptions
-        {
-            AllowTrailingCommas = !strict,
-            CommentHandling = strict ? JsonCommentHandling.Disallow : JsonCommentHandling.Skip,
-            MaxDepth = 0
-        };
         try
         {
-            using (JsonDocument document = JsonDocument.Parse(str, options))
+            using (JsonDocument doc = JsonDocument.Parse(str ?? string.Empty, new JsonDocumentOptions { AllowTrailingCommas = true, CommentHandling = JsonCommentHandling.Skip }))
             {
-                Fill(this, document.RootElement, 0, maxDepth, storeExcessLevels);
+                Fill(this, doc.RootElement);
             }
         }
         catch (JsonException)
         {
-            Clear(this);
+            type = Type.NULL;
         }
-        catch (ArgumentException)
-        {
-            Clear(this);
-        }
-    }
-
-    public bool IsNull
-    {
-        get { return type == Type.NULL; }
-    }
-
-    public int Count
-    {
-        get { return list.Count; }
-    }
-
-    /// <summary>The value of field <paramref name="key"/> of an object, or null when there is none.</summary>
-    public JSONObject this[string key]
-    {
-        get
-        {
-            int index = keys.IndexOf(key);
-            return index >= 0 && index < list.Count ? list[index] : null;
-        }
-    }
-
-    public JSONObject this[int index]
-    {
-        get { return list[index]; }
-    }
-
-    public bool HasField(string key)
-    {
-        return type == Type.OBJECT && keys.Contains(key);
     }
 
     public IEnumerator GetEnumerator()
@@ -104,87 +50,7 @@ public class JSONObject : IEnumerable
         return list.GetEnumerator();
     }
 
-    /// <summary>The value as JSON text.</summary>
-    public override string ToString()
-    {
-        using (MemoryStream stream = new MemoryStream())
-        {
-            using (Utf8JsonWriter writer = new Utf8JsonWriter(stream, new JsonWriterOptions { Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping }))
-            {
-                Write(writer);
-            }
-            return Encoding.UTF8.GetString(stream.ToArray());
-        }
-    }
-
-    private void Write(Utf8JsonWriter writer)
-    {
-        switch (type)
-        {
-            case Type.STRING:
-                writer.WriteStringValue(str ?? string.Empty);
-                break;
-            case Type.NUMBER:
-                if (integral)
-                {
-                    writer.WriteNumberValue(i);
-                }
-                else
-                {
-                    writer.WriteNumberValue(n);
-                }
-                break;
-            case Type.BOOL:
-                writer.WriteBooleanValue(b);
-                break;
-            case Type.ARRAY:
-                writer.WriteStartArray();
-                foreach (JSONObject item in list)
-                {
-                    WriteChild(writer, item);
-                }
-                writer.WriteEndArray();
-                break;
-            case Type.OBJECT:
-                writer.WriteStartObject();
-                for (int index = 0; index < list.Count && index < keys.Count; index++)
-                {
-                    writer.WritePropertyName(keys[index]);
-                    WriteChild(writer, list[index]);
-                }
-                writer.WriteEndObject();
-                break;
-            default:
-                writer.WriteNullValue();
-                break;
-        }
-    }
-
-    private static void WriteChild(Utf8JsonWriter writer, JSONObject child)
-    {
-        if (child == null)
-        {
-            writer.WriteNullValue();
-        }
-        else
-        {
-            child.Write(writer);
-        }
-    }
-
-    private static void Clear(JSONObject target)
-    {
-        target.type = Type.NULL;
-        target.list.Clear();
-        target.keys.Clear();
-        target.str = null;
-        target.n = 0f;
-        target.i = 0L;
-        target.b = false;
-        target.integral = false;
-    }
-
-    private static void Fill(JSONObject target, JsonElement element, int depth, int maxDepth, bool storeExcessLevels)
+    private static void Fill(JSONObject target, JsonElement element)
     {
         switch (element.ValueKind)
         {
@@ -193,14 +59,14 @@ public class JSONObject : IEnumerable
                 foreach (JsonProperty property in element.EnumerateObject())
                 {
                     target.keys.Add(property.Name);
-                    target.list.Add(Child(property.Value, depth + 1, maxDepth, storeExcessLevels));
+                    target.list.Add(Child(property.Value));
                 }
                 break;
             case JsonValueKind.Array:
                 target.type = Type.ARRAY;
                 foreach (JsonElement item in element.EnumerateArray())
                 {
-                    target.list.Add(Child(item, depth + 1, maxDepth, storeExcessLevels));
+                    target.list.Add(Child(item));
                 }
                 break;
             case JsonValueKind.String:
@@ -209,27 +75,14 @@ public class JSONObject : IEnumerable
                 break;
             case JsonValueKind.Number:
                 target.type = Type.NUMBER;
-                double value = element.GetDouble();
-                target.n = (float)value;
+                target.n = (float)element.GetDouble();
                 long whole;
-                if (element.TryGetInt64(out whole))
-                {
-                    target.i = whole;
-                    target.integral = true;
-                }
-                else if (value >= long.MinValue && value <= long.MaxValue)
-                {
-                    target.i = (long)value;
-                }
-                else
-                {
-                    target.i = value < 0 ? long.MinValue : long.MaxValue;
-                }
+                target.i = element.TryGetInt64(out whole) ? whole : (long)element.GetDouble();
                 break;
             case JsonValueKind.True:
             case JsonValueKind.False:
                 target.type = Type.BOOL;
-                target.b = element.ValueKind == JsonValueKind.True;
+                target.b = element.GetBoolean();
                 break;
             default:
                 target.type = Type.NULL;
@@ -237,20 +90,10 @@ public class JSONObject : IEnumerable
         }
     }
 
-    private static JSONObject Child(JsonElement element, int depth, int maxDepth, bool storeExcessLevels)
+    private static JSONObject Child(JsonElement element)
     {
         JSONObject child = new JSONObject();
-        bool container = element.ValueKind == JsonValueKind.Object || element.ValueKind == JsonValueKind.Array;
-        if (maxDepth >= 0 && container && depth > maxDepth)
-        {
-            if (storeExcessLevels)
-            {
-                child.type = Type.STRING;
-                child.str = element.GetRawText();
-            }
-            return child;
-        }
-        Fill(child, element, depth, maxDepth, storeExcessLevels);
+        Fill(child, element);
         return child;
     }
 }

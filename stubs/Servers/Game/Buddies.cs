@@ -9,12 +9,12 @@ namespace Servers
     {
         // ---- buddies --------------------------------------------------------------------------------------
 
-        private static List<int> ListOf(Dictionary<int, List<int>> lists, int accountId)
+        private static List<T> ListOf<T>(Dictionary<int, List<T>> lists, int accountId)
         {
-            List<int> list;
+            List<T> list;
             if (!lists.TryGetValue(accountId, out list))
             {
-                list = new List<int>();
+                list = new List<T>();
                 lists[accountId] = list;
             }
             return list;

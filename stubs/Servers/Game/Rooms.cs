@@ -110,9 +110,16 @@ namespace Servers
             }
         }
 
-        /// <summary>Subscribes the user to a room group: ROOM_GROUP_SUBSCRIBE with the group's rooms.</summary>
+        /// <summary>Subscribes the user to a room group: ROOM_GROUP_SUBSCRIBE with the group's rooms; the user then
+        /// waits in the group's lobby room (ROOM_JOIN), the last joined room whose group the room lists read.</summary>
         internal void SubscribeGroup(GameClient c, string groupId)
         {
+            GameRoom lobby = rooms.Find(r => r.GroupId == groupId && !r.IsGame);
+            if (lobby == null)
+            {
+                int lobbyId = CreateRoom(groupId, groupId + "_lobby", false, 1000, null, false);
+                lobby = rooms.Find(r => r.Id == lobbyId);
+            }
             if (!c.Groups.Contains(groupId))
             {
                 c.Groups.Add(groupId);
@@ -123,10 +130,19 @@ namespace Servers
                 list.AddSFSObject(Wire.Room(room, false));
             }
             c.Send("groupSubscribe", Wire.Obj("groupId", groupId, "rooms", list));
+            if (!c.Rooms.Contains(lobby))
+            {
+                JoinRoom(c, lobby, false, -1);
+            }
         }
 
         internal void UnsubscribeGroup(GameClient c, string groupId)
         {
+            GameRoom lobby = c.Rooms.Find(r => r.GroupId == groupId && !r.IsGame);
+            if (lobby != null)
+            {
+                LeaveRoom(c, lobby, true);
+            }
             if (c.Groups.Remove(groupId))
             {
                 c.Send("groupUnsubscribe", Wire.Obj("groupId", groupId));

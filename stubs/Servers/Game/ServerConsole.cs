@@ -1,4 +1,4 @@
-// Stand-in for the SmartFox 2X game server: its console lines (send, uvar, rvar).
+// Stand-in for the SmartFox 2X game server: its console lines (send, uvar, rvar, mail).
 using System;
 using Servers.Game;
 using Sfs2X.Entities.Data;
@@ -11,8 +11,8 @@ namespace Servers
         // ---- console --------------------------------------------------------------------------------------
 
         /// <summary>One console line: "send &lt;cmd&gt; &lt;json&gt; [room &lt;id&gt;|user &lt;name&gt;]",
-        /// "uvar &lt;user&gt; &lt;name&gt; &lt;json&gt;" or "rvar &lt;roomId&gt; &lt;name&gt; &lt;json&gt;". Returns a
-        /// short result line.</summary>
+        /// "uvar &lt;user&gt; &lt;name&gt; &lt;json&gt;", "rvar &lt;roomId&gt; &lt;name&gt; &lt;json&gt;" or
+        /// "mail &lt;user&gt; &lt;money&gt; &lt;from&gt; [note]". Returns a short result line.</summary>
         public string Console(string verb, string args)
         {
             try
@@ -23,6 +23,7 @@ namespace Servers
                     case "send": return ConsoleSend(args);
                     case "uvar": return ConsoleVariable(args, true);
                     case "rvar": return ConsoleVariable(args, false);
+                    case "mail": return ConsoleMail(args);
                     default: return "unknown command " + verb;
                 }
             }

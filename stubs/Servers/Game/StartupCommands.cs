@@ -100,8 +100,7 @@ namespace Servers
                 Account a = AccountById(id);
                 if (a != null)
                 {
-                    list.AddSFSObject(Wire.Obj("userId", a.UserId, "fullName", a.FullName ?? a.Name,
-                        "avatar", a.Avatar ?? string.Empty, "avatarType", a.AvatarType, "accountName", a.Name));
+                    list.AddSFSObject(Wire.Friend(a));
                 }
             }
             return Wire.Ok(Wire.Obj("listReqFriend", list));

@@ -110,6 +110,14 @@ namespace Servers.Game
                 "vars", Vars(vars));
         }
 
+        /// <summary>A user in a friends reply (getReqBuddy, findUserById, notiReqBuddy): {userId, fullName, avatar,
+        /// avatarType, accountName}.</summary>
+        public static SFSObject Friend(Account account)
+        {
+            return Obj("userId", account.UserId, "fullName", account.FullName ?? account.Name,
+                "avatar", account.Avatar ?? string.Empty, "avatarType", account.AvatarType, "accountName", account.Name);
+        }
+
         public static SFSObject Error(string message, short code)
         {
             return Obj("errorMessage", message, "errorCode", code);
