@@ -61,14 +61,60 @@ namespace Player
             Engine.RegisterScene("BuddyScene", typeof(BuddySceneScript), typeof(BuddyHandleResponeEvent))
                 .List(typeof(BuddySceneScript), "BtnSprites", 2)
                 .List(typeof(AvatarScript), "avatarsSprite", 2);
-            Engine.RegisterScene("HiloScene", typeof(HiloGameState), typeof(HiloGameController));
-            Engine.RegisterScene("BauCuaScene", typeof(BauCuaGameState), typeof(PlayerBauCuaController));
+            Engine.RegisterScene("HiloScene", typeof(HiloGameState), typeof(HiloGameController), typeof(HiloMustyManager),
+                    typeof(BetFastController), typeof(HiloAnimaController))
+                .Object(typeof(HiloMoneyBetManager))
+                .Object(typeof(HiloPopupManager))
+                .Object(typeof(AudioAllManager))
+                .Object(typeof(DeckMenu))
+                .Object(typeof(UserInfo))
+                .Object(typeof(DisconnectController))
+                .List(typeof(HiloGameController), "listTransformSeat", 8)
+                .List(typeof(HiloGameState), "listGate", 3)
+                .List(typeof(HiloGameState), "listGateWin", 3)
+                .List(typeof(HiloMoneyBetManager), "listMoneyBetView", 3)
+                .List(typeof(HiloMustyManager), "listButtonMustyChip", 5)
+                .List(typeof(HiloMustyManager), "listSpriteMustyNormal", 11)
+                .List(typeof(HiloMustyManager), "listSpriteMustySelect", 11)
+                .List(typeof(ChipController), "listSprite", 11)
+                .List(typeof(BowlController), "listFaceDice", 6)
+                .List(typeof(BowlController), "listDice", 3)
+                .List(typeof(HistoryManager), "listSpriteDice", 6)
+                .List(typeof(ChatController), "listEmojiPrefab", 1)
+                .List(typeof(ChatController), "listEmojiMoveOrefab", 1);
+            Engine.RegisterScene("BauCuaScene", typeof(BauCuaGameState), typeof(PlayerBauCuaController), typeof(HiloMustyManager),
+                    typeof(BetFastController), typeof(HiloAnimaController))
+                .Object(typeof(HiloMoneyBetManager))
+                .Object(typeof(HiloPopupManager))
+                .Object(typeof(AudioAllManager))
+                .Object(typeof(DeckMenu))
+                .Object(typeof(UserInfo))
+                .Object(typeof(DisconnectController))
+                .List(typeof(PlayerBauCuaController), "listTransformSeat", 8)
+                .List(typeof(BauCuaGameState), "listGate", 6)
+                .List(typeof(BauCuaGameState), "listGateWin", 6)
+                .List(typeof(HiloMoneyBetManager), "listMoneyBetView", 6)
+                .List(typeof(HiloMustyManager), "listButtonMustyChip", 5)
+                .List(typeof(HiloMustyManager), "listSpriteMustyNormal", 11)
+                .List(typeof(HiloMustyManager), "listSpriteMustySelect", 11)
+                .List(typeof(ChipController), "listSprite", 11)
+                .List(typeof(BowlBaucuaController), "listFaceDice", 6)
+                .List(typeof(BowlBaucuaController), "listDice", 3)
+                .List(typeof(HistoryManager), "listSpriteDice", 6)
+                .List(typeof(ChatController), "listEmojiPrefab", 1)
+                .List(typeof(ChatController), "listEmojiMoveOrefab", 1);
             Engine.RegisterScene("Game9KScene", typeof(Main9K));
             Engine.RegisterScene("Game9K2Scene", typeof(Main9K2));
             Engine.RegisterScene("ShanScene", typeof(ShanGameState), typeof(ShanPlayerManager));
             Engine.RegisterScene("PokdengScene", typeof(PokdengGameState), typeof(PokdengPlayerManager));
             Engine.RegisterScene("SamgongScene", typeof(samgong.SamgongGameState), typeof(samgong.SamgongPlayerManager));
-            Engine.RegisterScene("TienLenScene", typeof(GameManager));
+            Engine.RegisterScene("TienLenScene", typeof(GameManager))
+                .List(typeof(GameManager), "listPosPlayer", 3);
+            Engine.RegisterScene("SFS2X_Connect", typeof(SFS2X_Connect));
+            Engine.RegisterScene("TestController", typeof(samgong.TestController))
+                .Object(typeof(samgong.SamgongDistributeCard))
+                .Object(typeof(ShanAudioManager))
+                .Object(typeof(AudioAllManager));
         }
     }
 }

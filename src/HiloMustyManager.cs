@@ -137,10 +137,10 @@ public class HiloMustyManager : MonoBehaviour
                 }
                 else
                 {
-                    Sprite sprite = spriteAllInSelect;
+                    Sprite sprite = spriteAllInNormal;
                     if (indexMusty >= 0)
                     {
-                        sprite = listSpriteMustySelect[indexMusty];
+                        sprite = listSpriteMustyNormal[indexMusty];
                     }
 
                     go.GetComponent<UnityEngine.UI.Button>().GetComponent<UnityEngine.UI.Image>().sprite = sprite;

@@ -1,6 +1,7 @@
 // Stand-in for the SmartFox 2X game server: a plain TCP server on 127.0.0.1 speaking the JSON-line protocol of
-// stubs/Sfs2X (login with a web-issued session, rooms per game group, user and room variables, public and buddy
-// messages, invitations, ping-pong, extension commands from a table), driven from its console or from tests.
+// stubs/Sfs2X (login with a web-issued session, or as a guest in SFS2X_Connect's zone, rooms per game group,
+// user and room variables, public and buddy messages, invitations, ping-pong, extension commands from a table),
+// driven from its console or from tests.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -45,13 +46,24 @@ namespace Servers
             RegisterStartupCommands();
             RegisterLobbyCommands();
             RegisterOldLobbyCommands();
+            RegisterHiloCommands();
+            RegisterTienLenCommands();
         }
+
+        /// <summary>TienLen's table command, ready (Game/TienLenCommands.cs).</summary>
+        partial void RegisterTienLenCommands();
 
         /// <summary>The new lobby's, room list's, mail's and shop's commands (Game/LobbyCommands.cs).</summary>
         partial void RegisterLobbyCommands();
 
         /// <summary>The old lobby's, room browser's, safe's, buddies' and gifts' commands (Game/OldLobbyCommands.cs).</summary>
         partial void RegisterOldLobbyCommands();
+
+        /// <summary>Hilo's and Bau Cua's room commands and the in-game getUsersSuggest (Game/HiloCommands.cs).</summary>
+        partial void RegisterHiloCommands();
+
+        /// <summary>Sees each extension response pushed to a room (Game/HiloCommands.cs keeps the rounds).</summary>
+        partial void RoomPushed(string cmd, SFSObject parameters, GameRoom room);
 
         /// <summary>Seconds a logged-in session whose socket dropped is held for the client to resume it
         /// (CONNECTION_RETRY / CONNECTION_RESUME on the client). 0: the client loses the connection at once.</summary>
@@ -344,7 +356,7 @@ namespace Servers
                 c.Send("loginError", Wire.Error("Zone " + zone + " does not exist", 2));
                 return;
             }
-            Account account = Accounts.BySession(userName, session);
+            Account account = Accounts.BySession(userName, session) ?? TienLenGuest(zone, userName, session);
             if (account == null)
             {
                 c.Send("loginError", Wire.Error("Login refused: no valid session for " + userName, 3));
@@ -476,6 +488,7 @@ namespace Servers
                 {
                     throw new ArgumentException("no room " + roomId);
                 }
+                RoomPushed(cmd, parameters ?? new SFSObject(), room);
                 return PushTo(new List<GameClient>(room.Users), cmd, parameters, roomId);
             }
         }

@@ -1,0 +1,56 @@
+using Sfs2X;
+using Sfs2X.Entities;
+using Sfs2X.Entities.Data;
+using Sfs2X.Requests;
+using UnityEngine;
+using UnityEngine.UI;
+using UnityHost;
+using Xunit;
+
+namespace Tests
+{
+    public class TienLenTests
+    {
+        private static string TextOf(string objectName)
+        {
+            return GameObject.Find(objectName).GetComponent<Text>().text;
+        }
+
+        [Fact]
+        public void TheTienLenTableShowsItsStakeIdWaitAndPlayersAndSaysReady()
+        {
+            Harness.LoginAsGuest();
+            Servers.Account friend = Servers.Accounts.Create("Friend");
+            SmartFox other = Harness.LoginOther(friend);
+            SFSObject group = new SFSObject();
+            group.PutUtfString("groupId", "tienlen");
+            other.Send(new ExtensionRequest("subcribeGroup", group));
+            other.Send(new ExtensionRequest("autoJR", new SFSObject()));
+            Assert.True(Harness.RunUntil(() => other.LastJoinedRoom != null && other.LastJoinedRoom.IsGame));
+            Engine.Find<ListGameManager>().OnClickSubcribeRoomGroup("tienlen");
+            Assert.True(Harness.RunUntil(() => Engine.ActiveSceneName == "TienLenScene" && Harness.Received("extension ready {}")));
+            Room table = ServerConnection.Instance.sfs.LastJoinedRoom;
+            Assert.Equal(other.LastJoinedRoom.Id, table.Id);
+            Assert.Equal("Cược : 100", TextOf("tx_room_type"));
+            Assert.Equal("Bàn : " + table.Id, TextOf("tx_room_id"));
+            Assert.Equal("Xin đợi người khác vào chơi!", TextOf("tx_noti"));
+            Assert.True(Harness.Shows(Harness.Me.FullName));
+            Assert.True(Harness.Shows(friend.FullName));
+            Harness.Game.SetRoomVariable(table.Id, "gameState", "PLAYING");
+            Harness.Game.Push("sendCards", new SFSObject(), table.Id);
+            Assert.True(Harness.RunUntil(() => TextOf("tx_noti").Length == 0));
+            other.Disconnect();
+        }
+
+        [Fact]
+        public void TheTestClientLogsInAsAGuestJoinsTheLobbyAndSaysHello()
+        {
+            Harness.StartOnline();
+            Engine.LoadScene("SFS2X_Connect");
+            Assert.True(Harness.RunUntil(() => Harness.Log.Exists(l => l.StartsWith("[lobby]Guest#") && l.EndsWith(":Hello tester"))));
+            Assert.Contains("connected!", Harness.Log);
+            Assert.Contains(Harness.Log, l => l.StartsWith("Loged In :[User: Guest#"));
+            Assert.True(Harness.Received("joinRoom"));
+        }
+    }
+}
