@@ -1,6 +1,7 @@
 // The scene map: which root scripts each scene holds (the scenes themselves were never written).
 // Each Object(...) is one more root object; the singletons that keep themselves across scenes
 // (DontDestroyOnLoad) and that nothing else creates start with the first scene.
+using System;
 using UnityHost;
 
 namespace Player
@@ -61,48 +62,10 @@ namespace Player
             Engine.RegisterScene("BuddyScene", typeof(BuddySceneScript), typeof(BuddyHandleResponeEvent))
                 .List(typeof(BuddySceneScript), "BtnSprites", 2)
                 .List(typeof(AvatarScript), "avatarsSprite", 2);
-            Engine.RegisterScene("HiloScene", typeof(HiloGameState), typeof(HiloGameController), typeof(HiloMustyManager),
-                    typeof(BetFastController), typeof(HiloAnimaController))
-                .Object(typeof(HiloMoneyBetManager))
-                .Object(typeof(HiloPopupManager))
-                .Object(typeof(AudioAllManager))
-                .Object(typeof(DeckMenu))
-                .Object(typeof(UserInfo))
-                .Object(typeof(DisconnectController))
-                .List(typeof(HiloGameController), "listTransformSeat", 8)
-                .List(typeof(HiloGameState), "listGate", 3)
-                .List(typeof(HiloGameState), "listGateWin", 3)
-                .List(typeof(HiloMoneyBetManager), "listMoneyBetView", 3)
-                .List(typeof(HiloMustyManager), "listButtonMustyChip", 5)
-                .List(typeof(HiloMustyManager), "listSpriteMustyNormal", 11)
-                .List(typeof(HiloMustyManager), "listSpriteMustySelect", 11)
-                .List(typeof(ChipController), "listSprite", 11)
-                .List(typeof(BowlController), "listFaceDice", 6)
-                .List(typeof(BowlController), "listDice", 3)
-                .List(typeof(HistoryManager), "listSpriteDice", 6)
-                .List(typeof(ChatController), "listEmojiPrefab", 1)
-                .List(typeof(ChatController), "listEmojiMoveOrefab", 1);
-            Engine.RegisterScene("BauCuaScene", typeof(BauCuaGameState), typeof(PlayerBauCuaController), typeof(HiloMustyManager),
-                    typeof(BetFastController), typeof(HiloAnimaController))
-                .Object(typeof(HiloMoneyBetManager))
-                .Object(typeof(HiloPopupManager))
-                .Object(typeof(AudioAllManager))
-                .Object(typeof(DeckMenu))
-                .Object(typeof(UserInfo))
-                .Object(typeof(DisconnectController))
-                .List(typeof(PlayerBauCuaController), "listTransformSeat", 8)
-                .List(typeof(BauCuaGameState), "listGate", 6)
-                .List(typeof(BauCuaGameState), "listGateWin", 6)
-                .List(typeof(HiloMoneyBetManager), "listMoneyBetView", 6)
-                .List(typeof(HiloMustyManager), "listButtonMustyChip", 5)
-                .List(typeof(HiloMustyManager), "listSpriteMustyNormal", 11)
-                .List(typeof(HiloMustyManager), "listSpriteMustySelect", 11)
-                .List(typeof(ChipController), "listSprite", 11)
-                .List(typeof(BowlBaucuaController), "listFaceDice", 6)
-                .List(typeof(BowlBaucuaController), "listDice", 3)
-                .List(typeof(HistoryManager), "listSpriteDice", 6)
-                .List(typeof(ChatController), "listEmojiPrefab", 1)
-                .List(typeof(ChatController), "listEmojiMoveOrefab", 1);
+            DiceTable(Engine.RegisterScene("HiloScene", typeof(HiloGameState), typeof(HiloGameController), typeof(HiloMustyManager),
+                typeof(BetFastController), typeof(HiloAnimaController)), typeof(HiloGameController), typeof(HiloGameState), typeof(BowlController), 3);
+            DiceTable(Engine.RegisterScene("BauCuaScene", typeof(BauCuaGameState), typeof(PlayerBauCuaController), typeof(HiloMustyManager),
+                typeof(BetFastController), typeof(HiloAnimaController)), typeof(PlayerBauCuaController), typeof(BauCuaGameState), typeof(BowlBaucuaController), 6);
             Engine.RegisterScene("Game9KScene", typeof(Main9K));
             Engine.RegisterScene("Game9K2Scene", typeof(Main9K2));
             Engine.RegisterScene("ShanScene", typeof(ShanGameState), typeof(ShanPlayerManager));
@@ -115,6 +78,31 @@ namespace Player
                 .Object(typeof(samgong.SamgongDistributeCard))
                 .Object(typeof(ShanAudioManager))
                 .Object(typeof(AudioAllManager));
+        }
+
+        /// <summary>What the two dice tables (Hilo, Bau Cua) share: the in-game parts nothing else creates, eight seats,
+        /// the gates, five chip buttons over the eleven chip values, six dice faces and three dice.</summary>
+        private static void DiceTable(SceneDefinition scene, Type seats, Type state, Type bowl, int gates)
+        {
+            scene.Object(typeof(HiloMoneyBetManager))
+                .Object(typeof(HiloPopupManager))
+                .Object(typeof(AudioAllManager))
+                .Object(typeof(DeckMenu))
+                .Object(typeof(UserInfo))
+                .Object(typeof(DisconnectController))
+                .List(seats, "listTransformSeat", 8)
+                .List(state, "listGate", gates)
+                .List(state, "listGateWin", gates)
+                .List(typeof(HiloMoneyBetManager), "listMoneyBetView", gates)
+                .List(typeof(HiloMustyManager), "listButtonMustyChip", 5)
+                .List(typeof(HiloMustyManager), "listSpriteMustyNormal", 11)
+                .List(typeof(HiloMustyManager), "listSpriteMustySelect", 11)
+                .List(typeof(ChipController), "listSprite", 11)
+                .List(bowl, "listFaceDice", 6)
+                .List(bowl, "listDice", 3)
+                .List(typeof(HistoryManager), "listSpriteDice", 6)
+                .List(typeof(ChatController), "listEmojiPrefab", 1)
+                .List(typeof(ChatController), "listEmojiMoveOrefab", 1);
         }
     }
 }
