@@ -107,6 +107,18 @@ namespace Servers
             return Wire.Obj("err_code", code, "err_msg", message);
         }
 
+        /// <summary>The game group the user subscribed to last (its "default" group aside), or null.</summary>
+        private static string GameGroupOf(GameClient user)
+        {
+            return user.Groups.FindLast(g => g != "default");
+        }
+
+        /// <summary>The stand-in's table rule: money must cover ten times a table's stake.</summary>
+        private static bool Covers(long money, long stake)
+        {
+            return stake * 10 <= money;
+        }
+
         /// <summary>Adds to the account's money and tells the user (USER_VARIABLES_UPDATE, money as a double).</summary>
         private void CreditMoney(GameClient user, long amount)
         {
@@ -355,17 +367,17 @@ namespace Servers
         /// cover that.</summary>
         private SFSObject AutoJoin(GameClient user, SFSObject p, GameRoom room)
         {
-            string groupId = user.Groups.FindLast(g => g != "default");
+            string groupId = GameGroupOf(user);
             long money = user.Account.Money;
             if (groupId == null)
             {
                 return Denied(ErrorLobbyRefused, "Choose a game first");
             }
-            if (TableBets[0] * 10 > money)
+            if (!Covers(money, TableBets[0]))
             {
                 return Denied(ErrorNotEnoughMoney, "Not enough money to play");
             }
-            GameRoom table = rooms.Find(r => r.GroupId == groupId && r.IsGame && r.UserCount < r.MaxUsers && StakeOf(r) * 10 <= money);
+            GameRoom table = rooms.Find(r => r.GroupId == groupId && r.IsGame && r.UserCount < r.MaxUsers && Covers(money, StakeOf(r)));
             return SeatAt(user, table ?? TableFor(groupId, TableBets[0]));
         }
 
@@ -373,7 +385,7 @@ namespace Servers
         /// the players at the subscribed game's tables of that stake.</summary>
         private SFSObject GetTableBets(GameClient user, SFSObject p, GameRoom room)
         {
-            string groupId = user.Groups.FindLast(g => g != "default");
+            string groupId = GameGroupOf(user);
             SFSArray list = new SFSArray();
             for (int i = 0; i < TableBets.Length; i++)
             {
@@ -391,7 +403,7 @@ namespace Servers
         /// ten times the stake.</summary>
         private SFSObject AutoJoinWithBet(GameClient user, SFSObject p, GameRoom room)
         {
-            string groupId = user.Groups.FindLast(g => g != "default");
+            string groupId = GameGroupOf(user);
             long bet = p.GetLong("tableBet");
             if (groupId == null)
             {
@@ -401,7 +413,7 @@ namespace Servers
             {
                 return Denied(ErrorLobbyRefused, "No tables with the stake " + bet);
             }
-            if (bet * 10 > user.Account.Money)
+            if (!Covers(user.Account.Money, bet))
             {
                 return Denied(ErrorNotEnoughMoney, "Not enough money for the stake " + bet);
             }

@@ -71,7 +71,7 @@ namespace Servers
             SFSArray pivots = new SFSArray();
             foreach (int pivot in Pivots)
             {
-                if (pivot * 10L <= user.Account.Money)
+                if (Covers(user.Account.Money, pivot))
                 {
                     pivots.AddInt(pivot);
                 }
@@ -83,7 +83,7 @@ namespace Servers
         /// the user joins (ROOM_JOIN); it goes away when its last user leaves. Five seats unless maxUser says.</summary>
         private SFSObject CreateTable(GameClient user, SFSObject p, GameRoom room)
         {
-            string groupId = user.Groups.FindLast(g => g != "default");
+            string groupId = GameGroupOf(user);
             int stake = p.GetInt("money");
             if (groupId == null)
             {
@@ -93,7 +93,7 @@ namespace Servers
             {
                 return Denied(ErrorRefused, "No table can be created with the stake " + stake);
             }
-            if (stake * 10L > user.Account.Money)
+            if (!Covers(user.Account.Money, stake))
             {
                 return Denied(ErrorNotEnoughMoneyToJoin, "Not enough money for the stake " + stake);
             }
@@ -113,7 +113,7 @@ namespace Servers
             {
                 return Denied(ErrorRefused, "Table " + roomId + " not found");
             }
-            if (StakeOf(table) * 10 > user.Account.Money)
+            if (!Covers(user.Account.Money, StakeOf(table)))
             {
                 return Denied(ErrorNotEnoughMoneyToJoin, "Not enough money to join table " + roomId);
             }
