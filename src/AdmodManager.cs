@@ -14,8 +14,8 @@ public class AdmodManager : MonoBehaviour
 {
     public static AdmodManager Instance;
 
+    private static bool isAdsInitialized;
     private InterstitialAd interstitial;
-    private bool isInitialized;
     private bool isAdClosed;
 
     void Awake()
@@ -65,6 +65,20 @@ public class AdmodManager : MonoBehaviour
         }
     }
 
+    /// <summary>Starts the ads SDK once, with this platform's app id from the client config (both ad managers use
+    /// it); true on iOS and tvOS, whose ad unit ids the caller then picks.</summary>
+    public static bool InitializeAds(ClientConfig config)
+    {
+        bool isIos = Application.platform == RuntimePlatform.IPhonePlayer || Application.platform == RuntimePlatform.tvOS;
+        string appId = isIos ? config.iosAppid : config.androidAppid;
+        if (!isAdsInitialized && !string.IsNullOrEmpty(appId))
+        {
+            MobileAds.Initialize(appId);
+            isAdsInitialized = true;
+        }
+        return isIos;
+    }
+
     private void RequestInterstitial()
     {
         ClientConfig config = ConfigClientManager.ClientConfig;
@@ -72,23 +86,7 @@ public class AdmodManager : MonoBehaviour
         {
             return;
         }
-        string appId;
-        string adUnitId;
-        if (Application.platform == RuntimePlatform.IPhonePlayer || Application.platform == RuntimePlatform.tvOS)
-        {
-            appId = config.iosAppid;
-            adUnitId = config.iosUnitId;
-        }
-        else
-        {
-            appId = config.androidAppid;
-            adUnitId = config.androidUnitId;
-        }
-        if (!isInitialized && !string.IsNullOrEmpty(appId))
-        {
-            MobileAds.Initialize(appId);
-            isInitialized = true;
-        }
+        string adUnitId = InitializeAds(config) ? config.iosUnitId : config.androidUnitId;
 
         DestroyInterstitial();
         interstitial = new InterstitialAd(adUnitId);

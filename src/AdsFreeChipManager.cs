@@ -20,7 +20,6 @@ public class AdsFreeChipManager : MonoBehaviour
     public long MoneyRewardDefault;
 
     private int totalRemaining;
-    private bool isInitialized;
     private bool isRewarded;
     private bool isAdClosed;
 
@@ -144,23 +143,7 @@ public class AdsFreeChipManager : MonoBehaviour
         {
             return;
         }
-        string appId;
-        string adUnitId;
-        if (Application.platform == RuntimePlatform.IPhonePlayer || Application.platform == RuntimePlatform.tvOS)
-        {
-            appId = config.iosAppid;
-            adUnitId = config.iosVideo;
-        }
-        else
-        {
-            appId = config.androidAppid;
-            adUnitId = config.androidVideo;
-        }
-        if (!isInitialized && !string.IsNullOrEmpty(appId))
-        {
-            MobileAds.Initialize(appId);
-            isInitialized = true;
-        }
+        string adUnitId = AdmodManager.InitializeAds(config) ? config.iosVideo : config.androidVideo;
         AdRequest request = new AdRequest.Builder().Build();
         rewardBasedVideo.LoadAd(request, adUnitId);
     }
