@@ -66,11 +66,16 @@ namespace Player
                 typeof(BetFastController), typeof(HiloAnimaController)), typeof(HiloGameController), typeof(HiloGameState), typeof(BowlController), 3);
             DiceTable(Engine.RegisterScene("BauCuaScene", typeof(BauCuaGameState), typeof(PlayerBauCuaController), typeof(HiloMustyManager),
                 typeof(BetFastController), typeof(HiloAnimaController)), typeof(PlayerBauCuaController), typeof(BauCuaGameState), typeof(BowlBaucuaController), 6);
-            Engine.RegisterScene("Game9KScene", typeof(Main9K));
-            Engine.RegisterScene("Game9K2Scene", typeof(Main9K2));
-            Engine.RegisterScene("ShanScene", typeof(ShanGameState), typeof(ShanPlayerManager));
-            Engine.RegisterScene("PokdengScene", typeof(PokdengGameState), typeof(PokdengPlayerManager));
-            Engine.RegisterScene("SamgongScene", typeof(samgong.SamgongGameState), typeof(samgong.SamgongPlayerManager));
+            NineKTable(Engine.RegisterScene("Game9KScene", typeof(Main9K), typeof(Game9KAnimation), typeof(Chip9kManager)), typeof(Main9K), typeof(Game9K), typeof(DistributeCard));
+            NineKTable(Engine.RegisterScene("Game9K2Scene", typeof(Main9K2), typeof(Game9KAnimation), typeof(Chip9kManager)), typeof(Main9K2), typeof(Game9K2), typeof(DistributeCard2));
+            BankerTable(Engine.RegisterScene("ShanScene", typeof(ShanGameState), typeof(ShanPlayerManager), typeof(ShanDistributeCard),
+                    typeof(ShanButtonController), typeof(ShanFunction), typeof(ShanChipManager)), typeof(ShanPlayerManager), 15, true)
+                .Object(typeof(TableInfoController));
+            BankerTable(Engine.RegisterScene("PokdengScene", typeof(PokdengGameState), typeof(PokdengPlayerManager), typeof(PokdengDistributeCard),
+                    typeof(ShanButtonController), typeof(ShanFunction), typeof(PokdengChipManager)), typeof(PokdengPlayerManager), 11, false);
+            BankerTable(Engine.RegisterScene("SamgongScene", typeof(samgong.SamgongGameState), typeof(samgong.SamgongPlayerManager),
+                    typeof(samgong.SamgongDistributeCard), typeof(samgong.SamgongButtonController), typeof(ShanFunction), typeof(ShanChipManager)),
+                typeof(samgong.SamgongPlayerManager), 15, true);
             Engine.RegisterScene("TienLenScene", typeof(GameManager))
                 .List(typeof(GameManager), "listPosPlayer", 3);
             Engine.RegisterScene("SFS2X_Connect", typeof(SFS2X_Connect));
@@ -78,6 +83,56 @@ namespace Player
                 .Object(typeof(samgong.SamgongDistributeCard))
                 .Object(typeof(ShanAudioManager))
                 .Object(typeof(AudioAllManager));
+        }
+
+        /// <summary>What the three banker tables (Shan, Pokdeng, Samgong) share: the in-game parts nothing else creates,
+        /// the seat, bank, card and chip places of the 9-, 7- and 5-seat layouts (the user's own seat apart), the three
+        /// bank warning steps, the chip faces and the 52 card faces; hideDraw: the draw, pass and show buttons start hidden.</summary>
+        private static SceneDefinition BankerTable(SceneDefinition scene, Type seats, int chipFaces, bool hideDraw)
+        {
+            scene.Object(typeof(ShanAnimationController))
+                .Object(typeof(ShanAudioManager))
+                .Object(typeof(AudioAllManager))
+                .Object(typeof(CountDownDealer))
+                .Object(typeof(DeckMenu))
+                .List(seats, "listTransformSeat", 8)
+                .List(seats, "listTransformSeat7", 6)
+                .List(seats, "listTransformSeat5", 4)
+                .List(typeof(CountDownDealer), "listCountDown", 3)
+                .List(typeof(ChipController), "listSprite", chipFaces)
+                .List(typeof(CardModel), "faces", 52);
+            foreach (string places in new[] { "listTranformBank", "listTranformCard", "listTranformChip" })
+            {
+                scene.List(seats, places, 9)
+                    .List(seats, places + "7", 7)
+                    .List(seats, places + "5", 5);
+            }
+            if (hideDraw)
+            {
+                scene.Hidden(typeof(ShanPanelBtDealer), "btGetMoreCard")
+                    .Hidden(typeof(ShanPanelBtDealer), "btShow3Card")
+                    .Hidden(typeof(ShanPanelBtDealer), "btShowAll")
+                    .Hidden(typeof(ShanPanelBtUserNormal), "btGetMoreCard")
+                    .Hidden(typeof(ShanPanelBtUserNormal), "btCancel");
+            }
+            return scene;
+        }
+
+        /// <summary>What the two 9K tables share: one raise slider for the buttons and the presets, the dealer and the
+        /// hand's card stack with their scripts, the seat, chip and card places of the 9- and 5-seat layouts and the faces
+        /// of the eleven chip values.</summary>
+        private static void NineKTable(SceneDefinition scene, Type main, Type game, Type deal)
+        {
+            scene.Same(main, "SliderMoneyRaise", game, "SliderMoneyRaise")
+                .Panel(typeof(Game9KAnimation), "Dealer", typeof(Dealer9KController))
+                .Panel(deal, "stackCardPrefab", typeof(StackCardController))
+                .List(game, "listTransformSeat", 9)
+                .List(game, "listTransformChip", 9)
+                .List(game, "listTransformCard", 9)
+                .List(game, "listTransformSeat5", 5)
+                .List(game, "listTransformChip5", 5)
+                .List(game, "listTransformCard5", 5)
+                .List(typeof(ChipController), "listSprite", 11);
         }
 
         /// <summary>What the two dice tables (Hilo, Bau Cua) share: the in-game parts nothing else creates, eight seats,

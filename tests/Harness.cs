@@ -157,5 +157,68 @@ namespace Tests
             Assert.True(RunUntil(() => loggedIn));
             return other;
         }
+
+        /// <summary>An SFSObject from alternating keys and values, typed as the server puts them; int[], long[] and
+        /// SFSObject[] become arrays.</summary>
+        public static Sfs2X.Entities.Data.SFSObject Obj(params object[] keysAndValues)
+        {
+            Sfs2X.Entities.Data.SFSObject obj = new Sfs2X.Entities.Data.SFSObject();
+            for (int i = 0; i + 1 < keysAndValues.Length; i += 2)
+            {
+                string key = (string)keysAndValues[i];
+                switch (keysAndValues[i + 1])
+                {
+                    case bool b: obj.PutBool(key, b); break;
+                    case int n: obj.PutInt(key, n); break;
+                    case long n: obj.PutLong(key, n); break;
+                    case double d: obj.PutDouble(key, d); break;
+                    case string text: obj.PutUtfString(key, text); break;
+                    case Sfs2X.Entities.Data.ISFSObject o: obj.PutSFSObject(key, o); break;
+                    case Sfs2X.Entities.Data.ISFSArray a: obj.PutSFSArray(key, a); break;
+                    case int[] values: obj.PutSFSArray(key, Ints(values)); break;
+                    case long[] values: obj.PutSFSArray(key, Longs(values)); break;
+                    case Sfs2X.Entities.Data.SFSObject[] items:
+                        Sfs2X.Entities.Data.SFSArray array = new Sfs2X.Entities.Data.SFSArray();
+                        foreach (Sfs2X.Entities.Data.SFSObject item in items)
+                        {
+                            array.AddSFSObject(item);
+                        }
+                        obj.PutSFSArray(key, array);
+                        break;
+                }
+            }
+            return obj;
+        }
+
+        public static Sfs2X.Entities.Data.SFSArray Ints(params int[] values)
+        {
+            Sfs2X.Entities.Data.SFSArray array = new Sfs2X.Entities.Data.SFSArray();
+            foreach (int v in values)
+            {
+                array.AddInt(v);
+            }
+            return array;
+        }
+
+        public static Sfs2X.Entities.Data.SFSArray Longs(params long[] values)
+        {
+            Sfs2X.Entities.Data.SFSArray array = new Sfs2X.Entities.Data.SFSArray();
+            foreach (long v in values)
+            {
+                array.AddLong(v);
+            }
+            return array;
+        }
+
+        /// <summary>Cards as the banker games' pushes carry them: [{value}].</summary>
+        public static Sfs2X.Entities.Data.SFSArray Cards(params int[] values)
+        {
+            Sfs2X.Entities.Data.SFSArray cards = new Sfs2X.Entities.Data.SFSArray();
+            foreach (int v in values)
+            {
+                cards.AddSFSObject(Obj("value", v));
+            }
+            return cards;
+        }
     }
 }

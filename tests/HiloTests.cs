@@ -4,6 +4,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using UnityHost;
 using Xunit;
+using static Tests.Harness;
 
 namespace Tests
 {
@@ -60,39 +61,6 @@ namespace Tests
             other.Send(new Sfs2X.Requests.ExtensionRequest("autoJR", new SFSObject()));
             Assert.True(Harness.RunUntil(() => other.LastJoinedRoom != null && other.LastJoinedRoom.IsGame));
             return other;
-        }
-
-        private static SFSObject Obj(params object[] keysAndValues)
-        {
-            SFSObject obj = new SFSObject();
-            for (int i = 0; i < keysAndValues.Length; i += 2)
-            {
-                string key = (string)keysAndValues[i];
-                object value = keysAndValues[i + 1];
-                if (value is int)
-                {
-                    obj.PutInt(key, (int)value);
-                }
-                else if (value is long)
-                {
-                    obj.PutLong(key, (long)value);
-                }
-                else
-                {
-                    obj.PutSFSArray(key, (SFSArray)value);
-                }
-            }
-            return obj;
-        }
-
-        private static SFSArray Ints(params int[] values)
-        {
-            SFSArray arr = new SFSArray();
-            foreach (int v in values)
-            {
-                arr.AddInt(v);
-            }
-            return arr;
         }
 
         /// <summary>finishGame: the dice, the winning doors (rate 1) and, for the user, what it earned.</summary>

@@ -48,7 +48,21 @@ namespace Servers
             RegisterOldLobbyCommands();
             RegisterHiloCommands();
             RegisterTienLenCommands();
+            RegisterNineKCommands();
+            RegisterBankerCommands();
         }
+
+        /// <summary>9K's and 9K2's table commands (Game/NineKCommands.cs).</summary>
+        partial void RegisterNineKCommands();
+
+        /// <summary>The banker games' table commands (Game/BankerCommands.cs).</summary>
+        partial void RegisterBankerCommands();
+
+        /// <summary>Sees each player who sits at a game table (Game/BankerCommands.cs gives card players playerInfo).</summary>
+        partial void TableJoined(GameClient user, GameRoom room, int playerId);
+
+        /// <summary>Sees each extension response pushed to a room (Game/BankerCommands.cs keeps the banker tables and 9K's circles).</summary>
+        partial void BankerRoomPushed(string cmd, SFSObject parameters, GameRoom room);
 
         /// <summary>TienLen's table command, ready (Game/TienLenCommands.cs).</summary>
         partial void RegisterTienLenCommands();
@@ -489,6 +503,7 @@ namespace Servers
                     throw new ArgumentException("no room " + roomId);
                 }
                 RoomPushed(cmd, parameters ?? new SFSObject(), room);
+                BankerRoomPushed(cmd, parameters ?? new SFSObject(), room);
                 return PushTo(new List<GameClient>(room.Users), cmd, parameters, roomId);
             }
         }

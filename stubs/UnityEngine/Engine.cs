@@ -20,6 +20,7 @@ namespace UnityHost
         internal readonly Dictionary<string, Type[]> PanelScripts = new Dictionary<string, Type[]>();
         internal readonly HashSet<string> HiddenFields = new HashSet<string>();
         internal readonly HashSet<string> NestedFields = new HashSet<string>();
+        internal readonly Dictionary<string, KeyValuePair<Type, string>> SameFields = new Dictionary<string, KeyValuePair<Type, string>>();
 
         public SceneDefinition(string name)
         {
@@ -53,6 +54,14 @@ namespace UnityHost
         public SceneDefinition Hidden(Type owner, string field)
         {
             HiddenFields.Add(owner.Name + "." + field);
+            return this;
+        }
+
+        /// <summary>Gives a serialized field of a script the object that a field of another script on the same object
+        /// refers to (one scene object that both scripts hold); the other script is filled first.</summary>
+        public SceneDefinition Same(Type owner, string field, Type source, string sourceField)
+        {
+            SameFields[owner.Name + "." + field] = new KeyValuePair<Type, string>(source, sourceField);
             return this;
         }
 
@@ -819,7 +828,12 @@ namespace UnityHost
                     {
                         count = 0;
                     }
-                    if (ft == typeof(string))
+                    KeyValuePair<Type, string> same;
+                    if (currentScene != null && currentScene.SameFields.TryGetValue(t.Name + "." + f.Name, out same))
+                    {
+                        f.SetValue(c, same.Key.GetField(same.Value).GetValue(c.gameObject.GetComponent(same.Key)));
+                    }
+                    else if (ft == typeof(string))
                     {
                         f.SetValue(c, string.Empty);
                     }

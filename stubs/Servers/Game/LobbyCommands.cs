@@ -355,7 +355,7 @@ namespace Servers
         /// <summary>Seats the user at the table (ROOM_JOIN) → data{groupId, roomId}.</summary>
         private SFSObject SeatAt(GameClient user, GameRoom table)
         {
-            if (!JoinRoom(user, table, false, -1))
+            if (!JoinRoom(user, table, false, LastJoinedRoomId(user)))
             {
                 return Denied(ErrorLobbyRefused, "Cannot join " + table.Name);
             }

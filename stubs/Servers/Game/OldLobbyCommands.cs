@@ -99,7 +99,7 @@ namespace Servers
             }
             int maxUsers = p.ContainsKey("maxUser") ? p.GetInt("maxUser") : 5;
             int id = CreateRoom(groupId, null, true, maxUsers, Wire.Obj("moneyReq", stake, "isFast", p.GetBool("isFast")), true);
-            JoinRoom(user, rooms.Find(r => r.Id == id), false, -1);
+            JoinRoom(user, rooms.Find(r => r.Id == id), false, LastJoinedRoomId(user));
             return Wire.Ok(Wire.Obj("roomId", id));
         }
 
@@ -121,7 +121,7 @@ namespace Servers
             {
                 return Denied(ErrorRefused, "Table " + roomId + " is full");
             }
-            JoinRoom(user, table, false, -1);
+            JoinRoom(user, table, false, LastJoinedRoomId(user));
             return Wire.Ok(Wire.Obj("roomId", roomId));
         }
 

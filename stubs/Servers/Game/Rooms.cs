@@ -39,6 +39,7 @@ namespace Servers
                 c.Send("roomJoinError", Wire.Error("The room " + room.Name + " is full", 20));
                 return false;
             }
+            TableJoined(c, room, playerId);
             c.Rooms.Add(room);
             c.Send("roomJoin", Wire.Obj("room", Wire.Room(room, true)));
             SFSObject enter = Wire.Obj("roomId", room.Id, "user", Wire.User(c, playerId));
@@ -56,6 +57,13 @@ namespace Servers
                 LeaveRoom(c, old, true);
             }
             return true;
+        }
+
+        /// <summary>The room the user joined last (-1: none), which a join made by a command leaves, as SmartFox's
+        /// server-side join does by default.</summary>
+        private static int LastJoinedRoomId(GameClient c)
+        {
+            return c.Rooms.Count == 0 ? -1 : c.Rooms[c.Rooms.Count - 1].Id;
         }
 
         /// <summary>Takes the user out of the room: USER_EXIT_ROOM to those left (and to the user when
