@@ -47,7 +47,8 @@ namespace Servers
         }
 
         /// <summary>A player who sits at a card table gets playerInfo {moneyIngame (its money), isPlayer, isPlaying
-        /// (false until a hand starts), isDealer}; the first at an empty banker table becomes its banker.</summary>
+        /// (false until a hand starts), isDealer, shanQuickBet (a bet up to its money, no preset sizes)}; the first at an
+        /// empty banker table becomes its banker.</summary>
         partial void TableJoined(GameClient user, GameRoom room, int playerId)
         {
             if (playerId <= 0 || System.Array.IndexOf(CardGroups, room.GroupId) < 0)
@@ -61,7 +62,8 @@ namespace Servers
                 dealers[room.Id] = dealer;
             }
             SetUserVariables(user, new SFSUserVariable("playerInfo", Wire.Obj("moneyIngame", user.Account.Money,
-                "isPlayer", true, "isPlaying", false, "isDealer", dealer == playerId)));
+                "isPlayer", true, "isPlaying", false, "isDealer", dealer == playerId,
+                "shanQuickBet", Wire.Obj("shanVolumeToBet", user.Account.Money, "shanArrQuickBetSize", new SFSArray()))));
         }
 
         /// <summary>Keeps what a banker table's pushes change: changeState {data.gameState} (the gameState room
