@@ -190,6 +190,12 @@ namespace Tests
             return obj;
         }
 
+        /// <summary>What the game server pushes: {err_code 0, err_msg "", data}.</summary>
+        public static Sfs2X.Entities.Data.SFSObject Reply(Sfs2X.Entities.Data.SFSObject data)
+        {
+            return Obj("err_code", 0, "err_msg", string.Empty, "data", data);
+        }
+
         public static Sfs2X.Entities.Data.SFSArray Ints(params int[] values)
         {
             Sfs2X.Entities.Data.SFSArray array = new Sfs2X.Entities.Data.SFSArray();

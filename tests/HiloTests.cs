@@ -36,15 +36,6 @@ namespace Tests
             Harness.RunUntil(() => false, 0.1);
         }
 
-        private static SFSObject Reply(SFSObject data)
-        {
-            SFSObject reply = new SFSObject();
-            reply.PutInt("err_code", 0);
-            reply.PutUtfString("err_msg", string.Empty);
-            reply.PutSFSObject("data", data);
-            return reply;
-        }
-
         /// <summary>Pushes a round message to the user's table.</summary>
         private static void Push(string cmd, SFSObject data)
         {

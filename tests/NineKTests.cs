@@ -45,7 +45,7 @@ namespace Tests
         /// <summary>What the server pushes: {err_code 0, data}.</summary>
         private static SFSObject Reply(params object[] data)
         {
-            return Obj("err_code", 0, "err_msg", string.Empty, "data", Obj(data));
+            return Harness.Reply(Obj(data));
         }
 
         /// <summary>The server gives the turn to a player.</summary>

@@ -23,7 +23,7 @@ namespace Tests
         /// <summary>Pushes a table message, as the game server does, to the user's table.</summary>
         private static void Push(string cmd, SFSObject data)
         {
-            Harness.Game.Push(cmd, Obj("err_code", 0, "err_msg", string.Empty, "data", data), RoomId);
+            Harness.Game.Push(cmd, Reply(data), RoomId);
         }
 
         private static void PushState(int state, int countDown)
@@ -89,7 +89,7 @@ namespace Tests
             Assert.True(Harness.RunUntil(() => Harness.Received("extension playerBet {\"amount\":200}")
                 && Engine.Find<ShanMoneyBetViewController>() != null && Engine.Find<ShanMoneyBetViewController>().txViewMoney.text == "200"));
 
-            Harness.Game.Push("dealing", Obj("err_code", 0, "data", Obj("cards", Cards(3, 17), "total", 5, "playerCardsRank", "NORMAL")),
+            Harness.Game.Push("dealing", Reply(Obj("cards", Cards(3, 17), "total", 5, "playerCardsRank", "NORMAL")),
                 Harness.Me.Name);
             ShanPanelBtUserNormal buttons = Engine.Find<ShanPanelBtUserNormal>();
             Assert.True(Harness.RunUntil(() => Harness.Shows("5 Point") && buttons.btGetMoreCard.activeSelf));

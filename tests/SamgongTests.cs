@@ -16,15 +16,6 @@ namespace Tests
             get { return ServerConnection.Instance.sfs.MySelf; }
         }
 
-        private static SFSObject Reply(SFSObject data)
-        {
-            SFSObject reply = new SFSObject();
-            reply.PutInt("err_code", 0);
-            reply.PutUtfString("err_msg", string.Empty);
-            reply.PutSFSObject("data", data);
-            return reply;
-        }
-
         /// <summary>Pushes a table message to the user's table.</summary>
         private static void Push(string cmd, SFSObject data)
         {

@@ -21,7 +21,7 @@ namespace Tests
         /// <summary>Pushes a table message {err_code 0, data} to the user's table, or to one user.</summary>
         private static void Push(string cmd, SFSObject data, string userName = null)
         {
-            SFSObject reply = Obj("err_code", 0, "data", data);
+            SFSObject reply = Reply(data);
             if (userName == null)
             {
                 Harness.Game.Push(cmd, reply, RoomId);

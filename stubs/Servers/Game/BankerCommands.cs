@@ -107,7 +107,8 @@ namespace Servers
             }
         }
 
-        private void SetPlayerInfo(GameClient user, string key, bool value)
+        /// <summary>Changes one entry of the user's playerInfo, if it has one, and broadcasts it.</summary>
+        private void SetPlayerInfo(GameClient user, string key, object value)
         {
             SFSUserVariable info;
             if (user.Vars.TryGetValue("playerInfo", out info))

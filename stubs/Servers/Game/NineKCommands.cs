@@ -55,7 +55,7 @@ namespace Servers
             }
             money = System.Math.Max(0, System.Math.Min(money, moneyIngame));
             circle[playerId] = mine + money;
-            SetMoneyIngame(user, moneyIngame - money);
+            SetPlayerInfo(user, "moneyIngame", moneyIngame - money);
             return RelayMove(user, room, cmd, "raiseMoney", money);
         }
 
@@ -69,7 +69,7 @@ namespace Servers
                 return Denied(ErrorLobbyRefused, "Not at a table");
             }
             long money = System.Math.Min(StakeOf(table), MoneyIngame(user));
-            SetMoneyIngame(user, MoneyIngame(user) - money);
+            SetPlayerInfo(user, "moneyIngame", MoneyIngame(user) - money);
             return RelayMove(user, table, "tip", "money", money);
         }
 
@@ -86,17 +86,6 @@ namespace Servers
         {
             SFSUserVariable info;
             return user.Vars.TryGetValue("playerInfo", out info) ? info.GetSFSObjectValue().GetLong("moneyIngame") : 0;
-        }
-
-        private void SetMoneyIngame(GameClient user, long money)
-        {
-            SFSUserVariable info;
-            if (user.Vars.TryGetValue("playerInfo", out info))
-            {
-                SFSObject changed = (SFSObject)info.GetSFSObjectValue();
-                changed.PutLong("moneyIngame", money);
-                SetUserVariables(user, new SFSUserVariable("playerInfo", changed));
-            }
         }
     }
 }
