@@ -391,15 +391,15 @@ namespace UnityHost
             }
         }
 
-        internal static MethodInfo FindMethod(Type type, string name)
+        internal static MethodInfo FindMethod(Type type, string name, params Type[] parameters)
         {
-            string key = type.FullName + "::" + name;
+            string key = type.FullName + "::" + name + "/" + parameters.Length;
             MethodInfo found;
             if (!methods.TryGetValue(key, out found))
             {
                 for (Type t = type; t != null && found == null; t = t.BaseType)
                 {
-                    found = t.GetMethod(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly, null, Type.EmptyTypes, null);
+                    found = t.GetMethod(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly, null, parameters, null);
                 }
                 methods[key] = found;
             }
@@ -424,6 +424,33 @@ namespace UnityHost
             catch (TargetInvocationException e)
             {
                 LogException(e.InnerException);
+            }
+        }
+
+        /// <summary>Sends an application message (OnApplicationPause, OnApplicationFocus) to each script on an active
+        /// object, with its flag, or without it where the script's method takes none.</summary>
+        public static void SendToScripts(string name, bool flag)
+        {
+            foreach (MonoBehaviour b in behaviours.ToArray())
+            {
+                if (b.destroyed || !b.awoken || !b.gameObject.activeInHierarchy)
+                {
+                    continue;
+                }
+                MethodInfo m = FindMethod(b.GetType(), name, typeof(bool));
+                if (m == null)
+                {
+                    Call(b, name);
+                    continue;
+                }
+                try
+                {
+                    m.Invoke(b, new object[] { flag });
+                }
+                catch (TargetInvocationException e)
+                {
+                    LogException(e.InnerException);
+                }
             }
         }
 
@@ -981,19 +1008,50 @@ namespace UnityHost
             return sb.ToString();
         }
 
-        /// <summary>Each active object with a text, as "path: text"; with a word, only the lines that hold it.</summary>
-        public static List<string> Show(string word)
+        /// <summary>Each active object with its path; where several share a path, the second and later get "#2", "#3"...</summary>
+        private static List<KeyValuePair<string, GameObject>> ActiveObjects()
         {
-            List<string> lines = new List<string>();
+            List<KeyValuePair<string, GameObject>> found = new List<KeyValuePair<string, GameObject>>();
+            Dictionary<string, int> seen = new Dictionary<string, int>();
             foreach (GameObject go in objects.ToArray())
             {
                 if (go.destroyed || !go.activeInHierarchy)
                 {
                     continue;
                 }
-                string text = null;
-                foreach (Component c in go.components)
+                string path = PathOf(go);
+                int n;
+                seen[path] = n = seen.TryGetValue(path, out n) ? n + 1 : 1;
+                found.Add(new KeyValuePair<string, GameObject>(n == 1 ? path : path + "#" + n, go));
+            }
+            return found;
+        }
+
+        /// <summary>The active object at a path as Show prints it, or null.</summary>
+        public static GameObject FindPath(string path)
+        {
+            foreach (KeyValuePair<string, GameObject> pair in ActiveObjects())
+            {
+                if (pair.Key == path)
                 {
+                    return pair.Value;
+                }
+            }
+            return null;
+        }
+
+        /// <summary>Each active object with a text or an enabled image's sprite, as "path: text [sprite]"; with a word,
+        /// only the lines that hold it.</summary>
+        public static List<string> Show(string word)
+        {
+            List<string> lines = new List<string>();
+            foreach (KeyValuePair<string, GameObject> pair in ActiveObjects())
+            {
+                string text = null;
+                string sprite = null;
+                foreach (Component c in pair.Value.components)
+                {
+                    UnityEngine.UI.Image image = c as UnityEngine.UI.Image;
                     if (c is UnityEngine.UI.Text && !string.IsNullOrEmpty(((UnityEngine.UI.Text)c).text))
                     {
                         text = ((UnityEngine.UI.Text)c).text;
@@ -1002,9 +1060,16 @@ namespace UnityHost
                     {
                         text = ((UnityEngine.UI.InputField)c).text;
                     }
+                    else if (image != null && image.enabled && image.sprite != null)
+                    {
+                        sprite = "[" + image.sprite.name + "]";
+                    }
                 }
-                string path = PathOf(go);
-                string line = path + ": " + text;
+                if (sprite != null)
+                {
+                    text = text == null ? sprite : text + " " + sprite;
+                }
+                string line = pair.Key + ": " + text;
                 if (string.IsNullOrEmpty(word) ? text != null : line.IndexOf(word, StringComparison.OrdinalIgnoreCase) >= 0)
                 {
                     lines.Add(line);

@@ -200,6 +200,20 @@ namespace UnityEngine
             return null;
         }
 
+        // Unlike GetComponent, never adds a component to a placeholder.
+        public T[] GetComponents<T>()
+        {
+            List<T> found = new List<T>();
+            foreach (Component c in components)
+            {
+                if (!c.destroyed && c is T)
+                {
+                    found.Add((T)(object)c);
+                }
+            }
+            return found.ToArray();
+        }
+
         public T GetComponentInChildren<T>()
         {
             T found = FindInChildren<T>(this);

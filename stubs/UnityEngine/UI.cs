@@ -429,7 +429,7 @@ namespace UnityEngine.UI
         }
     }
 
-    public class Toggle : Selectable
+    public class Toggle : Selectable, IPointerClickHandler
     {
         [Serializable]
         public class ToggleEvent : UnityEvent<bool>
@@ -478,6 +478,16 @@ namespace UnityEngine.UI
         public void SetIsOnWithoutNotify(bool value)
         {
             Set(value, false);
+        }
+
+        // A click flips the toggle when it is active and interactable.
+        public virtual void OnPointerClick(PointerEventData eventData)
+        {
+            if (!IsActive() || !IsInteractable())
+            {
+                return;
+            }
+            isOn = !isOn;
         }
 
         protected override void OnEnable()
