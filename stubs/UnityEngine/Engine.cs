@@ -1040,8 +1040,8 @@ namespace UnityHost
             return null;
         }
 
-        /// <summary>Each active object with a text or an enabled image's sprite, as "path: text [sprite]"; with a word,
-        /// only the lines that hold it.</summary>
+        /// <summary>Each active object with a text or the sprite of an enabled image or sprite renderer, as
+        /// "path: text [sprite]"; with a word, only the lines that hold it.</summary>
         public static List<string> Show(string word)
         {
             List<string> lines = new List<string>();
@@ -1052,6 +1052,7 @@ namespace UnityHost
                 foreach (Component c in pair.Value.components)
                 {
                     UnityEngine.UI.Image image = c as UnityEngine.UI.Image;
+                    SpriteRenderer spriteRenderer = c as SpriteRenderer;
                     if (c is UnityEngine.UI.Text && !string.IsNullOrEmpty(((UnityEngine.UI.Text)c).text))
                     {
                         text = ((UnityEngine.UI.Text)c).text;
@@ -1063,6 +1064,10 @@ namespace UnityHost
                     else if (image != null && image.enabled && image.sprite != null)
                     {
                         sprite = "[" + image.sprite.name + "]";
+                    }
+                    else if (spriteRenderer != null && spriteRenderer.enabled && spriteRenderer.sprite != null)
+                    {
+                        sprite = "[" + spriteRenderer.sprite.name + "]";
                     }
                 }
                 if (sprite != null)
