@@ -2,6 +2,7 @@
 // Each Object(...) is one more root object; the singletons that keep themselves across scenes
 // (DontDestroyOnLoad) and that nothing else creates start with the first scene.
 using System;
+using UnityEngine;
 using UnityHost;
 
 namespace Player
@@ -35,9 +36,13 @@ namespace Player
                 .Panel(typeof(ListRoomManager), "panelLoading", typeof(LoadingController))
                 .List(typeof(ListRoomManager), "listItemMusty", 10)
                 .List(typeof(ItemMustyController), "listSpriteBet", 10);
-            Engine.RegisterScene("IAPScene", typeof(ShopManager))
-                .Panel(typeof(ShopManager), "panelLoading", typeof(LoadingController))
-                .List(typeof(ShopItemPayControll), "listSpriteGoldBg", 6);
+            // the shop also sells the top-up items that the old lobbies open BomMauScene for
+            foreach (string shop in new[] { "IAPScene", "BomMauScene" })
+            {
+                Engine.RegisterScene(shop, typeof(ShopManager))
+                    .Panel(typeof(ShopManager), "panelLoading", typeof(LoadingController))
+                    .List(typeof(ShopItemPayControll), "listSpriteGoldBg", 6);
+            }
             Engine.RegisterScene("HiloLobbyScene", typeof(LobbySceneController), typeof(LobbyHilloController))
                 .Object(typeof(PanelSettingController))
                 .Object(typeof(ShareCodeMain))
@@ -46,6 +51,8 @@ namespace Player
                 .Hidden(typeof(LobbySceneController), "bottomBar")
                 .Hidden(typeof(LobbySceneController), "bottomBarNoShop")
                 .Hidden(typeof(GameItemScript), "highlight")
+                .Bind(typeof(LobbySceneController), "notifyBuddyEvent", typeof(GameObject), "SetActive", true)
+                .Hidden(typeof(LobbySceneController), "notifyBuddyEvent")
                 .List(typeof(LobbySceneController), "avatarsSprite", 2)
                 .List(typeof(AvatarScript), "avatarsSprite", 2)
                 .List(typeof(DailyLoginMain), "listDayGift", 7)
@@ -60,6 +67,7 @@ namespace Player
             Engine.RegisterScene("SafeScene", typeof(SafeSceneScript))
                 .List(typeof(SafeSceneScript), "spritesChip", 6);
             Engine.RegisterScene("BuddyScene", typeof(BuddySceneScript), typeof(BuddyHandleResponeEvent))
+                .Hidden(typeof(BuddyItemScript), "imageRedDot")
                 .List(typeof(BuddySceneScript), "BtnSprites", 2)
                 .List(typeof(AvatarScript), "avatarsSprite", 2);
             DiceTable(Engine.RegisterScene("HiloScene", typeof(HiloGameState), typeof(HiloGameController), typeof(HiloMustyManager),
@@ -86,8 +94,9 @@ namespace Player
         }
 
         /// <summary>What the three banker tables (Shan, Pokdeng, Samgong) share: the in-game parts nothing else creates,
-        /// the seat, bank, card and chip places of the 9-, 7- and 5-seat layouts (the user's own seat apart), the three
-        /// bank warning steps, the chip faces and the 52 card faces; hideDraw: the draw, pass and show buttons start hidden.</summary>
+        /// the seat, bank, card and chip places of the 9-, 7- and 5-seat layouts (the user's own seat apart) in rows, the
+        /// bank's chip pile, the three bank warning steps, the chip faces and the 52 card faces, the menu's exit bound to
+        /// the table's; hideDraw: the draw, pass and show buttons start hidden.</summary>
         private static SceneDefinition BankerTable(SceneDefinition scene, Type seats, int chipFaces, bool hideDraw)
         {
             scene.Object(typeof(ShanAnimationController))
@@ -95,17 +104,21 @@ namespace Player
                 .Object(typeof(AudioAllManager))
                 .Object(typeof(CountDownDealer))
                 .Object(typeof(DeckMenu))
-                .List(seats, "listTransformSeat", 8)
-                .List(seats, "listTransformSeat7", 6)
-                .List(seats, "listTransformSeat5", 4)
+                .Places(seats, "listTransformSeat", 8, 1)
+                .Places(seats, "listTransformSeat7", 6, 1)
+                .Places(seats, "listTransformSeat5", 4, 1)
+                .Place(seats, "player", 0, -1)
+                .Place(seats, "tranformMainChip", 0, 5)
                 .List(typeof(CountDownDealer), "listCountDown", 3)
                 .List(typeof(ChipController), "listSprite", chipFaces)
                 .List(typeof(CardModel), "faces", 52);
-            foreach (string places in new[] { "listTranformBank", "listTranformCard", "listTranformChip" })
+            Exit(scene, seats);
+            string[] places = { "listTranformBank", "listTranformCard", "listTranformChip" };
+            for (int row = 0; row < places.Length; row++)
             {
-                scene.List(seats, places, 9)
-                    .List(seats, places + "7", 7)
-                    .List(seats, places + "5", 5);
+                scene.Places(seats, places[row], 9, row + 2)
+                    .Places(seats, places[row] + "7", 7, row + 2)
+                    .Places(seats, places[row] + "5", 5, row + 2);
             }
             if (hideDraw)
             {
@@ -126,17 +139,18 @@ namespace Player
             scene.Same(main, "SliderMoneyRaise", game, "SliderMoneyRaise")
                 .Panel(typeof(Game9KAnimation), "Dealer", typeof(Dealer9KController))
                 .Panel(deal, "stackCardPrefab", typeof(StackCardController))
-                .List(game, "listTransformSeat", 9)
-                .List(game, "listTransformChip", 9)
-                .List(game, "listTransformCard", 9)
-                .List(game, "listTransformSeat5", 5)
-                .List(game, "listTransformChip5", 5)
-                .List(game, "listTransformCard5", 5)
+                .Places(game, "listTransformSeat", 9, 1)
+                .Places(game, "listTransformChip", 9, 2)
+                .Places(game, "listTransformCard", 9, 3)
+                .Places(game, "listTransformSeat5", 5, 1)
+                .Places(game, "listTransformChip5", 5, 2)
+                .Places(game, "listTransformCard5", 5, 3)
                 .List(typeof(ChipController), "listSprite", 11);
         }
 
-        /// <summary>What the two dice tables (Hilo, Bau Cua) share: the in-game parts nothing else creates, eight seats,
-        /// the gates, five chip buttons over the eleven chip values, six dice faces and three dice.</summary>
+        /// <summary>What the two dice tables (Hilo, Bau Cua) share: the in-game parts nothing else creates, eight seats and
+        /// the user's own, the gates, five chip buttons over the eleven chip values, six dice faces and three dice, the
+        /// clock at 0 and the menu's exit bound to the table's.</summary>
         private static void DiceTable(SceneDefinition scene, Type seats, Type state, Type bowl, int gates)
         {
             scene.Object(typeof(HiloMoneyBetManager))
@@ -145,7 +159,9 @@ namespace Player
                 .Object(typeof(DeckMenu))
                 .Object(typeof(UserInfo))
                 .Object(typeof(DisconnectController))
-                .List(seats, "listTransformSeat", 8)
+                .Places(seats, "listTransformSeat", 8, 1)
+                .Place(seats, "player", 0, -1)
+                .Set(typeof(ClockController), "txTime", "0")
                 .List(state, "listGate", gates)
                 .List(state, "listGateWin", gates)
                 .List(typeof(HiloMoneyBetManager), "listMoneyBetView", gates)
@@ -158,6 +174,14 @@ namespace Player
                 .List(typeof(HistoryManager), "listSpriteDice", 6)
                 .List(typeof(ChatController), "listEmojiPrefab", 1)
                 .List(typeof(ChatController), "listEmojiMoveOrefab", 1);
+            Exit(scene, seats);
+        }
+
+        /// <summary>The in-game menu's Quit reserves the exit and calls the table's OnClickExitRoom.</summary>
+        private static void Exit(SceneDefinition scene, Type table)
+        {
+            scene.Set(typeof(DeckMenu), "isWaitToQuit", true)
+                .Bind(typeof(DeckMenu), "onQuitClick", table, "OnClickExitRoom");
         }
     }
 }

@@ -78,8 +78,7 @@ namespace Tests
         {
             lock (Harness.Log)
             {
-                // the clock's text is blank until the first count (the scene would give it a number)
-                Assert.Empty(Harness.Log.Where(l => l.Contains("Exception") && !l.StartsWith("FormatException: The input string ''")));
+                Assert.DoesNotContain(Harness.Log, l => l.Contains("Exception"));
             }
         }
 
@@ -115,10 +114,8 @@ namespace Tests
             Harness.Game.SetUserVariable(Harness.Me.Name, "money", 200000.0);
             state.onClickReBet();
             Assert.True(Harness.RunUntil(() => Harness.Received("extension sendBetInfo {\"money\":100000,\"door\":0,\"count\":1}")));
-            DeckMenu.Instance.isWaitToQuit = true;
             DeckMenu.Instance.OnQuitClick();
             Assert.True(Harness.Shows("You have reserved exit room"));
-            Engine.Find<HiloGameController>().OnClickExitRoom();
             Assert.True(Harness.RunUntil(() => Engine.ActiveSceneName == "ListGameScene"));
             Assert.True(Harness.Received("extension requestExitRoom"));
             AssertNoException();
@@ -262,20 +259,13 @@ namespace Tests
         {
             ToGame("baucua", "BauCuaScene");
             DeckMenu menu = DeckMenu.Instance;
-            menu.isWaitToQuit = true;
             Engine.Find<PlayerBauCuaController>().onClickSettingDeck();
             Assert.True(menu.isShow);
-            menu.OnQuitClick();
-            Assert.True(menu.IsReserveQuit);
-            Assert.Equal("Không Thoát", menu.textButtonQuit.text);
-            menu.OnQuitClick();
-            Assert.False(menu.IsReserveQuit);
-            Assert.True(Harness.Shows("You have canceled exit room"));
-            Engine.Find<PlayerBauCuaController>().OnClickExitRoom();
             menu.OnRuleClick();
             Assert.True(Harness.Shows("Coming soon"));
-            Harness.RunUntil(() => false, 0.3);
-            Assert.False(Harness.Received("extension requestExitRoom"));
+            menu.OnQuitClick();
+            Assert.Equal("Không Thoát", menu.textButtonQuit.text);
+            Assert.True(Harness.RunUntil(() => Engine.ActiveSceneName == "ListGameScene" && Harness.Received("extension requestExitRoom")));
         }
 
         [Fact]

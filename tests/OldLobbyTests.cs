@@ -240,6 +240,7 @@ namespace Tests
             Assert.True(Harness.RunUntil(() => Rows<BuddyItemScript>(buddies.buddyContentPanel).Length == 1));
             BuddyItemScript row = Rows<BuddyItemScript>(buddies.buddyContentPanel).Single();
             Assert.Equal("Online", row.textStatus.text);
+            Assert.False(row.imageRedDot.activeSelf);
             Assert.True(Harness.RunUntil(() => Rows<RequestItemScript>(buddies.requestContentPanel).Length == 0));
             Click(row.buttonChat.transform);
             buddies.inputFieldMsgChat.text = "hello";
@@ -309,11 +310,10 @@ namespace Tests
         public void ANewFriendRequestRaisesTheLobbysBuddyBadge()
         {
             Harness.ToOldLobby();
-            bool badge = false;
-            Engine.Find<LobbySceneController>().notifyBuddyEvent.AddListener(() => badge = true);
+            Assert.False(Harness.Shows("notifyBuddyEvent"));
             Servers.Account friend;
             SmartFox other = FriendAsking(out friend);
-            Assert.True(Harness.RunUntil(() => badge));
+            Assert.True(Harness.RunUntil(() => Harness.Shows("notifyBuddyEvent")));
             Assert.True(LobbyManager.Instance.IsNewBuddyNotice);
             other.Disconnect();
         }
@@ -382,13 +382,17 @@ namespace Tests
         }
 
         [Fact]
-        public void TheTopUpEntryOpensTheFreeChipsForANonMauUser()
+        public void TheTopUpEntryOpensTheFreeChipsForANonMauUserAndTheShopForAMauUser()
         {
             Harness.ToOldLobby();
             Engine.Find<LobbySceneController>().OpenBomMau();
             Assert.True(Harness.RunUntil(() => Harness.Shows("5,000 chips")));
             Assert.True(Harness.Received("extension getIntermissionInfo"));
             Assert.Equal("HiloLobbyScene", Engine.ActiveSceneName);
+            Harness.Game.SetUserVariable(Harness.Me.Name, "isMau", true);
+            Harness.RunUntil(() => false, 0.2);
+            Engine.Find<LobbySceneController>().OpenBomMau();
+            Assert.True(Harness.RunUntil(() => Engine.ActiveSceneName == "BomMauScene" && Engine.Find<ShopManager>() != null));
         }
 
         // ---- J44 the safe ---------------------------------------------------------------------------------

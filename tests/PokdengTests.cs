@@ -1,7 +1,6 @@
 using Sfs2X;
 using Sfs2X.Entities.Data;
 using Sfs2X.Requests;
-using UnityEngine;
 using UnityHost;
 using Xunit;
 using static Tests.Harness;
@@ -36,21 +35,6 @@ namespace Tests
             Harness.RunUntil(() => false, seconds);
         }
 
-        /// <summary>Gives the 5-seat places (blank placeholders at the origin, which the scripts take for "no seat") the
-        /// distinct places the scene lays them out at, and the user's own avatar its place.</summary>
-        private static void LayOut(PokdengPlayerManager seats)
-        {
-            var lists = new[] { seats.listTransformSeat5, seats.listTranformBank5, seats.listTranformCard5, seats.listTranformChip5 };
-            for (int l = 0; l < lists.Length; l++)
-            {
-                for (int i = 0; i < lists[l].Count; i++)
-                {
-                    lists[l][i].position = new Vector3(i * 3 + 1, l - 4, 0);
-                }
-            }
-            seats.player.transform.position = new Vector3(0, -5, 0);
-        }
-
         /// <summary>Whether the hand badge of that name (a clone of its prefab, at the top of the scene) is shown.</summary>
         private static bool Badge(string name)
         {
@@ -73,7 +57,6 @@ namespace Tests
             list.listItemMusty[0].btQuickPlay.onClick.Invoke();
             Assert.True(Harness.RunUntil(() => Engine.ActiveSceneName == "PokdengScene" && Harness.Received("extension getTableInfo {}")));
             Assert.Equal(banker.LastJoinedRoom.Id, RoomId);
-            LayOut(Engine.Find<PokdengPlayerManager>());
             PokdengGameState game = Engine.Find<PokdengGameState>();
             Assert.True(Harness.RunUntil(() => Harness.Shows(banker.MySelf.Name)));
 
@@ -120,9 +103,10 @@ namespace Tests
             Assert.True(Harness.RunUntil(() => Badge("facecard") && Harness.Shows("x3") && Harness.Shows("4,400"), 5));
             Assert.True(Harness.RunUntil(() => Harness.Shows("$ 100,600"), 5));
 
-            DeckMenu.Instance.isWaitToQuit = true;
             DeckMenu.Instance.OnQuitClick();
-            Engine.Find<PokdengPlayerManager>().OnClickExitRoom();
+            DeckMenu.Instance.OnQuitClick();
+            Assert.True(Harness.RunUntil(() => Harness.Shows("You have canceled exit room") && Harness.Received("extension userCancelRequestExitRoom {}")));
+            DeckMenu.Instance.OnQuitClick();
             Assert.True(Harness.RunUntil(() => Harness.Received("extension userRequestExitRoom {}")));
             Wait(0.3);
             Assert.Equal("PokdengScene", Engine.ActiveSceneName);

@@ -60,20 +60,6 @@ namespace Tests
             return Engine.Show(name).Any(l => l.StartsWith(name + ":"));
         }
 
-        /// <summary>Sets the table's card, chip and bank spots and the user's seat apart, as the scene lays them out
-        /// (the placeholders all start at the origin, where the scripts draw nothing).</summary>
-        private static void LayOutTable()
-        {
-            samgong.SamgongPlayerManager seats = Engine.Find<samgong.SamgongPlayerManager>();
-            seats.player.transform.position = new Vector3(0f, -4f, 0f);
-            for (int i = 0; i < 5; i++)
-            {
-                seats.listTranformCard5[i].position = new Vector3(i * 2f - 4f, -2f, 0f);
-                seats.listTranformChip5[i].position = new Vector3(i * 2f - 4f, -1f, 0f);
-                seats.listTranformBank5[i].position = new Vector3(i * 2f - 4f, -3f, 0f);
-            }
-        }
-
         [Fact]
         public void ASamgongHandTakesTheBetDealsDrawsShowsTheHandTypesAndTheResultThenLeavesForTheLobby()
         {
@@ -89,7 +75,6 @@ namespace Tests
             Engine.Find<ListGameManager>().OnClickSubcribeRoomGroup("samgong");
             Assert.True(Harness.RunUntil(() => Engine.ActiveSceneName == "SamgongScene" && Harness.Received("extension getTableInfo {}")));
             Assert.True(Harness.RunUntil(() => Harness.Shows("viewMoneyBank: 50,000") && Harness.Shows(bankerAccount.FullName)));
-            LayOutTable();
             samgong.SamgongGameState table = Engine.Find<samgong.SamgongGameState>();
             string me = Harness.Me.Name;
             int myId = MySelf.PlayerId;
@@ -117,9 +102,7 @@ namespace Tests
             Push("shanHand", Obj("playerId", bankerId, "total", 21, "handType", 1, "cards", Cards(0, 13)));
             Assert.True(Harness.RunUntil(() => Badge("xiban")));
 
-            DeckMenu.Instance.isWaitToQuit = true;
             DeckMenu.Instance.OnQuitClick();
-            Engine.Find<samgong.SamgongPlayerManager>().OnClickExitRoom();
             Assert.True(Harness.Shows("You have reserved exit room"));
             Assert.True(Harness.RunUntil(() => Harness.Received("extension userRequestExitRoom {}")));
             Push("changeState", State(6));

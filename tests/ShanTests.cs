@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using System.Linq;
 using Sfs2X;
 using Sfs2X.Entities.Data;
@@ -42,21 +41,6 @@ namespace Tests
             Harness.RunUntil(() => false, seconds);
         }
 
-        /// <summary>Gives the seat, bank, card and chip places (blank placeholders, all at the origin, which the scripts
-        /// take for "no seat") the distinct places the scene lays them out at, and the user's own avatar its place.</summary>
-        private static void LayOut(ShanPlayerManager seats)
-        {
-            List<Transform>[] lists = { seats.listTransformSeat5, seats.listTranformBank5, seats.listTranformCard5, seats.listTranformChip5 };
-            for (int l = 0; l < lists.Length; l++)
-            {
-                for (int i = 0; i < lists[l].Count; i++)
-                {
-                    lists[l][i].position = new Vector3(i * 3 + 1, l - 4, 0);
-                }
-            }
-            seats.player.transform.position = new Vector3(0, -5, 0);
-        }
-
         [Fact]
         public void AShanRoundTakesTheBetDealsDrawsAndPaysTheWinnerAtTheBankersTable()
         {
@@ -75,7 +59,6 @@ namespace Tests
             browser.contentPanel.Cast<Transform>().Single().GetComponent<Button>().OnPointerClick(null);
             Assert.True(Harness.RunUntil(() => Engine.ActiveSceneName == "ShanScene" && Harness.Received("extension getTableInfo {}")));
             ShanGameState state = Engine.Find<ShanGameState>();
-            LayOut(Engine.Find<ShanPlayerManager>());
             Wait(0.5);
             Assert.True(Harness.Shows("Table: " + RoomId));
             Assert.True(Harness.Shows("Bet: 1K"));
@@ -140,9 +123,7 @@ namespace Tests
             Assert.True(Harness.RunUntil(() => Harness.Shows("viewMoneyBank: 0") && !CountDownDealer.Instance.spriteViewCount.enabled, 5));
 
             State(0, 3);
-            DeckMenu.Instance.isWaitToQuit = true;
             DeckMenu.Instance.OnQuitClick();
-            Engine.Find<ShanPlayerManager>().OnClickExitRoom();
             Assert.True(Harness.RunUntil(() => Harness.Shows("You have reserved exit room") && Harness.Received("extension userRequestExitRoom {}")));
             Push("dealing", Obj("cards", Cards(7, 20), "total", 8), Harness.Me.Name);
             Assert.True(Harness.RunUntil(() => Harness.Shows("shan8: "), 5));

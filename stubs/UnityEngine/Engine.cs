@@ -21,6 +21,9 @@ namespace UnityHost
         internal readonly HashSet<string> HiddenFields = new HashSet<string>();
         internal readonly HashSet<string> NestedFields = new HashSet<string>();
         internal readonly Dictionary<string, KeyValuePair<Type, string>> SameFields = new Dictionary<string, KeyValuePair<Type, string>>();
+        internal readonly Dictionary<string, object> Values = new Dictionary<string, object>();
+        internal readonly Dictionary<string, Tuple<Type, string, object[]>> Bindings = new Dictionary<string, Tuple<Type, string, object[]>>();
+        internal readonly Dictionary<string, Vector3> Positions = new Dictionary<string, Vector3>();
 
         public SceneDefinition(string name)
         {
@@ -49,8 +52,8 @@ namespace UnityHost
             return this;
         }
 
-        /// <summary>Starts the object that a serialized GameObject field of a script refers to inactive, as the scene
-        /// has it until the script shows it.</summary>
+        /// <summary>Starts the object that a serialized GameObject field of a script refers to (or that a bound event
+        /// shows) inactive, as the scene has it until the script shows it.</summary>
         public SceneDefinition Hidden(Type owner, string field)
         {
             HiddenFields.Add(owner.Name + "." + field);
@@ -70,6 +73,38 @@ namespace UnityHost
         public SceneDefinition Nested(Type owner, string field)
         {
             NestedFields.Add(owner.Name + "." + field);
+            return this;
+        }
+
+        /// <summary>Gives a serialized field of a script the value that the scene sets in the Inspector; a string given
+        /// to a field that refers to a Text is the text that Text starts with.</summary>
+        public SceneDefinition Set(Type owner, string field, object value)
+        {
+            Values[owner.Name + "." + field] = value;
+            return this;
+        }
+
+        /// <summary>Binds a serialized UnityEvent of a script, as the Inspector does, to a public method of the scene's
+        /// one instance of another script, or of a blank object of its own (named after the event) for a GameObject,
+        /// called with these arguments.</summary>
+        public SceneDefinition Bind(Type owner, string field, Type target, string method, params object[] args)
+        {
+            Bindings[owner.Name + "." + field] = Tuple.Create(target, method, args);
+            return this;
+        }
+
+        /// <summary>Gives a serialized list of places of a script that many placeholders, laid out one step apart in a
+        /// row at that height from x = 1 (the scripts take the origin for "no place").</summary>
+        public SceneDefinition Places(Type owner, string field, int count, float y)
+        {
+            Positions[owner.Name + "." + field] = new Vector3(1f, y, 0f);
+            return List(owner, field, count);
+        }
+
+        /// <summary>Puts the object that a serialized field of a script refers to at that place.</summary>
+        public SceneDefinition Place(Type owner, string field, float x, float y)
+        {
+            Positions[owner.Name + "." + field] = new Vector3(x, y, 0f);
             return this;
         }
     }
@@ -818,6 +853,13 @@ namespace UnityHost
             {
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
+                    object value = null;
+                    bool set = currentScene != null && currentScene.Values.TryGetValue(t.Name + "." + f.Name, out value);
+                    if (IsSerialized(f) && set && f.FieldType.IsInstanceOfType(value))
+                    {
+                        f.SetValue(c, value);
+                        continue;
+                    }
                     if (!IsSerialized(f) || f.GetValue(c) != null)
                     {
                         continue;
@@ -841,6 +883,11 @@ namespace UnityHost
                     {
                         object placeholder = MakePlaceholder(ft, f.Name, c.gameObject);
                         f.SetValue(c, placeholder);
+                        Lay(placeholder, t.Name + "." + f.Name, 0);
+                        if (set)
+                        {
+                            ((UnityEngine.UI.Text)placeholder).text = (string)value;
+                        }
                         GameObject panel = placeholder as GameObject;
                         Type[] scripts;
                         if (panel != null && currentScene != null && currentScene.PanelScripts.TryGetValue(t.Name + "." + f.Name, out scripts))
@@ -869,6 +916,7 @@ namespace UnityHost
                         for (int i = 0; i < count; i++)
                         {
                             array.SetValue(MakePlaceholder(ft.GetElementType(), f.Name + i, c.gameObject, true), i);
+                            Lay(array.GetValue(i), t.Name + "." + f.Name, i);
                         }
                         f.SetValue(c, array);
                     }
@@ -878,14 +926,36 @@ namespace UnityHost
                         for (int i = 0; i < count; i++)
                         {
                             list.Add(MakePlaceholder(ft.GetGenericArguments()[0], f.Name + i, c.gameObject, true));
+                            Lay(list[i], t.Name + "." + f.Name, i);
                         }
                         f.SetValue(c, list);
                     }
                     else if (ft.IsClass && ft.IsDefined(typeof(SerializableAttribute), false) && !typeof(Delegate).IsAssignableFrom(ft) && ft.GetConstructor(Type.EmptyTypes) != null)
                     {
                         f.SetValue(c, Activator.CreateInstance(ft));
+                        Tuple<Type, string, object[]> bound;
+                        if (currentScene != null && currentScene.Bindings.TryGetValue(t.Name + "." + f.Name, out bound))
+                        {
+                            object target = MakePlaceholder(bound.Item1, f.Name, c.gameObject);
+                            MethodInfo method = bound.Item1.GetMethod(bound.Item2);
+                            ((UnityEngine.Events.UnityEvent)f.GetValue(c)).AddListener(() => method.Invoke(target, BindingFlags.DoNotWrapExceptions, null, bound.Item3, null));
+                            if (target is GameObject && currentScene.HiddenFields.Contains(t.Name + "." + f.Name))
+                            {
+                                ((GameObject)target).SetActive(false);
+                            }
+                        }
                     }
                 }
+            }
+        }
+
+        /// <summary>Puts a placeholder of a field that the scene lays out at its place, the i-th of a list i steps to the right.</summary>
+        private static void Lay(object placeholder, string key, int i)
+        {
+            Vector3 at;
+            if (placeholder is Object && currentScene != null && currentScene.Positions.TryGetValue(key, out at))
+            {
+                TransformOf((Object)placeholder).position = at + new Vector3(i, 0f, 0f);
             }
         }
 
