@@ -77,12 +77,21 @@ namespace Tests
         }
 
         [Fact]
-        public void FacebookSignsInThroughTheSignInStandIn()
+        public void FacebookSignsInThroughTheSignInStandInAndAgainToTheSameAccountAfterARestart()
         {
             Harness.ToLogin();
             Engine.Find<LoginManager>().OnFacebookBtnClicked();
             Assert.True(Harness.RunUntil(() => Engine.ActiveSceneName == "ListGameScene"));
             Assert.True(Harness.Requested("/login-fb/"));
+            string name = Harness.Game.LoggedInUsers.Single();
+            Engine.Find<ListGameManager>().onClickSetting();
+            Engine.Find<SettingController>().OnButtonLogoutClicked();
+            Assert.True(Harness.RunUntil(() => Engine.ActiveSceneName == "LoginScene"));
+            Harness.Start(true);
+            Assert.True(Harness.RunUntil(() => Engine.ActiveSceneName == "LoginScene" && ServerConnection.Instance.sfs != null && ServerConnection.Instance.sfs.IsConnected));
+            Engine.Find<LoginManager>().OnFacebookBtnClicked();
+            Assert.True(Harness.RunUntil(() => Engine.ActiveSceneName == "ListGameScene"));
+            Assert.Equal(name, Harness.Game.LoggedInUsers.Single());
         }
 
         [Fact]

@@ -382,10 +382,14 @@ namespace Tests
         }
 
         [Fact]
-        public void TheTopUpEntryOpensTheFreeChipsForANonMauUser()
+        public void TooLittleMoneyForHiloPromptsAndTheTopUpOpensTheFreeChipsForANonMauUser()
         {
             Harness.ToOldLobby();
-            Engine.Find<LobbySceneController>().OpenBomMau();
+            Harness.Game.SetUserVariable(Harness.Me.Name, "money", 500.0);
+            Harness.RunUntil(() => false, 0.2);
+            Engine.Find<LobbySceneController>().OnClickSubcribeRoomGroup("hilo");
+            Assert.True(Harness.RunUntil(() => Harness.Shows("Buy chip to continue")));
+            Engine.Find<PopupCommonScript>().OnButtonPositiveClicked();
             Assert.True(Harness.RunUntil(() => Harness.Shows("5,000 chips")));
             Assert.True(Harness.Received("extension getIntermissionInfo"));
             Assert.Equal("HiloLobbyScene", Engine.ActiveSceneName);

@@ -88,16 +88,10 @@ namespace Tests
             Assert.Same(CountDownDealer.Instance.listCountDown[1], CountDownDealer.Instance.spriteViewCount.sprite);
             State(1, 3);
             Assert.True(Harness.RunUntil(() => Harness.Shows("5,000")));
-            SFSArray sizes = new SFSArray();
-            sizes.AddLong(100);
-            sizes.AddLong(500);
-            sizes.AddLong(1000);
-            Harness.Game.SetUserVariable(Harness.Me.Name, "playerInfo", Obj("moneyIngame", 100000L, "isPlayer", true, "isPlaying", true,
-                "isDealer", false, "shanQuickBet", Obj("shanVolumeToBet", 2000L, "shanArrQuickBetSize", sizes)));
             State(2, 10);
             samgong.SamgongPanelBTBetController bets = Engine.Find<samgong.SamgongPanelBTBetController>();
-            Assert.True(Harness.RunUntil(() => bets.textMoneybt_bet_max.text == "MAX:2,000"));
-            Assert.Equal("500", bets.bt_betQuick_medium.transform.GetChild(0).GetComponent<Text>().text);
+            Assert.True(Harness.RunUntil(() => bets.textMoneybt_bet_max.text == "MAX:100,000"));
+            Assert.Equal("5,000", bets.bt_betQuick_big.transform.GetChild(0).GetComponent<Text>().text);
             bets.onClickShowRaiseUp();
             Wait(0.3);
             bets.sliderRaise.value = 1234;

@@ -604,8 +604,8 @@ namespace Servers
         }
 
         /// <summary>Closes a user's socket as a network failure would (the session is held for
-        /// ReconnectionSeconds, if any).</summary>
-        public void Drop(string userName)
+        /// ReconnectionSeconds, if any); false when no such user is connected.</summary>
+        public bool Drop(string userName)
         {
             lock (gate)
             {
@@ -613,7 +613,9 @@ namespace Servers
                 if (user != null && user.Connection != null)
                 {
                     user.Connection.Close();
+                    return true;
                 }
+                return false;
             }
         }
     }

@@ -1,6 +1,7 @@
 // The servers' console: starts the game-server stand-in on 127.0.0.1:9933 and the web stand-in (an HTTP
 // proxy) on 127.0.0.1, then reads: send <cmd> <json> [room <id>|user <name>], uvar <user> <name> <json>,
-// rvar <roomId> <name> <json>, mail <user> <money> <from> [note], quit.
+// rvar <roomId> <name> <json>, mail <user> <money> <from> [note], drop <user>, quit. A dropped session is held
+// for a few seconds, so the client can resume it.
 using System;
 
 namespace Servers
@@ -11,6 +12,7 @@ namespace Servers
         {
             int webPort = args.Length > 0 ? int.Parse(args[0]) : 8080;
             GameServer game = new GameServer(GameServer.DefaultPort);
+            game.ReconnectionSeconds = 5;
             WebServer web = new WebServer(webPort, WebServer.DefaultDataFolder);
             game.Start();
             web.Start();
@@ -30,6 +32,7 @@ namespace Servers
                         case "uvar":
                         case "rvar":
                         case "mail":
+                        case "drop":
                             Console.WriteLine(game.Console(w[0], rest));
                             break;
                         case "quit":
@@ -39,7 +42,7 @@ namespace Servers
                         case "":
                             break;
                         default:
-                            Console.WriteLine("commands: send <cmd> <json> [room <id>|user <name>], uvar <user> <name> <json>, rvar <roomId> <name> <json>, mail <user> <money> <from> [note], quit");
+                            Console.WriteLine("commands: send <cmd> <json> [room <id>|user <name>], uvar <user> <name> <json>, rvar <roomId> <name> <json>, mail <user> <money> <from> [note], drop <user>, quit");
                             break;
                     }
                 }

@@ -1,6 +1,8 @@
-// Stand-in for the Facebook SDK for Unity (Facebook.Unity): signs in a local user; nothing leaves this machine.
+// Stand-in for the Facebook SDK for Unity (Facebook.Unity): signs in a local user, kept under
+// Application.persistentDataPath; nothing leaves this machine.
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Security.Cryptography;
 using System.Text.Json;
 using UnityEngine;
@@ -64,9 +66,6 @@ namespace Facebook.Unity
 
     public static class FB
     {
-        private static string localUserId;
-        private static string localToken;
-
         public static bool IsInitialized { get; private set; }
 
         public static bool IsLoggedIn
@@ -88,7 +87,7 @@ namespace Facebook.Unity
         {
         }
 
-        /// <summary>Signs in the local user of this machine with a fresh token.</summary>
+        /// <summary>Signs in the local user of this machine.</summary>
         public static void LogInWithReadPermissions(IEnumerable<string> permissions = null, FacebookDelegate<ILoginResult> callback = null)
         {
             LoginResult result;
@@ -98,13 +97,14 @@ namespace Facebook.Unity
             }
             else
             {
-                if (localUserId == null)
+                // The local user (its id, then its token) lasts across starts, so the web stand-in finds the same account.
+                string path = Path.Combine(Application.persistentDataPath, "FacebookUser.txt");
+                if (!File.Exists(path))
                 {
-                    localUserId = RandomNumber(15);
-                    localToken = RandomHex(32);
+                    File.WriteAllLines(path, new[] { RandomNumber(15), RandomHex(32) });
                 }
-                // The local user keeps one token, so the web stand-in finds the same account each sign-in.
-                AccessToken token = new AccessToken(localToken, localUserId, permissions);
+                string[] user = File.ReadAllLines(path);
+                AccessToken token = new AccessToken(user[1], user[0], permissions);
                 AccessToken.CurrentAccessToken = token;
                 result = new LoginResult(token, null);
             }

@@ -21,6 +21,9 @@ namespace Servers
             "playerInTurnToDealMoreCard", "playerInTurnToPassTurn"
         };
 
+        /// <summary>The quick bets (small, medium, big) a card player is offered, in stakes of its table.</summary>
+        private static readonly long[] QuickBetStakes = { 1, 2, 5 };
+
         /// <summary>Per banker table: the player id of its banker.</summary>
         private readonly Dictionary<int, int> dealers = new Dictionary<int, int>();
         /// <summary>Per banker table: the users who reserved their exit, while a hand runs.</summary>
@@ -47,8 +50,8 @@ namespace Servers
         }
 
         /// <summary>A player who sits at a card table gets playerInfo {moneyIngame (its money), isPlayer, isPlaying
-        /// (false until a hand starts), isDealer, shanQuickBet (a bet up to its money, no preset sizes)}; the first at an
-        /// empty banker table becomes its banker.</summary>
+        /// (false until a hand starts), isDealer, shanQuickBet (a bet up to its money, and the quick bets of
+        /// QuickBetStakes that its money covers)}; the first at an empty banker table becomes its banker.</summary>
         partial void TableJoined(GameClient user, GameRoom room, int playerId)
         {
             if (playerId <= 0 || System.Array.IndexOf(CardGroups, room.GroupId) < 0)
@@ -61,9 +64,17 @@ namespace Servers
                 dealer = playerId;
                 dealers[room.Id] = dealer;
             }
+            SFSArray sizes = new SFSArray();
+            foreach (long stakes in QuickBetStakes)
+            {
+                if (StakeOf(room) * stakes <= user.Account.Money)
+                {
+                    sizes.AddLong(StakeOf(room) * stakes);
+                }
+            }
             SetUserVariables(user, new SFSUserVariable("playerInfo", Wire.Obj("moneyIngame", user.Account.Money,
                 "isPlayer", true, "isPlaying", false, "isDealer", dealer == playerId,
-                "shanQuickBet", Wire.Obj("shanVolumeToBet", user.Account.Money, "shanArrQuickBetSize", new SFSArray()))));
+                "shanQuickBet", Wire.Obj("shanVolumeToBet", user.Account.Money, "shanArrQuickBetSize", sizes))));
         }
 
         /// <summary>Keeps what a banker table's pushes change: changeState {data.gameState} (the gameState room

@@ -363,8 +363,8 @@ namespace Servers
         }
 
         /// <summary>autoJR {} → the user sits at a table of the game it subscribed to: the first one with a free seat
-        /// whose stake its money covers ten times, else a new one at the smallest stake; 20 when the money does not
-        /// cover that.</summary>
+        /// whose stake its money covers ten times, else a new one at the smallest stake; 20 with data{groupId} when the
+        /// money does not cover that.</summary>
         private SFSObject AutoJoin(GameClient user, SFSObject p, GameRoom room)
         {
             string groupId = GameGroupOf(user);
@@ -375,7 +375,7 @@ namespace Servers
             }
             if (!Covers(money, TableBets[0]))
             {
-                return Denied(ErrorNotEnoughMoney, "Not enough money to play");
+                return Wire.Reply(ErrorNotEnoughMoney, "Not enough money to play", Wire.Obj("groupId", groupId));
             }
             GameRoom table = rooms.Find(r => r.GroupId == groupId && r.IsGame && r.UserCount < r.MaxUsers && Covers(money, StakeOf(r)));
             return SeatAt(user, table ?? TableFor(groupId, TableBets[0]));

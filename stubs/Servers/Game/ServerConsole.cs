@@ -1,4 +1,4 @@
-// Stand-in for the SmartFox 2X game server: its console lines (send, uvar, rvar, mail).
+// Stand-in for the SmartFox 2X game server: its console lines (send, uvar, rvar, mail, drop).
 using System;
 using Servers.Game;
 using Sfs2X.Entities.Data;
@@ -12,7 +12,7 @@ namespace Servers
 
         /// <summary>One console line: "send &lt;cmd&gt; &lt;json&gt; [room &lt;id&gt;|user &lt;name&gt;]",
         /// "uvar &lt;user&gt; &lt;name&gt; &lt;json&gt;", "rvar &lt;roomId&gt; &lt;name&gt; &lt;json&gt;" or
-        /// "mail &lt;user&gt; &lt;money&gt; &lt;from&gt; [note]". Returns a short result line.</summary>
+        /// "mail &lt;user&gt; &lt;money&gt; &lt;from&gt; [note]" or "drop &lt;user&gt;". Returns a short result line.</summary>
         public string Console(string verb, string args)
         {
             try
@@ -24,6 +24,7 @@ namespace Servers
                     case "uvar": return ConsoleVariable(args, true);
                     case "rvar": return ConsoleVariable(args, false);
                     case "mail": return ConsoleMail(args);
+                    case "drop": return Drop(args) ? "dropped " + args : "no user " + args + " connected";
                     default: return "unknown command " + verb;
                 }
             }
