@@ -221,6 +221,10 @@ public class BauCuaGameState : MonoBehaviour
         {
             drawAllIn(door, userBet);
         }
+        if (userIdItMe == userId)
+        {
+            HiloMoneyBetManager.Instance.updateMoneyBet(sfs.MySelf);
+        }
         hiloGameController.updateMoneyUserOndeck();
     }
 

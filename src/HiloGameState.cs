@@ -220,6 +220,10 @@ public class HiloGameState : MonoBehaviour
         {
             drawAllIn(door, userBet);
         }
+        if (userIdItMe == userId)
+        {
+            HiloMoneyBetManager.Instance.updateMoneyBet(sfs.MySelf);
+        }
 
         hiloGameController.updateMoneyUserOndeck();
     }

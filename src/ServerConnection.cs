@@ -121,7 +121,7 @@ public class ServerConnection : MonoBehaviour
         else if (cmd.Equals(ConstantData.EXT_REWARD_VIDEO_ADS_FINISHED))
         {
             ISFSObject data = dataObject.GetSFSObject("data");
-            if(data!=null && data.ContainsKey("money") && data.ContainsKey("totalRemaining"))
+            if(data!=null && data.ContainsKey("money") && data.ContainsKey("totalRemaining") && ListGameManager.Instance != null)
             {
                 ListGameManager.Instance.onUpdateFreeChipFromVideoAd((SFSObject)data);
             }

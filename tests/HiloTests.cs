@@ -101,7 +101,7 @@ namespace Tests
             Assert.Equal("0", BetShown(2));
             Engine.Find<HiloMustyManager>().onClickChangeMusty(4);
             state.onClickPit(0);
-            Assert.True(Harness.RunUntil(() => Harness.Received("extension allInBet {\"door\":0}") && Harness.Me.Money == 0));
+            Assert.True(Harness.RunUntil(() => Harness.Received("extension allInBet {\"door\":0}") && BetShown(0) == "100,000"));
             Wait(18);
             Push("finishGame", Finish(new[] { 4, 5, 6 }, new[] { 0 }, 100000, 0, 100000));
             BowlController bowl = state.bowl.GetComponent<BowlController>();
@@ -134,6 +134,9 @@ namespace Tests
             state.onClickPit(5);
             Assert.True(Harness.RunUntil(() => Harness.Received("extension sendBetInfo {\"money\":500,\"door\":5,\"count\":1}")));
             Assert.True(Harness.RunUntil(() => BetShown(5) == "500"));
+            Engine.Find<HiloMustyManager>().onClickChangeMusty(4);
+            state.onClickPit(0);
+            Assert.True(Harness.RunUntil(() => BetShown(0) == "99,500"));
             Push("finishGame", Finish(new[] { 1, 3, 6 }, new[] { 0 }, -500, 5, 500));
             Assert.True(Harness.RunUntil(() => Harness.Shows("-500"), 15));
             BowlBaucuaController bowl = state.bowl.GetComponent<BowlBaucuaController>();

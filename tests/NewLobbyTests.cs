@@ -187,6 +187,17 @@ namespace Tests
             Assert.Equal("4", remaining.text);
             gift.onClickClosePopup();
             Assert.True(Harness.RunUntil(() => TopBar.txChip.text == Chips(102000)));
+            SetMine("vip", 1);
+            Lobby.OnClickSubcribeRoomGroup("pokdeng");
+            Assert.True(Harness.RunUntil(() => Engine.ActiveSceneName == "ListRoom"));
+            ListRoomManager list = Engine.Find<ListRoomManager>();
+            Assert.True(Harness.RunUntil(() => list.listItemMusty[9].tx_ccu.text.Length > 0));
+            list.listItemMusty[9].btQuickPlay.onClick.Invoke();
+            Assert.True(Harness.RunUntil(() => list.canvasPopup.transform.childCount > 0));
+            list.canvasPopup.transform.GetChild(0).GetComponent<PopupNoticeController>().onClickClosePopup();
+            Assert.True(Harness.RunUntil(() => Harness.Me.Money == 104000));
+            Harness.RunUntil(() => false, 0.3);
+            Assert.DoesNotContain(Harness.Log, l => l.Contains("Exception"));
         }
 
         [Fact]
