@@ -93,10 +93,10 @@ namespace Player
                 .Object(typeof(AudioAllManager));
         }
 
-        /// <summary>What the three banker tables (Shan, Pokdeng, Samgong) share: the in-game parts nothing else creates,
-        /// the seat, bank, card and chip places of the 9-, 7- and 5-seat layouts (the user's own seat apart) in rows, the
-        /// bank's chip pile, the three bank warning steps, the chip faces and the 52 card faces, the menu's exit bound to
-        /// the table's; hideDraw: the draw, pass and show buttons start hidden.</summary>
+        /// <summary>What the three banker tables (Shan, Pokdeng, Samgong) share: the in-game parts nothing else creates
+        /// (the player info popup among them), the seat, bank, card and chip places of the 9-, 7- and 5-seat layouts (the
+        /// user's own seat apart) in rows, the bank's chip pile, the three bank warning steps, the chip faces and the 52
+        /// card faces, the menu's exit bound to the table's; hideDraw: the draw, pass and show buttons start hidden.</summary>
         private static SceneDefinition BankerTable(SceneDefinition scene, Type seats, int chipFaces, bool hideDraw)
         {
             scene.Object(typeof(ShanAnimationController))
@@ -104,6 +104,7 @@ namespace Player
                 .Object(typeof(AudioAllManager))
                 .Object(typeof(CountDownDealer))
                 .Object(typeof(DeckMenu))
+                .Object(typeof(UserInfo))
                 .Places(seats, "listTransformSeat", 8, 1)
                 .Places(seats, "listTransformSeat7", 6, 1)
                 .Places(seats, "listTransformSeat5", 4, 1)
@@ -131,12 +132,13 @@ namespace Player
             return scene;
         }
 
-        /// <summary>What the two 9K tables share: one raise slider for the buttons and the presets, the dealer and the
-        /// hand's card stack with their scripts, the seat, chip and card places of the 9- and 5-seat layouts and the faces
-        /// of the eleven chip values.</summary>
+        /// <summary>What the two 9K tables share: the player info popup, one raise slider for the buttons and the presets,
+        /// the dealer and the hand's card stack with their scripts, the seat, chip and card places of the 9- and 5-seat
+        /// layouts and the faces of the eleven chip values.</summary>
         private static void NineKTable(SceneDefinition scene, Type main, Type game, Type deal)
         {
-            scene.Same(main, "SliderMoneyRaise", game, "SliderMoneyRaise")
+            scene.Object(typeof(UserInfo))
+                .Same(main, "SliderMoneyRaise", game, "SliderMoneyRaise")
                 .Panel(typeof(Game9KAnimation), "Dealer", typeof(Dealer9KController))
                 .Panel(deal, "stackCardPrefab", typeof(StackCardController))
                 .Places(game, "listTransformSeat", 9, 1)
