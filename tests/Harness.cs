@@ -158,6 +158,16 @@ namespace Tests
             return other;
         }
 
+        /// <summary>Another user, on its own client, takes a seat at a table of the game.</summary>
+        public static Sfs2X.SmartFox SeatOther(Servers.Account account, string groupId)
+        {
+            Sfs2X.SmartFox other = LoginOther(account);
+            other.Send(new Sfs2X.Requests.ExtensionRequest("subcribeGroup", Obj("groupId", groupId)));
+            other.Send(new Sfs2X.Requests.ExtensionRequest("autoJR", new Sfs2X.Entities.Data.SFSObject()));
+            Assert.True(RunUntil(() => other.LastJoinedRoom != null && other.LastJoinedRoom.IsGame));
+            return other;
+        }
+
         /// <summary>An SFSObject from alternating keys and values, typed as the server puts them; int[], long[] and
         /// SFSObject[] become arrays.</summary>
         public static Sfs2X.Entities.Data.SFSObject Obj(params object[] keysAndValues)

@@ -42,18 +42,6 @@ namespace Tests
             Harness.Game.Push(cmd, Reply(data), RoomId);
         }
 
-        /// <summary>Another user, on its own client, takes a seat at a table of the game.</summary>
-        private static Sfs2X.SmartFox SeatOther(string groupId)
-        {
-            Sfs2X.SmartFox other = Harness.LoginOther(Servers.Accounts.Create("guest"));
-            SFSObject group = new SFSObject();
-            group.PutUtfString("groupId", groupId);
-            other.Send(new Sfs2X.Requests.ExtensionRequest("subcribeGroup", group));
-            other.Send(new Sfs2X.Requests.ExtensionRequest("autoJR", new SFSObject()));
-            Assert.True(Harness.RunUntil(() => other.LastJoinedRoom != null && other.LastJoinedRoom.IsGame));
-            return other;
-        }
-
         /// <summary>finishGame: the dice, the winning doors (rate 1) and, for the user, what it earned.</summary>
         private static SFSObject Finish(int[] dice, int[] doorsWon, long moneyEarn, int door, long money)
         {
@@ -146,7 +134,7 @@ namespace Tests
         public void ATableJoinedAfterARoundShowsItsLastRollInTheHistoryStrip()
         {
             Harness.LoginAsGuest();
-            Sfs2X.SmartFox other = SeatOther("hilo");
+            Sfs2X.SmartFox other = SeatOther(Servers.Accounts.Create("guest"), "hilo");
             Harness.Game.Push("finishGame", Reply(Finish(new[] { 2, 2, 5 }, new[] { 1 }, 0, 1, 100)), other.LastJoinedRoom.Id);
             Engine.Find<ListGameManager>().OnClickSubcribeRoomGroup("hilo");
             Assert.True(Harness.RunUntil(() => Engine.ActiveSceneName == "HiloScene"));
@@ -183,7 +171,7 @@ namespace Tests
         private static Sfs2X.SmartFox ToGameWithOther(string groupId, string scene)
         {
             Harness.LoginAsGuest();
-            Sfs2X.SmartFox other = SeatOther(groupId);
+            Sfs2X.SmartFox other = SeatOther(Servers.Accounts.Create("guest"), groupId);
             Engine.Find<ListGameManager>().OnClickSubcribeRoomGroup(groupId);
             Assert.True(Harness.RunUntil(() => Engine.ActiveSceneName == scene));
             Assert.Equal(other.LastJoinedRoom.Id, RoomId);
@@ -285,7 +273,7 @@ namespace Tests
         public void ALateJoinerToAHiloRoundWaitsUntilTheBowlIsDoneBeforeBetting()
         {
             Harness.LoginAsGuest();
-            Sfs2X.SmartFox other = SeatOther("hilo");
+            Sfs2X.SmartFox other = SeatOther(Servers.Accounts.Create("guest"), "hilo");
             Harness.Game.Push("startGame", Reply(Obj("time", 20000)), other.LastJoinedRoom.Id);
             Engine.Find<ListGameManager>().OnClickSubcribeRoomGroup("hilo");
             Assert.True(Harness.RunUntil(() => Engine.ActiveSceneName == "HiloScene"));

@@ -45,10 +45,7 @@ namespace Tests
         public void APokdengHandIsBetDealtDrawnInTurnAndShownDownAtTheBankersTable()
         {
             Harness.LoginAsGuest();
-            SmartFox banker = Harness.LoginOther(Servers.Accounts.Create("Banker"));
-            banker.Send(new ExtensionRequest("subcribeGroup", Obj("groupId", "pokdeng")));
-            banker.Send(new ExtensionRequest("autoJR", new SFSObject()));
-            Assert.True(Harness.RunUntil(() => banker.LastJoinedRoom != null && banker.LastJoinedRoom.IsGame));
+            SmartFox banker = SeatOther(Servers.Accounts.Create("Banker"), "pokdeng");
             Harness.Game.SetUserVariable(Harness.Me.Name, "vip", 1);
             Engine.Find<ListGameManager>().OnClickSubcribeRoomGroup("pokdeng");
             Assert.True(Harness.RunUntil(() => Engine.ActiveSceneName == "ListRoom"));

@@ -1,7 +1,6 @@
 using System.Linq;
 using Sfs2X;
 using Sfs2X.Entities.Data;
-using Sfs2X.Requests;
 using UnityEngine;
 using UnityHost;
 using Xunit;
@@ -65,12 +64,7 @@ namespace Tests
         {
             Harness.LoginAsGuest();
             Servers.Account bankerAccount = Servers.Accounts.Create("guest");
-            SmartFox banker = Harness.LoginOther(bankerAccount);
-            SFSObject group = new SFSObject();
-            group.PutUtfString("groupId", "samgong");
-            banker.Send(new ExtensionRequest("subcribeGroup", group));
-            banker.Send(new ExtensionRequest("autoJR", new SFSObject()));
-            Assert.True(Harness.RunUntil(() => banker.LastJoinedRoom != null && banker.LastJoinedRoom.IsGame));
+            SmartFox banker = SeatOther(bankerAccount, "samgong");
             Harness.Game.SetRoomVariable(banker.LastJoinedRoom.Id, "moneyBank", 50000.0);
             Engine.Find<ListGameManager>().OnClickSubcribeRoomGroup("samgong");
             Assert.True(Harness.RunUntil(() => Engine.ActiveSceneName == "SamgongScene" && Harness.Received("extension getTableInfo {}")));

@@ -1,7 +1,6 @@
 using Sfs2X;
 using Sfs2X.Entities;
 using Sfs2X.Entities.Data;
-using Sfs2X.Requests;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityHost;
@@ -21,12 +20,7 @@ namespace Tests
         {
             Harness.LoginAsGuest();
             Servers.Account friend = Servers.Accounts.Create("Friend");
-            SmartFox other = Harness.LoginOther(friend);
-            SFSObject group = new SFSObject();
-            group.PutUtfString("groupId", "tienlen");
-            other.Send(new ExtensionRequest("subcribeGroup", group));
-            other.Send(new ExtensionRequest("autoJR", new SFSObject()));
-            Assert.True(Harness.RunUntil(() => other.LastJoinedRoom != null && other.LastJoinedRoom.IsGame));
+            SmartFox other = Harness.SeatOther(friend, "tienlen");
             Engine.Find<ListGameManager>().OnClickSubcribeRoomGroup("tienlen");
             Assert.True(Harness.RunUntil(() => Engine.ActiveSceneName == "TienLenScene" && Harness.Received("extension ready {}")));
             Room table = ServerConnection.Instance.sfs.LastJoinedRoom;

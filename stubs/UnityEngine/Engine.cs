@@ -441,16 +441,16 @@ namespace UnityHost
             return found;
         }
 
-        private static void Call(Component c, string name)
+        private static void Call(Component c, string name, params object[] args)
         {
-            MethodInfo m = FindMethod(c.GetType(), name);
+            MethodInfo m = FindMethod(c.GetType(), name, Type.GetTypeArray(args));
             if (m == null)
             {
                 return;
             }
             try
             {
-                IEnumerator routine = m.Invoke(c, null) as IEnumerator;
+                IEnumerator routine = m.Invoke(c, args) as IEnumerator;
                 if (routine != null && c is MonoBehaviour)
                 {
                     StartCoroutine((MonoBehaviour)c, routine);
@@ -472,19 +472,13 @@ namespace UnityHost
                 {
                     continue;
                 }
-                MethodInfo m = FindMethod(b.GetType(), name, typeof(bool));
-                if (m == null)
+                if (FindMethod(b.GetType(), name, typeof(bool)) != null)
+                {
+                    Call(b, name, flag);
+                }
+                else
                 {
                     Call(b, name);
-                    continue;
-                }
-                try
-                {
-                    m.Invoke(b, new object[] { flag });
-                }
-                catch (TargetInvocationException e)
-                {
-                    LogException(e.InnerException);
                 }
             }
         }
