@@ -3,6 +3,7 @@
 // (DontDestroyOnLoad) and that nothing else creates start with the first scene.
 using System;
 using UnityEngine;
+using UnityEngine.UI;
 using UnityHost;
 
 namespace Player
@@ -45,6 +46,7 @@ namespace Player
             }
             Engine.RegisterScene("HiloLobbyScene", typeof(LobbySceneController), typeof(LobbyHilloController))
                 .Object(typeof(PanelSettingController))
+                .Bind(typeof(PanelSettingController), "dropdownLanguage", typeof(PanelSettingController), "OnLanguageChanged")
                 .Object(typeof(ShareCodeMain))
                 .Panel(typeof(LobbySceneController), "panelDailyGift", typeof(DailyLoginMain))
                 .Panel(typeof(LobbySceneController), "panelFreeChip", typeof(FreeChipMain))
@@ -57,7 +59,11 @@ namespace Player
                 .List(typeof(AvatarScript), "avatarsSprite", 2)
                 .List(typeof(DailyLoginMain), "listDayGift", 7)
                 .List(typeof(DailyLoginMain), "listPoint", 7);
+            // the level slider's four steps are the four RoomLevels
             Engine.RegisterScene("GameLobbyScene", typeof(GameLobbyController))
+                .Set(typeof(GameLobbyController), "sliderRoomLevel.maxValue", 3f)
+                .Set(typeof(GameLobbyController), "sliderRoomLevel.wholeNumbers", true)
+                .Bind(typeof(GameLobbyController), "sliderRoomLevel", typeof(GameLobbyController), "OnChangeRoomLevel")
                 .Panel(typeof(GameLobbyController), "panelDailyGift", typeof(DailyLoginMain))
                 .Panel(typeof(GameLobbyController), "panelFreeChip", typeof(FreeChipMain))
                 .List(typeof(GameLobbyController), "tablesSprite", 2)
@@ -96,7 +102,8 @@ namespace Player
         /// <summary>What the three banker tables (Shan, Pokdeng, Samgong) share: the in-game parts nothing else creates
         /// (the player info popup among them), the seat, bank, card and chip places of the 9-, 7- and 5-seat layouts (the
         /// user's own seat apart) in rows, the bank's chip pile, the three bank warning steps, the chip faces and the 52
-        /// card faces, the menu's exit bound to the table's; hideDraw: the draw, pass and show buttons start hidden.</summary>
+        /// card faces, the raise slider bound to its panel, the menu's exit bound to the table's; hideDraw: the draw, pass
+        /// and show buttons start hidden.</summary>
         private static SceneDefinition BankerTable(SceneDefinition scene, Type seats, int chipFaces, bool hideDraw)
         {
             scene.Object(typeof(ShanAnimationController))
@@ -112,7 +119,8 @@ namespace Player
                 .Place(seats, "tranformMainChip", 0, 5)
                 .List(typeof(CountDownDealer), "listCountDown", 3)
                 .List(typeof(ChipController), "listSprite", chipFaces)
-                .List(typeof(CardModel), "faces", 52);
+                .List(typeof(CardModel), "faces", 52)
+                .Bind(typeof(samgong.SamgongPanelBTBetController), "sliderRaise", typeof(samgong.SamgongPanelBTBetController), "onChangeValueRaiseMoney");
             Exit(scene, seats);
             string[] places = { "listTranformBank", "listTranformCard", "listTranformChip" };
             for (int row = 0; row < places.Length; row++)
@@ -134,7 +142,8 @@ namespace Player
 
         /// <summary>What the two 9K tables share: the player info popup, one raise slider for the buttons and the presets,
         /// the dealer and the hand's card stack with their scripts, the seat, chip and card places of the 9- and 5-seat
-        /// layouts and the faces of the eleven chip values.</summary>
+        /// layouts, the faces of the eleven chip values and the auto fold, call and all-in toggles, off, bound to their
+        /// handlers.</summary>
         private static void NineKTable(SceneDefinition scene, Type main, Type game, Type deal)
         {
             scene.Object(typeof(UserInfo))
@@ -148,6 +157,11 @@ namespace Player
                 .Places(game, "listTransformChip5", 5, 2)
                 .Places(game, "listTransformCard5", 5, 3)
                 .List(typeof(ChipController), "listSprite", 11);
+            foreach (string auto in new[] { "Fold", "Call", "AllIn" })
+            {
+                scene.Panel(game, "panelToggleButtonLeft/Toggle" + auto, typeof(Toggle))
+                    .Bind(game, "panelToggleButtonLeft/Toggle" + auto, game, "Auto" + auto);
+            }
         }
 
         /// <summary>What the two dice tables (Hilo, Bau Cua) share: the in-game parts nothing else creates, eight seats and

@@ -97,7 +97,6 @@ namespace Tests
             other.Send(new ExtensionRequest("raise", Obj("money", 500L), other.LastJoinedRoom));
             Assert.True(Harness.RunUntil(() => Harness.Shows("ButtonCall: Call 500")));
             Toggle autoCall = game.panelToggleButtonLeft.transform.Find("ToggleCall").GetComponent<Toggle>();
-            autoCall.onValueChanged.AddListener(game.AutoCall);
             autoCall.isOn = true;
             Begin(table, me);
             Assert.True(Harness.RunUntil(() => Harness.Received("extension follow {}") && Harness.Shows("Player/Child0/panel_player_money/tx_player_money: $ 2,000")));
@@ -153,6 +152,11 @@ namespace Tests
             CardsFlying();
             Assert.True(Harness.RunUntil(() => Harness.Shows("TypeCards: Three of a kind")));
             Assert.Equal(26, Engine.Find<DistributeCard2>().StackCardMe.transform.GetChild(2).GetComponent<CardModel>().cardIndex);
+            Toggle autoAllIn = Engine.Find<Game9K2>().panelToggleButtonLeft.transform.Find("ToggleAllIn").GetComponent<Toggle>();
+            autoAllIn.isOn = true;
+            Begin(table, table.GetUserByName(Harness.Me.Name).PlayerId);
+            Assert.True(Harness.RunUntil(() => Harness.Received("extension raise {\"money\":")));
+            Assert.False(autoAllIn.isOn);
             Harness.Game.Push("finish", Reply("winer", other.MySelf.GetVariable("userId").GetIntValue(), "winMoney", 2000L,
                 "cardsForUser", new SFSObject[0], "moneyRefund", new SFSObject[0]), table.Id);
             Assert.True(Harness.RunUntil(() => Harness.Shows("panelPot: 0")));

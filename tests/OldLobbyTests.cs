@@ -97,12 +97,14 @@ namespace Tests
         [Fact]
         public void TheRoomBrowserListsTheTablesOfAStakeLevelAndJoinsOne()
         {
-            GameLobbyController browser = ToRoomBrowser("9k", 100000, 100, 5, 1000, 9);
+            GameLobbyController browser = ToRoomBrowser("9k", 100000, 100, 5, 1000, 9, 10000, 5);
             TableItemScript[] senior = Rows<TableItemScript>(browser.contentPanel);
             Assert.Equal(new[] { "1,000" }, senior.Select(r => r.tableMoneyJoin.text));
             Assert.Equal("0/9", senior[0].numOfPlayers.text);
+            browser.sliderRoomLevel.value = 2;
+            Harness.RunUntil(() => false, 0.1);
+            Assert.Equal("10,000", Rows<TableItemScript>(browser.contentPanel).Single().tableMoneyJoin.text);
             browser.sliderRoomLevel.value = 0;
-            browser.OnChangeRoomLevel();
             Harness.RunUntil(() => false, 0.1);
             TableItemScript junior = Rows<TableItemScript>(browser.contentPanel).Single();
             Assert.Equal("100", junior.tableMoneyJoin.text);
@@ -494,7 +496,12 @@ namespace Tests
         {
             PanelSettingController settings = OpenSettings();
             Assert.Equal(new[] { "English", "Tiếng Việt" }, settings.dropdownLanguage.options.Select(o => o.text));
-            settings.OnLanguageChanged(1);
+            settings.dropdownLanguage.value = 1;
+            Assert.True(Harness.RunUntil(() => Harness.Shows("change the game language to Tiếng Việt?")));
+            Engine.Find<PopupCommonScript>().OnButtonNegativeClicked();
+            Assert.True(Harness.RunUntil(() => !Harness.Shows("change the game language to Tiếng Việt?")));
+            Assert.Equal(0, settings.dropdownLanguage.value);
+            settings.dropdownLanguage.value = 1;
             Assert.True(Harness.RunUntil(() => Harness.Shows("change the game language to Tiếng Việt?")));
             Engine.Find<PopupCommonScript>().OnButtonPositiveClicked();
             Assert.True(Harness.RunUntil(() => Engine.ActiveSceneName == "AwakeScene"));

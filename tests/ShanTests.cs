@@ -78,7 +78,6 @@ namespace Tests
             bets.onClickShowRaiseUp();
             Wait(0.3);
             bets.sliderRaise.value = 1234;
-            bets.onChangeValueRaiseMoney();
             state.onClickBetRaiseButton();
             Assert.True(Harness.RunUntil(() => Harness.Received("extension playerBet {\"amount\":1200}")));
             Assert.True(Harness.RunUntil(() => Harness.Shows("1.2K")));

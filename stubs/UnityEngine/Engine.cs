@@ -45,7 +45,7 @@ namespace UnityHost
         }
 
         /// <summary>Puts these scripts, from the scene's start, on the object that a serialized GameObject field of
-        /// a script refers to (a panel that carries its own script).</summary>
+        /// a script refers to (a panel that carries its own script), or on its child of that name (field/child).</summary>
         public SceneDefinition Panel(Type owner, string field, params Type[] scripts)
         {
             PanelScripts[owner.Name + "." + field] = scripts;
@@ -77,16 +77,18 @@ namespace UnityHost
         }
 
         /// <summary>Gives a serialized field of a script the value that the scene sets in the Inspector; a string given
-        /// to a field that refers to a Text is the text that Text starts with.</summary>
+        /// to a field that refers to a Text is the text that Text starts with; field.member sets a property of the object
+        /// that the field refers to.</summary>
         public SceneDefinition Set(Type owner, string field, object value)
         {
             Values[owner.Name + "." + field] = value;
             return this;
         }
 
-        /// <summary>Binds a serialized UnityEvent of a script, as the Inspector does, to a public method of the scene's
-        /// one instance of another script, or of a blank object of its own (named after the event) for a GameObject,
-        /// called with these arguments.</summary>
+        /// <summary>Binds a serialized UnityEvent of a script, or the change event of a control that a field (or field/child,
+        /// see Panel) refers to, as the Inspector does, to a public method of the scene's one instance of another script,
+        /// or of a blank object of its own (named after the event) for a GameObject, called with these arguments, or with
+        /// the event's own where none are given and the method takes them.</summary>
         public SceneDefinition Bind(Type owner, string field, Type target, string method, params object[] args)
         {
             Bindings[owner.Name + "." + field] = Tuple.Create(target, method, args);
@@ -204,6 +206,14 @@ namespace UnityHost
                 foreach (Type script in scripts)
                 {
                     sceneShared[script] = AddComponent(root, script, false);
+                }
+                // the scripts that these require are the scene's instances too
+                foreach (Component c in root.components)
+                {
+                    if (!IsEngineType(c.GetType()) && !sceneShared.ContainsKey(c.GetType()))
+                    {
+                        sceneShared[c.GetType()] = c;
+                    }
                 }
                 roots.Add(root);
             }
@@ -909,6 +919,18 @@ namespace UnityHost
                         {
                             ((UnityEngine.UI.Text)placeholder).text = (string)value;
                         }
+                        string key = t.Name + "." + f.Name;
+                        if (currentScene != null)
+                        {
+                            foreach (KeyValuePair<string, object> member in currentScene.Values)
+                            {
+                                if (member.Key.StartsWith(key + ".", StringComparison.Ordinal))
+                                {
+                                    placeholder.GetType().GetProperty(member.Key.Substring(key.Length + 1)).SetValue(placeholder, member.Value);
+                                }
+                            }
+                            BindControl(placeholder, key, f.Name, c.gameObject);
+                        }
                         GameObject panel = placeholder as GameObject;
                         Type[] scripts;
                         if (panel != null && currentScene != null && currentScene.PanelScripts.TryGetValue(t.Name + "." + f.Name, out scripts))
@@ -916,6 +938,21 @@ namespace UnityHost
                             foreach (Type script in scripts)
                             {
                                 AddComponent(panel, script, true);
+                            }
+                        }
+                        if (panel != null && currentScene != null)
+                        {
+                            foreach (KeyValuePair<string, Type[]> child in currentScene.PanelScripts)
+                            {
+                                if (child.Key.StartsWith(key + "/", StringComparison.Ordinal))
+                                {
+                                    GameObject made = panel.transform.Find(child.Key.Substring(key.Length + 1)).gameObject;
+                                    foreach (Type script in child.Value)
+                                    {
+                                        AddComponent(made, script, true);
+                                    }
+                                    BindControl(made.GetComponent(child.Value[0]), child.Key, made.name, c.gameObject);
+                                }
                             }
                         }
                         if (panel != null && currentScene != null && currentScene.HiddenFields.Contains(t.Name + "." + f.Name))
@@ -957,9 +994,7 @@ namespace UnityHost
                         Tuple<Type, string, object[]> bound;
                         if (currentScene != null && currentScene.Bindings.TryGetValue(t.Name + "." + f.Name, out bound))
                         {
-                            object target = MakePlaceholder(bound.Item1, f.Name, c.gameObject);
-                            MethodInfo method = bound.Item1.GetMethod(bound.Item2);
-                            ((UnityEngine.Events.UnityEvent)f.GetValue(c)).AddListener(() => method.Invoke(target, BindingFlags.DoNotWrapExceptions, null, bound.Item3, null));
+                            object target = Bind((UnityEngine.Events.UnityEventBase)f.GetValue(c), bound, f.Name, c.gameObject);
                             if (target is GameObject && currentScene.HiddenFields.Contains(t.Name + "." + f.Name))
                             {
                                 ((GameObject)target).SetActive(false);
@@ -967,6 +1002,26 @@ namespace UnityHost
                         }
                     }
                 }
+            }
+        }
+
+        /// <summary>Binds an event as SceneDefinition.Bind tells (the blank object gets that name); gives the target.</summary>
+        private static object Bind(UnityEngine.Events.UnityEventBase evt, Tuple<Type, string, object[]> bound, string name, GameObject owner)
+        {
+            object target = MakePlaceholder(bound.Item1, name, owner);
+            MethodInfo method = bound.Item1.GetMethod(bound.Item2);
+            object[] args = bound.Item3.Length > 0 || method.GetParameters().Length == 0 ? bound.Item3 : null;
+            evt.AddBound(given => method.Invoke(target, BindingFlags.DoNotWrapExceptions, null, args ?? given, null));
+            return target;
+        }
+
+        /// <summary>Binds the change event of a control (a Slider, a Toggle, a Dropdown) where the scene binds it.</summary>
+        private static void BindControl(object control, string key, string name, GameObject owner)
+        {
+            Tuple<Type, string, object[]> bound;
+            if (currentScene.Bindings.TryGetValue(key, out bound))
+            {
+                Bind((UnityEngine.Events.UnityEventBase)control.GetType().GetProperty("onValueChanged").GetValue(control), bound, name, owner);
             }
         }
 

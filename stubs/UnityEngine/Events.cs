@@ -79,6 +79,9 @@ namespace UnityEngine.Events
         {
             return 0;
         }
+
+        // Not part of Unity (internal): a call that the scene map binds, as the Inspector binds one, handed the event's arguments.
+        internal abstract void AddBound(Action<object[]> call);
     }
 
     [Serializable]
@@ -87,6 +90,11 @@ namespace UnityEngine.Events
         public void AddListener(UnityAction call)
         {
             AddCall(call);
+        }
+
+        internal override void AddBound(Action<object[]> call)
+        {
+            AddListener(() => call(new object[0]));
         }
 
         public void RemoveListener(UnityAction call)
@@ -114,6 +122,11 @@ namespace UnityEngine.Events
             AddCall(call);
         }
 
+        internal override void AddBound(Action<object[]> call)
+        {
+            AddListener(arg0 => call(new object[] { arg0 }));
+        }
+
         public void RemoveListener(UnityAction<T0> call)
         {
             RemoveCall(call);
@@ -137,6 +150,11 @@ namespace UnityEngine.Events
         public void AddListener(UnityAction<T0, T1> call)
         {
             AddCall(call);
+        }
+
+        internal override void AddBound(Action<object[]> call)
+        {
+            AddListener((arg0, arg1) => call(new object[] { arg0, arg1 }));
         }
 
         public void RemoveListener(UnityAction<T0, T1> call)
