@@ -177,7 +177,7 @@ namespace Player
                 .Object(typeof(DisconnectController))
                 .Places(seats, "listTransformSeat", 8, 1)
                 .Place(seats, "player", 0, -1)
-                .Set(typeof(ClockController), "txTime", "0")
+                .Set(typeof(ClockController), "txTime.text", "0")
                 .List(state, "listGate", gates)
                 .List(state, "listGateWin", gates)
                 .List(typeof(HiloMoneyBetManager), "listMoneyBetView", gates)

@@ -76,9 +76,8 @@ namespace UnityHost
             return this;
         }
 
-        /// <summary>Gives a serialized field of a script the value that the scene sets in the Inspector; a string given
-        /// to a field that refers to a Text is the text that Text starts with; field.member sets a property of the object
-        /// that the field refers to.</summary>
+        /// <summary>Gives a serialized field of a script the value that the scene sets in the Inspector; field.member sets
+        /// a property of the object that the field refers to (txTime.text: the text that a Text starts with).</summary>
         public SceneDefinition Set(Type owner, string field, object value)
         {
             Values[owner.Name + "." + field] = value;
@@ -884,9 +883,9 @@ namespace UnityHost
             {
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
+                    string key = t.Name + "." + f.Name;
                     object value = null;
-                    bool set = currentScene != null && currentScene.Values.TryGetValue(t.Name + "." + f.Name, out value);
-                    if (IsSerialized(f) && set && f.FieldType.IsInstanceOfType(value))
+                    if (IsSerialized(f) && currentScene != null && currentScene.Values.TryGetValue(key, out value) && f.FieldType.IsInstanceOfType(value))
                     {
                         f.SetValue(c, value);
                         continue;
@@ -897,12 +896,12 @@ namespace UnityHost
                     }
                     Type ft = f.FieldType;
                     int count;
-                    if (currentScene == null || !currentScene.ListSizes.TryGetValue(t.Name + "." + f.Name, out count))
+                    if (currentScene == null || !currentScene.ListSizes.TryGetValue(key, out count))
                     {
                         count = 0;
                     }
                     KeyValuePair<Type, string> same;
-                    if (currentScene != null && currentScene.SameFields.TryGetValue(t.Name + "." + f.Name, out same))
+                    if (currentScene != null && currentScene.SameFields.TryGetValue(key, out same))
                     {
                         f.SetValue(c, same.Key.GetField(same.Value).GetValue(c.gameObject.GetComponent(same.Key)));
                     }
@@ -914,12 +913,7 @@ namespace UnityHost
                     {
                         object placeholder = MakePlaceholder(ft, f.Name, c.gameObject);
                         f.SetValue(c, placeholder);
-                        Lay(placeholder, t.Name + "." + f.Name, 0);
-                        if (set)
-                        {
-                            ((UnityEngine.UI.Text)placeholder).text = (string)value;
-                        }
-                        string key = t.Name + "." + f.Name;
+                        Lay(placeholder, key, 0);
                         if (currentScene != null)
                         {
                             foreach (KeyValuePair<string, object> member in currentScene.Values)
@@ -933,7 +927,7 @@ namespace UnityHost
                         }
                         GameObject panel = placeholder as GameObject;
                         Type[] scripts;
-                        if (panel != null && currentScene != null && currentScene.PanelScripts.TryGetValue(t.Name + "." + f.Name, out scripts))
+                        if (panel != null && currentScene != null && currentScene.PanelScripts.TryGetValue(key, out scripts))
                         {
                             foreach (Type script in scripts)
                             {
@@ -955,12 +949,12 @@ namespace UnityHost
                                 }
                             }
                         }
-                        if (panel != null && currentScene != null && currentScene.HiddenFields.Contains(t.Name + "." + f.Name))
+                        if (panel != null && currentScene != null && currentScene.HiddenFields.Contains(key))
                         {
                             panel.SetActive(false);
                         }
                         GameObject nested = panel ?? (placeholder is Component ? ((Component)placeholder).gameObject : null);
-                        if (nested != null && currentScene != null && currentScene.NestedFields.Contains(t.Name + "." + f.Name))
+                        if (nested != null && currentScene != null && currentScene.NestedFields.Contains(key))
                         {
                             GameObject holder = new GameObject(f.Name + "Parent", true);
                             holder.cloned = nested.cloned;
@@ -974,7 +968,7 @@ namespace UnityHost
                         for (int i = 0; i < count; i++)
                         {
                             array.SetValue(MakePlaceholder(ft.GetElementType(), f.Name + i, c.gameObject, true), i);
-                            Lay(array.GetValue(i), t.Name + "." + f.Name, i);
+                            Lay(array.GetValue(i), key, i);
                         }
                         f.SetValue(c, array);
                     }
@@ -984,7 +978,7 @@ namespace UnityHost
                         for (int i = 0; i < count; i++)
                         {
                             list.Add(MakePlaceholder(ft.GetGenericArguments()[0], f.Name + i, c.gameObject, true));
-                            Lay(list[i], t.Name + "." + f.Name, i);
+                            Lay(list[i], key, i);
                         }
                         f.SetValue(c, list);
                     }
@@ -992,10 +986,10 @@ namespace UnityHost
                     {
                         f.SetValue(c, Activator.CreateInstance(ft));
                         Tuple<Type, string, object[]> bound;
-                        if (currentScene != null && currentScene.Bindings.TryGetValue(t.Name + "." + f.Name, out bound))
+                        if (currentScene != null && currentScene.Bindings.TryGetValue(key, out bound))
                         {
                             object target = Bind((UnityEngine.Events.UnityEventBase)f.GetValue(c), bound, f.Name, c.gameObject);
-                            if (target is GameObject && currentScene.HiddenFields.Contains(t.Name + "." + f.Name))
+                            if (target is GameObject && currentScene.HiddenFields.Contains(key))
                             {
                                 ((GameObject)target).SetActive(false);
                             }
