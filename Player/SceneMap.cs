@@ -102,8 +102,8 @@ namespace Player
         /// <summary>What the three banker tables (Shan, Pokdeng, Samgong) share: the in-game parts nothing else creates
         /// (the player info popup among them), the seat, bank, card and chip places of the 9-, 7- and 5-seat layouts (the
         /// user's own seat apart) in rows, the bank's chip pile, the three bank warning steps, the chip faces and the 52
-        /// card faces, the raise slider bound to its panel, the menu's exit bound to the table's; hideDraw: the draw, pass
-        /// and show buttons start hidden.</summary>
+        /// card faces, the raise slider bound to its panel, the labels of the draw, show, cancel and raise buttons, the
+        /// menu's exit bound to the table's; hideDraw: the draw, pass and show buttons start hidden.</summary>
         private static SceneDefinition BankerTable(SceneDefinition scene, Type seats, int chipFaces, bool hideDraw)
         {
             scene.Object(typeof(ShanAnimationController))
@@ -120,7 +120,15 @@ namespace Player
                 .List(typeof(CountDownDealer), "listCountDown", 3)
                 .List(typeof(ChipController), "listSprite", chipFaces)
                 .List(typeof(CardModel), "faces", 52)
-                .Bind(typeof(samgong.SamgongPanelBTBetController), "sliderRaise", typeof(samgong.SamgongPanelBTBetController), "onChangeValueRaiseMoney");
+                .Bind(typeof(samgong.SamgongPanelBTBetController), "sliderRaise", typeof(samgong.SamgongPanelBTBetController), "onChangeValueRaiseMoney")
+                .Object(typeof(ShanLanguageController))
+                .Same(typeof(ShanLanguageController), "tx_shan_bt_show_3_card", typeof(ShanPanelBtDealer), "btShow3Card")
+                .Same(typeof(ShanLanguageController), "tx_draw_card_dealer", typeof(ShanPanelBtDealer), "btGetMoreCard")
+                .Same(typeof(ShanLanguageController), "tx_bt_show_hand", typeof(ShanPanelBtDealer), "btShowAll")
+                .Same(typeof(ShanLanguageController), "tx_draw_card_normal", typeof(ShanPanelBtUserNormal), "btGetMoreCard")
+                .Same(typeof(ShanLanguageController), "tx_bt_cancel", typeof(ShanPanelBtUserNormal), "btCancel")
+                .Same(typeof(ShanLanguageController), "tx_bt_raise", typeof(samgong.SamgongPanelBTBetController), "bt_bet_raise");
+            Chat(scene, seats, "player");
             Exit(scene, seats);
             string[] places = { "listTranformBank", "listTranformCard", "listTranformChip" };
             for (int row = 0; row < places.Length; row++)
@@ -140,13 +148,14 @@ namespace Player
             return scene;
         }
 
-        /// <summary>What the two 9K tables share: the player info popup, one raise slider for the buttons and the presets,
-        /// the dealer and the hand's card stack with their scripts, the seat, chip and card places of the 9- and 5-seat
-        /// layouts, the faces of the eleven chip values and the auto fold, call and all-in toggles, off, bound to their
-        /// handlers.</summary>
+        /// <summary>What the two 9K tables share: the player info popup, the sound effects (a thrown emoji's), one raise
+        /// slider for the buttons and the presets, the dealer and the hand's card stack with their scripts, the seat, chip
+        /// and card places of the 9- and 5-seat layouts, the faces of the eleven chip values, the auto fold, call and all-in
+        /// toggles, off, bound to their handlers, and the labels of those and of the call and raise buttons.</summary>
         private static void NineKTable(SceneDefinition scene, Type main, Type game, Type deal)
         {
             scene.Object(typeof(UserInfo))
+                .Object(typeof(AudioAllManager))
                 .Same(main, "SliderMoneyRaise", game, "SliderMoneyRaise")
                 .Panel(typeof(Game9KAnimation), "Dealer", typeof(Dealer9KController))
                 .Panel(deal, "stackCardPrefab", typeof(StackCardController))
@@ -160,8 +169,13 @@ namespace Player
             foreach (string auto in new[] { "Fold", "Call", "AllIn" })
             {
                 scene.Panel(game, "panelToggleButtonLeft/Toggle" + auto, typeof(Toggle))
-                    .Bind(game, "panelToggleButtonLeft/Toggle" + auto, game, "Auto" + auto);
+                    .Bind(game, "panelToggleButtonLeft/Toggle" + auto, game, "Auto" + auto)
+                    .Same(typeof(LanguageController), "textAuto" + auto, game, "panelToggleButtonLeft/Toggle" + auto);
             }
+            scene.Object(typeof(LanguageController))
+                .Same(typeof(LanguageController), "btnCall", main, "ButtonCall")
+                .Same(typeof(LanguageController), "btnRaise", main, "buttonRaise");
+            Chat(scene, game, "Player");
         }
 
         /// <summary>What the two dice tables (Hilo, Bau Cua) share: the in-game parts nothing else creates, eight seats and
@@ -187,10 +201,31 @@ namespace Player
                 .List(typeof(ChipController), "listSprite", 11)
                 .List(bowl, "listFaceDice", 6)
                 .List(bowl, "listDice", 3)
-                .List(typeof(HistoryManager), "listSpriteDice", 6)
-                .List(typeof(ChatController), "listEmojiPrefab", 1)
-                .List(typeof(ChatController), "listEmojiMoveOrefab", 1);
+                .List(typeof(HistoryManager), "listSpriteDice", 6);
+            Chat(scene, seats, "player");
             Exit(scene, seats);
+        }
+
+        /// <summary>The chat panel beside the table's ChatController (whose player is the user's own seat): the emoji and
+        /// phrase tabs bound to its tabs, the emoji first, one emoji that removes itself, and one to throw from the player
+        /// info popup.</summary>
+        private static void Chat(SceneDefinition scene, Type seats, string ownSeat)
+        {
+            scene.Object(typeof(ChatController))
+                .Same(typeof(ChatController), "player", seats, ownSeat)
+                .List(typeof(ChatController), "listEmojiPrefab", 1)
+                .Panel(typeof(ChatController), "listEmojiPrefab", typeof(EmojiControllPrefab))
+                .List(typeof(ChatController), "listEmojiMoveOrefab", 1)
+                .Object(typeof(TabController), typeof(ChatLanguage))
+                .Panel(typeof(TabController), "scrollView_Emoji", typeof(ContentEmoji))
+                .Panel(typeof(TabController), "scrollView_Chat", typeof(ContentChat))
+                .Hidden(typeof(TabController), "scrollView_Chat")
+                .Bind(typeof(TabController), "bt_emoticon", typeof(TabController), "onClickChangeTab", 0)
+                .Bind(typeof(TabController), "bt_chat", typeof(TabController), "onClickChangeTab", 1)
+                .Same(typeof(ChatLanguage), "bt_emoticon", typeof(TabController), "bt_emoticon")
+                .List(typeof(ContentEmoji), "listSpriteFace", 1)
+                .Panel(typeof(UserInfo), "panelUserInfo", typeof(ContentEmojiOtherPlayer))
+                .List(typeof(ContentEmojiOtherPlayer), "listSpriteFace", 1);
         }
 
         /// <summary>The in-game menu's Quit reserves the exit and calls the table's OnClickExitRoom.</summary>

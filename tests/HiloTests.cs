@@ -224,12 +224,17 @@ namespace Tests
             emoji.PutInt("value", 0);
             other.Send(new Sfs2X.Requests.PublicMessageRequest("emoji", emoji, other.LastJoinedRoom));
             Assert.True(Harness.RunUntil(() => Harness.Shows("listEmojiPrefab0(Clone)")));
-            ChatController.Instance.onClickChatItem(0);
+            TabController tabs = Engine.Find<TabController>();
+            tabs.bt_chat.GetComponent<Button>().onClick.Invoke();
+            Assert.True(Harness.RunUntil(() => Engine.Find<ContentChat>().transform.childCount == ChatConstantData.listContentChat.Count));
+            Engine.Find<ContentChat>().transform.GetChild(0).GetComponent<Button>().onClick.Invoke();
             Assert.True(Harness.RunUntil(() => said == ChatConstantData.listContentChat[0]));
-            ChatController.Instance.onClickEmoji(0);
+            tabs.bt_emoticon.GetComponent<Button>().onClick.Invoke();
+            Engine.Find<ContentEmoji>().transform.GetChild(0).GetComponent<Button>().onClick.Invoke();
             Assert.True(Harness.RunUntil(() => said == "emoji"));
+            Assert.True(Harness.RunUntil(() => !Harness.Shows("listEmojiPrefab0(Clone)")));
             seat.ViewUserInfo();
-            ChatController.Instance.onClickEmojiMove(0);
+            Engine.Find<ContentEmojiOtherPlayer>().transform.GetChild(0).GetComponent<Button>().onClick.Invoke();
             Assert.True(Harness.RunUntil(() => said == "emojimove"));
             AssertNoException();
         }

@@ -97,6 +97,7 @@ namespace Tests
             other.Send(new ExtensionRequest("raise", Obj("money", 500L), other.LastJoinedRoom));
             Assert.True(Harness.RunUntil(() => Harness.Shows("ButtonCall: Call 500")));
             Toggle autoCall = game.panelToggleButtonLeft.transform.Find("ToggleCall").GetComponent<Toggle>();
+            Assert.Equal("Call", autoCall.GetComponent<Text>().text);
             autoCall.isOn = true;
             Begin(table, me);
             Assert.True(Harness.RunUntil(() => Harness.Received("extension follow {}") && Harness.Shows("Player/Child0/panel_player_money/tx_player_money: $ 2,000")));

@@ -85,6 +85,7 @@ namespace Tests
             Push("dealing", Obj("cards", Cards(3, 17), "total", 5), Harness.Me.Name);
             ShanPanelBtUserNormal buttons = Engine.Find<ShanPanelBtUserNormal>();
             Assert.True(Harness.RunUntil(() => Harness.Shows("5 Point") && buttons.btGetMoreCard.activeSelf));
+            Assert.Equal("Draw", buttons.btGetMoreCard.GetComponent<Text>().text);
             State(5, 5);
             state.onClickGetMoreCard();
             Assert.True(Harness.RunUntil(() => Harness.Received("extension playerDealMoreCard {}")));

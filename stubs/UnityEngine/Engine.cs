@@ -45,7 +45,8 @@ namespace UnityHost
         }
 
         /// <summary>Puts these scripts, from the scene's start, on the object that a serialized GameObject field of
-        /// a script refers to (a panel that carries its own script), or on its child of that name (field/child).</summary>
+        /// a script refers to (a panel that carries its own script), or on its child of that name (field/child), or on
+        /// each prefab of a serialized list of them (see List), which only its clones run.</summary>
         public SceneDefinition Panel(Type owner, string field, params Type[] scripts)
         {
             PanelScripts[owner.Name + "." + field] = scripts;
@@ -60,8 +61,9 @@ namespace UnityHost
             return this;
         }
 
-        /// <summary>Gives a serialized field of a script the object that a field of another script on the same object
-        /// refers to (one scene object that both scripts hold); the other script is filled first.</summary>
+        /// <summary>Gives a serialized field of a script the object that a field (or field/child, see Panel) of the
+        /// scene's one instance of another script refers to (one scene object that both scripts hold), or the component
+        /// of the field's type on it; the other script is filled first.</summary>
         public SceneDefinition Same(Type owner, string field, Type source, string sourceField)
         {
             SameFields[owner.Name + "." + field] = new KeyValuePair<Type, string>(source, sourceField);
@@ -903,7 +905,7 @@ namespace UnityHost
                     KeyValuePair<Type, string> same;
                     if (currentScene != null && currentScene.SameFields.TryGetValue(key, out same))
                     {
-                        f.SetValue(c, same.Key.GetField(same.Value).GetValue(c.gameObject.GetComponent(same.Key)));
+                        f.SetValue(c, SameObject(ft, same.Key, same.Value));
                     }
                     else if (ft == typeof(string))
                     {
@@ -981,6 +983,22 @@ namespace UnityHost
                             Lay(list[i], key, i);
                         }
                         f.SetValue(c, list);
+                        Type[] prefabScripts;
+                        if (count > 0 && currentScene != null && currentScene.PanelScripts.TryGetValue(key, out prefabScripts))
+                        {
+                            // prefabs wait outside the scene (in a hidden holder) as prefab assets do: only their clones run
+                            GameObject holder = new GameObject(f.Name, true);
+                            holder.transform.SetParent(((GameObject)list[0]).transform.parent, false);
+                            holder.SetActive(false);
+                            foreach (GameObject prefab in list)
+                            {
+                                prefab.transform.SetParent(holder.transform, false);
+                                foreach (Type script in prefabScripts)
+                                {
+                                    AddComponent(prefab, script, true);
+                                }
+                            }
+                        }
                     }
                     else if (ft.IsClass && ft.IsDefined(typeof(SerializableAttribute), false) && !typeof(Delegate).IsAssignableFrom(ft) && ft.GetConstructor(Type.EmptyTypes) != null)
                     {
@@ -1009,14 +1027,33 @@ namespace UnityHost
             return target;
         }
 
-        /// <summary>Binds the change event of a control (a Slider, a Toggle, a Dropdown) where the scene binds it.</summary>
+        /// <summary>Binds the change event of a control (a Slider, a Toggle, a Dropdown), or the click of a button that a
+        /// GameObject field refers to, where the scene binds it.</summary>
         private static void BindControl(object control, string key, string name, GameObject owner)
         {
             Tuple<Type, string, object[]> bound;
             if (currentScene.Bindings.TryGetValue(key, out bound))
             {
-                Bind((UnityEngine.Events.UnityEventBase)control.GetType().GetProperty("onValueChanged").GetValue(control), bound, name, owner);
+                if (control is GameObject)
+                {
+                    control = ((GameObject)control).GetComponent<UnityEngine.UI.Button>();
+                }
+                PropertyInfo evt = control.GetType().GetProperty("onValueChanged") ?? control.GetType().GetProperty("onClick");
+                Bind((UnityEngine.Events.UnityEventBase)evt.GetValue(control), bound, name, owner);
             }
+        }
+
+        /// <summary>The object that a field (or field/child) of the scene's one instance of a script refers to, or the
+        /// component of that type on it (a button's label).</summary>
+        private static object SameObject(Type type, Type source, string field)
+        {
+            string[] path = field.Split('/');
+            object value = source.GetField(path[0]).GetValue(sceneShared[source]);
+            if (path.Length > 1)
+            {
+                value = ((GameObject)value).transform.Find(path[1]).gameObject;
+            }
+            return value is GameObject && typeof(Component).IsAssignableFrom(type) ? ((GameObject)value).GetComponent(type) : value;
         }
 
         /// <summary>Puts a placeholder of a field that the scene lays out at its place, the i-th of a list i steps to the right.</summary>
