@@ -931,10 +931,7 @@ namespace UnityHost
                         Type[] scripts;
                         if (panel != null && currentScene != null && currentScene.PanelScripts.TryGetValue(key, out scripts))
                         {
-                            foreach (Type script in scripts)
-                            {
-                                AddComponent(panel, script, true);
-                            }
+                            AddScripts(panel, scripts);
                         }
                         if (panel != null && currentScene != null)
                         {
@@ -943,10 +940,7 @@ namespace UnityHost
                                 if (child.Key.StartsWith(key + "/", StringComparison.Ordinal))
                                 {
                                     GameObject made = panel.transform.Find(child.Key.Substring(key.Length + 1)).gameObject;
-                                    foreach (Type script in child.Value)
-                                    {
-                                        AddComponent(made, script, true);
-                                    }
+                                    AddScripts(made, child.Value);
                                     BindControl(made.GetComponent(child.Value[0]), child.Key, made.name, c.gameObject);
                                 }
                             }
@@ -993,10 +987,7 @@ namespace UnityHost
                             foreach (GameObject prefab in list)
                             {
                                 prefab.transform.SetParent(holder.transform, false);
-                                foreach (Type script in prefabScripts)
-                                {
-                                    AddComponent(prefab, script, true);
-                                }
+                                AddScripts(prefab, prefabScripts);
                             }
                         }
                     }
@@ -1014,6 +1005,15 @@ namespace UnityHost
                         }
                     }
                 }
+            }
+        }
+
+        /// <summary>Puts the scripts that the scene map gives an object on it (SceneDefinition.Panel).</summary>
+        private static void AddScripts(GameObject go, Type[] scripts)
+        {
+            foreach (Type script in scripts)
+            {
+                AddComponent(go, script, true);
             }
         }
 
