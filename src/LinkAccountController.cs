@@ -75,6 +75,9 @@ public class LinkAccountController : MonoBehaviour
 
 		if(www.isNetworkError || www.isHttpError) {
 			Debug.Log("error:" + www.error);
+            ListGameManager.Instance.ShowLoading(false);
+			this.gameObject.SetActive(true);
+			onShowMsg(TextDefined.TEXT_MSG_REGISTER_FAIL);
 		}
 		else
 		{			

@@ -202,6 +202,10 @@ public class PreloadHandleEvents : MonoBehaviour
 			LobbyManager.Instance.UserProfile = userProfileEntity;
 			LobbyManager.Instance.IsShowChangeName = false;
 		}
+		else
+		{
+			GetComponent<PreloadDataScript>().ShowErrorConnectionPopup();
+		}
 	}
 
 	private void OnExtGetBomMau(SFSObject dataObject)
@@ -316,7 +320,7 @@ public class PreloadHandleEvents : MonoBehaviour
 			SFSObject param = new SFSObject();
 			sfs.Send(new ExtensionRequest(ConstantData.EXT_TOP_VIP, param));
 		}
-		yield return new WaitUntil(() => isHasResponseTopvip == true);
+		yield return new WaitUntil(() => isHasResponseTopvip == true || LobbyManager.Instance.TopVipItems.Count > 0);
 	}
 
 	private IEnumerator OnLoadGame()

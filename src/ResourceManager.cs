@@ -114,9 +114,12 @@ public class ResourceManager : MonoBehaviour
                 {
                     WWW www = new WWW(spriteInfo.url);
                     yield return www;
-                    Texture2D texture = www.texture;
-                    byte[] bytes = texture.EncodeToPNG();
-                    System.IO.File.WriteAllBytes(pathSprite, bytes);
+                    Texture2D texture = new Texture2D(2, 2);
+                    if (string.IsNullOrEmpty(www.error) && texture.LoadImage(www.bytes))
+                    {
+                        byte[] bytes = texture.EncodeToPNG();
+                        System.IO.File.WriteAllBytes(pathSprite, bytes);
+                    }
                 }
                 if (isPathInside && System.IO.File.Exists(pathSprite))
                 {
@@ -200,6 +203,7 @@ public class ResourceManager : MonoBehaviour
 
         if (www.isNetworkError || www.isHttpError)
         {
+            showPopupInternetError();
         }
         else
         {
@@ -225,6 +229,7 @@ public class ResourceManager : MonoBehaviour
 
         if (www.isNetworkError || www.isHttpError)
         {
+            showPopupInternetError();
         }
         else
         {

@@ -8,7 +8,7 @@ public class TextLanguageComponent : MonoBehaviour
 	// Use this for initialization
 	void Start ()
 	{
-		if (TextureManager.IsInitialized && TextLanguageManager.MapText.ContainsKey(this.KEY_TEXT_LANGUAGE) && !string.IsNullOrEmpty(this.KEY_TEXT_LANGUAGE))
+		if (TextLanguageManager.IsInitialized && TextLanguageManager.MapText.ContainsKey(this.KEY_TEXT_LANGUAGE) && !string.IsNullOrEmpty(this.KEY_TEXT_LANGUAGE))
 		{
 			if (this.GetComponent<Text> () != null) {
 				this.GetComponent<Text> ().text = TextLanguageManager.MapText[this.KEY_TEXT_LANGUAGE];
@@ -24,7 +24,7 @@ public class TextLanguageComponent : MonoBehaviour
 
 	public void SetText(string key, string defaultText)
 	{
-		if (TextureManager.IsInitialized && TextLanguageManager.MapText.ContainsKey(key) && !string.IsNullOrEmpty(key))
+		if (TextLanguageManager.IsInitialized && TextLanguageManager.MapText.ContainsKey(key) && !string.IsNullOrEmpty(key))
 		{
 			if (this.GetComponent<Text> () != null) {
 				this.GetComponent<Text> ().text = TextLanguageManager.MapText[key];
@@ -41,7 +41,7 @@ public class TextLanguageComponent : MonoBehaviour
 	public void SetTextWithFormat(string key, string defaultText, params object[] args)
 	{
 		string textTmp = string.Empty;
-		if (TextureManager.IsInitialized && TextLanguageManager.MapText.ContainsKey(key) && !string.IsNullOrEmpty(key))
+		if (TextLanguageManager.IsInitialized && TextLanguageManager.MapText.ContainsKey(key) && !string.IsNullOrEmpty(key))
 		{
 			textTmp = string.Format(TextLanguageManager.MapText[key], args);
 			if (this.GetComponent<Text> () != null) {

@@ -32,13 +32,14 @@ namespace Tests
             };
         }
 
-        /// <summary>Starts the game-server and web stand-ins afresh, then the first scene.</summary>
-        public static void StartOnline()
+        /// <summary>Starts the game-server and web stand-ins afresh (the web one on the given data folder, else its
+        /// own), then the first scene.</summary>
+        public static void StartOnline(string dataFolder = null)
         {
             StopServers();
             Servers.Accounts.Clear();
             Game = new Servers.GameServer(Servers.GameServer.DefaultPort);
-            Web = new Servers.WebServer(WebPort, Servers.WebServer.DefaultDataFolder);
+            Web = new Servers.WebServer(WebPort, dataFolder ?? Servers.WebServer.DefaultDataFolder);
             Game.Start();
             Web.Start();
             Start();

@@ -114,5 +114,18 @@ namespace Tests
             Assert.Equal(8, LobbyManager.Instance.Games.Count);
             Assert.NotNull(LobbyManager.Instance.UserProfile);
         }
+
+        [Fact]
+        public void AProfileReplyWithAnErrorShowsTheConnectionPopup()
+        {
+            Harness.ToLogin();
+            // the server answers the profile request with an error instead of the profile
+            ((System.Collections.IDictionary)typeof(Servers.GameServer).GetField("extensions", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(Harness.Game)).Remove("getProfiler");
+            Engine.Find<LoginManager>().OnPlayNowBtnClicked();
+            Assert.True(Harness.RunUntil(() => Harness.Received("extension getProfiler")));
+            Harness.Game.Push("getProfiler", Harness.Obj("err_code", 1, "err_msg", "no profile"), Harness.Game.LoggedInUsers.Single());
+            Assert.True(Harness.RunUntil(() => Harness.Shows("Can't Connect to the Internet")));
+            Assert.Equal("PreloadScene", Engine.ActiveSceneName);
+        }
     }
 }

@@ -511,6 +511,16 @@ namespace Tests
             Assert.NotEqual("Notice", LanguageHelper.GetText(LanguageHelper.NOTICE, "Notice"));
         }
 
+        [Fact]
+        public void TheLanguagePopupIsTranslatedAlsoWhenNoSpritesCameForTheLanguage()
+        {
+            PanelSettingController settings = OpenSettings();
+            // a sprite list without the user's language leaves the textures unset
+            TextureManager.MapTexture = null;
+            settings.dropdownLanguage.value = 1;
+            Assert.True(Harness.RunUntil(() => Harness.Shows("change the game language to Tiếng Việt?")));
+        }
+
         // ---- J50 top VIP ----------------------------------------------------------------------------------
 
         [Fact]

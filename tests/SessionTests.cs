@@ -29,6 +29,12 @@ namespace Tests
             LinkAccountController link = Engine.Find<LinkAccountController>();
             link.tx_email_register.text = "guest@example.com";
             link.tx_pass_register.text = "pw";
+            // the service can't be reached: the panel comes back with the failure
+            Harness.Web.Stop();
+            link.OnRegisterClicked();
+            Assert.True(Harness.RunUntil(() => link.txMsg.text == TextDefined.TEXT_MSG_REGISTER_FAIL));
+            Assert.True(link.gameObject.activeSelf);
+            Harness.Web.Start();
             link.OnRegisterClicked();
             Assert.True(Harness.RunUntil(() => link.txMsg.text == TextDefined.TEXT_MSG_REGISTER_DONE));
             Assert.NotNull(Servers.Accounts.Find(a => a.Email == "guest@example.com" && a.Name == PlayerPrefs.GetString("SELRILIA.LoginName")));

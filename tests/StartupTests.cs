@@ -1,3 +1,5 @@
+using System;
+using System.IO;
 using System.Linq;
 using UnityHost;
 using Xunit;
@@ -24,6 +26,37 @@ namespace Tests
             Assert.Equal("127.0.0.1", ConfigClientManager.ClientConfig.host_smartfox);
             Assert.NotEmpty(TextLanguageManager.MapText);
             Assert.NotEmpty(TextureManager.MapTexture);
+        }
+
+        [Fact]
+        public void AMissingSpriteListOrClientConfigShowsTheCannotConnectPopup()
+        {
+            foreach (string file in new[] { "jsonListUrlSprite.json", "jsonConfigClient.json" })
+            {
+                Harness.StartOnline(DataWithout(file));
+                Assert.True(Harness.RunUntil(() => Harness.Shows("Internet")), file);
+                Assert.Equal("AwakeScene", Engine.ActiveSceneName);
+            }
+        }
+
+        [Fact]
+        public void ASpriteDownloadThatIsNoImageIsNotSaved()
+        {
+            Harness.StartOnline(DataWithout("blank.png"));
+            Assert.True(Harness.RunUntil(() => Engine.ActiveSceneName == "LoginScene"));
+            Assert.False(File.Exists(Path.Combine(AppSettings.PersistentDataPath, "en", "logo.png")));
+        }
+
+        // A copy of the web stand-in's data folder without the named file.
+        private static string DataWithout(string file)
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "game-data-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(folder);
+            foreach (string source in Directory.GetFiles(Servers.WebServer.DefaultDataFolder).Where(f => Path.GetFileName(f) != file))
+            {
+                File.Copy(source, Path.Combine(folder, Path.GetFileName(source)));
+            }
+            return folder;
         }
 
         [Fact]

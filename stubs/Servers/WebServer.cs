@@ -15,8 +15,8 @@ namespace Servers
     /// <summary>
     /// A small HTTP/1.1 server that takes proxy-style requests ("GET http://host/path HTTP/1.1") as well as
     /// plain ones, and answers each by its path, whatever the host: the login endpoints of LoginConfig,
-    /// the files of the data folder by file name, and 200 with a small body for anything else. One request
-    /// per connection (Connection: close).
+    /// the files of the data folder by file name (404 for a config file that it lacks), and 200 with a small
+    /// body for anything else. One request per connection (Connection: close).
     /// </summary>
     public class WebServer
     {
@@ -202,6 +202,10 @@ namespace Servers
                 {
                     return new Response(200, "OK", ContentType(fileName), File.ReadAllBytes(file));
                 }
+            }
+            if (fileName.EndsWith(".json", StringComparison.OrdinalIgnoreCase))
+            {
+                return Text(404, "Not Found", "not found");
             }
             string blank = Path.Combine(dataFolder, "blank.png");
             if (fileName.EndsWith(".png", StringComparison.OrdinalIgnoreCase) && File.Exists(blank))
