@@ -251,6 +251,10 @@ public class PreloadHandleEvents : MonoBehaviour
 				}
 			}
 		}
+		else
+		{
+			GetComponent<PreloadDataScript>().ShowErrorConnectionPopup();
+		}
 	}
 
 	private void OnExtGetListTopVip(SFSObject dataObject)

@@ -116,16 +116,19 @@ namespace Tests
         }
 
         [Fact]
-        public void AProfileReplyWithAnErrorShowsTheConnectionPopup()
+        public void AProfileOrGameListReplyWithAnErrorShowsTheConnectionPopup()
         {
-            Harness.ToLogin();
-            // the server answers the profile request with an error instead of the profile
-            ((System.Collections.IDictionary)typeof(Servers.GameServer).GetField("extensions", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(Harness.Game)).Remove("getProfiler");
-            Engine.Find<LoginManager>().OnPlayNowBtnClicked();
-            Assert.True(Harness.RunUntil(() => Harness.Received("extension getProfiler")));
-            Harness.Game.Push("getProfiler", Harness.Obj("err_code", 1, "err_msg", "no profile"), Harness.Game.LoggedInUsers.Single());
-            Assert.True(Harness.RunUntil(() => Harness.Shows("Can't Connect to the Internet")));
-            Assert.Equal("PreloadScene", Engine.ActiveSceneName);
+            foreach (string cmd in new[] { "getProfiler", "getListGame" })
+            {
+                Harness.ToLogin();
+                // the server answers the request with an error instead of the data
+                ((System.Collections.IDictionary)typeof(Servers.GameServer).GetField("extensions", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(Harness.Game)).Remove(cmd);
+                Engine.Find<LoginManager>().OnPlayNowBtnClicked();
+                Assert.True(Harness.RunUntil(() => Harness.Received("extension " + cmd)));
+                Harness.Game.Push(cmd, Harness.Obj("err_code", 1, "err_msg", "failed"), Harness.Game.LoggedInUsers.Single());
+                Assert.True(Harness.RunUntil(() => Harness.Shows("Can't Connect to the Internet")), cmd);
+                Assert.Equal("PreloadScene", Engine.ActiveSceneName);
+            }
         }
     }
 }
