@@ -255,7 +255,10 @@ public class HiloGameController : MonoBehaviour
             {
                 int a = mapUserOther.Count - 8;
                 tx_totalUserHide.text = a + string.Empty;
-                listUserOutDeck.Add(userOther.Id);
+                if (indexSeat < 1 || indexSeat > 8)
+                {
+                    listUserOutDeck.Add(userOther.Id);
+                }
             }
             else
             {

@@ -70,13 +70,16 @@ public class HiloMustyManager : MonoBehaviour
 
                 indexBTDraw++;
             }
+
+            viewMusty(4, false, -1);
         }
     }
 
     /// <summary>
     /// Same redraw as processMustyByChip, but keeps the selection on the same button position. The
     /// selected value then moves with the tier: if button 2 was selected and the tier rises from 4
-    /// to 5, the new value is 5000 instead of 1000.
+    /// to 5, the new value is 5000 instead of 1000. With the all-in button selected, the value is the
+    /// new balance.
     /// </summary>
     public void processReviewMusty(long money)
     {
@@ -101,6 +104,11 @@ public class HiloMustyManager : MonoBehaviour
                 }
 
                 indexBTDraw++;
+            }
+
+            if (indexBTTemp == 4)
+            {
+                moneySelectCurrent = money;
             }
         }
     }

@@ -292,9 +292,12 @@ public class PlayerBauCuaController : MonoBehaviour {
             {
                 int num = mapUserOther.Count - 8;
                 this.tx_totalUserHide.text = num + "";
-                // Users added after the eighth are remembered here, and getPosUserById returns the
-                // group marker for them instead of their off-table avatar.
-                listUserOutDeck.Add(userOther.Id);
+                // Users seated off the eight visible seats are remembered here, and getPosUserById
+                // returns the group marker for them instead of their off-table avatar.
+                if (indexSeat < 1 || indexSeat > 8)
+                {
+                    listUserOutDeck.Add(userOther.Id);
+                }
             }
             else
             {

@@ -179,10 +179,16 @@ namespace Tests
             return other;
         }
 
+        /// <summary>The other user's id in the user's room.</summary>
+        private static int IdOf(Sfs2X.SmartFox other)
+        {
+            return ServerConnection.Instance.sfs.LastJoinedRoom.UserList.First(u => u.Name == other.MySelf.Name).Id;
+        }
+
         /// <summary>The seat that shows the other user.</summary>
         private static PlayerController SeatOf(Sfs2X.SmartFox other)
         {
-            int id = ServerConnection.Instance.sfs.LastJoinedRoom.UserList.First(u => u.Name == other.MySelf.Name).Id;
+            int id = IdOf(other);
             GameObject seat = Engine.ActiveSceneName == "HiloScene" ? Engine.Find<HiloGameController>().getUserById(id)
                 : Engine.Find<PlayerBauCuaController>().getUserById(id);
             return seat.GetComponent<PlayerController>();
@@ -304,6 +310,54 @@ namespace Tests
             chips.onClickChangeMusty(4);
             Assert.Same(chips.spriteAllInSelect, chips.listButtonMustyChip[4].GetComponent<Image>().sprite);
             Assert.Same(chips.listSpriteMustyNormal[3], chips.listButtonMustyChip[2].GetComponent<Image>().sprite);
+        }
+
+        [Fact]
+        public void TheAllInChipTakesTheBalanceAfterARoundAndANewDrawOfTheChipsLeavesItUnselected()
+        {
+            ToGame("hilo", "HiloScene");
+            HiloMustyManager chips = Engine.Find<HiloMustyManager>();
+            Push("startGame", Obj("time", 20000));
+            Wait(5);
+            chips.onClickChangeMusty(4);
+            Assert.Equal(100000, chips.moneySelectCurrent);
+            Wait(18);
+            Harness.Game.SetUserVariable(Harness.Me.Name, "money", 150000.0);
+            Push("finishGame", Finish(new[] { 4, 5, 6 }, new[] { 0 }, 0, 1, 1000));
+            Assert.True(Harness.RunUntil(() => chips.moneySelectCurrent == 150000, 15));
+            Assert.Equal(4, chips.indexBTSelect);
+            chips.processMustyByChip(150000);
+            Assert.Equal(0, chips.indexBTSelect);
+            Assert.Same(chips.spriteAllInNormal, chips.listButtonMustyChip[4].GetComponent<Image>().sprite);
+            Assert.Equal(new Vector3(1, 1, 1), chips.listButtonMustyChip[4].transform.localScale);
+        }
+
+        [Theory]
+        [InlineData("hilo", "HiloScene")]
+        [InlineData("baucua", "BauCuaScene")]
+        public void APlayerWhoTakesAFreedSeatBesideMoreThanEightOthersIsFoundAtThatSeat(string groupId, string scene)
+        {
+            Harness.LoginAsGuest();
+            Sfs2X.SmartFox[] others = new Sfs2X.SmartFox[9];
+            for (int i = 0; i < others.Length; i++)
+            {
+                others[i] = SeatOther(Servers.Accounts.Create("guest"), groupId);
+            }
+            Engine.Find<ListGameManager>().OnClickSubcribeRoomGroup(groupId);
+            Assert.True(Harness.RunUntil(() => Engine.ActiveSceneName == scene));
+            Harness.RunUntil(() => false, 0.3);
+            Sfs2X.SmartFox leaving = others.First(o => SeatOf(o).IndexSeat <= 8);
+            int seat = SeatOf(leaving).IndexSeat;
+            leaving.Send(new Sfs2X.Requests.LeaveRoomRequest(leaving.LastJoinedRoom));
+            Assert.True(Harness.RunUntil(() => !ServerConnection.Instance.sfs.LastJoinedRoom.UserList.Any(u => u.Name == leaving.MySelf.Name)));
+            Sfs2X.SmartFox joining = SeatOther(Servers.Accounts.Create("guest"), groupId);
+            Assert.True(Harness.RunUntil(() => ServerConnection.Instance.sfs.LastJoinedRoom.UserList.Any(u => u.Name == joining.MySelf.Name)));
+            Harness.RunUntil(() => false, 0.2);
+            PlayerController joined = SeatOf(joining);
+            Assert.Equal(seat, joined.IndexSeat);
+            Vector3 pos = scene == "HiloScene" ? Engine.Find<HiloGameController>().getPosUserById(IdOf(joining))
+                : Engine.Find<PlayerBauCuaController>().getPosUserById(IdOf(joining));
+            Assert.Equal(joined.transform.position, pos);
         }
     }
 }
