@@ -79,6 +79,10 @@ public class BauCuaGameState : MonoBehaviour
 
     private void Start()
     {
+        if (sfs == null)
+        {
+            return;
+        }
         User user = sfs.MySelf;
         double money = (double)sfs.MySelf.GetVariable(ConstantData.USER_VARIABLE_MONEY).Value;
         hiloMustyManager.processMustyByChip((long)money);
@@ -93,6 +97,14 @@ public class BauCuaGameState : MonoBehaviour
         if (stateInt == HiloUtils.STATE_GAME_BUMPS && mapChipClone.Count > 0)
         {
             Reset();
+        }
+    }
+
+    private void OnDestroy()
+    {
+        if (sfs != null)
+        {
+            sfs.RemoveEventListener(SFSEvent.EXTENSION_RESPONSE, OnExtensionResponse);
         }
     }
 

@@ -53,6 +53,10 @@ public class HiloGameController : MonoBehaviour
 
     void Start()
     {
+        if (sfs == null)
+        {
+            return;
+        }
         chatController.addUserToDeck(sfs.MySelf.Id, player);
     }
 
@@ -63,6 +67,15 @@ public class HiloGameController : MonoBehaviour
         if(null != sfs)
         {
             sfs.ProcessEvents();
+        }
+    }
+
+    void OnDestroy()
+    {
+        if(null != sfs)
+        {
+            sfs.RemoveEventListener(SFSEvent.USER_ENTER_ROOM, OnUserJoinRoom);
+            sfs.RemoveEventListener(SFSEvent.USER_EXIT_ROOM, OnUserExitRoom);
         }
     }
 

@@ -74,6 +74,10 @@ public class HiloGameState : MonoBehaviour
 
     void Start()
     {
+        if (sfs == null)
+        {
+            return;
+        }
         double moneyCurrent = (double)sfs.MySelf.GetVariable(ConstantData.USER_VARIABLE_MONEY).Value;
         hiloMustyManager.processMustyByChip((long)moneyCurrent);
     }
@@ -92,6 +96,14 @@ public class HiloGameState : MonoBehaviour
             {
                 Reset();
             }
+        }
+    }
+
+    void OnDestroy()
+    {
+        if (sfs != null)
+        {
+            sfs.RemoveEventListener(SFSEvent.EXTENSION_RESPONSE, OnExtensionResponse);
         }
     }
 

@@ -89,6 +89,10 @@ public class PlayerBauCuaController : MonoBehaviour {
 
     // Use this for initialization
     void Start () {
+        if (sfs == null)
+        {
+            return;
+        }
         // Registers the local avatar with the chat controller under the local user id, so emojis
         // thrown at this user have a target.
         chatController.addUserToDeck(sfs.MySelf.Id, player);
@@ -102,6 +106,15 @@ public class PlayerBauCuaController : MonoBehaviour {
             // SmartFox queues callbacks until ProcessEvents runs, so the join and exit handlers
             // only fire from this per-frame call.
             sfs.ProcessEvents();
+        }
+    }
+
+    private void OnDestroy()
+    {
+        if (sfs != null)
+        {
+            sfs.RemoveEventListener(SFSEvent.USER_ENTER_ROOM, OnUserJoinRoom);
+            sfs.RemoveEventListener(SFSEvent.USER_EXIT_ROOM, OnUserExitRoom);
         }
     }
 
