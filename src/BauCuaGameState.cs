@@ -970,13 +970,15 @@ public class BauCuaGameState : MonoBehaviour
             }
             HiloMoneyBetManager.Instance.hideAllBetView();
             audioHiloManager.startSoundBetChip(); //open sound
+            long moneyRebet = 0;
             foreach (BettingInfoEntity bettingInfoEntity in betFastController.ListBettingInfo)
             {
                 int gate = bettingInfoEntity.door;
                 sendBetToServer(bettingInfoEntity.money, gate, bettingInfoEntity.count);
+                moneyRebet = moneyRebet + (bettingInfoEntity.money * bettingInfoEntity.count);
 
                 double moneyExitUser = (double)sfs.MySelf.GetVariable("money").Value;
-                double moneyToUpadte = moneyExitUser - bettingInfoEntity.money;
+                double moneyToUpadte = moneyExitUser - moneyRebet;
                 hiloGameController.updateMoneyUserMe((long)moneyToUpadte);
             }
         }

@@ -967,12 +967,14 @@ public class HiloGameState : MonoBehaviour
             }
             HiloMoneyBetManager.Instance.hideAllBetView();
             audioHiloManager.startSoundBetChip();
+            long moneyRebet = 0;
             foreach (BettingInfoEntity bettingInfo in betFastController.ListBettingInfo)
             {
                 int gate = bettingInfo.door;
                 sendBetToServer(bettingInfo.money, gate, bettingInfo.count);
+                moneyRebet = moneyRebet + (bettingInfo.money * bettingInfo.count);
                 double moneyCurrent = (double)sfs.MySelf.GetVariable("money").Value;
-                double moneyView = moneyCurrent - bettingInfo.money;
+                double moneyView = moneyCurrent - moneyRebet;
                 hiloGameController.updateMoneyUserMe((long)moneyView);
             }
 
