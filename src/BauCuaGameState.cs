@@ -79,6 +79,10 @@ public class BauCuaGameState : MonoBehaviour
 
     private void Start()
     {
+        if (sfs == null)
+        {
+            return;
+        }
         User user = sfs.MySelf;
         double money = (double)sfs.MySelf.GetVariable(ConstantData.USER_VARIABLE_MONEY).Value;
         hiloMustyManager.processMustyByChip((long)money);
@@ -93,6 +97,14 @@ public class BauCuaGameState : MonoBehaviour
         if (stateInt == HiloUtils.STATE_GAME_BUMPS && mapChipClone.Count > 0)
         {
             Reset();
+        }
+    }
+
+    private void OnDestroy()
+    {
+        if (sfs != null)
+        {
+            sfs.RemoveEventListener(SFSEvent.EXTENSION_RESPONSE, OnExtensionResponse);
         }
     }
 
@@ -958,13 +970,15 @@ public class BauCuaGameState : MonoBehaviour
             }
             HiloMoneyBetManager.Instance.hideAllBetView();
             audioHiloManager.startSoundBetChip(); //open sound
+            long moneyRebet = 0;
             foreach (BettingInfoEntity bettingInfoEntity in betFastController.ListBettingInfo)
             {
                 int gate = bettingInfoEntity.door;
                 sendBetToServer(bettingInfoEntity.money, gate, bettingInfoEntity.count);
+                moneyRebet = moneyRebet + (bettingInfoEntity.money * bettingInfoEntity.count);
 
                 double moneyExitUser = (double)sfs.MySelf.GetVariable("money").Value;
-                double moneyToUpadte = moneyExitUser - bettingInfoEntity.money;
+                double moneyToUpadte = moneyExitUser - moneyRebet;
                 hiloGameController.updateMoneyUserMe((long)moneyToUpadte);
             }
         }

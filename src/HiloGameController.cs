@@ -53,6 +53,10 @@ public class HiloGameController : MonoBehaviour
 
     void Start()
     {
+        if (sfs == null)
+        {
+            return;
+        }
         chatController.addUserToDeck(sfs.MySelf.Id, player);
     }
 
@@ -63,6 +67,15 @@ public class HiloGameController : MonoBehaviour
         if(null != sfs)
         {
             sfs.ProcessEvents();
+        }
+    }
+
+    void OnDestroy()
+    {
+        if(null != sfs)
+        {
+            sfs.RemoveEventListener(SFSEvent.USER_ENTER_ROOM, OnUserJoinRoom);
+            sfs.RemoveEventListener(SFSEvent.USER_EXIT_ROOM, OnUserExitRoom);
         }
     }
 
@@ -255,7 +268,10 @@ public class HiloGameController : MonoBehaviour
             {
                 int a = mapUserOther.Count - 8;
                 tx_totalUserHide.text = a + string.Empty;
-                listUserOutDeck.Add(userOther.Id);
+                if (indexSeat < 1 || indexSeat > 8)
+                {
+                    listUserOutDeck.Add(userOther.Id);
+                }
             }
             else
             {

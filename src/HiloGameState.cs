@@ -74,6 +74,10 @@ public class HiloGameState : MonoBehaviour
 
     void Start()
     {
+        if (sfs == null)
+        {
+            return;
+        }
         double moneyCurrent = (double)sfs.MySelf.GetVariable(ConstantData.USER_VARIABLE_MONEY).Value;
         hiloMustyManager.processMustyByChip((long)moneyCurrent);
     }
@@ -92,6 +96,14 @@ public class HiloGameState : MonoBehaviour
             {
                 Reset();
             }
+        }
+    }
+
+    void OnDestroy()
+    {
+        if (sfs != null)
+        {
+            sfs.RemoveEventListener(SFSEvent.EXTENSION_RESPONSE, OnExtensionResponse);
         }
     }
 
@@ -955,12 +967,14 @@ public class HiloGameState : MonoBehaviour
             }
             HiloMoneyBetManager.Instance.hideAllBetView();
             audioHiloManager.startSoundBetChip();
+            long moneyRebet = 0;
             foreach (BettingInfoEntity bettingInfo in betFastController.ListBettingInfo)
             {
                 int gate = bettingInfo.door;
                 sendBetToServer(bettingInfo.money, gate, bettingInfo.count);
+                moneyRebet = moneyRebet + (bettingInfo.money * bettingInfo.count);
                 double moneyCurrent = (double)sfs.MySelf.GetVariable("money").Value;
-                double moneyView = moneyCurrent - bettingInfo.money;
+                double moneyView = moneyCurrent - moneyRebet;
                 hiloGameController.updateMoneyUserMe((long)moneyView);
             }
 
