@@ -21,6 +21,7 @@ public class AvatarScript : MonoBehaviour
         WWW www = new WWW(url);
         yield return www;
         image.sprite = Sprite.Create(www.texture, new Rect(0, 0, www.texture.width, www.texture.height), new Vector2(0, 0));
+        www.Dispose();
     }
 
     private void OnLoadAvatar(string url, int avatarType, Image image)

@@ -91,7 +91,7 @@ public class ChangeAvatarController : MonoBehaviour
 		if (ServerConnection.Instance.GetAvatarType() != currentAvatarIndex)
         {
             ListGameManager.Instance.onChangeAvatarToServer(currentAvatarIndex);
-            onClickCloseSetting();
         }
+        onClickCloseSetting();
     }
 }

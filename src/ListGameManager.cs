@@ -276,11 +276,14 @@ public class ListGameManager : MonoBehaviour {
 					HandleSubcribeSuccess (groupId);
 				}
 			}
-        }
+        } else {
+			ShowLoading (false);
+		}
     }
 
     private void HandleSubcribeSuccess(string groupId) {
 		if (!LobbyManager.Instance.InitGame (groupId)) {
+			ShowLoading (false);
 			return;
 		}
 		string sceneLoad = LobbyManager.Instance.GetSceneGame (groupId);

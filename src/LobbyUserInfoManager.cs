@@ -9,8 +9,9 @@ public class LobbyUserInfoManager : MonoBehaviour
     public Image imgAvatar;
     public Text txUserName, txVip, txChip;
     private double moneyCurrent;
+    private Coroutine moneyAnimation;
 
-    void Start()
+    void OnEnable()
     {
         GUIManager.Instance.AddGUIEventListener(GUIEvent.GUI_USER_VARIABLE_UPDATE_MONEY, OnUpdateMoney);
         GUIManager.Instance.AddGUIEventListener(GUIEvent.GUI_USER_VARIABLE_UPDATE_AVATAR, OnUpdateAvatar);
@@ -65,13 +66,17 @@ public class LobbyUserInfoManager : MonoBehaviour
     {
         long oldMoney = (long)moneyCurrent;
         moneyCurrent = newMoney;
+        if (newMoney != oldMoney && moneyAnimation != null)
+        {
+            StopCoroutine(moneyAnimation);
+        }
         if (newMoney > oldMoney)
         {
-            StartCoroutine(updateMoneyAnimationUp(txChip, newMoney, oldMoney));
+            moneyAnimation = StartCoroutine(updateMoneyAnimationUp(txChip, newMoney, oldMoney));
         }
         else if (newMoney < oldMoney)
         {
-            StartCoroutine(updateMoneyAnimationDown(txChip, newMoney, oldMoney));
+            moneyAnimation = StartCoroutine(updateMoneyAnimationDown(txChip, newMoney, oldMoney));
         }
     }
 

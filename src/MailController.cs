@@ -27,8 +27,7 @@ public class MailController : MonoBehaviour
         Instance = this;
     }
 
-    // Use this for initialization
-    void Start()
+    void OnEnable()
     {
         GUIManager.Instance.AddGUIEventListener(GUIEvent.GUI_REVEIVED_LIST_MAIL, OnGUINotify);
     }

@@ -140,7 +140,8 @@ public class ShopManager : MonoBehaviour
 
     public void onClickBuyItem(string itemBuy) {
         Debug.Log("click buy item");
-        // The loading panel stays up until a payment reply reaches onPaymentDone.
+        // The loading panel stays up until a payment reply reaches onPaymentDone, or a
+        // transaction-id reply comes without data.
         ShowLoading(true);
         ISFSObject dataSend = new SFSObject();
         dataSend.PutUtfString("productId", itemBuy);
@@ -148,14 +149,16 @@ public class ShopManager : MonoBehaviour
     }
 
     private void onBuyItemTrans(SFSObject dataObject) {
-        // A reply without a data key is ignored; otherwise the product id echoed by the server,
-        // not the clicked one, starts the store purchase.
+        // A reply without a data key only hides the loading panel; otherwise the product id echoed
+        // by the server, not the clicked one, starts the store purchase.
         if (dataObject.ContainsKey("data")) {
             SFSObject data = (SFSObject)dataObject.GetSFSObject("data");
             string transId = data.GetUtfString("transId");
             string productId = data.GetUtfString("productId");
             Debug.Log("tranid:"+transId+"   product:"+productId);
             IAPManager.Instance.onBuyItem(productId, transId);
+        } else {
+            ShowLoading(false);
         }
     }
 

@@ -58,7 +58,7 @@ namespace Tests
             return shop.contentScrollView.transform.GetChild(index).GetComponent<ShopItemPayControll>();
         }
 
-        private static bool IsLoading(GameObject panel)
+        internal static bool IsLoading(GameObject panel)
         {
             LoadingController loading = panel.GetComponent<LoadingController>();
             return (bool)typeof(LoadingController).GetProperty("IsShowing", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(loading);
@@ -107,6 +107,17 @@ namespace Tests
             Assert.True(Harness.Received("extension autoJR"));
             Assert.Equal("hilo", ServerConnection.Instance.sfs.LastJoinedRoom.GroupId);
             Assert.DoesNotContain(Harness.Log, l => l.StartsWith("Interstitial ad shown"));
+        }
+
+        [Fact]
+        public void AGameTheClientDoesNotKnowLiftsTheLoading()
+        {
+            Harness.LoginAsGuest();
+            Lobby.OnClickSubcribeRoomGroup("xocdia");
+            Assert.True(IsLoading(Lobby.panelLoading));
+            Assert.True(Harness.RunUntil(() => !IsLoading(Lobby.panelLoading), 0.5));
+            Assert.True(Harness.Received("extension subcribeGroup {\"groupId\":\"xocdia\"}"));
+            Assert.Equal("ListGameScene", Engine.ActiveSceneName);
         }
 
         [Fact]
@@ -172,6 +183,22 @@ namespace Tests
         }
 
         [Fact]
+        public void MailAndMoneyStillReachTheLobbyAfterItsPanelsAreHiddenAndShownAgain()
+        {
+            Harness.LoginAsGuest();
+            MailController mail = MailController.Instance;
+            mail.gameObject.SetActive(false);
+            mail.gameObject.SetActive(true);
+            TopBar.gameObject.SetActive(false);
+            TopBar.gameObject.SetActive(true);
+            Harness.Game.SendMail(Harness.Me.Name, "Admin", 5000, "Welcome gift");
+            Lobby.onClickMail();
+            Assert.True(Harness.RunUntil(() => mail.tx_from.text == "Admin"));
+            SetMine("money", 250000.0);
+            Assert.True(Harness.RunUntil(() => TopBar.txChip.text == Chips(250000)));
+        }
+
+        [Fact]
         public void ARewardedVideoGivesFreeChips()
         {
             Harness.LoginAsGuest();
@@ -232,6 +259,17 @@ namespace Tests
             Assert.Equal(100000, Harness.Me.Money);
             shop.onClickBack();
             Assert.True(Harness.RunUntil(() => Engine.ActiveSceneName == "ListGameScene"));
+        }
+
+        [Fact]
+        public void APackageTheServerNoLongerSellsLiftsTheLoading()
+        {
+            Harness.LoginAsGuest();
+            ShopManager shop = ToShop();
+            shop.onClickBuyItem("chips_gone");
+            Assert.True(IsLoading(shop.panelLoading));
+            Assert.True(Harness.RunUntil(() => !IsLoading(shop.panelLoading), 0.5));
+            Assert.True(Harness.Received("extension getTransId {\"productId\":\"chips_gone\"}"));
         }
 
         [Fact]
@@ -342,6 +380,16 @@ namespace Tests
             Harness.RunUntil(() => false, 0.2);
             Assert.Equal("Big Boss", TopBar.txUserName.text);
             Assert.Equal("VIP 2", TopBar.txVip.text);
+        }
+
+        [Fact]
+        public void TwoMoneyUpdatesInARowLeaveTheLastBalance()
+        {
+            Harness.LoginAsGuest();
+            Harness.Game.SetUserVariable(Harness.Me.Name, "money", 1100000.0);
+            Harness.Game.SetUserVariable(Harness.Me.Name, "money", 1100001.0);
+            Harness.RunUntil(() => false, 1);
+            Assert.Equal(Chips(1100001), TopBar.txChip.text);
         }
 
         [Fact]
