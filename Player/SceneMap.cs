@@ -48,6 +48,7 @@ namespace Player
                 .Object(typeof(PanelSettingController))
                 .Bind(typeof(PanelSettingController), "dropdownLanguage", typeof(PanelSettingController), "OnLanguageChanged")
                 .Object(typeof(ShareCodeMain))
+                .Panel(typeof(LobbySceneController), "panelLoading", typeof(LoadingController))
                 .Panel(typeof(LobbySceneController), "panelDailyGift", typeof(DailyLoginMain))
                 .Panel(typeof(LobbySceneController), "panelFreeChip", typeof(FreeChipMain))
                 .Hidden(typeof(LobbySceneController), "bottomBar")

@@ -44,6 +44,8 @@ public class BuddyHandleResponeEvent : MonoBehaviour
     /// </summary>
     private void Start()
     {
+        if (sfs == null)
+            return;
         RegisterSFSEvent();
         UpdateBuddies();
         SendReqGetListReqBuddy();
@@ -265,6 +267,7 @@ public class BuddyHandleResponeEvent : MonoBehaviour
                             lstItem.Add(item);
                         }
                     }
+                    buddySceneScript.OnUpdateBuddyList(lstItem);
                 }
             }
         }

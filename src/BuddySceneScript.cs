@@ -99,10 +99,12 @@ public class BuddySceneScript : MonoBehaviour {
             string id = inputFieldSearchId.text;
             if ( !string.IsNullOrEmpty( id ) )
             {
-                // int.Parse throws for text that is not a whole number within int range, such as
-                // "12a". Only empty text is screened out above.
-                int idInt = int.Parse( id );
-                handleResEvent.SearchPlayerId(idInt);
+                // Text that is not a whole number within int range, such as "12a", sends nothing.
+                int idInt;
+                if ( int.TryParse( id, out idInt ) )
+                {
+                    handleResEvent.SearchPlayerId(idInt);
+                }
             }
         }
     }
@@ -114,8 +116,11 @@ public class BuddySceneScript : MonoBehaviour {
             string id = inputFieldSearchId.text;
             if ( !string.IsNullOrEmpty( id ) )
             {
-                int idInt = int.Parse( id );
-                handleResEvent.AddFriendRequest( idInt );
+                int idInt;
+                if ( int.TryParse( id, out idInt ) )
+                {
+                    handleResEvent.AddFriendRequest( idInt );
+                }
             }
         }
     }

@@ -81,31 +81,21 @@ public class CreateTableController : MonoBehaviour
             }
         });
 
-        if (ServerConnection.Instance.sfs != null)
+        switchChoiseNumPlayerShan.GetComponent<SwitchPlayerNumberShanController>().SetSwitchCallback((SwitchPlayerNumberShanController.Switch toggle) =>
         {
-            Room room = ServerConnection.Instance.sfs.LastJoinedRoom;
-            if (room != null)
+            switch (toggle)
             {
-                if (room.GroupId.Equals("shankoemee"))
-                {
-                    switchChoiseNumPlayerShan.GetComponent<SwitchPlayerNumberShanController>().SetSwitchCallback((SwitchPlayerNumberShanController.Switch toggle) =>
-                    {
-                        switch (toggle)
-                        {
-                            case SwitchPlayerNumberShanController.Switch.LEFT:
-                                numPlayers = LobbyManager.NUMBER_5;
-                                break;
-                            case SwitchPlayerNumberShanController.Switch.CENTER:
-                                numPlayers = LobbyManager.NUMBER_7;
-                                break;
-                            case SwitchPlayerNumberShanController.Switch.RIGHT:
-                                numPlayers = LobbyManager.NUMBER_9;
-                                break;
-                        }
-                    });
-                }
+                case SwitchPlayerNumberShanController.Switch.LEFT:
+                    numPlayers = LobbyManager.NUMBER_5;
+                    break;
+                case SwitchPlayerNumberShanController.Switch.CENTER:
+                    numPlayers = LobbyManager.NUMBER_7;
+                    break;
+                case SwitchPlayerNumberShanController.Switch.RIGHT:
+                    numPlayers = LobbyManager.NUMBER_9;
+                    break;
             }
-        }
+        });
 
         foreach (Button btn in listButtons)
         {
@@ -121,12 +111,13 @@ public class CreateTableController : MonoBehaviour
 
     protected void OnShow()
     {
-        if (ServerConnection.Instance.sfs != null)
+        if (ServerConnection.Instance.sfs != null && ServerConnection.Instance.sfs.LastJoinedRoom != null)
         {
             if (ServerConnection.Instance.sfs.LastJoinedRoom.GroupId.Equals("9k")
                 || ServerConnection.Instance.sfs.LastJoinedRoom.GroupId.Equals("9k2"))
             {
                 switchChoiseNumPlayer.SetActive(true);
+                switchChoiseNumPlayerShan.SetActive(false);
                 popupAsk9KIsFast.SetActive(true);
                 popupAsk9KIsFast.GetComponent<PopupCommonScript>().SetMessage(LanguageHelper.GetText(LanguageHelper.IS_FAST_TABLE, TextDefined.TEXT_MSG_ASK_IS_FAST));
                 popupAsk9KIsFast.GetComponent<PopupCommonScript>().SetNegativeLabel(LanguageHelper.GetText(LanguageHelper.NO, "No"));
@@ -148,12 +139,14 @@ public class CreateTableController : MonoBehaviour
             }
             else if(ServerConnection.Instance.sfs.LastJoinedRoom.GroupId.Equals("shankoemee"))
             {
+                switchChoiseNumPlayer.SetActive(false);
                 switchChoiseNumPlayerShan.SetActive(true);
                 popupAsk9KIsFast.SetActive(false);
             }
             else
             {
                 switchChoiseNumPlayer.SetActive(false);
+                switchChoiseNumPlayerShan.SetActive(false);
                 panelListButton.transform.localPosition = Vector3.zero;
                 popupAsk9KIsFast.SetActive(false);
             }

@@ -31,8 +31,8 @@ public class DailyLoginMain : MonoBehaviour
     public Text textTitle;
 
     /// <summary>
-    /// Set to true when today's slot reports received or a claim succeeds. Nothing in this class
-    /// sets it back to false.
+    /// Set to true when today's slot reports received or a claim succeeds, and back to false when
+    /// an info reply arrives, before its days are read.
     /// </summary>
     private bool isReceivedToday;
     /// <summary>
@@ -93,6 +93,7 @@ public class DailyLoginMain : MonoBehaviour
             {
                 SFSArray arrDailyLoginInf = (SFSArray)data.GetSFSArray("ret");
                 currentDay = data.GetInt("today");
+                isReceivedToday = false;
 
                 // The panel opens only when the reply holds at least one day.
                 if (arrDailyLoginInf != null && arrDailyLoginInf.Size() > 0)
@@ -177,11 +178,12 @@ public class DailyLoginMain : MonoBehaviour
         }
         else
         {
-            // Error popups are parented inside the panel, so they hide together with it.
+            // Error popups are parented to the panel's parent, so they show while the panel is
+            // hidden too.
             GameObject notify = Instantiate(popupNotice) as GameObject;
             notify.GetComponent<PopupErrorScript>().SetTitle(LanguageHelper.GetText(LanguageHelper.NOTICE, "Notice"));
             notify.GetComponent<PopupErrorScript>().SetMessage(LanguageHelper.GetErrText(errorCode, errorMsg));
-            notify.transform.SetParent(panelDailyLogin.transform, false);
+            notify.transform.SetParent(panelDailyLogin.transform.parent, false);
         }
     }
 

@@ -324,7 +324,7 @@ public class GameLobbyController : MonoBehaviour {
 
 	void OnRoomRemove(BaseEvent evt){
 		Room room = (Room) evt.Params ["room"];
-		int moneyReq = room.GetVariable ("moneyReq").GetIntValue ();
+		int moneyReq = room.IsGame ? room.GetVariable ("moneyReq").GetIntValue () : 0;
 		Debug.Log ("OnRoomRemove roomId "+room.Id+", money " + moneyReq);
 		RoomLevel key = this.GetKeyByMoneyReq (moneyReq);
 		if (this.totalRooms.ContainsKey (key) && room.IsGame) {

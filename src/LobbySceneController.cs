@@ -26,6 +26,7 @@ public class LobbySceneController : MonoBehaviour {
 	public GameObject panelAvatar;
 	public Image imageVipIcon;
 	public Text textPlayerName;
+	private Vector3 playerNamePosition;
 	public GameObject notificationInbox;
 	public GameObject notificationNewFreechip;
 	public UnityEvent notifyBuddyEvent;
@@ -90,6 +91,7 @@ public class LobbySceneController : MonoBehaviour {
 		}
 
 		profileController = panelProfile.GetComponent<PanelProfileScript>();
+		playerNamePosition = textPlayerName.transform.localPosition;
 
 		RegisterSFSEvent();
 
@@ -334,6 +336,8 @@ public class LobbySceneController : MonoBehaviour {
 			UpdateUserProfile(dataObject);
 		} else if (cmd.Equals(ConstantData.EXT_ROOM_AUTO_JOIN)) {
 			AutoJoinRoom(dataObject);
+		} else if (cmd.Equals(ConstantData.EXT_ROOM_AUTO_JOIN_LAST_ROOM)) {
+			OnExtAutoJoinLastRoom(dataObject);
 		} else if (cmd.Equals(ConstantData.EXT_ROOM_GROUP_SUBSCRIBE)) {
 			OnExtRoomGroupSubcribe(dataObject);
 		} else if (cmd.Equals(ConstantData.EXT_ROOM_GROUP_UNSUBSCRIBE)) {
@@ -602,6 +606,18 @@ public class LobbySceneController : MonoBehaviour {
 		}
 	}
 
+	private void OnExtAutoJoinLastRoom (SFSObject dataObject) {
+		int errorCode = dataObject.GetInt(ConstantData.EXT_ERROR_CODE);
+		if (errorCode != 0) {
+			ShowLoading(false);
+			//Show popup error
+			GameObject errorObj = Instantiate(popupError);
+			errorObj.GetComponent<PopupErrorScript>().SetTitle(LanguageHelper.GetText(LanguageHelper.NOTICE, "Notice"));
+			errorObj.GetComponent<PopupErrorScript>().SetMessage(LanguageHelper.GetErrText(errorCode, dataObject.GetUtfString(ConstantData.EXT_ERROR_MSG)));
+			errorObj.transform.SetParent(canvasMain.transform, false);
+		}
+	}
+
 	private void OnExtRoomGroupUnSubcribe (SFSObject dataObject) {
 		int errorCode = dataObject.GetInt(ConstantData.EXT_ERROR_CODE);
 		if (errorCode == 0) {
@@ -841,7 +857,7 @@ public class LobbySceneController : MonoBehaviour {
 			imageVip.gameObject.SetActive(false);
 			return;
 		} else {
-			textPlayerName.transform.localPosition += new Vector3(20, 0, 0);
+			textPlayerName.transform.localPosition = playerNamePosition + new Vector3(20, 0, 0);
 			imageVip.gameObject.SetActive(true);
 		}
 		imageVip.sprite = vipIconSprites[vipLevel - 1];
@@ -884,7 +900,7 @@ public class LobbySceneController : MonoBehaviour {
 
 	public void ShowChipFall (Vector3 vector) {
 		GameObject popup = Instantiate(chipFallPrefab);
-		gameObject.transform.position = vector;
+		popup.transform.position = vector;
 		StartCoroutine(DestroyAnimation(popup, 1.5f));
 	}
 

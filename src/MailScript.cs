@@ -75,6 +75,7 @@ public class MailScript : MonoBehaviour {
         }
         else
         {
+            textDetailChip.text = string.Empty;
             buttonReceive.interactable = false;
         }
         textDetailMsg.text = ent.note;

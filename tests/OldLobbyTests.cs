@@ -1,6 +1,7 @@
 using System.Linq;
 using Sfs2X;
 using Sfs2X.Core;
+using Sfs2X.Entities;
 using Sfs2X.Entities.Data;
 using Sfs2X.Requests;
 using UnityEngine;
@@ -92,6 +93,37 @@ namespace Tests
             Assert.Equal(roomId, ServerConnection.Instance.sfs.LastJoinedRoom.Id);
         }
 
+        [Fact]
+        public void AVipUsersNameMovesOnceToMakeRoomForTheVipIcon()
+        {
+            Harness.LoginAsGuest();
+            Harness.Game.SetUserVariable(Harness.Me.Name, "vip", 2);
+            Assert.True(Harness.RunUntil(() => ServerConnection.Instance.GetUserVip() == 2));
+            Engine.LoadScene("HiloLobbyScene");
+            LobbySceneController lobby = Engine.Find<LobbySceneController>();
+            for (int i = 0; i < 3; i++)
+            {
+                lobby.vipIconSprites.Add(Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), Vector2.zero));
+            }
+            Vector3 name = lobby.textPlayerName.transform.localPosition;
+            Assert.True(Harness.RunUntil(() => lobby.imageVipIcon.sprite == lobby.vipIconSprites[1]));
+            Harness.RunUntil(() => false, 0.2);
+            Assert.True(lobby.imageVipIcon.gameObject.activeSelf);
+            Assert.Equal(name + new Vector3(20, 0, 0), lobby.textPlayerName.transform.localPosition);
+        }
+
+        [Fact]
+        public void ATableGoneSinceTheLastSessionIsSaidAndTheLoadingLifts()
+        {
+            Harness.LoginAsGuest();
+            ServerConnection.Instance.IsLastJoinedRoom = true;
+            Engine.LoadScene("HiloLobbyScene");
+            Assert.True(Harness.RunUntil(() => Harness.Shows("No table to go back to")));
+            Assert.True(Harness.Received("extension autoJLR"));
+            Assert.False(NewLobbyTests.IsLoading(Engine.Find<LobbySceneController>().panelLoading));
+            Assert.Equal("HiloLobbyScene", Engine.ActiveSceneName);
+        }
+
         // ---- J15-J21 the room browser ---------------------------------------------------------------------
 
         [Fact]
@@ -158,6 +190,43 @@ namespace Tests
             Assert.True(Harness.RunUntil(() => Engine.ActiveSceneName == "ShanScene"));
             Assert.True(Harness.Received("extension createRoom {\"money\":1000,\"maxUser\":7,\"isFast\":false}"));
             Assert.Equal(7, ServerConnection.Instance.sfs.LastJoinedRoom.MaxUsers);
+        }
+
+        [Fact]
+        public void TheCreatePanelShowsTheSeatSwitchOfTheRoomItIsShownIn()
+        {
+            GameLobbyController browser = ToRoomBrowser("9k", 100000);
+            CreateTableController create = browser.panelCreateTable.GetComponent<CreateTableController>();
+            SmartFox sfs = ServerConnection.Instance.sfs;
+            foreach (Room room in sfs.JoinedRooms)
+            {
+                sfs.Send(new LeaveRoomRequest(room));
+            }
+            Assert.True(Harness.RunUntil(() => sfs.LastJoinedRoom == null));
+            create.panelTransition.TogglePanel();
+            Harness.RunUntil(() => false, 0.6);
+            create.panelTransition.TogglePanel();
+            sfs.Send(new ExtensionRequest("subcribeGroup", Harness.Obj("groupId", "9k")));
+            Assert.True(Harness.RunUntil(() => sfs.LastJoinedRoom != null && sfs.LastJoinedRoom.GroupId == "9k"));
+            Harness.RunUntil(() => false, 0.6);
+            create.panelTransition.TogglePanel();
+            Assert.True(create.switchChoiseNumPlayer.activeSelf);
+            Assert.False(create.switchChoiseNumPlayerShan.activeSelf);
+            create.popupAsk9KIsFast.GetComponent<PopupCommonScript>().OnButtonNegativeClicked();
+            Harness.RunUntil(() => false, 0.6);
+            create.panelTransition.TogglePanel();
+            sfs.Send(new ExtensionRequest("subcribeGroup", Harness.Obj("groupId", "shankoemee")));
+            Assert.True(Harness.RunUntil(() => sfs.LastJoinedRoom.GroupId == "shankoemee"));
+            Harness.RunUntil(() => false, 0.6);
+            create.panelTransition.TogglePanel();
+            Assert.False(create.switchChoiseNumPlayer.activeSelf);
+            Assert.True(create.switchChoiseNumPlayerShan.activeSelf);
+            create.switchChoiseNumPlayerShan.GetComponent<SwitchPlayerNumberShanController>().onChangeSelect(1);
+            browser.GetPivotInfo();
+            Assert.True(Harness.RunUntil(() => create.listButtons[4].GetComponent<CreateTableItemScript>().textChips.text == "10K"));
+            create.listButtons[2].OnPointerClick(null);
+            Assert.True(Harness.RunUntil(() => Harness.Received("extension createRoom {\"money\":1000,\"maxUser\":7,\"isFast\":false}")));
+            Assert.DoesNotContain(Harness.Log, l => l.Contains("Exception"));
         }
 
         [Fact]
@@ -269,6 +338,18 @@ namespace Tests
             buddies.OnButtonAddFriendClicked();
             Assert.True(Harness.RunUntil(() => Harness.Shows("User 999 not found")));
             other.Disconnect();
+        }
+
+        [Fact]
+        public void SearchingAUserByIdListsThem()
+        {
+            Harness.ToOldLobby();
+            Servers.Account found = Servers.Accounts.Create("Found");
+            BuddySceneScript buddies = ToBuddies();
+            buddies.inputFieldSearchId.text = found.UserId.ToString();
+            buddies.OnButtonSearchClicked();
+            Assert.True(Harness.RunUntil(() => Rows<BuddyItemScript>(buddies.buddyContentPanel).Length == 1));
+            Assert.Equal(found.FullName, Rows<BuddyItemScript>(buddies.buddyContentPanel).Single().textName.text);
         }
 
         [Fact]
@@ -399,6 +480,27 @@ namespace Tests
             Harness.RunUntil(() => false, 0.2);
             Engine.Find<LobbySceneController>().OpenBomMau();
             Assert.True(Harness.RunUntil(() => Engine.ActiveSceneName == "BomMauScene" && Engine.Find<ShopManager>() != null));
+        }
+
+        // ---- J36 the old lobby's inbox -------------------------------------------------------------------------
+
+        [Fact]
+        public void AMailWithoutChipsShowsNoChipsInItsDetails()
+        {
+            Harness.ToOldLobby();
+            Harness.Game.SendMail(Harness.Me.Name, "Admin", 5000, "Welcome gift");
+            Harness.Game.SendMail(Harness.Me.Name, "Friend", 0, "Hello");
+            LobbySceneController lobby = Engine.Find<LobbySceneController>();
+            MailScript inbox = lobby.paneInbox.GetComponent<MailScript>();
+            lobby.GetMail();
+            Assert.True(Harness.RunUntil(() => Rows<MailItemScript>(inbox.transformListMail).Length == 2));
+            MailItemScript[] mails = Rows<MailItemScript>(inbox.transformListMail);
+            Click(mails.Single(m => m.textFromUser.text == "Admin"));
+            Assert.Equal("5,000", inbox.textDetailChip.text);
+            Click(mails.Single(m => m.textFromUser.text == "Friend"));
+            Assert.Equal("Hello", inbox.textDetailMsg.text);
+            Assert.Equal(string.Empty, inbox.textDetailChip.text);
+            Assert.False(inbox.buttonReceive.interactable);
         }
 
         // ---- J44 the safe ---------------------------------------------------------------------------------
