@@ -38,7 +38,7 @@ public class PanelNotice : MonoBehaviour {
         while(time <= 1)
         {
             time += Time.deltaTime;
-            speed = time / Time.deltaTime;
+            speed = time * Vector3.Distance(from, to);
             Vector3 nextPosition = Vector3.MoveTowards(from, to, speed);
             panel.transform.position = nextPosition;
             yield return new WaitForFixedUpdate();
@@ -48,7 +48,7 @@ public class PanelNotice : MonoBehaviour {
         while (time <= 1)
         {
             time += Time.deltaTime;
-            speed = time / Time.deltaTime;
+            speed = time * Vector3.Distance(from, to);
             Vector3 nextPosition = Vector3.MoveTowards(to, from, speed);
             panel.transform.position = nextPosition;
             yield return new WaitForFixedUpdate();

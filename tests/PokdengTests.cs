@@ -100,9 +100,13 @@ namespace Tests
             Assert.True(Harness.RunUntil(() => Badge("facecard") && Harness.Shows("x3") && Harness.Shows("4,400"), 5));
             Assert.True(Harness.RunUntil(() => Harness.Shows("$ 100,600"), 5));
 
+            UnityEngine.Vector3 noticeAt = new UnityEngine.Vector3(0, 300, 0);
+            DeckMenu.Instance.posShowNotice.position = noticeAt;
             DeckMenu.Instance.OnQuitClick();
             DeckMenu.Instance.OnQuitClick();
+            PanelNotice notice = Engine.Find<PanelNotice>();
             Assert.True(Harness.RunUntil(() => Harness.Shows("You have canceled exit room") && Harness.Received("extension userCancelRequestExitRoom {}")));
+            Assert.True(Harness.RunUntil(() => notice.panel.transform.position == noticeAt, 2));
             DeckMenu.Instance.OnQuitClick();
             Assert.True(Harness.RunUntil(() => Harness.Received("extension userRequestExitRoom {}")));
             Wait(0.3);
