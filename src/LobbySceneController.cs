@@ -749,6 +749,8 @@ public class LobbySceneController : MonoBehaviour {
 				//Load scene list room
 				SceneLoader.LoadScene(gameLobby);
 			}
+		} else {
+			ShowLoading(false);
 		}
 	}
 

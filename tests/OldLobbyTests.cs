@@ -124,6 +124,17 @@ namespace Tests
             Assert.Equal("HiloLobbyScene", Engine.ActiveSceneName);
         }
 
+        [Fact]
+        public void AGameTheOldLobbyDoesNotKnowLiftsTheLoading()
+        {
+            Harness.ToOldLobby();
+            LobbySceneController lobby = Engine.Find<LobbySceneController>();
+            lobby.OnClickSubcribeRoomGroup("xocdia");
+            Assert.True(NewLobbyTests.IsLoading(lobby.panelLoading));
+            Assert.True(Harness.RunUntil(() => !NewLobbyTests.IsLoading(lobby.panelLoading), 0.5));
+            Assert.Equal("HiloLobbyScene", Engine.ActiveSceneName);
+        }
+
         // ---- J15-J21 the room browser ---------------------------------------------------------------------
 
         [Fact]
