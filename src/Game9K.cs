@@ -773,7 +773,7 @@ public class Game9K : MonoBehaviour
     private void changePlayerIdToSeatIndex(int playerId)
     {
         //Player Me
-        playerIdMapSeatIndex.Add(playerId, 0);
+        playerIdMapSeatIndex[playerId] = 0;
         PlayerPositionEntity posObject = new PlayerPositionEntity();
         posObject.playerId = playerId;
         posObject.isItMe = true;
@@ -791,7 +791,7 @@ public class Game9K : MonoBehaviour
             {
                 playerId = 0;
             }
-            playerIdMapSeatIndex.Add(++playerId, i);
+            playerIdMapSeatIndex[++playerId] = i;
             posObject = new PlayerPositionEntity();
             posObject.playerId = playerId;
             posObject.isItMe = false;

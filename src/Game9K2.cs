@@ -782,7 +782,7 @@ public class Game9K2 : MonoBehaviour
 
     private void changePlayerIdToSeatIndex(Int32 playerId)
     {
-        playerIdMapSeatIndex.Add(playerId, 0); //0 la vi tri cua minh
+        playerIdMapSeatIndex[playerId] = 0; //0 la vi tri cua minh
         PlayerPositionEntity playerPositionEntity = new PlayerPositionEntity();
         playerPositionEntity.playerId = playerId;
         playerPositionEntity.isItMe = true;
@@ -799,7 +799,7 @@ public class Game9K2 : MonoBehaviour
             {
                 playerId = 0;
             }
-            playerIdMapSeatIndex.Add(playerId = playerId + 1, i);
+            playerIdMapSeatIndex[playerId = playerId + 1] = i;
             playerPositionEntity = new PlayerPositionEntity();
             playerPositionEntity.playerId = playerId;
             playerPositionEntity.isItMe = false;
