@@ -51,6 +51,10 @@ public class GameManager : MonoBehaviour
     // Use this for initialization
     void Start()
     {
+        if (sfs == null)
+        {
+            return;
+        }
         ExtensionRequest isReadyGame = new ExtensionRequest("ready", new SFSObject(), sfs.LastJoinedRoom);
         sfs.Send(isReadyGame);
     }

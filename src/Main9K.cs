@@ -95,9 +95,21 @@ public class Main9K : MonoBehaviour
         sfs.RemoveEventListener(SFSEvent.EXTENSION_RESPONSE, onExtensionResponse);
         sfs = null;
     }
+
+    void OnDestroy()
+    {
+        if (sfs != null)
+        {
+            DisposeSFS();
+        }
+    }
     // Use this for initialization
     void Start()
     {
+        if (sfs == null)
+        {
+            return;
+        }
         SliderMoneyRaise.onValueChanged.AddListener(delegate { SliderMoneyRaiseValueChange(); });
         // load info room, and list user.
         Room lastRoom = sfs.LastJoinedRoom;

@@ -93,8 +93,20 @@ public class Main9K2 : MonoBehaviour
         this.sfs = null;
     }
 
+    void OnDestroy()
+    {
+        if (sfs != null)
+        {
+            DisposeSFS();
+        }
+    }
+
     void Start()
     {
+        if (sfs == null)
+        {
+            return;
+        }
         SliderMoneyRaise.onValueChanged.AddListener((float a) => { SliderMoneyRaiseValueChange(); });
         Room room = sfs.LastJoinedRoom;
 
