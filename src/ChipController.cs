@@ -76,10 +76,6 @@ public class ChipController : MonoBehaviour
 	}
 	IEnumerator onMove(Vector3 posDes)
 	{
-		if (this.MoveChipDone != null)
-		{
-			this.MoveChipDone(this, new System.EventArgs());
-		}
 		this.isMove = true;
 		float t = 0;
 		while (t <= 1)
