@@ -42,10 +42,8 @@ public class EmojiMoveController : MonoBehaviour
     {
         this.isMove = true;
         float speedMove = 35.0f;
-        float t = 0;
-        while (t < 1)
+        while (this.isMove)
         {
-            t += Time.deltaTime;
             Vector3 posNext = Vector3.MoveTowards(this.transform.position, posDes, speedMove * Time.deltaTime);
             this.transform.position = posNext;
 
