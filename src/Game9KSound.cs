@@ -56,6 +56,7 @@ public class Game9KSound : MonoBehaviour
         if (isAudioOn)
         {
             AudioSourceAction.clip = audioClip;
+            AudioSourceAction.loop = false;
             AudioSourceAction.Play();
         }
     }
