@@ -92,7 +92,7 @@ public class TienLenGame  {
         for (int i = 0; i < userList.Count; i++) {
 			User sfsUser = userList[i];
             
-            if(sfsUser.IsItMe && !userController.isLoadedInfo) {
+            if(sfsUser.IsItMe) {
                 userController.viewUserInfo(sfsUser);    
                 indexMe = i;    
                 dicUser.Add(i, sfsUser);        
@@ -102,9 +102,9 @@ public class TienLenGame  {
 		}
 
         for (int i = 0; i < dicUser.Keys.Count; i++) {            
-           int indexNext = indexMe + 1;
+           int indexNext = indexMe + 1 + i;
            if(indexNext >= userList.Count) {
-               indexNext = 0;
+               indexNext -= userList.Count;
            } 
            if(!dicUser[indexNext].IsItMe) {
                     gameManager.addPlayer(dicUser[indexNext]);
