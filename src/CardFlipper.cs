@@ -24,7 +24,7 @@ public class CardFlipper : MonoBehaviour {
 	
 
     public void FlipCard(Sprite startImage, Sprite endImage, int cardIndex) {
-        StopCoroutine(Flip(startImage, endImage, cardIndex));
+        StopAllCoroutines();
         StartCoroutine(Flip(startImage, endImage, cardIndex));
     }
 

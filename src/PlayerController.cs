@@ -33,9 +33,10 @@ public class PlayerController : MonoBehaviour
         set { indexSeat = value; }
     }
     /// <summary>
-    /// Handles to running coroutines, kept so a new countdown or chat timer can stop the old one.
+    /// Handles to running coroutines, kept so a new countdown, money count or chat timer can stop the old one.
     /// </summary>
     IEnumerator coroutineCountDown;
+    IEnumerator coroutineMoney;
     IEnumerator coroutineTimeHideChat;
     /// <summary>
     /// Alpha applied by onDimPlayer; onUnDimPlayer restores 1.
@@ -184,14 +185,18 @@ public class PlayerController : MonoBehaviour
         Text textUserMoney = transform.GetChild(0).Find(NODE_PANEL_PLAYER_MONEY).Find(NODE_PLAYER_MONEY).GetComponent<Text>();
         long oldMoney = moneyCurrent;
         moneyCurrent = newMoney;
+        if (newMoney != oldMoney && coroutineMoney != null)
+            StopCoroutine(coroutineMoney);
         if (newMoney > oldMoney)
         {
-            StartCoroutine(updateMoneyAnimationUp(textUserMoney, newMoney, oldMoney));
+            coroutineMoney = updateMoneyAnimationUp(textUserMoney, newMoney, oldMoney);
+            StartCoroutine(coroutineMoney);
 
         }
         else if (newMoney < oldMoney)
         {
-            StartCoroutine(updateMoneyAnimationDown(textUserMoney, newMoney, oldMoney));
+            coroutineMoney = updateMoneyAnimationDown(textUserMoney, newMoney, oldMoney);
+            StartCoroutine(coroutineMoney);
 
         }
 
@@ -291,6 +296,8 @@ public class PlayerController : MonoBehaviour
         }
         string strMoney = string.Format("{0:n0}", newMoney);
         Text textUserMoney = transform.GetChild(0).Find(NODE_PANEL_PLAYER_MONEY).Find(NODE_PLAYER_MONEY).GetComponent<Text>();
+        if (coroutineMoney != null)
+            StopCoroutine(coroutineMoney);
         moneyCurrent = newMoney;
         textUserMoney.text = "$ " + strMoney;
     }
@@ -311,6 +318,8 @@ public class PlayerController : MonoBehaviour
         Slider sliderStrokeImage = sliderStroke.GetComponent<Slider>();
         sliderStrokeImage.maxValue = time;
         sliderStrokeImage.value = time;
+        if (coroutineCountDown != null)
+            StopCoroutine(coroutineCountDown);
         coroutineCountDown = processLoadStroke(sliderStrokeImage, time);
         StartCoroutine(coroutineCountDown);
     }
