@@ -240,6 +240,23 @@ namespace Tests
         }
 
         [Fact]
+        public void AnEmojiThrownAcrossAWideTableArrivesAndASeatShowsTheLastMoneyCounted()
+        {
+            Sfs2X.SmartFox other = ToGameWithOther("hilo", "HiloScene");
+            PlayerController seat = SeatOf(other);
+            seat.img_avatar.transform.position = Engine.Find<ChatController>().player.GetComponent<PlayerController>().img_avatar.transform.position + new Vector3(100, 0, 0);
+            seat.ViewUserInfo();
+            Engine.Find<ContentEmojiOtherPlayer>().transform.GetChild(0).GetComponent<Button>().onClick.Invoke();
+            Assert.True(Harness.RunUntil(() => Harness.Shows("listEmojiMoveOrefab0(Clone)")));
+            Assert.True(Harness.RunUntil(() => !Harness.Shows("listEmojiMoveOrefab0(Clone)")));
+            seat.updateMoneyWithAnimation(1000000);
+            Engine.Step(1f / 60f);
+            seat.updateMoneyWithAnimation(999999);
+            Harness.RunUntil(() => false, 0.5);
+            Assert.Equal("$ 999,999", seat.transform.GetChild(0).Find("panel_player_money").Find("tx_player_money").GetComponent<Text>().text);
+        }
+
+        [Fact]
         public void TappingAnotherPlayerOpensTheirInfo()
         {
             Sfs2X.SmartFox other = ToGameWithOther("baucua", "BauCuaScene");

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using Sfs2X;
+using Sfs2X.Core;
 using Sfs2X.Entities;
 using Sfs2X.Entities.Data;
 using Sfs2X.Requests;
@@ -122,6 +123,57 @@ namespace Tests
             Assert.True(Harness.Shows("You'll lose all money. Do you want to exit?"));
             main.popup.GetComponent<PopupCommonScript>().OnButtonPositiveClicked();
             Assert.True(Harness.RunUntil(() => Engine.ActiveSceneName == "HiloLobbyScene"));
+            other.Disconnect();
+        }
+
+        /// <summary>The scripts of this type that listen to the connection's extension replies.</summary>
+        private static int Listening<T>()
+        {
+            var listeners = (Dictionary<string, List<EventListenerDelegate>>)typeof(SmartFox).GetField("listeners", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(SmartFoxConnection.Connection);
+            return listeners[SFSEvent.EXTENSION_RESPONSE].Count(l => l.Target is T);
+        }
+
+        [Fact]
+        public void J24_A9KTableSeatedAgainKeepsItsSeatsItsChipsAndSoundsEndOnceAndOpenedAgainItListensOnce()
+        {
+            Room table = ToTable("9k");
+            Game9K game = Engine.Find<Game9K>();
+            int seat = game.getSeatIndexByPlayerId(other.MySelf.PlayerId);
+            game.viewUserOnDeck(SmartFoxConnection.Connection.MySelf, table.PlayerList);
+            Assert.Equal(seat, game.getSeatIndexByPlayerId(other.MySelf.PlayerId));
+            ChipController chip = Engine.Find<Chip9kManager>().onCreateAndChip(1000, Vector3.zero).transform.GetChild(0).GetComponent<ChipController>();
+            chip.scaleCurve = new AnimationCurve(new Keyframe(0, 1), new Keyframe(1, 1));
+            chip.move_speed = 0.1f;
+            List<Vector3> done = new List<Vector3>();
+            chip.MoveChipDone += (sender, e) => done.Add(chip.transform.position);
+            Vector3 place = new Vector3(3, 0, 0);
+            chip.moveToDesNotDelta(place);
+            Assert.Empty(done);
+            Assert.True(Harness.RunUntil(() => done.Count > 0));
+            Harness.RunUntil(() => false, 0.3);
+            Assert.Equal(new[] { place }, done);
+            Game9KSound sound = Engine.Find<Main9K>().game9KSound;
+            sound.startSoundMoveChip();
+            sound.startSoundFlip();
+            Assert.Same(sound.Flip, sound.AudioSourceAction.clip);
+            Assert.False(sound.AudioSourceAction.loop);
+            Engine.LoadScene("Game9KScene");
+            Harness.RunUntil(() => false, 0.3);
+            Assert.Equal(1, Listening<Main9K>());
+            other.Disconnect();
+        }
+
+        [Fact]
+        public void J25_A9K2TableSeatedAgainKeepsItsSeatsAndOpenedAgainItListensOnce()
+        {
+            Room table = ToTable("9k2");
+            Game9K2 game = Engine.Find<Game9K2>();
+            int seat = game.getSeatIndexByPlayerId(other.MySelf.PlayerId);
+            game.viewUserOnDeck(SmartFoxConnection.Connection.MySelf, table.PlayerList);
+            Assert.Equal(seat, game.getSeatIndexByPlayerId(other.MySelf.PlayerId));
+            Engine.LoadScene("Game9K2Scene");
+            Harness.RunUntil(() => false, 0.3);
+            Assert.Equal(1, Listening<Main9K2>());
             other.Disconnect();
         }
 

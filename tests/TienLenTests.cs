@@ -37,6 +37,25 @@ namespace Tests
         }
 
         [Fact]
+        public void TheTienLenGameSeatsEveryPlayerWhoJoinsAfterTheUser()
+        {
+            Harness.LoginAsGuest();
+            SmartFox friend = Harness.SeatOther(Servers.Accounts.Create("Friend"), "tienlen");
+            Engine.Find<ListGameManager>().OnClickSubcribeRoomGroup("tienlen");
+            Assert.True(Harness.RunUntil(() => Engine.ActiveSceneName == "TienLenScene" && Harness.Received("extension ready {}")));
+            new TienLenGame().InitGame(ServerConnection.Instance.sfs);
+            Servers.Account third = Servers.Accounts.Create("Third");
+            Servers.Account fourth = Servers.Accounts.Create("Fourth");
+            SmartFox thirdClient = Harness.SeatOther(third, "tienlen");
+            SmartFox fourthClient = Harness.SeatOther(fourth, "tienlen");
+            Assert.True(Harness.RunUntil(() => ServerConnection.Instance.sfs.LastJoinedRoom.PlayerList.Count == 4));
+            Assert.True(Harness.RunUntil(() => Harness.Shows(third.FullName) && Harness.Shows(fourth.FullName)));
+            friend.Disconnect();
+            thirdClient.Disconnect();
+            fourthClient.Disconnect();
+        }
+
+        [Fact]
         public void TheTestClientLogsInAsAGuestJoinsTheLobbyAndSaysHello()
         {
             Harness.StartOnline();
