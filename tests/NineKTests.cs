@@ -126,11 +126,23 @@ namespace Tests
             other.Disconnect();
         }
 
-        /// <summary>The scripts of this type that listen to the connection's extension replies.</summary>
-        private static int Listening<T>()
+        /// <summary>Seats the table's players a second time, as a refresh of the table does; the friend keeps its seat.</summary>
+        private static void SeatAgain(Room table, System.Func<int, int> seatOf, System.Action<User, List<User>> viewUserOnDeck)
         {
+            int seat = seatOf(other.MySelf.PlayerId);
+            viewUserOnDeck(SmartFoxConnection.Connection.MySelf, table.PlayerList);
+            Assert.Equal(seat, seatOf(other.MySelf.PlayerId));
+        }
+
+        /// <summary>Opens the table's scene again; only the new table's script of this type listens to the connection's
+        /// extension replies.</summary>
+        private static void OpenAgain<T>(string scene)
+        {
+            Engine.LoadScene(scene);
+            Harness.RunUntil(() => false, 0.3);
             var listeners = (Dictionary<string, List<EventListenerDelegate>>)typeof(SmartFox).GetField("listeners", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(SmartFoxConnection.Connection);
-            return listeners[SFSEvent.EXTENSION_RESPONSE].Count(l => l.Target is T);
+            Assert.Equal(1, listeners[SFSEvent.EXTENSION_RESPONSE].Count(l => l.Target is T));
+            other.Disconnect();
         }
 
         [Fact]
@@ -138,9 +150,7 @@ namespace Tests
         {
             Room table = ToTable("9k");
             Game9K game = Engine.Find<Game9K>();
-            int seat = game.getSeatIndexByPlayerId(other.MySelf.PlayerId);
-            game.viewUserOnDeck(SmartFoxConnection.Connection.MySelf, table.PlayerList);
-            Assert.Equal(seat, game.getSeatIndexByPlayerId(other.MySelf.PlayerId));
+            SeatAgain(table, game.getSeatIndexByPlayerId, game.viewUserOnDeck);
             ChipController chip = Engine.Find<Chip9kManager>().onCreateAndChip(1000, Vector3.zero).transform.GetChild(0).GetComponent<ChipController>();
             chip.scaleCurve = new AnimationCurve(new Keyframe(0, 1), new Keyframe(1, 1));
             chip.move_speed = 0.1f;
@@ -157,10 +167,7 @@ namespace Tests
             sound.startSoundFlip();
             Assert.Same(sound.Flip, sound.AudioSourceAction.clip);
             Assert.False(sound.AudioSourceAction.loop);
-            Engine.LoadScene("Game9KScene");
-            Harness.RunUntil(() => false, 0.3);
-            Assert.Equal(1, Listening<Main9K>());
-            other.Disconnect();
+            OpenAgain<Main9K>("Game9KScene");
         }
 
         [Fact]
@@ -168,13 +175,8 @@ namespace Tests
         {
             Room table = ToTable("9k2");
             Game9K2 game = Engine.Find<Game9K2>();
-            int seat = game.getSeatIndexByPlayerId(other.MySelf.PlayerId);
-            game.viewUserOnDeck(SmartFoxConnection.Connection.MySelf, table.PlayerList);
-            Assert.Equal(seat, game.getSeatIndexByPlayerId(other.MySelf.PlayerId));
-            Engine.LoadScene("Game9K2Scene");
-            Harness.RunUntil(() => false, 0.3);
-            Assert.Equal(1, Listening<Main9K2>());
-            other.Disconnect();
+            SeatAgain(table, game.getSeatIndexByPlayerId, game.viewUserOnDeck);
+            OpenAgain<Main9K2>("Game9K2Scene");
         }
 
         /// <summary>Steps frames until a deal is over (its flying cards are gone); gives the most seen at once.</summary>
