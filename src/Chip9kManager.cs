@@ -249,6 +249,8 @@ public class Chip9kManager : MonoBehaviour
         {
             game9KSound.startSoundMoveChipOne();
         }
+        //the bars of the earlier moves go as this one starts
+        ChipController_MoveChipDone(this, System.EventArgs.Empty);
         //move chip
         int count = 0;
         foreach (var chipCopy in listChip)

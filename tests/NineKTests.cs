@@ -117,7 +117,7 @@ namespace Tests
             Harness.Game.Push("finish", Reply("winer", other.MySelf.GetVariable("userId").GetIntValue(), "winMoney", 5000L,
                 "cardsForUser", new[] { Obj("playerId", friend, "userId", 0, "cards", new[] { 5, 6, 7 }) },
                 "moneyRefund", new[] { Obj("playerId", me, "userId", 0, "money", 200L) }), table.Id);
-            Assert.True(SeenAll("chipBarPrefab(Clone): 200", "WinnerPrefab(Clone)", "LosePrefab(Clone)", "panelPot: 0"));
+            Assert.True(SeenAll("chipBarPrefab(Clone): 5,000", "chipBarPrefab(Clone)#2: 200", "WinnerPrefab(Clone)", "LosePrefab(Clone)", "panelPot: 0"));
             Assert.Equal(new[] { 5, 6, 7 }, OtherHands(Engine.Find<DistributeCard>()).Single());
             main.Back();
             Assert.True(Harness.Shows("You'll lose all money. Do you want to exit?"));
