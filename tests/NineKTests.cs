@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using Sfs2X;
+using Sfs2X.Core;
 using Sfs2X.Entities;
 using Sfs2X.Entities.Data;
 using Sfs2X.Requests;
@@ -116,13 +117,66 @@ namespace Tests
             Harness.Game.Push("finish", Reply("winer", other.MySelf.GetVariable("userId").GetIntValue(), "winMoney", 5000L,
                 "cardsForUser", new[] { Obj("playerId", friend, "userId", 0, "cards", new[] { 5, 6, 7 }) },
                 "moneyRefund", new[] { Obj("playerId", me, "userId", 0, "money", 200L) }), table.Id);
-            Assert.True(SeenAll("chipBarPrefab(Clone): 200", "WinnerPrefab(Clone)", "LosePrefab(Clone)", "panelPot: 0"));
+            Assert.True(SeenAll("chipBarPrefab(Clone): 5,000", "chipBarPrefab(Clone)#2: 200", "WinnerPrefab(Clone)", "LosePrefab(Clone)", "panelPot: 0"));
             Assert.Equal(new[] { 5, 6, 7 }, OtherHands(Engine.Find<DistributeCard>()).Single());
             main.Back();
             Assert.True(Harness.Shows("You'll lose all money. Do you want to exit?"));
             main.popup.GetComponent<PopupCommonScript>().OnButtonPositiveClicked();
             Assert.True(Harness.RunUntil(() => Engine.ActiveSceneName == "HiloLobbyScene"));
             other.Disconnect();
+        }
+
+        /// <summary>Seats the table's players a second time, as a refresh of the table does; the friend keeps its seat.</summary>
+        private static void SeatAgain(Room table, System.Func<int, int> seatOf, System.Action<User, List<User>> viewUserOnDeck)
+        {
+            int seat = seatOf(other.MySelf.PlayerId);
+            viewUserOnDeck(SmartFoxConnection.Connection.MySelf, table.PlayerList);
+            Assert.Equal(seat, seatOf(other.MySelf.PlayerId));
+        }
+
+        /// <summary>Opens the table's scene again; only the new table's script of this type listens to the connection's
+        /// extension replies.</summary>
+        private static void OpenAgain<T>(string scene)
+        {
+            Engine.LoadScene(scene);
+            Harness.RunUntil(() => false, 0.3);
+            var listeners = (Dictionary<string, List<EventListenerDelegate>>)typeof(SmartFox).GetField("listeners", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(SmartFoxConnection.Connection);
+            Assert.Equal(1, listeners[SFSEvent.EXTENSION_RESPONSE].Count(l => l.Target is T));
+            other.Disconnect();
+        }
+
+        [Fact]
+        public void J24_A9KTableSeatedAgainKeepsItsSeatsItsChipsAndSoundsEndOnceAndOpenedAgainItListensOnce()
+        {
+            Room table = ToTable("9k");
+            Game9K game = Engine.Find<Game9K>();
+            SeatAgain(table, game.getSeatIndexByPlayerId, game.viewUserOnDeck);
+            ChipController chip = Engine.Find<Chip9kManager>().onCreateAndChip(1000, Vector3.zero).transform.GetChild(0).GetComponent<ChipController>();
+            chip.scaleCurve = new AnimationCurve(new Keyframe(0, 1), new Keyframe(1, 1));
+            chip.move_speed = 0.1f;
+            List<Vector3> done = new List<Vector3>();
+            chip.MoveChipDone += (sender, e) => done.Add(chip.transform.position);
+            Vector3 place = new Vector3(3, 0, 0);
+            chip.moveToDesNotDelta(place);
+            Assert.Empty(done);
+            Assert.True(Harness.RunUntil(() => done.Count > 0));
+            Harness.RunUntil(() => false, 0.3);
+            Assert.Equal(new[] { place }, done);
+            Game9KSound sound = Engine.Find<Main9K>().game9KSound;
+            sound.startSoundMoveChip();
+            sound.startSoundFlip();
+            Assert.Same(sound.Flip, sound.AudioSourceAction.clip);
+            Assert.False(sound.AudioSourceAction.loop);
+            OpenAgain<Main9K>("Game9KScene");
+        }
+
+        [Fact]
+        public void J25_A9K2TableSeatedAgainKeepsItsSeatsAndOpenedAgainItListensOnce()
+        {
+            Room table = ToTable("9k2");
+            Game9K2 game = Engine.Find<Game9K2>();
+            SeatAgain(table, game.getSeatIndexByPlayerId, game.viewUserOnDeck);
+            OpenAgain<Main9K2>("Game9K2Scene");
         }
 
         /// <summary>Steps frames until a deal is over (its flying cards are gone); gives the most seen at once.</summary>
