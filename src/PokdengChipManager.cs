@@ -237,16 +237,6 @@ public class PokdengChipManager : MonoBehaviour {
 
     IEnumerator onMoveToDealerIEnumerator(List<GameObject> chipParentList)
     {
-        long moneyDealer = 0;
-        List<GameObject> listChipDealer = new List<GameObject>();
-        for (int i = 0; i < chipDealer.transform.childCount; i++)
-        {
-            GameObject child = chipDealer.transform.GetChild(i).gameObject;
-            ChipController chipController = child.GetComponent<ChipController>();
-            long moneyChipAt = HiloUtils.listMoneyMusty[chipController.indexView];
-            moneyDealer = moneyDealer + moneyChipAt;
-            listChipDealer.Add(child);
-        }
         long moneyChipParent = 0;
         List<GameObject> listChipParent = new List<GameObject>();
         foreach (GameObject chipParent in chipParentList)
@@ -261,12 +251,21 @@ public class PokdengChipManager : MonoBehaviour {
             }
         }
         //move chip muoi
-        isEndMoveToDealer = false;
-        StartCoroutine(moveListChipAndRemove(listChipParent, chipParentList, chipDealer.transform.position));
-        yield return new WaitUntil(() => { return (isEndMoveToDealer == true); });
+        yield return StartCoroutine(moveListChipAndRemove(listChipParent, chipParentList, chipDealer.transform.position));
+        long moneyDealer = 0;
+        List<GameObject> listChipDealer = new List<GameObject>();
+        for (int i = 0; i < chipDealer.transform.childCount; i++)
+        {
+            GameObject child = chipDealer.transform.GetChild(i).gameObject;
+            ChipController chipController = child.GetComponent<ChipController>();
+            long moneyChipAt = HiloUtils.listMoneyMusty[chipController.indexView];
+            moneyDealer = moneyDealer + moneyChipAt;
+            listChipDealer.Add(child);
+        }
         //Xoa tất cả chip của dealer
         for (int i = 0; i < listChipDealer.Count; i++)
         {
+            listChipDealer[i].transform.parent = null;
             Destroy(listChipDealer[i]);
         }
         listChipDealer.Clear();

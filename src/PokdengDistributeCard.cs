@@ -801,7 +801,7 @@ public class PokdengDistributeCard : MonoBehaviour {
                 float scaleDeltaY = Mathf.Abs(scaleDes.y - scaleCurrent.y);
                 scaleDeltaX *= scale;
                 scaleDeltaY *= scale;
-                Vector3 scaleToUp = new Vector3(scaleDeltaX, scaleDeltaY, 1);
+                Vector3 scaleToUp = new Vector3(scaleCurrent.x + scaleDeltaX, scaleCurrent.y + scaleDeltaY, 1);
                 cardStack.transform.localScale = scaleToUp;
                 yield return new WaitForFixedUpdate();
                 if (cardStack.transform.position == posShowCard) {

@@ -55,6 +55,10 @@ public class PokdengGameState : MonoBehaviour
 
     void Start()
     {
+        if (sfs == null)
+        {
+            return;
+        }
         pokdengChipManager.ChipDealer = new GameObject();
         Vector3 posMainChip = pokdengPlayerManager.getPosMainChip();
         pokdengChipManager.ChipDealer.transform.position = posMainChip;
@@ -596,7 +600,7 @@ public class PokdengGameState : MonoBehaviour
     {
         //view table that user got at init when enter room
         SFSObject data = (SFSObject)dataObject.GetSFSObject("data");
-        int playerIdDealer = data.GetInt("dealerPlayerId");
+        playerIdDealer = data.GetInt("dealerPlayerId");
         if (playerIdDealer == sfs.MySelf.PlayerId)
         {
             shanButtonController.IsDealer = true;

@@ -87,7 +87,9 @@ public class PokdengPlayerManager : MonoBehaviour {
 
 	// Use this for initialization
 	void Start () {
-		chatController.addUserToDeck (sfs.MySelf.Id, player);
+		if (sfs != null) {
+			chatController.addUserToDeck (sfs.MySelf.Id, player);
+		}
 	}
 	
 	// Update is called once per frame
@@ -335,6 +337,9 @@ public class PokdengPlayerManager : MonoBehaviour {
 		// find user has playerinfo is not dealer and isPlaying
 		List<User> listUser = sfs.LastJoinedRoom.PlayerList;
 		foreach (User user in listUser) {
+			if (!user.ContainsVariable ("playerInfo")) {
+				continue;
+			}
 			SFSObject objStatus = (SFSObject)user.GetVariable("playerInfo").Value;
 			bool isDealer = objStatus.GetBool ("isDealer");
 			bool isPlaying = objStatus.GetBool ("isPlaying");
@@ -359,6 +364,9 @@ public class PokdengPlayerManager : MonoBehaviour {
 	// start count down user player id
 	public void startCountDownUserNotDealer(int playerId, float time){
 		User user = getUserByPlayerId (playerId);
+		if (user == null) {
+			return;
+		}
 		SFSObject objStatus = (SFSObject)user.GetVariable("playerInfo").Value;
 		bool isDealer = objStatus.GetBool ("isDealer");
 		bool isPlaying = objStatus.GetBool ("isPlaying");
@@ -554,6 +562,9 @@ public class PokdengPlayerManager : MonoBehaviour {
 	public void processDimUserOnDeck(){
 		List<User> listUser = sfs.LastJoinedRoom.PlayerList;
 		foreach (User user in listUser) {
+			if (!user.ContainsVariable ("playerInfo")) {
+				continue;
+			}
 			SFSObject objStatus = (SFSObject)user.GetVariable("playerInfo").Value;
 			bool isPlaying = objStatus.GetBool("isPlaying");
 			if (!isPlaying) {

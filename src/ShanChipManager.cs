@@ -117,7 +117,7 @@ public class ShanChipManager: MonoBehaviour {
 		GameObject objBet = onCreateAndChip (moneyBet, posCreate);
 		onMoveChip (objBet, posDes);
 		listChipTrash.Add (objBet);
-		mapPlayerChipBet.Add (playerId, objBet);
+		mapPlayerChipBet[playerId] = objBet;
 		//Text set money text bet
 		if(!mapPlayerMoneyBetDrawed.ContainsKey(playerId))
 		{
@@ -256,19 +256,6 @@ public class ShanChipManager: MonoBehaviour {
 
 	private IEnumerator onMoveToDealerIEnumerator(List<GameObject> chipParentList){
 
-		// danh sách chip dealel đang có
-		long moneyDealer = 0;
-		List<GameObject> listChipDealer = new List<GameObject>();
-		for(int c = 0 ;c < chipDealer.transform.childCount ; c++)
-		{
-			GameObject obj = chipDealer.transform.GetChild(c).gameObject;
-			ChipController chipController = obj.GetComponent<ChipController>();
-			long money = ShanUtils.listMoneyMusty[chipController.indexView];
-			moneyDealer += money;
-			listChipDealer.Add(obj);
-		}
-
-
 		// danh sách chip chuẩn bị đẩy vào dealer
 		long moneyChipParent = 0;
 		List<GameObject> listChipParent = new List<GameObject>();
@@ -282,16 +269,25 @@ public class ShanChipManager: MonoBehaviour {
 				listChipParent.Add(obj);
 			}
 		}
-		// dam bao nhan dc su kien
-		isEndMoveToDealer = false;
 		//add money parent into mapChip,chuyen chip qua dealer
 		//cac chip bet bang 0 -> xoa di, them list chip thanh dealer
-		StartCoroutine(moveListChipAndRemove(listChipParent,chipParentList,chipDealer.transform.position));
+		yield return StartCoroutine(moveListChipAndRemove(listChipParent,chipParentList,chipDealer.transform.position));
 
-		yield return new WaitUntil(() => {bool t = true; return isEndMoveToDealer == t; });
+		// danh sách chip dealel đang có
+		long moneyDealer = 0;
+		List<GameObject> listChipDealer = new List<GameObject>();
+		for(int c = 0 ;c < chipDealer.transform.childCount ; c++)
+		{
+			GameObject obj = chipDealer.transform.GetChild(c).gameObject;
+			ChipController chipController = obj.GetComponent<ChipController>();
+			long money = ShanUtils.listMoneyMusty[chipController.indexView];
+			moneyDealer += money;
+			listChipDealer.Add(obj);
+		}
 		//destroy list cu
 		for(int i = 0 ; i < listChipDealer.Count ; i ++)
 		{
+			listChipDealer[i].transform.parent = null;
 			Destroy(listChipDealer[i]);
 		}
 		listChipDealer.Clear();

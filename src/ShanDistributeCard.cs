@@ -977,7 +977,7 @@ public class ShanDistributeCard : MonoBehaviour
                 float scaleDeltyY = Mathf.Abs(scaleDes.y - scaleCurrent.y);
                 scaleDeltaX *= scale;
                 scaleDeltyY *= scale;
-                Vector3 scaleToUp = new Vector3(scaleDeltaX, scaleDeltyY, 1);
+                Vector3 scaleToUp = new Vector3(scaleCurrent.x + scaleDeltaX, scaleCurrent.y + scaleDeltyY, 1);
                 cardStack.transform.localScale = scaleToUp;
                 yield return new WaitForFixedUpdate();
                 if (cardStack.transform.position == posShowCard)

@@ -126,6 +126,10 @@ public class ShanFunction : MonoBehaviour
      */
     public long getMoneyUser(User user)
     {
+        if (!user.ContainsVariable("playerInfo"))
+        {
+            return 0L;
+        }
         ISFSObject playerInfo = (SFSObject) user.GetVariable("playerInfo").Value;
       
         long money = playerInfo.GetLong("moneyIngame");
@@ -135,6 +139,10 @@ public class ShanFunction : MonoBehaviour
 
     public bool isMePlaying(User user)
     {
+        if (!user.ContainsVariable("playerInfo"))
+        {
+            return false;
+        }
         ISFSObject playerInfo = (SFSObject) user.GetVariable("playerInfo").Value;
         bool isPlaying = playerInfo.GetBool("isPlaying");
 

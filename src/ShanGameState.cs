@@ -56,6 +56,10 @@ public class ShanGameState : MonoBehaviour
     // Use this for initialization
     void Start()
     {
+        if (sfs == null)
+        {
+            return;
+        }
         shanChipManager.ChipDealer = new GameObject();
         Vector3 posDealerBank = shanPlayerManager.getPosMainChip();
         shanChipManager.ChipDealer.transform.position = posDealerBank;
@@ -612,6 +616,7 @@ public class ShanGameState : MonoBehaviour
     {
         SFSObject d = (SFSObject)dataObject.GetSFSObject("data");
         int bankerPlayerId = d.GetInt("dealerPlayerId");
+        playerIdDealer = bankerPlayerId;
         if (bankerPlayerId == sfs.MySelf.PlayerId)
         {
             shanButtonController.IsDealer = true;

@@ -89,7 +89,9 @@ public class ShanPlayerManager : MonoBehaviour {
 	}
 
 	void Start() {
-		chatController.addUserToDeck(sfs.MySelf.Id, player);
+		if(sfs != null) {
+			chatController.addUserToDeck(sfs.MySelf.Id, player);
+		}
 	}
 
 	void Update() {
@@ -306,6 +308,9 @@ public class ShanPlayerManager : MonoBehaviour {
 		List<User> userList = sfs.LastJoinedRoom.PlayerList;
 		foreach (User userInList in userList)
 		{						
+			if(!userInList.ContainsVariable("playerInfo")) {
+				continue;
+			}
 			SFSObject playerInfo = (SFSObject) userInList.GetVariable("playerInfo").Value;
 			bool isDealer = playerInfo.GetBool("isDealer");
 			bool isPlaying = playerInfo.GetBool("isPlaying");
@@ -490,6 +495,9 @@ public class ShanPlayerManager : MonoBehaviour {
 		List<User> userList = sfs.LastJoinedRoom.PlayerList;
 		foreach (User userInList in userList)
 		{			
+			if(!userInList.ContainsVariable("playerInfo")) {
+				continue;
+			}
 			SFSObject playerInfo = (SFSObject) userInList.GetVariable("playerInfo").Value;
 			bool isPlaying = playerInfo.GetBool("isPlaying");
 			if(!isPlaying) {

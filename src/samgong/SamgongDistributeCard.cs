@@ -810,7 +810,7 @@ namespace samgong
                     scaleDeltaX *= scale;
                     scaleDeltaY *= scale;
 
-                    Vector3 scaleToUp = new Vector3(scaleDeltaX, scaleDeltaY, 1f);
+                    Vector3 scaleToUp = new Vector3(scaleCurrent.x + scaleDeltaX, scaleCurrent.y + scaleDeltaY, 1f);
                     cardStack.transform.localScale = scaleToUp;
 
                     yield return new WaitForFixedUpdate();

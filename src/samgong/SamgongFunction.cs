@@ -69,7 +69,7 @@ namespace samgong
 
         public SamgongQuickBet getQuickBet(Sfs2X.Entities.User user)
         {
-            if (isDealer(user)) return null;
+            if (isDealer(user) || !user.ContainsVariable("playerInfo")) return null;
 
 
             SamgongQuickBet samgongQuickBet = new SamgongQuickBet();

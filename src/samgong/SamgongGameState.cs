@@ -78,6 +78,10 @@ namespace samgong
 
         void Start()
         {
+            if (sfs == null)
+            {
+                return;
+            }
             shanChipManager.ChipDealer = new GameObject();
             Vector3 posMainChip = shanPlayerManager.getPosMainChip();
             shanChipManager.ChipDealer.transform.position = posMainChip;
@@ -573,7 +577,7 @@ namespace samgong
             {
                 ISFSArray dealerCardSFSarray = (SFSArray)data.GetSFSArray("dealerCards");
                 int totalDealer = data.GetInt("totalDealer");
-                int handTypeDealer = data.GetInt("handType");
+                int handTypeDealer = data.GetInt("handTypeDealer");
                 List<int> listDealerCardIndex = new List<int>();
                 for (int i = 0; i < dealerCardSFSarray.Size(); i++)
                 {
@@ -690,6 +694,7 @@ namespace samgong
         {
             SFSObject data = (SFSObject)dataObject.GetSFSObject("data");
             int dealerId = data.GetInt("dealerPlayerId");
+            playerIdDealer = dealerId;
             if (dealerId == sfs.MySelf.PlayerId)
             {
                 shanButtonController.IsDealer = true;

@@ -91,7 +91,10 @@ namespace samgong
 
         private void Start()
         {
-            chatController.addUserToDeck(sfs.MySelf.Id, player);
+            if (sfs != null)
+            {
+                chatController.addUserToDeck(sfs.MySelf.Id, player);
+            }
         }
         
         // Update is called once per frame
@@ -379,6 +382,10 @@ namespace samgong
             List<User> lstUser = sfs.LastJoinedRoom.PlayerList;
             foreach (User user in lstUser)
             {
+                if (!user.ContainsVariable("playerInfo"))
+                {
+                    continue;
+                }
                 SFSObject playerInfo = (SFSObject)user.GetVariable("playerInfo").Value;
                 bool isDealer = playerInfo.GetBool("isDealer");
                 bool isPlaying = playerInfo.GetBool("isPlaying");
@@ -615,6 +622,10 @@ namespace samgong
             List<User> lstUser = sfs.LastJoinedRoom.PlayerList;
             foreach (User user in lstUser)
             {
+                if (!user.ContainsVariable("playerInfo"))
+                {
+                    continue;
+                }
                 SFSObject playerInfo = (SFSObject)user.GetVariable("playerInfo").Value;
                 bool isPlaying = playerInfo.GetBool("isPlaying");
                 if (!isPlaying)

@@ -2,8 +2,8 @@
  * Test scene for dealing cards and caching a downloaded image. Start records the seat positions on
  * the z = 0 plane, creates an empty dealer anchor, and shows the device language. Pressing A asks
  * SamgongDistributeCard to animate dealing a fixed hand. onClickDownResource starts a coroutine
- * that downloads an image, saves it as a PNG under persistentDataPath if no copy exists yet, and
- * then shows the saved file on gameObjectResoure's SpriteRenderer.
+ * that downloads an image, saves it as a PNG under persistentDataPath if the download succeeded and
+ * no copy exists yet, and then shows the saved file on gameObjectResoure's SpriteRenderer.
  */
 using System.Collections;
 using System.Collections.Generic;
@@ -120,8 +120,8 @@ namespace samgong
 
 
         /// <summary>
-        /// The download happens on every call. Its texture is written only when no cached file
-        /// exists, so an existing file is never replaced and is always what gets displayed.
+        /// The download happens on every call. Its texture is written only when it succeeded and no
+        /// cached file exists, so an existing file is never replaced and is always what gets displayed.
         /// </summary>
         IEnumerator loadSaveImage()
         {
@@ -130,7 +130,7 @@ namespace samgong
             WWW www = new WWW(url);
             // Yielding the WWW object suspends the coroutine until the download finishes.
             yield return www;
-            if (!File.Exists(path))
+            if (!File.Exists(path) && string.IsNullOrEmpty(www.error))
             {
                 Debug.Log("save");
                 Texture2D texImage = www.texture;
