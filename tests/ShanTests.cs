@@ -41,8 +41,8 @@ namespace Tests
             Harness.RunUntil(() => false, seconds);
         }
 
-        [Fact]
-        public void AShanRoundTakesTheBetDealsDrawsAndPaysTheWinnerAtTheBankersTable()
+        /// <summary>A banker opens a table of 1K from the old lobby's room browser; the user joins it there.</summary>
+        private static SmartFox JoinBankersTable()
         {
             Harness.ToOldLobby();
             Harness.Game.SetUserVariable(Harness.Me.Name, "vip", 1);
@@ -58,6 +58,19 @@ namespace Tests
             GameLobbyController browser = Engine.Find<GameLobbyController>();
             browser.contentPanel.Cast<Transform>().Single().GetComponent<Button>().OnPointerClick(null);
             Assert.True(Harness.RunUntil(() => Engine.ActiveSceneName == "ShanScene" && Harness.Received("extension getTableInfo {}")));
+            return banker;
+        }
+
+        /// <summary>What the chips on the bank's pile are worth.</summary>
+        private static long Pile(ShanChipManager chips)
+        {
+            return chips.ChipDealer.transform.Cast<Transform>().Sum(c => ShanUtils.listMoneyMusty[c.GetComponent<ChipController>().indexView]);
+        }
+
+        [Fact]
+        public void AShanRoundTakesTheBetDealsDrawsAndPaysTheWinnerAtTheBankersTable()
+        {
+            SmartFox banker = JoinBankersTable();
             ShanGameState state = Engine.Find<ShanGameState>();
             Wait(0.5);
             Assert.True(Harness.Shows("Table: " + RoomId));
@@ -129,6 +142,45 @@ namespace Tests
             Assert.Equal("ShanScene", Engine.ActiveSceneName);
             Push("clearGame", Obj());
             Assert.True(Harness.RunUntil(() => Engine.ActiveSceneName == "HiloLobbyScene"));
+            lock (Harness.Log)
+            {
+                Assert.DoesNotContain(Harness.Log, l => l.Contains("Exception"));
+            }
+            banker.Disconnect();
+        }
+
+        [Fact]
+        public void AJoinedBankersTableKnowsItsBankerBearsASeatWithoutItsVariableAndBanksLossesSentTogether()
+        {
+            SmartFox banker = JoinBankersTable();
+            ShanChipManager chips = Engine.Find<ShanChipManager>();
+            int me = ServerConnection.Instance.sfs.MySelf.PlayerId;
+            Wait(0.5);
+
+            Harness.Game.SetRoomVariable(RoomId, "moneyBank", 5000.0);
+            Harness.Game.SetUserVariable(Harness.Me.Name, "playerInfo", null);
+            State(2, 3);
+            Assert.True(Harness.RunUntil(() => Pile(chips) == 5000));
+
+            Harness.Game.SetUserVariable(Harness.Me.Name, "playerInfo", Obj("moneyIngame", 100000L, "isPlayer", true, "isPlaying", true,
+                "isDealer", false));
+            State(0, 3);
+            Push("dealing", Obj("cards", Cards(1, 2), "total", 3), Harness.Me.Name);
+            Assert.True(Harness.RunUntil(() => Harness.Shows("3 Point")));
+            Push("resultChosenPlayerShowdown", Obj("playerId", me, "total", 3, "playerCards", Cards(1, 2), "isPlayerWin", false,
+                "dealerCards", Cards(3, 17, 30), "totalDealer", 7));
+            Assert.True(Harness.RunUntil(() => Harness.Shows("7 Point"), 5));
+
+            chips.chipPrefab.GetComponent<ChipController>().scaleCurve = AnimationCurve.Linear(0, 1, 1, 1);
+            chips.onDrawMoneyBank(5000);
+            chips.onDrawMoneyBet(me, 1000, new Vector3(1, 1, 0), new Vector3(2, 1, 0));
+            chips.onDrawMoneyBet(banker.MySelf.PlayerId + 5, 1000, new Vector3(1, 2, 0), new Vector3(2, 2, 0));
+            Wait(1);
+            chips.onDrawChipBetToBank(me);
+            chips.onDrawChipBetToBank(banker.MySelf.PlayerId + 5);
+            Assert.True(Harness.RunUntil(() => Pile(chips) != 5000, 5));
+            Wait(1.5);
+            Assert.Equal(7000, Pile(chips));
             lock (Harness.Log)
             {
                 Assert.DoesNotContain(Harness.Log, l => l.Contains("Exception"));
