@@ -1,6 +1,8 @@
+using System.Linq;
 using Sfs2X;
 using Sfs2X.Entities.Data;
 using Sfs2X.Requests;
+using UnityEngine;
 using UnityHost;
 using Xunit;
 using static Tests.Harness;
@@ -41,8 +43,8 @@ namespace Tests
             return Engine.Show(name).Contains(name + ": ");
         }
 
-        [Fact]
-        public void APokdengHandIsBetDealtDrawnInTurnAndShownDownAtTheBankersTable()
+        /// <summary>A banker sits at a table; the user joins it by quick play from the room list.</summary>
+        private static SmartFox JoinBankersTable()
         {
             Harness.LoginAsGuest();
             SmartFox banker = SeatOther(Servers.Accounts.Create("Banker"), "pokdeng");
@@ -54,6 +56,19 @@ namespace Tests
             list.listItemMusty[0].btQuickPlay.onClick.Invoke();
             Assert.True(Harness.RunUntil(() => Engine.ActiveSceneName == "PokdengScene" && Harness.Received("extension getTableInfo {}")));
             Assert.Equal(banker.LastJoinedRoom.Id, RoomId);
+            return banker;
+        }
+
+        /// <summary>What the chips on the bank's pile are worth.</summary>
+        private static long Pile(PokdengChipManager chips)
+        {
+            return chips.ChipDealer.transform.Cast<Transform>().Sum(c => HiloUtils.listMoneyMusty[c.GetComponent<ChipController>().indexView]);
+        }
+
+        [Fact]
+        public void APokdengHandIsBetDealtDrawnInTurnAndShownDownAtTheBankersTable()
+        {
+            SmartFox banker = JoinBankersTable();
             PokdengGameState game = Engine.Find<PokdengGameState>();
             Assert.True(Harness.RunUntil(() => Harness.Shows(banker.MySelf.Name)));
 
@@ -114,6 +129,35 @@ namespace Tests
             {
                 Assert.DoesNotContain(Harness.Log, l => l.Contains("Exception"));
             }
+            banker.Disconnect();
+        }
+
+        [Fact]
+        public void ATableBearsASeatWithoutItsVariableATurnOfAPlayerWhoLeftAndBanksLossesSentTogether()
+        {
+            SmartFox banker = JoinBankersTable();
+            Assert.True(Harness.RunUntil(() => Harness.Shows(banker.MySelf.Name)));
+            Harness.Game.SetUserVariable(banker.MySelf.Name, "playerInfo", null);
+            PushState(0, 3);
+            PushState(2, 3);
+            Push("playerInturn", Obj("playerId", banker.MySelf.PlayerId + 5, "countDownInSeconds", 10));
+            Wait(1);
+            lock (Harness.Log)
+            {
+                Assert.DoesNotContain(Harness.Log, l => l.Contains("Exception"));
+            }
+
+            PokdengChipManager chips = Engine.Find<PokdengChipManager>();
+            chips.chipPrefab.GetComponent<ChipController>().scaleCurve = AnimationCurve.Linear(0, 1, 1, 1);
+            chips.onDrawMoneyBank(5000);
+            chips.onDrawMoneyBet(MyPlayerId, 1000, new Vector3(1, 1, 0), new Vector3(2, 1, 0));
+            chips.onDrawMoneyBet(banker.MySelf.PlayerId, 1000, new Vector3(1, 2, 0), new Vector3(2, 2, 0));
+            Wait(1);
+            chips.onDrawChipBetToDealer(MyPlayerId);
+            chips.onDrawChipBetToDealer(banker.MySelf.PlayerId);
+            Assert.True(Harness.RunUntil(() => Pile(chips) != 5000, 5));
+            Wait(1.5);
+            Assert.Equal(7000, Pile(chips));
             banker.Disconnect();
         }
     }
