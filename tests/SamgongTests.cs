@@ -59,8 +59,8 @@ namespace Tests
             return Engine.Show(name).Any(l => l.StartsWith(name + ":"));
         }
 
-        [Fact]
-        public void ASamgongHandTakesTheBetDealsDrawsShowsTheHandTypesAndTheResultThenLeavesForTheLobby()
+        /// <summary>A banker with 50,000 in the bank sits at a table; the user joins it from the new lobby.</summary>
+        private static SmartFox JoinBankersTable()
         {
             Harness.LoginAsGuest();
             Servers.Account bankerAccount = Servers.Accounts.Create("guest");
@@ -69,6 +69,13 @@ namespace Tests
             Engine.Find<ListGameManager>().OnClickSubcribeRoomGroup("samgong");
             Assert.True(Harness.RunUntil(() => Engine.ActiveSceneName == "SamgongScene" && Harness.Received("extension getTableInfo {}")));
             Assert.True(Harness.RunUntil(() => Harness.Shows("viewMoneyBank: 50,000") && Harness.Shows(bankerAccount.FullName)));
+            return banker;
+        }
+
+        [Fact]
+        public void ASamgongHandTakesTheBetDealsDrawsShowsTheHandTypesAndTheResultThenLeavesForTheLobby()
+        {
+            SmartFox banker = JoinBankersTable();
             samgong.SamgongGameState table = Engine.Find<samgong.SamgongGameState>();
             string me = Harness.Me.Name;
             int myId = MySelf.PlayerId;
@@ -116,6 +123,22 @@ namespace Tests
             {
                 Assert.DoesNotContain(Harness.Log, l => l.Contains("Exception"));
             }
+            banker.Disconnect();
+        }
+
+        [Fact]
+        public void TheBankersCardsRevealedBesideAPlayersShowTheirOwnHandTypeAtAJoinedTable()
+        {
+            SmartFox banker = JoinBankersTable();
+            string me = Harness.Me.Name;
+            Push("changeState", State(0));
+            Harness.Game.SetUserVariable(me, "playerInfo", PlayerInfo(100000L));
+            Hand(me, 15, 3, 9, 22);
+            Harness.Game.Push("dealing", Reply(Obj("cards", Cards(9, 22), "total", 15, "handType", 3)), me);
+            Assert.True(Harness.RunUntil(() => Harness.Shows("15 Point")));
+            Push("resultChosenPlayerShowdown", Obj("playerId", MySelf.PlayerId, "total", 15, "handType", 3, "playerCards", Cards(9, 22),
+                "isPlayerWin", false, "dealerCards", Cards(0, 13), "totalDealer", 21, "handTypeDealer", 1));
+            Assert.True(Harness.RunUntil(() => Badge("xiban"), 5));
             banker.Disconnect();
         }
     }
