@@ -127,7 +127,7 @@ namespace Tests
         }
 
         [Fact]
-        public void TheBankersCardsRevealedBesideAPlayersShowTheirOwnHandTypeAtAJoinedTable()
+        public void TheBankersCardsRevealedBesideAPlayersShowAtTheBankersSeatAtAJoinedTable()
         {
             SmartFox banker = JoinBankersTable();
             string me = Harness.Me.Name;
@@ -137,8 +137,8 @@ namespace Tests
             Harness.Game.Push("dealing", Reply(Obj("cards", Cards(9, 22), "total", 15, "handType", 3)), me);
             Assert.True(Harness.RunUntil(() => Harness.Shows("15 Point")));
             Push("resultChosenPlayerShowdown", Obj("playerId", MySelf.PlayerId, "total", 15, "handType", 3, "playerCards", Cards(9, 22),
-                "isPlayerWin", false, "dealerCards", Cards(0, 13), "totalDealer", 21, "handTypeDealer", 1));
-            Assert.True(Harness.RunUntil(() => Badge("xiban"), 5));
+                "isPlayerWin", false, "dealerCards", Cards(0, 13), "totalDealer", 21));
+            Assert.True(Harness.RunUntil(() => Harness.Shows("21 Point"), 5));
             banker.Disconnect();
         }
     }

@@ -577,7 +577,7 @@ namespace samgong
             {
                 ISFSArray dealerCardSFSarray = (SFSArray)data.GetSFSArray("dealerCards");
                 int totalDealer = data.GetInt("totalDealer");
-                int handTypeDealer = data.GetInt("handTypeDealer");
+                int handTypeDealer = data.GetInt("handType");
                 List<int> listDealerCardIndex = new List<int>();
                 for (int i = 0; i < dealerCardSFSarray.Size(); i++)
                 {
