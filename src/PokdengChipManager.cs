@@ -11,7 +11,6 @@ public class PokdengChipManager : MonoBehaviour {
     public Dictionary<int, GameObject> mapPlayerViewBet = new Dictionary<int, GameObject>();
     private GameObject chipDealer;
     private List<GameObject> listChipTrash = new List<GameObject>();
-    private bool isEndMoveToDealer;
 
     public float deltaPosChip = 0.3F;
     public float deltaTimeChip = 0.1F;
@@ -325,7 +324,6 @@ public class PokdengChipManager : MonoBehaviour {
             );
         }
         ShanAudioManager.Instance.stopSoundAction();
-        isEndMoveToDealer = true;
         for (int i = 0; i < listChip.Count; i++)
         {
             Destroy(listChip[i]);

@@ -26,7 +26,6 @@ public class ShanChipManager: MonoBehaviour {
 		}
 	}
 
-	private bool isEndMoveToDealer=false;
 	// mapping playerId - chip bet
 	public Dictionary<int,GameObject> mapPlayerChipBet =  new Dictionary<int,GameObject>();
 
@@ -373,7 +372,6 @@ public class ShanChipManager: MonoBehaviour {
 		}
 		ShanAudioManager.Instance.stopSoundAction ();
 
-		isEndMoveToDealer = true;
 		for(int i = 0 ; i < listChip.Count ; i ++)
 		{
 			Destroy(listChip[i]);
