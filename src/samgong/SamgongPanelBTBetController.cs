@@ -31,6 +31,7 @@ namespace samgong
         private bool isbtRiseSummit;
 
         private string strMaxLang="MAX";
+        private Vector3 posPanelRaiseHide, posBtMaxHide, posBtRaiseHide;
 
         public long MoneySelectRaise
         {
@@ -113,6 +114,9 @@ namespace samgong
         // Use this for initialization
         void Start()
         {
+            posPanelRaiseHide = panell_bt_raise.transform.localPosition;
+            posBtMaxHide = bt_bet_max.transform.localPosition;
+            posBtRaiseHide = bt_bet_raise.transform.localPosition;
             if (TextLanguageManager.IsInitialized)
             {
                 if (TextLanguageManager.MapText.ContainsKey(ShanKeyLanguage.shan_bt_raise_max))
@@ -219,17 +223,17 @@ namespace samgong
                     StopCoroutine(animationBTRise);
                 }
 
-                Vector3 posPanelRaise = panell_bt_raise.transform.localPosition;
+                Vector3 posPanelRaise = posPanelRaiseHide;
                 posPanelRaise.y = posPanelRaise.y + 89;
                 animationPanel = onMove(panell_bt_raise, posPanelRaise);
                 StartCoroutine(animationPanel);
 
-                Vector3 posBtMax = bt_bet_max.transform.localPosition;
+                Vector3 posBtMax = posBtMaxHide;
                 posBtMax.y = posBtMax.y + 57;
                 animationBTMax = onMove(bt_bet_max, posBtMax);
                 StartCoroutine(animationBTMax);
 
-                Vector3 posBtsRaise = bt_bet_raise.transform.localPosition;
+                Vector3 posBtsRaise = posBtRaiseHide;
                 posBtsRaise.y = posBtsRaise.y + 57;
                 animationBTRise = onMove(bt_bet_raise, posBtsRaise);
                 StartCoroutine(animationBTRise);
@@ -261,19 +265,13 @@ namespace samgong
                     StopCoroutine(animationBTRise);
                 }
 
-                Vector3 posPanelRaise = panell_bt_raise.transform.localPosition;
-                posPanelRaise.y = posPanelRaise.y - 89;
-                animationPanel = onMove(panell_bt_raise, posPanelRaise);
+                animationPanel = onMove(panell_bt_raise, posPanelRaiseHide);
                 StartCoroutine(animationPanel);
 
-                Vector3 posBtMax = bt_bet_max.transform.localPosition;
-                posBtMax.y = posBtMax.y - 57;
-                animationBTMax = onMove(bt_bet_max, posBtMax);
+                animationBTMax = onMove(bt_bet_max, posBtMaxHide);
                 StartCoroutine(animationBTMax);
 
-                Vector3 posBtsRaise = bt_bet_raise.transform.localPosition;
-                posBtsRaise.y = posBtsRaise.y - 57;
-                animationBTRise = onMove(bt_bet_raise, posBtsRaise);
+                animationBTRise = onMove(bt_bet_raise, posBtRaiseHide);
                 StartCoroutine(animationBTRise);
                 stateShow = 1;
             }
