@@ -7,6 +7,7 @@ using Sfs2X.Entities;
 public class UserController : MonoBehaviour
 {
     public bool isLoadedInfo;
+    private Sprite avatarSprite;
 
     void Start()
     {
@@ -44,6 +45,18 @@ public class UserController : MonoBehaviour
         yield return www;
 
         Image imgUserAvatar = transform.GetChild(0).GetChild(0).Find("img_user_avatar").GetComponent<Image>();
-        imgUserAvatar.sprite = Sprite.Create(www.texture, new Rect(0, 0, www.texture.width, www.texture.height), new Vector2(0, 0));
+        Texture2D texture = www.texture;
+        www.Dispose();
+        avatarSprite = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2(0, 0));
+        imgUserAvatar.sprite = avatarSprite;
+    }
+
+    void OnDestroy()
+    {
+        if (avatarSprite != null)
+        {
+            Destroy(avatarSprite.texture);
+            Destroy(avatarSprite);
+        }
     }
 }

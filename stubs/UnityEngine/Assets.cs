@@ -128,6 +128,8 @@ namespace UnityEngine
         {
         }
 
+        public Texture2D texture { get; private set; }
+
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)
         {
             return Create(texture, rect, pivot, 100f);
@@ -149,7 +151,7 @@ namespace UnityEngine
             {
                 throw new ArgumentException("pixelsPerUnit must be set to a positive non-zero value.");
             }
-            return new Sprite();
+            return new Sprite { texture = texture };
         }
     }
 
