@@ -150,9 +150,10 @@ namespace Player
         }
 
         /// <summary>What the two 9K tables share: the player info popup, the sound effects (a thrown emoji's), one raise
-        /// slider for the buttons and the presets, the dealer and the hand's card stack with their scripts, the seat, chip
-        /// and card places of the 9- and 5-seat layouts, the faces of the eleven chip values, the auto fold, call and all-in
-        /// toggles, off, bound to their handlers, and the labels of those and of the call and raise buttons.</summary>
+        /// slider for the buttons and the presets, the dealer and the hand's card stack with their scripts, a dealt card's
+        /// scale curve rising from 0 to 1, the seat, chip and card places of the 9- and 5-seat layouts, the faces of the
+        /// eleven chip values, the auto fold, call and all-in toggles, off, bound to their handlers, and the labels of those
+        /// and of the call and raise buttons.</summary>
         private static void NineKTable(SceneDefinition scene, Type main, Type game, Type deal)
         {
             scene.Object(typeof(UserInfo))
@@ -160,6 +161,7 @@ namespace Player
                 .Same(main, "SliderMoneyRaise", game, "SliderMoneyRaise")
                 .Panel(typeof(Game9KAnimation), "Dealer", typeof(Dealer9KController))
                 .Panel(deal, "stackCardPrefab", typeof(StackCardController))
+                .Set(deal, "scaleCurve", AnimationCurve.Linear(0, 0, 1, 1))
                 .Places(game, "listTransformSeat", 9, 1)
                 .Places(game, "listTransformChip", 9, 2)
                 .Places(game, "listTransformCard", 9, 3)

@@ -332,7 +332,7 @@ public class DistributeCard : MonoBehaviour
                 x *= scale;
                 y *= scale;
 
-                var scaleCopy = scaleTo;
+                var scaleCopy = new Vector3(scaleTo.x < 1 ? 1 - x : 1 + x, scaleTo.y < 1 ? 1 - y : 1 + y, scaleTo.z);
                 cardCopy.transform.localScale = scaleCopy;
             }
             yield return new WaitForFixedUpdate();

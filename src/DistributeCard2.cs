@@ -441,7 +441,7 @@ public class DistributeCard2 : MonoBehaviour
         listCardTrash.Add(cardCopy);
 
         Vector3 scaleTo = default(Vector3);
-        // The applied scale is picked from isToMe and set at once on every step.
+        // The card grows or shrinks from 1 toward the scale picked from isToMe, along scaleCurve.
         if (isToMe)
         {
             scaleTo = scaleCardMe;
@@ -468,7 +468,7 @@ public class DistributeCard2 : MonoBehaviour
                 float deltaScaleY = Mathf.Abs(scaleDes.y - 1);
                 deltaScaleX *= scale;
                 deltaScaleY *= scale;
-                Vector3 scaleMe = scaleTo;
+                Vector3 scaleMe = new Vector3(scaleTo.x < 1 ? 1 - deltaScaleX : 1 + deltaScaleX, scaleTo.y < 1 ? 1 - deltaScaleY : 1 + deltaScaleY, scaleTo.z);
                 cardCopy.transform.localScale = scaleMe;
             }
 
