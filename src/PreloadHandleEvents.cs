@@ -76,31 +76,31 @@ public class PreloadHandleEvents : MonoBehaviour
 
 	private void OnExtensionResponse(BaseEvent evt)
 	{
-		string text = (string)evt.Params["cmd"];
-		SFSObject sFSObject = (SFSObject)evt.Params["params"];
-		if (text.Equals(ConstantData.EXT_TOP_VIP))
+		string cmd = (string)evt.Params["cmd"];
+		SFSObject dataObject = (SFSObject)evt.Params["params"];
+		if (cmd.Equals(ConstantData.EXT_TOP_VIP))
 		{
-			OnExtGetListTopVip(sFSObject);
+			OnExtGetListTopVip(dataObject);
 		}
-		else if (text.Equals(ConstantData.GET_LISTGAME))
+		else if (cmd.Equals(ConstantData.GET_LISTGAME))
 		{
-			OnExtGetListGame(sFSObject);
+			OnExtGetListGame(dataObject);
 		}
-		else if (text.Equals(ConstantData.EXT_BOMMAU_GET_ENABLE_CHANEL))
+		else if (cmd.Equals(ConstantData.EXT_BOMMAU_GET_ENABLE_CHANEL))
 		{
-			OnExtGetBomMauChanel(sFSObject);
+			OnExtGetBomMauChanel(dataObject);
 		}
-		else if (text.Equals(ConstantData.EXT_BOMMAU_GET_LIST))
+		else if (cmd.Equals(ConstantData.EXT_BOMMAU_GET_LIST))
 		{
-			OnExtGetBomMau(sFSObject);
+			OnExtGetBomMau(dataObject);
 		}
-		else if (text.Equals(ConstantData.GET_PROFILE_CMD))
+		else if (cmd.Equals(ConstantData.GET_PROFILE_CMD))
 		{
-			OnExtGetProfile(sFSObject);
+			OnExtGetProfile(dataObject);
 		}
-		else if (text.Equals("getReqBuddy"))
+		else if (cmd.Equals("getReqBuddy"))
 		{
-			OnExtGetReqBuddy(sFSObject);
+			OnExtGetReqBuddy(dataObject);
 		}
 	}
 
@@ -109,11 +109,11 @@ public class PreloadHandleEvents : MonoBehaviour
 		int errorCode = dataObject.GetInt(ConstantData.EXT_ERROR_CODE);
 		if (errorCode == 0)
 		{
-			SFSObject sFSObject = (SFSObject)dataObject.GetSFSObject("data");
-			if (sFSObject.ContainsKey("listReqFriend"))
+			SFSObject data = (SFSObject)dataObject.GetSFSObject("data");
+			if (data.ContainsKey("listReqFriend"))
 			{
-				SFSArray sFSArray = (SFSArray)sFSObject.GetSFSArray("listReqFriend");
-				if (sFSArray != null && sFSArray.Size() > 0)
+				SFSArray listReqFriend = (SFSArray)data.GetSFSArray("listReqFriend");
+				if (listReqFriend != null && listReqFriend.Size() > 0)
 				{
 					LobbyManager.Instance.IsNewBuddyNotice = true;
 				}
@@ -126,78 +126,78 @@ public class PreloadHandleEvents : MonoBehaviour
 		int errorCode = dataObject.GetInt(ConstantData.EXT_ERROR_CODE);
 		if (errorCode == 0)
 		{
-			SFSObject sFSObject = (SFSObject)dataObject.GetSFSObject("data");
+			SFSObject data = (SFSObject)dataObject.GetSFSObject("data");
 			UserProfileEntity userProfileEntity = new UserProfileEntity();
-			if (sFSObject.ContainsKey(UserDef.USER_ID_VARIABLE))
+			if (data.ContainsKey(UserDef.USER_ID_VARIABLE))
 			{
-				userProfileEntity.userId = sFSObject.GetInt(UserDef.USER_ID_VARIABLE);
+				userProfileEntity.userId = data.GetInt(UserDef.USER_ID_VARIABLE);
 			}
-			if (sFSObject.ContainsKey(UserDef.USER_AVATAR_VARIABLE))
+			if (data.ContainsKey(UserDef.USER_AVATAR_VARIABLE))
 			{
-				userProfileEntity.avatar = sFSObject.GetUtfString(UserDef.USER_AVATAR_VARIABLE);
+				userProfileEntity.avatar = data.GetUtfString(UserDef.USER_AVATAR_VARIABLE);
 			}
-			if (sFSObject.ContainsKey(UserDef.USER_AVATAR_TYPE_VARIABLE))
+			if (data.ContainsKey(UserDef.USER_AVATAR_TYPE_VARIABLE))
 			{
-				userProfileEntity.avatarType = sFSObject.GetInt(UserDef.USER_AVATAR_TYPE_VARIABLE);
+				userProfileEntity.avatarType = data.GetInt(UserDef.USER_AVATAR_TYPE_VARIABLE);
 			}
-			if (sFSObject.ContainsKey(UserDef.USER_VIP_VARIABLE))
+			if (data.ContainsKey(UserDef.USER_VIP_VARIABLE))
 			{
-				userProfileEntity.vip = sFSObject.GetInt(UserDef.USER_VIP_VARIABLE);
+				userProfileEntity.vip = data.GetInt(UserDef.USER_VIP_VARIABLE);
 			}
-			if (sFSObject.ContainsKey(UserDef.USER_IS_FREE_UPDATE_NAME_VARIABLE))
+			if (data.ContainsKey(UserDef.USER_IS_FREE_UPDATE_NAME_VARIABLE))
 			{
-				userProfileEntity.isFreeUpdateName = sFSObject.GetBool(UserDef.USER_IS_FREE_UPDATE_NAME_VARIABLE);
+				userProfileEntity.isFreeUpdateName = data.GetBool(UserDef.USER_IS_FREE_UPDATE_NAME_VARIABLE);
 			}
-			if (sFSObject.ContainsKey(UserDef.USER_FULL_NAME_VARIABLE))
+			if (data.ContainsKey(UserDef.USER_FULL_NAME_VARIABLE))
 			{
-				userProfileEntity.fullName = sFSObject.GetUtfString(UserDef.USER_FULL_NAME_VARIABLE);
+				userProfileEntity.fullName = data.GetUtfString(UserDef.USER_FULL_NAME_VARIABLE);
 			}
-			if (sFSObject.ContainsKey(UserDef.USER_MONEY_VARIABLE))
+			if (data.ContainsKey(UserDef.USER_MONEY_VARIABLE))
 			{
-				userProfileEntity.money = sFSObject.GetLong(UserDef.USER_MONEY_VARIABLE);
+				userProfileEntity.money = data.GetLong(UserDef.USER_MONEY_VARIABLE);
 			}
-			if (sFSObject.ContainsKey(UserDef.USER_VIP_POINT_VARIABLE))
+			if (data.ContainsKey(UserDef.USER_VIP_POINT_VARIABLE))
 			{
-				userProfileEntity.vipPoint = sFSObject.GetLong(UserDef.USER_VIP_POINT_VARIABLE);
+				userProfileEntity.vipPoint = data.GetLong(UserDef.USER_VIP_POINT_VARIABLE);
 			}
-			if (sFSObject.ContainsKey(UserDef.USER_NEXT_POINT_VARIABLE))
+			if (data.ContainsKey(UserDef.USER_NEXT_POINT_VARIABLE))
 			{
-				userProfileEntity.nextPoint = sFSObject.GetLong(UserDef.USER_NEXT_POINT_VARIABLE);
+				userProfileEntity.nextPoint = data.GetLong(UserDef.USER_NEXT_POINT_VARIABLE);
 			}
-			if (sFSObject.ContainsKey(UserDef.USER_REWARDS_NUMBER_VARIABLE))
+			if (data.ContainsKey(UserDef.USER_REWARDS_NUMBER_VARIABLE))
 			{
-				userProfileEntity.rewardsNumber = sFSObject.GetInt(UserDef.USER_REWARDS_NUMBER_VARIABLE);
+				userProfileEntity.rewardsNumber = data.GetInt(UserDef.USER_REWARDS_NUMBER_VARIABLE);
 			}
-			if (sFSObject.ContainsKey(UserDef.USER_INBOX_NUMBER_VARIABLE))
+			if (data.ContainsKey(UserDef.USER_INBOX_NUMBER_VARIABLE))
 			{
-				userProfileEntity.inboxNumber = sFSObject.GetInt(UserDef.USER_INBOX_NUMBER_VARIABLE);
+				userProfileEntity.inboxNumber = data.GetInt(UserDef.USER_INBOX_NUMBER_VARIABLE);
 			}
-			if (sFSObject.ContainsKey(UserDef.USER_INBOX_LAST_LOGIN_DAY))
+			if (data.ContainsKey(UserDef.USER_INBOX_LAST_LOGIN_DAY))
 			{
-				userProfileEntity.lastLoginDay = sFSObject.GetUtfString(UserDef.USER_INBOX_LAST_LOGIN_DAY);
+				userProfileEntity.lastLoginDay = data.GetUtfString(UserDef.USER_INBOX_LAST_LOGIN_DAY);
 			}
-			if (sFSObject.ContainsKey(UserDef.USER_INBOX_LAST_PAY_DAY))
+			if (data.ContainsKey(UserDef.USER_INBOX_LAST_PAY_DAY))
 			{
-				userProfileEntity.lastPayDay = sFSObject.GetUtfString(UserDef.USER_INBOX_LAST_PAY_DAY);
+				userProfileEntity.lastPayDay = data.GetUtfString(UserDef.USER_INBOX_LAST_PAY_DAY);
 			}
-			if (sFSObject.ContainsKey(UserDef.USER_INBOX_USERNAME))
+			if (data.ContainsKey(UserDef.USER_INBOX_USERNAME))
 			{
-				userProfileEntity.userName = sFSObject.GetUtfString(UserDef.USER_INBOX_USERNAME);
+				userProfileEntity.userName = data.GetUtfString(UserDef.USER_INBOX_USERNAME);
 			}
-			if (sFSObject.ContainsKey(UserDef.USER_INBOX_AMOUNT_PAY))
+			if (data.ContainsKey(UserDef.USER_INBOX_AMOUNT_PAY))
 			{
-				userProfileEntity.amountPay = sFSObject.GetLong(UserDef.USER_INBOX_AMOUNT_PAY);
+				userProfileEntity.amountPay = data.GetLong(UserDef.USER_INBOX_AMOUNT_PAY);
 			}
-			if (sFSObject.ContainsKey(UserDef.USER_COUNTRY_CODE))
+			if (data.ContainsKey(UserDef.USER_COUNTRY_CODE))
 			{
 				Debug.Log("USER_COUNTRY_CODE");
 			}
-			if (sFSObject.ContainsKey(UserDef.USER_VAP))
+			if (data.ContainsKey(UserDef.USER_VAP))
 			{
 				Debug.Log("USER_VAP");
 			}
-			Dictionary<string, string> dictionary = new Dictionary<string, string>();
-			dictionary.Add("userid", userProfileEntity.userId + string.Empty);
+			Dictionary<string, string> tags = new Dictionary<string, string>();
+			tags.Add("userid", userProfileEntity.userId + string.Empty);
 			OneSignalController.Intance.sendTagOneSignal(userProfileEntity);
 			LobbyManager.Instance.UserProfile = userProfileEntity;
 			LobbyManager.Instance.IsShowChangeName = false;
@@ -217,15 +217,15 @@ public class PreloadHandleEvents : MonoBehaviour
 		int errorCode = dataObject.GetInt(ConstantData.EXT_ERROR_CODE);
 		if (errorCode == 0)
 		{
-			SFSObject sFSObject = (SFSObject)dataObject.GetSFSObject("data");
-			if (sFSObject != null && sFSObject.ContainsKey("ret"))
+			SFSObject data = (SFSObject)dataObject.GetSFSObject("data");
+			if (data != null && data.ContainsKey("ret"))
 			{
-				SFSArray sFSArray = (SFSArray)sFSObject.GetSFSArray("ret");
-				if (sFSArray != null)
+				SFSArray channels = (SFSArray)data.GetSFSArray("ret");
+				if (channels != null)
 				{
-					for (int i = 0; i < sFSArray.Size(); i++)
+					for (int i = 0; i < channels.Size(); i++)
 					{
-						int channel = sFSArray.GetInt(i);
+						int channel = channels.GetInt(i);
 					}
 				}
 			}
@@ -237,16 +237,16 @@ public class PreloadHandleEvents : MonoBehaviour
 		int errorCode = dataObject.GetInt(ConstantData.EXT_ERROR_CODE);
 		if (errorCode == 0)
 		{
-			SFSObject sFSObject = (SFSObject)dataObject.GetSFSObject("data");
-			if (sFSObject != null && sFSObject.ContainsKey("games"))
+			SFSObject data = (SFSObject)dataObject.GetSFSObject("data");
+			if (data != null && data.ContainsKey("games"))
 			{
-				SFSArray sFSArray = (SFSArray)sFSObject.GetSFSArray("games");
-				if (sFSArray != null)
+				SFSArray games = (SFSArray)data.GetSFSArray("games");
+				if (games != null)
 				{
-					for (int i = 0; i < sFSArray.Size(); i++)
+					for (int i = 0; i < games.Size(); i++)
 					{
-						string utfString = sFSArray.GetUtfString(i);
-						LobbyManager.Instance.SetGames(utfString);
+						string game = games.GetUtfString(i);
+						LobbyManager.Instance.SetGames(game);
 					}
 				}
 			}
@@ -262,16 +262,16 @@ public class PreloadHandleEvents : MonoBehaviour
 		int errorCode = dataObject.GetInt(ConstantData.EXT_ERROR_CODE);
 		if (errorCode == 0)
 		{
-			SFSObject sFSObject = (SFSObject)dataObject.GetSFSObject("data");
-			if (sFSObject != null && sFSObject.ContainsKey("lVip"))
+			SFSObject data = (SFSObject)dataObject.GetSFSObject("data");
+			if (data != null && data.ContainsKey("lVip"))
 			{
-				SFSArray sFSArray = (SFSArray)sFSObject.GetSFSArray("lVip");
-				if (sFSArray != null)
+				SFSArray topVips = (SFSArray)data.GetSFSArray("lVip");
+				if (topVips != null)
 				{
-					for (int i = 0; i < sFSArray.Size(); i++)
+					for (int i = 0; i < topVips.Size(); i++)
 					{
-						ISFSObject sFSObject2 = sFSArray.GetSFSObject(i);
-						TopVipEntity item = TopVipEntity.Create(sFSObject2);
+						ISFSObject vipData = topVips.GetSFSObject(i);
+						TopVipEntity item = TopVipEntity.Create(vipData);
 						LobbyManager.Instance.SetTopVipItem(item);
 					}
 				}
