@@ -3,25 +3,25 @@ using OneSignalPush.MiniJSON;
 
 public class OneSignalController : MonoBehaviour
 {
-    public static OneSignalController Intance;
+    public static OneSignalController Instance;
 
-    static OneSignal.NotificationOpened jh;
+    static OneSignal.NotificationOpened notificationOpened;
 
     // Use this for initialization
     void Awake()
     {
-        Intance = this;
+        Instance = this;
         DontDestroyOnLoad(this);
     }
 
     void Start()
     {
-        OneSignal.UnityBuilder i = OneSignal.StartInit("YOUR_ONESIGNAL_APP_ID");
-        if (jh == null)
+        OneSignal.UnityBuilder builder = OneSignal.StartInit("YOUR_ONESIGNAL_APP_ID");
+        if (notificationOpened == null)
         {
-            jh = new OneSignal.NotificationOpened(HandleNotificationOpened);
+            notificationOpened = new OneSignal.NotificationOpened(HandleNotificationOpened);
         }
-        i.HandleNotificationOpened(jh).
+        builder.HandleNotificationOpened(notificationOpened).
             EndInit();
         OneSignal.inFocusDisplayType = OneSignal.OSInFocusDisplayOption.Notification;
     }

@@ -198,7 +198,7 @@ public class PreloadHandleEvents : MonoBehaviour
 			}
 			Dictionary<string, string> tags = new Dictionary<string, string>();
 			tags.Add("userid", userProfileEntity.userId + string.Empty);
-			OneSignalController.Intance.sendTagOneSignal(userProfileEntity);
+			OneSignalController.Instance.sendTagOneSignal(userProfileEntity);
 			LobbyManager.Instance.UserProfile = userProfileEntity;
 			LobbyManager.Instance.IsShowChangeName = false;
 		}
