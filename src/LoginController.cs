@@ -76,26 +76,26 @@ public class LoginController : MonoBehaviour
 
 	public void ChangeToEmailLoginForm()
 	{
-		_baseForm.gameObject.SetActive(value: false);
-		_loginEmailForm.gameObject.SetActive(value: true);
+		_baseForm.gameObject.SetActive(false);
+		_loginEmailForm.gameObject.SetActive(true);
 	}
 
 	public void ChangeToRegisterForm()
 	{
-		_baseForm.gameObject.SetActive(value: false);
-		_registerForm.gameObject.SetActive(value: true);
+		_baseForm.gameObject.SetActive(false);
+		_registerForm.gameObject.SetActive(true);
 	}
 
 	public void ChangeToBaseForm()
 	{
-		_baseForm.gameObject.SetActive(value: true);
-		_loginEmailForm.gameObject.SetActive(value: false);
-		_registerForm.gameObject.SetActive(value: false);
+		_baseForm.gameObject.SetActive(true);
+		_loginEmailForm.gameObject.SetActive(false);
+		_registerForm.gameObject.SetActive(false);
 	}
 
 	public void ShowLoading(bool isShow)
 	{
-		if (!isShowErrorPopup && !(panelLoading == null))
+		if (!isShowErrorPopup && panelLoading != null)
 		{
 			panelLoading.GetComponent<LoadingController>().ShowLoading(isShow);
 		}
@@ -103,14 +103,14 @@ public class LoginController : MonoBehaviour
 
 	public void SetTextFBButton(bool isLoggedIn)
 	{
-		if (!(buttonFacebook != null) || !isLoggedIn)
+		if (buttonFacebook == null || !isLoggedIn)
 		{
 		}
 	}
 
 	public void ShowNoInternetPopup()
 	{
-		ShowLoading(isShow: false);
+		ShowLoading(false);
 		GameObject gameObject = UnityEngine.Object.Instantiate(popupNotice);
 		string title = "ERROR";
 		string text = "There is no Internet connection";
@@ -128,7 +128,7 @@ public class LoginController : MonoBehaviour
 
 	public void ShowNoticePopup(string msg)
 	{
-		ShowLoading(isShow: false);
+		ShowLoading(false);
 		GameObject gameObject = UnityEngine.Object.Instantiate(popupNotice);
 		string title = "Register";
 		PopupErrorScript component = gameObject.GetComponent<PopupErrorScript>();
