@@ -111,36 +111,35 @@ public class LoginController : MonoBehaviour
 	public void ShowNoInternetPopup()
 	{
 		ShowLoading(false);
-		GameObject gameObject = UnityEngine.Object.Instantiate(popupNotice);
+		GameObject popup = UnityEngine.Object.Instantiate(popupNotice);
 		string title = "ERROR";
-		string text = "There is no Internet connection";
-		gameObject.GetComponent<PopupErrorScript>().SetTitle(title);
-		gameObject.GetComponent<PopupErrorScript>().SetMessage(text);
-		gameObject.transform.SetAsLastSibling();
-		PopupErrorScript component = gameObject.GetComponent<PopupErrorScript>();
-		component.SetOnCallback(delegate
+		string message = "There is no Internet connection";
+		popup.GetComponent<PopupErrorScript>().SetTitle(title);
+		popup.GetComponent<PopupErrorScript>().SetMessage(message);
+		popup.transform.SetAsLastSibling();
+		PopupErrorScript popupError = popup.GetComponent<PopupErrorScript>();
+		popupError.SetOnCallback(delegate
 		{
 			SceneLoader.LoadScene("LoginScene");
 		});
-		gameObject.transform.SetParent(transformLogin, worldPositionStays: false);
+		popup.transform.SetParent(transformLogin, worldPositionStays: false);
 		isShowErrorPopup = true;
 	}
 
 	public void ShowNoticePopup(string msg)
 	{
 		ShowLoading(false);
-		GameObject gameObject = UnityEngine.Object.Instantiate(popupNotice);
+		GameObject popup = UnityEngine.Object.Instantiate(popupNotice);
 		string title = "Register";
-		PopupErrorScript component = gameObject.GetComponent<PopupErrorScript>();
-		component.SetTitle(title);
-		component.SetMessage(msg);
-		gameObject.transform.SetAsLastSibling();
-		PopupErrorScript component2 = gameObject.GetComponent<PopupErrorScript>();
-		component2.SetOnCallback(delegate
+		PopupErrorScript popupError = popup.GetComponent<PopupErrorScript>();
+		popupError.SetTitle(title);
+		popupError.SetMessage(msg);
+		popup.transform.SetAsLastSibling();
+		popupError.SetOnCallback(delegate
 		{
 			SceneLoader.LoadScene("LoginScene");
 		});
-		gameObject.transform.SetParent(transformLogin, worldPositionStays: false);
+		popup.transform.SetParent(transformLogin, worldPositionStays: false);
 		isShowErrorPopup = true;
 	}
 
