@@ -15,7 +15,7 @@ using Sfs2X.Util;
 public class LoginManager : MonoBehaviour
 {
     private SmartFox sfs;
-    private LoginController mLoginControler;
+    private LoginController mLoginController;
     readonly int _timeInterval = 20;
 
     void Awake()
@@ -26,7 +26,7 @@ public class LoginManager : MonoBehaviour
     void Start()
     {
         InitFB();
-        mLoginControler = GetComponent<LoginController>();
+        mLoginController = GetComponent<LoginController>();
         GetComponent<LoginController>().SetTextFBButton(FB.IsLoggedIn);
         LobbyManager.Instance.ResetLocalData();
         StartCoroutine(CheckInternetConnection());
@@ -38,7 +38,7 @@ public class LoginManager : MonoBehaviour
         if (www.isNetworkError || www.isHttpError)
         {
             //Device is not connected to the internet
-            mLoginControler.ShowNoInternetPopup();
+            mLoginController.ShowNoInternetPopup();
         }
         else
         {
@@ -54,7 +54,7 @@ public class LoginManager : MonoBehaviour
     }
     void CreateConnect()
     {
-        mLoginControler.ShowLoading(true);
+        mLoginController.ShowLoading(true);
         sfs = new SmartFox
         {
             ThreadSafeMode = true
@@ -78,7 +78,7 @@ public class LoginManager : MonoBehaviour
     }
     public IEnumerator GetLogin(string url)
     {
-        mLoginControler.ShowLoading(true);
+        mLoginController.ShowLoading(true);
         UnityWebRequest www = UnityWebRequest.Get(url);
         yield return www.SendWebRequest();
 
@@ -101,13 +101,13 @@ public class LoginManager : MonoBehaviour
             }
             else
             {
-                mLoginControler.ShowNoticePopup("Login Failure");
+                mLoginController.ShowNoticePopup("Login Failure");
             }
         }
     }
     public IEnumerator GetLoginFacebook(string url)
     {
-        mLoginControler.ShowLoading(true);
+        mLoginController.ShowLoading(true);
         Debug.Log("urlFacebook:" + (url != null && url.Contains("?") ? url.Substring(0, url.IndexOf('?')) : url));
         UnityWebRequest www = UnityWebRequest.Get(url);
         yield return www.SendWebRequest();
@@ -130,13 +130,13 @@ public class LoginManager : MonoBehaviour
             }
             else
             {
-                mLoginControler.ShowNoticePopup("Login Failure");
+                mLoginController.ShowNoticePopup("Login Failure");
             }
         }
     }
     public IEnumerator GetRegister(string url)
     {
-        mLoginControler.ShowLoading(true);
+        mLoginController.ShowLoading(true);
         UnityWebRequest www = UnityWebRequest.Get(url);
         yield return www.SendWebRequest();
 
@@ -151,11 +151,11 @@ public class LoginManager : MonoBehaviour
             LoginResponseEntity entity = JsonUtility.FromJson<LoginResponseEntity>(strJson);
             if (entity.errorCode == 0)
             {
-                mLoginControler.ShowNoticePopup("Your account have been successfully registered!");
+                mLoginController.ShowNoticePopup("Your account have been successfully registered!");
             }
             else
             {
-                mLoginControler.ShowNoticePopup("Failure to register");
+                mLoginController.ShowNoticePopup("Failure to register");
             }
         }
     }
@@ -188,7 +188,7 @@ public class LoginManager : MonoBehaviour
             else
             {
                 GetComponent<LoginController>().ChangeToBaseForm();
-                mLoginControler.ShowLoading(false);
+                mLoginController.ShowLoading(false);
             }
         }
         else
@@ -222,7 +222,7 @@ public class LoginManager : MonoBehaviour
             GetComponent<LoginController>().ChangeToBaseForm();
             PlayerPrefs.SetString("SELRILIA.LoginSession", string.Empty);
             PlayerPrefs.SetString("SELRILIA.LoginName", string.Empty);
-            mLoginControler.ShowLoading(false);
+            mLoginController.ShowLoading(false);
         }
     }
 
@@ -237,7 +237,7 @@ public class LoginManager : MonoBehaviour
         GetComponent<LoginController>().ChangeToBaseForm();
         PlayerPrefs.SetString("SELRILIA.LoginSession", string.Empty);
         PlayerPrefs.SetString("SELRILIA.LoginName", string.Empty);
-        mLoginControler.ShowLoading(false);
+        mLoginController.ShowLoading(false);
     }
     public void CallLoginServer(LoginProfileEntity userProfile)
     {
@@ -252,7 +252,7 @@ public class LoginManager : MonoBehaviour
     }
     public void CallAutoLogin(string name, string session)
     {
-        mLoginControler.ShowLoading(true);
+        mLoginController.ShowLoading(true);
         GetComponent<LoginController>().errorText.text = string.Empty;
 
         if (sfs.IsConnected)
