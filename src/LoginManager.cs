@@ -62,13 +62,13 @@ public class LoginManager : MonoBehaviour
         string hosts = ConfigClientManager.ClientConfig.host_smartfox;
         if (string.IsNullOrEmpty(hosts))
         {
-            hosts = "203.0.113.10";
+            hosts = LoginConfig.HOST;
         }
         ConfigData config = new ConfigData
         {
             Host = hosts,
-            Port = 9933,
-            Zone = "ProjectG"
+            Port = LoginConfig.PORT,
+            Zone = LoginConfig.ZONE
         };
         this.sfs.AddEventListener(SFSEvent.CONNECTION, this.OnConnection);
         this.sfs.AddEventListener(SFSEvent.CONNECTION_LOST, this.OnConnectionLost);
