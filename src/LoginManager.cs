@@ -245,9 +245,9 @@ public class LoginManager : MonoBehaviour
 
         if (sfs.IsConnected)
         {
-            ISFSObject obj = new SFSObject();
-            obj.PutUtfString("session", userProfile.session);
-            sfs.Send(new LoginRequest(userProfile.name, string.Empty, "ProjectG", obj));
+            ISFSObject loginData = new SFSObject();
+            loginData.PutUtfString("session", userProfile.session);
+            sfs.Send(new LoginRequest(userProfile.name, string.Empty, LoginConfig.ZONE, loginData));
         }
     }
     public void CallAutoLogin(string name, string session)
@@ -257,9 +257,9 @@ public class LoginManager : MonoBehaviour
 
         if (sfs.IsConnected)
         {
-            ISFSObject obj = new SFSObject();
-            obj.PutUtfString("session", session);
-            sfs.Send(new LoginRequest(name, string.Empty, "ProjectG", obj));
+            ISFSObject loginData = new SFSObject();
+            loginData.PutUtfString("session", session);
+            sfs.Send(new LoginRequest(name, string.Empty, LoginConfig.ZONE, loginData));
         }
     }
     public void OnPlayNowBtnClicked()
