@@ -7,8 +7,8 @@ using UnityEngine.UI;
 
 public class ResourceManager : MonoBehaviour
 {
-    private Dictionary<string, LanguageSprite> listLangure;
-    private Dictionary<string, LanguageText> listLangureText;
+    private Dictionary<string, LanguageSprite> languageSprites;
+    private Dictionary<string, LanguageText> languageTexts;
     public bool isDebug;
     public Slider sliderLoading;
     public GameObject popupInfoPrefab;
@@ -27,8 +27,8 @@ public class ResourceManager : MonoBehaviour
     {
         Screen.sleepTimeout = SleepTimeout.NeverSleep;
 
-        listLangure = new Dictionary<string, LanguageSprite>();
-        listLangureText = new Dictionary<string, LanguageText>();
+        languageSprites = new Dictionary<string, LanguageSprite>();
+        languageTexts = new Dictionary<string, LanguageText>();
     }
 
     void Start()
@@ -49,14 +49,14 @@ public class ResourceManager : MonoBehaviour
     {
         //Doc List Ngon Ngu Web
         StartCoroutine(readTextTranslate());
-        yield return new WaitUntil(() => listLangureText.Count > 0);
+        yield return new WaitUntil(() => languageTexts.Count > 0);
         float percentLocal = 5;
         percentLoad = (percentLocal * 100) / 110;
         yield return new WaitForFixedUpdate();
 
         //Doc Config List Sprite
         StartCoroutine(readConfigListSprite());
-        yield return new WaitUntil(() => listLangure.Count > 0);
+        yield return new WaitUntil(() => languageSprites.Count > 0);
         percentLocal = 10;
         percentLoad = (percentLocal * 100) / 110;
         yield return new WaitForFixedUpdate();
@@ -75,29 +75,29 @@ public class ResourceManager : MonoBehaviour
         {
             languageSystem = "my";
         }
-        if (!listLangureText.ContainsKey(languageSystem))
+        if (!languageTexts.ContainsKey(languageSystem))
         {
             languageSystem = "en";
             PlayerPrefs.SetString("SELRILIA.systemLanguage", languageSystem);
         }
 
         //Change text game
-        if (listLangureText.ContainsKey(languageSystem))
+        if (languageTexts.ContainsKey(languageSystem))
         {
-            LanguageText langText = listLangureText[languageSystem];
+            LanguageText langText = languageTexts[languageSystem];
             TextLanguageManager.MapText = langText.mapDesWithText;
             Dictionary<string, string> mapDataLanguageGame = new Dictionary<string, string>();
-            foreach (var key in listLangureText.Keys)
+            foreach (var key in languageTexts.Keys)
             {
-                string nameLang = listLangureText[key].name;
+                string nameLang = languageTexts[key].name;
                 mapDataLanguageGame.Add(key, nameLang);
             }
             TextLanguageManager.MapLanguageGame = mapDataLanguageGame;           
         }
         //Change texture game
-        if (listLangure.ContainsKey(languageSystem))
+        if (languageSprites.ContainsKey(languageSystem))
         {
-            LanguageSprite languagePacket = listLangure[languageSystem];
+            LanguageSprite languagePacket = languageSprites[languageSystem];
             Dictionary<string, Texture2D> mapTexture = new Dictionary<string, Texture2D>();
             string langFolder = Application.persistentDataPath + "/" + languagePacket.lang;
             bool isLangFolderInside = IsInsideFolder(Application.persistentDataPath, langFolder);
@@ -190,7 +190,7 @@ public class ResourceManager : MonoBehaviour
                 LanguageText langText = new LanguageText(jsonData);
                 if (!langText.isError)
                 {
-                    listLangureText.Add(langText.lang, langText);
+                    languageTexts.Add(langText.lang, langText);
                 }
             }
         }
@@ -212,10 +212,10 @@ public class ResourceManager : MonoBehaviour
             JSONObject jsonObject = new JSONObject(jsonString, -2, false, false);
             foreach (JSONObject jsonData in jsonObject.list)
             {
-                LanguageSprite langText = new LanguageSprite(jsonData);
-                if (!langText.isError)
+                LanguageSprite langSprite = new LanguageSprite(jsonData);
+                if (!langSprite.isError)
                 {
-                    listLangure.Add(langText.lang, langText);
+                    languageSprites.Add(langSprite.lang, langSprite);
                 }
             }
         }
