@@ -103,7 +103,7 @@ public class ResourceManager : MonoBehaviour
             bool isLangFolderInside = IsInsideFolder(Application.persistentDataPath, langFolder);
             if (isLangFolderInside && !System.IO.Directory.Exists(langFolder))
             {
-                System.IO.DirectoryInfo di = System.IO.Directory.CreateDirectory(Application.persistentDataPath + "/" + languagePacket.lang);
+                System.IO.Directory.CreateDirectory(Application.persistentDataPath + "/" + languagePacket.lang);
             }
             int countDown = 0;
             foreach (SpriteEntity spriteInfo in languagePacket.data)
@@ -244,9 +244,9 @@ public class ResourceManager : MonoBehaviour
 
     void showPopupInternetError()
     {
-        GameObject popupWaiting = GameObject.Instantiate(popupInfoPrefab);
-        popupWaiting.transform.SetParent(canvas_popup, false);
-        PopupErrorScript popupErrorScript = popupWaiting.GetComponent<PopupErrorScript>();
+        GameObject popup = GameObject.Instantiate(popupInfoPrefab);
+        popup.transform.SetParent(canvas_popup, false);
+        PopupErrorScript popupErrorScript = popup.GetComponent<PopupErrorScript>();
         popupErrorScript.SetMessage("Không thể kết nối Internet. Vui lòng kiểm tra kết nối mạng.");
         popupErrorScript.SetOnCallback(() =>
         {
@@ -256,9 +256,9 @@ public class ResourceManager : MonoBehaviour
 
     void showPopupUpdateClient()
     {
-        GameObject popupWaiting = GameObject.Instantiate(popupInfoPrefab);
-        popupWaiting.transform.SetParent(canvas_popup, false);
-        PopupErrorScript popupErrorScript = popupWaiting.GetComponent<PopupErrorScript>();
+        GameObject popup = GameObject.Instantiate(popupInfoPrefab);
+        popup.transform.SetParent(canvas_popup, false);
+        PopupErrorScript popupErrorScript = popup.GetComponent<PopupErrorScript>();
         popupErrorScript.SetMessage("you must update your game to continue playing.");
         popupErrorScript.SetOnCallback(() =>
         {
