@@ -59,10 +59,10 @@ public class SoundManager : MonoBehaviour
     {
         if (isAudioOn)
         {
-            var playClick = Instantiate(soundActionPrefab);
-            AudioSource auCompment = playClick.GetComponent<AudioSource>();
-            auCompment.PlayOneShot(clipSound);
-            Destroy(playClick, 5.0f);
+            var soundInstance = Instantiate(soundActionPrefab);
+            AudioSource audioSoundInstance = soundInstance.GetComponent<AudioSource>();
+            audioSoundInstance.PlayOneShot(clipSound);
+            Destroy(soundInstance, 5.0f);
         }
     }
 
