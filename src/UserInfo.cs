@@ -21,9 +21,9 @@ public class UserInfo : MonoBehaviour
 
     int idSFSUserSelect = -1;
     bool isShowUserInfo;
-    RectTransform rectTranform;
+    RectTransform rectTransform;
     float speedZoom = 7f;
-    IEnumerator IeZoom;
+    IEnumerator zoomCoroutine;
 
     public int IdSFSUserSelect
     {
@@ -42,8 +42,8 @@ public class UserInfo : MonoBehaviour
     {
         Instance = this;
 
-        rectTranform = GetComponent<RectTransform>();
-        rectTranform.localScale = Vector3.zero;
+        rectTransform = GetComponent<RectTransform>();
+        rectTransform.localScale = Vector3.zero;
     }
 
     void Start()
@@ -75,11 +75,11 @@ public class UserInfo : MonoBehaviour
     {
         // The main camera converts the screen point. A tap that hits any 2D collider keeps the
         // popup open; the popup's own collider counts too.
-        Vector2 wp = Camera.main.ScreenToWorldPoint(posTouch);
+        Vector2 worldPoint = Camera.main.ScreenToWorldPoint(posTouch);
         // A one-slot buffer is enough, because only whether anything was hit matters.
         Collider2D[] touchedCollider = new Collider2D[1];
 
-        int overlapCount = Physics2D.OverlapPointNonAlloc(wp, touchedCollider);
+        int overlapCount = Physics2D.OverlapPointNonAlloc(worldPoint, touchedCollider);
 
         if (overlapCount > 0)
         {
@@ -118,8 +118,8 @@ public class UserInfo : MonoBehaviour
 
     public void onShowUserInfo()
     {
-        if (IeZoom != null)
-            StopCoroutine(IeZoom);
+        if (zoomCoroutine != null)
+            StopCoroutine(zoomCoroutine);
 
         Vector3 scaleDes = Vector3.zero;
         if (isShowUserInfo)
@@ -133,8 +133,8 @@ public class UserInfo : MonoBehaviour
             scaleDes = new Vector3(1f, 1f, 1f);
         }
 
-        IeZoom = onZoom(rectTranform, scaleDes);
-        StartCoroutine(IeZoom);
+        zoomCoroutine = onZoom(rectTransform, scaleDes);
+        StartCoroutine(zoomCoroutine);
     }
 
     IEnumerator onZoom(RectTransform rectTran, Vector3 scaleDes)
