@@ -42,12 +42,12 @@ public class RewardAdsManager : MonoBehaviour
     {
         if (guiEventType.Equals(GUIEvent.GUI_REWARD_ADS_REMAINING))
         {
-            SFSObject obj = (SFSObject)value;
-            this.leftTime = obj.GetInt("countdown");
-            rewardChips = obj.GetLong("money");
-            totalRemaining = obj.GetShort("totalRemaining");
-            int rewardChanelTmp = obj.GetInt("videoAdsType");
-            rewardChanel = (RewardChanel)System.Enum.ToObject(typeof(RewardChanel), rewardChanelTmp);
+            SFSObject data = (SFSObject)value;
+            this.leftTime = data.GetInt("countdown");
+            rewardChips = data.GetLong("money");
+            totalRemaining = data.GetShort("totalRemaining");
+            int videoAdsType = data.GetInt("videoAdsType");
+            rewardChanel = (RewardChanel)System.Enum.ToObject(typeof(RewardChanel), videoAdsType);
         }
     }
 
