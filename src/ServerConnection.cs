@@ -168,14 +168,14 @@ public class ServerConnection : MonoBehaviour
             {
                 SFSArray pmObject = (SFSArray)data.GetSFSArray("pm");
                 cateId = data.GetInt("cateId");
-                List<BomMauItemEntity> listPment = new List<BomMauItemEntity>();
+                List<BomMauItemEntity> listPayment = new List<BomMauItemEntity>();
                 for (int i = 0; i < pmObject.Size(); i++)
                 {
                     ISFSObject itemdata = pmObject.GetSFSObject(i);
-                    listPment.Add(BomMauItemEntity.Create(itemdata));
+                    listPayment.Add(BomMauItemEntity.Create(itemdata));
                 }
 
-                LobbyManager.Instance.setListItemPayment(listPment);
+                LobbyManager.Instance.setListItemPayment(listPayment);
                 IAPManager.Instance.onInitializePurchasing();
             }
         }
@@ -378,9 +378,9 @@ public class ServerConnection : MonoBehaviour
             }
             else
             {
-                BuddyMessage buddy1 = new BuddyMessage();
-                buddy1.Messages.Add(buddyMessage);
-                BuddiesMessage.Add(userId, buddy1);
+                BuddyMessage buddyMessages = new BuddyMessage();
+                buddyMessages.Messages.Add(buddyMessage);
+                BuddiesMessage.Add(userId, buddyMessages);
             }
             
         }
@@ -402,10 +402,10 @@ public class ServerConnection : MonoBehaviour
             }
             else
             {
-                BuddyMessage buddy1 = new BuddyMessage();
-                buddy1.Messages.Add(buddyMessage);
-                buddy1.hasNewMessage = true;
-                BuddiesMessage.Add(userId, buddy1);
+                BuddyMessage buddyMessages = new BuddyMessage();
+                buddyMessages.Messages.Add(buddyMessage);
+                buddyMessages.hasNewMessage = true;
+                BuddiesMessage.Add(userId, buddyMessages);
             }
         }
 
@@ -560,7 +560,6 @@ public class ServerConnection : MonoBehaviour
     public void sendGetListPayment()
     {
         int cateId = 0;
-        cateId = 0;
         ISFSObject objOut = new SFSObject();
         objOut.PutInt("cateId", cateId);
         sfs.Send(new ExtensionRequest(ConstantData.EXT_BOMMAU_GET_LIST, objOut));
