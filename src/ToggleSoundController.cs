@@ -34,8 +34,7 @@ public class ToggleSoundController : MonoBehaviour {
 
 	void Awake () {
         handleTransform = handle.GetComponent<RectTransform>();
-        RectTransform handleRct = handle.GetComponent<RectTransform>();
-        handleSize = handleRct.sizeDelta.x;
+        handleSize = handleTransform.sizeDelta.x;
 
         // The handle's centre stops handleOffset inside the toggle's edge. Example: toggle width
         // 100, handle width 40 and offset 5 give onPosX = 50 - 20 - 5 = 25, and offPosX = -25.
@@ -157,9 +156,8 @@ public class ToggleSoundController : MonoBehaviour {
         {
             switching = false;
             t = 0.0f;
-            bool setStatus = true;
             // Inverts isOn. DoYourStaff then saves the new value and notifies listeners.
-            if (isOn == setStatus)
+            if (isOn)
             {
                 isOn = false;
                 DoYourStaff();
