@@ -38,14 +38,12 @@ public class CommonUtils : MonoBehaviour
 		for (int i = 0; i < array.Size (); i++) {
 			intArray [i] = array.GetInt (i);
 		}
-		List<int> listInt = new List<int> (intArray);
-		return listInt;
+		return new List<int> (intArray);
 	}
 
     public static string GetFirstTimeStamp()
     {
-        string timeStamp = string.Empty;
-        timeStamp = PlayerPrefs.GetString(ConstantData.KEY_TIMESTAMP, string.Empty);
+        string timeStamp = PlayerPrefs.GetString(ConstantData.KEY_TIMESTAMP, string.Empty);
 
         // Only the first call computes the value; it is saved under KEY_TIMESTAMP and returned
         // unchanged on every later call.
