@@ -20,16 +20,16 @@ public class MaintenanceManager : MonoBehaviour {
 		
 	}
 
-	private void onSetInfo(long timeCountinput)
+	private void onSetInfo(long secondsLeft)
     {
-        if(timeCountinput > 0)
+        if(secondsLeft > 0)
         {
-			System.TimeSpan t = System.TimeSpan.FromSeconds(timeCountinput);
-			string answer =string.Format("{0:D2}h:{1:D2}m:{2:D2}s", 
+			System.TimeSpan t = System.TimeSpan.FromSeconds(secondsLeft);
+			string timeText =string.Format("{0:D2}h:{1:D2}m:{2:D2}s", 
 				t.Hours, 
 				t.Minutes, 
 				t.Seconds);
-			string msg = string.Format (msgInfo, answer);
+			string msg = string.Format (msgInfo, timeText);
             tx_info.text = msg;
         }
     }
