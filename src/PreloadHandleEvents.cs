@@ -298,10 +298,9 @@ public class PreloadHandleEvents : MonoBehaviour
 		{
 			GetComponent<PreloadDataScript>().loadingPercent = 100f;
 			yield return new WaitForFixedUpdate();
-			Action<bool> onLoadingFinished = _onLoadingFinished;
-			if (onLoadingFinished != null)
+			if (_onLoadingFinished != null)
 			{
-				onLoadingFinished(true);
+				_onLoadingFinished(true);
 			}
 			yield break;
 		}
@@ -309,10 +308,9 @@ public class PreloadHandleEvents : MonoBehaviour
 		GetComponent<PreloadDataScript>().loadingPercent = loadingPercent;
 		yield return new WaitForFixedUpdate();
 		yield return StartCoroutine(coroutines[_loadingIndex]);
-		Action<int> onLoaded = _onLoaded;
-		if (onLoaded != null)
+		if (_onLoaded != null)
 		{
-			onLoaded(_loadingIndex);
+			_onLoaded(_loadingIndex);
 		}
 		yield return StartCoroutine(OnPreloadData());
 	}
