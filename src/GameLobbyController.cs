@@ -78,14 +78,14 @@ public class GameLobbyController : MonoBehaviour {
 		if(this.panelSearchTable != null)
 		{
 			this.panelSearchTable.GetComponent<SearchTableScript>().SetOnSearchCallback((tableId) => {
-				Room finROom = ServerConnection.Instance.sfs.GetRoomById(tableId);
-				if(finROom != null && finROom.IsGame){
+				Room foundRoom = ServerConnection.Instance.sfs.GetRoomById(tableId);
+				if(foundRoom != null && foundRoom.IsGame){
 					this.JoinRoom(tableId);
 				}else{
 					GameObject popupErrObj = Instantiate (popupNoticePrefab) as GameObject;
-					string msgTableNotFount = string.Format(LanguageHelper.GetText(LanguageHelper.TABLE_NOT_FOUND,"Table {0} not found"),tableId);
+					string msgTableNotFound = string.Format(LanguageHelper.GetText(LanguageHelper.TABLE_NOT_FOUND,"Table {0} not found"),tableId);
 					popupErrObj.GetComponent<PopupErrorScript>().SetTitle (LanguageHelper.GetText(LanguageHelper.NOTICE,"Notice"));
-					popupErrObj.GetComponent<PopupErrorScript>().SetMessage(msgTableNotFount);
+					popupErrObj.GetComponent<PopupErrorScript>().SetMessage(msgTableNotFound);
 					popupErrObj.transform.SetAsLastSibling();
 					popupErrObj.transform.SetParent(this.canvasMain.transform,false);
 				}
@@ -132,9 +132,9 @@ public class GameLobbyController : MonoBehaviour {
 				int mauCount = dataObject.GetInt ("totalRemaining");
 				if (totalChipsReceived > 0) {
 					GameObject popupErrObj = Instantiate (popupNoticePrefab) as GameObject;
-					string msgTableNotFount = string.Format (LanguageHelper.GetText (LanguageHelper.DAILY_LOGIN_RECEIVE_SUCCESS, "You have received {0} chips"), TextUtils.FormatMoney(dataObject.GetLong ("totalChipsReceived")));
+					string msgReceived = string.Format (LanguageHelper.GetText (LanguageHelper.DAILY_LOGIN_RECEIVE_SUCCESS, "You have received {0} chips"), TextUtils.FormatMoney(dataObject.GetLong ("totalChipsReceived")));
 					popupErrObj.GetComponent<PopupErrorScript> ().SetTitle (LanguageHelper.GetText (LanguageHelper.NOTICE, "Notice"));
-					popupErrObj.GetComponent<PopupErrorScript> ().SetMessage (msgTableNotFount);
+					popupErrObj.GetComponent<PopupErrorScript> ().SetMessage (msgReceived);
 					popupErrObj.GetComponent<PopupErrorScript> ().SetOnCallback (()=>{
 					});
 					popupErrObj.transform.SetAsLastSibling ();
@@ -177,7 +177,7 @@ public class GameLobbyController : MonoBehaviour {
 		}
 		else if (type.Equals(SFSEvent.INVITATION))
 		{
-			this.OnInvationResponse(evt);
+			this.OnInvitationResponse(evt);
 		}
 	}
 
@@ -248,7 +248,7 @@ public class GameLobbyController : MonoBehaviour {
 		int errorCode = dataObject.GetInt (ConstantData.EXT_ERROR_CODE);
 		if(errorCode == 0){
 			
-		} else if (errorCode == 20) {
+		} else if (errorCode == (int)ERROR_CODE.ERROR_CODE_NOT_ENOUGH_MONEY) {
 			//notenough chips
 			this.ShowPopupNotEnoughMoney();
 		}else {
@@ -263,7 +263,7 @@ public class GameLobbyController : MonoBehaviour {
 		}
 	}
 
-	void OnInvationResponse(BaseEvent evt){
+	void OnInvitationResponse(BaseEvent evt){
 		Invitation invitation = (Invitation) evt.Params ["invitation"];
 
 		GameObject popupInvite = Instantiate (popupCommonPrefab) as GameObject;
