@@ -100,7 +100,7 @@ public class LobbySceneController : MonoBehaviour {
 		if (ServerConnection.Instance.IsLastJoinedRoom) {
 			ServerConnection.Instance.IsLastJoinedRoom = false;
 			ShowLoading(true);
-			AutoJLR();
+			AutoJoinLastRoom();
 		}
 		if (!ServerConnection.Instance.GetIsMau()) {
 			bottomBarNoShop.SetActive(true);
@@ -278,7 +278,7 @@ public class LobbySceneController : MonoBehaviour {
 		sfs.Send(new ExtensionRequest(ConstantData.EXT_SAFE_GET_FROM_FRIEND, emptyData));
 	}
 
-	void AutoJLR () {
+	void AutoJoinLastRoom () {
 		SFSObject emptyData = new SFSObject();
 		sfs.Send(new ExtensionRequest(ConstantData.EXT_ROOM_AUTO_JOIN_LAST_ROOM, emptyData));
 	}
@@ -322,7 +322,7 @@ public class LobbySceneController : MonoBehaviour {
 	private void OnRoomGroupSubcribeError (BaseEvent evt) {
 	}
 
-	private void OnInvationResponse (BaseEvent evt) {
+	private void OnInvitationResponse (BaseEvent evt) {
 
 	}
 
@@ -516,7 +516,7 @@ public class LobbySceneController : MonoBehaviour {
 		int errorCode = dataObject.GetInt(ConstantData.EXT_ERROR_CODE);
 		if (errorCode == 0) {
 			//Do nothing. Waiting newxt event
-		} else if (errorCode == 20) {
+		} else if (errorCode == (int) ERROR_CODE.ERROR_CODE_NOT_ENOUGH_MONEY) {
 			SFSObject data = (SFSObject) dataObject.GetSFSObject("data");
 			if (data != null && data.ContainsKey("groupId")) {
 				string groupId = data.GetUtfString("groupId");
@@ -738,8 +738,8 @@ public class LobbySceneController : MonoBehaviour {
 					sfs.Send(new ExtensionRequest(ConstantData.EXT_ROOM_AUTO_JOIN, emptyObj));
 				} else {
 					if (ServerConnection.Instance.GetUserVip() <= LobbyManager.Instance.UserConfig.user_vip_autojr) {
-						ISFSObject emptyObj2 = new SFSObject();
-						sfs.Send(new ExtensionRequest(ConstantData.EXT_ROOM_AUTO_JOIN, emptyObj2));
+						ISFSObject emptyObj = new SFSObject();
+						sfs.Send(new ExtensionRequest(ConstantData.EXT_ROOM_AUTO_JOIN, emptyObj));
 					} else {
 						//Load scene list room
 						SceneLoader.LoadScene(gameLobby);
