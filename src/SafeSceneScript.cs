@@ -38,7 +38,7 @@ public class SafeSceneScript : MonoBehaviour
   private bool _isArrowRight;
 
   // Mapping chip value to sprite index
-  private static readonly SortedDictionary<long, int> abbrevations = new SortedDictionary<long, int>
+  private static readonly SortedDictionary<long, int> chipSpriteIndices = new SortedDictionary<long, int>
   {
         {1000, 0},
         {1000000, 1},
@@ -48,11 +48,11 @@ public class SafeSceneScript : MonoBehaviour
         {10000000000, 5}
     };
 
-  private int AbbreviateNumber(float number)
+  private int ChipSpriteIndex(float number)
   {
-    for (int i = abbrevations.Count - 1; i >= 0; i--)
+    for (int i = chipSpriteIndices.Count - 1; i >= 0; i--)
     {
-      var element = abbrevations.ElementAt(i);
+      var element = chipSpriteIndices.ElementAt(i);
       if (Mathf.Abs(number) >= element.Key)
       {
         return element.Value;
@@ -187,10 +187,10 @@ public class SafeSceneScript : MonoBehaviour
 
   private void ShowNotify(string content)
   {
-    GameObject notifyPrefab = GameObject.Instantiate(ingameNotifyPrefab);
-    notifyPrefab.GetComponent<IngameNotifyController>().Show(content, 1);
+    GameObject notify = GameObject.Instantiate(ingameNotifyPrefab);
+    notify.GetComponent<IngameNotifyController>().Show(content, 1);
 
-    notifyPrefab.transform.SetParent(canvasMain, false);
+    notify.transform.SetParent(canvasMain, false);
   }
 
   // On button back clicked
@@ -208,8 +208,8 @@ public class SafeSceneScript : MonoBehaviour
     ShowLoading(true);
     if (sfs.IsConnected)
     {
-      SFSObject obj = new SFSObject();
-      sfs.Send(new ExtensionRequest(ConstantData.EXT_SAFE_GET_FROM_MYSELF, obj));
+      SFSObject request = new SFSObject();
+      sfs.Send(new ExtensionRequest(ConstantData.EXT_SAFE_GET_FROM_MYSELF, request));
     }
   }
 
@@ -277,7 +277,7 @@ public class SafeSceneScript : MonoBehaviour
       countChip = countChip + 1;
       GameObject safeChipInObj = GameObject.Instantiate(chipInSafePrefab);
       SafeChipInScript safeChipInScript = safeChipInObj.GetComponent<SafeChipInScript>();
-      int indexSprite = AbbreviateNumber(entry.Key) % spritesChip.Count;
+      int indexSprite = ChipSpriteIndex(entry.Key) % spritesChip.Count;
       safeChipInScript.SetImageSprite(spritesChip[indexSprite]);
       safeChipInScript.SetChipValue(entry.Key);
       safeChipInScript.SetSafeChipInCount(entry.Value.Count);
@@ -292,10 +292,10 @@ public class SafeSceneScript : MonoBehaviour
             if (count <= entry.Value.Count && count > 0)
             {
               ShowLoading(true);
-              SFSObject obj = new SFSObject();
-              obj.PutLong("packageMoney", value);
-              obj.PutInt("count", count);
-              sfs.Send(new ExtensionRequest(ConstantData.EXT_SAFE_TAKE_OUT_MONEY, obj));
+              SFSObject request = new SFSObject();
+              request.PutLong("packageMoney", value);
+              request.PutInt("count", count);
+              sfs.Send(new ExtensionRequest(ConstantData.EXT_SAFE_TAKE_OUT_MONEY, request));
               popupTakeOutMoney.GetComponent<BasePanelTransition>().TogglePanel();
             }
           });
@@ -307,10 +307,10 @@ public class SafeSceneScript : MonoBehaviour
         }
         else
         {
-          SFSObject obj = new SFSObject();
-          obj.PutLong("packageMoney", value);
-          obj.PutInt("count", 1);
-          sfs.Send(new ExtensionRequest(ConstantData.EXT_SAFE_TAKE_OUT_MONEY, obj));
+          SFSObject request = new SFSObject();
+          request.PutLong("packageMoney", value);
+          request.PutInt("count", 1);
+          sfs.Send(new ExtensionRequest(ConstantData.EXT_SAFE_TAKE_OUT_MONEY, request));
         }
       });
 
@@ -359,16 +359,16 @@ public class SafeSceneScript : MonoBehaviour
       SafeChipOutScript safeChipOutScript = safeChipOutObj.GetComponent<SafeChipOutScript>();
       safeChipOutScript.SetChipValue(safeChipsOutData[i]);
       safeChipOutScript.SafeChipValue = safeChipsOutData[i];
-      int indexSprite = AbbreviateNumber(safeChipsOutData[i]) % spritesChip.Count;
+      int indexSprite = ChipSpriteIndex(safeChipsOutData[i]) % spritesChip.Count;
       safeChipOutScript.SetImageSprite(spritesChip[indexSprite]);
 
       safeChipOutScript.SetOnButtonClicked((value) =>
       {
-        SFSObject obj = new SFSObject();
+        SFSObject request = new SFSObject();
         string note = string.Format("Send To Safe {0}", value);
-        obj.PutLong("amount", value);
-        obj.PutUtfString("note", note);
-        sfs.Send(new ExtensionRequest(ConstantData.EXT_SAFE_SEND_TO_MYSELF, obj));
+        request.PutLong("amount", value);
+        request.PutUtfString("note", note);
+        sfs.Send(new ExtensionRequest(ConstantData.EXT_SAFE_SEND_TO_MYSELF, request));
       });
 
       safeChipOutObj.transform.SetParent(transformSafeOut, false);
