@@ -186,7 +186,7 @@ public class BuddyHandleResponeEvent : MonoBehaviour
     private void OnExtAutoNotifyIngame(ISFSObject dataObject){
         int errorCode = dataObject.GetInt(ConstantData.EXT_ERROR_CODE);
         if (errorCode == 0){
-            ISFSObject dataObj = (SFSObject)dataObject.GetSFSObject("data");
+            ISFSObject dataObj = dataObject.GetSFSObject("data");
             if (dataObj != null && dataObj.ContainsKey("content"))
             {
                 string autoNotifyIngame = dataObj.GetUtfString("content");
@@ -215,9 +215,9 @@ public class BuddyHandleResponeEvent : MonoBehaviour
         int errorCode = dataObject.GetInt(ConstantData.EXT_ERROR_CODE);
         if (errorCode == 0)
         {
-            ISFSObject dataObj = (SFSObject)dataObject.GetSFSObject("data");
+            ISFSObject dataObj = dataObject.GetSFSObject("data");
             
-            ISFSArray listReqBuddy = (SFSArray)dataObj.GetSFSArray("listReqFriend");
+            ISFSArray listReqBuddy = dataObj.GetSFSArray("listReqFriend");
             if (listReqBuddy != null)
             {
                 List<BuddyEntity> lstItem = new List<BuddyEntity>();
@@ -243,12 +243,12 @@ public class BuddyHandleResponeEvent : MonoBehaviour
         int errorCode = dataObject.GetInt(ConstantData.EXT_ERROR_CODE);
         if (errorCode == 0)
         {
-            ISFSObject dataObj = (SFSObject)dataObject.GetSFSObject("data");
+            ISFSObject dataObj = dataObject.GetSFSObject("data");
             List<Buddy> lstBuddy = sfs.BuddyManager.BuddyList;
 
             if (dataObj.ContainsKey("listReqFriend"))
             {
-                ISFSArray buddySearch = (SFSArray)dataObj.GetSFSArray("listReqFriend");
+                ISFSArray buddySearch = dataObj.GetSFSArray("listReqFriend");
                 if (buddySearch != null && buddySearch.Size() > 0)
                 {
                     List<BuddyEntity> lstItem = new List<BuddyEntity>();
@@ -402,9 +402,9 @@ public class BuddyHandleResponeEvent : MonoBehaviour
         Buddy buddy = sfs.BuddyManager.GetBuddyByName(accountName);
         if (buddy != null)
         {
-            ISFSObject params1 = new SFSObject();
-            params1.PutInt("SendToBuddy", (int)buddy.GetVariable("$userId").GetIntValue());
-            sfs.Send(new BuddyMessageRequest(message, buddy, params1));
+            ISFSObject messageParams = new SFSObject();
+            messageParams.PutInt("SendToBuddy", buddy.GetVariable("$userId").GetIntValue());
+            sfs.Send(new BuddyMessageRequest(message, buddy, messageParams));
         }
     }
 
