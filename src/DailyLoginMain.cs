@@ -162,12 +162,12 @@ public class DailyLoginMain : MonoBehaviour
                 long curMoney = data.GetLong("curMoney");
 
                 isReceivedToday = true;
-                GameObject dailyGift = Instantiate(popupNotice) as GameObject;
-                dailyGift.GetComponent<PopupErrorScript>().SetTitle(LanguageHelper.GetText(LanguageHelper.NOTICE, "Notice"));
-                dailyGift.GetComponent<PopupErrorScript>().SetMessage(string.Format(LanguageHelper.GetText(LanguageHelper.DAILY_LOGIN_RECEIVE_SUCCESS, "You have received {0} chips"), TextUtils.FormatMoney(chip)));
+                GameObject popup = Instantiate(popupNotice) as GameObject;
+                popup.GetComponent<PopupErrorScript>().SetTitle(LanguageHelper.GetText(LanguageHelper.NOTICE, "Notice"));
+                popup.GetComponent<PopupErrorScript>().SetMessage(string.Format(LanguageHelper.GetText(LanguageHelper.DAILY_LOGIN_RECEIVE_SUCCESS, "You have received {0} chips"), TextUtils.FormatMoney(chip)));
                 // The popup is parented to the panel's parent, so it stays visible after close()
                 // hides the panel below.
-                dailyGift.transform.SetParent(panelDailyLogin.transform.parent, false);
+                popup.transform.SetParent(panelDailyLogin.transform.parent, false);
                 GetComponent<Game9KAnimation>().ShowChipFall(Vector3.zero);    // hieu ung no rong deo vang
 				// Redraws from the cached list with today forced to received, which also hides the
 				// Receive button.

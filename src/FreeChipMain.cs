@@ -120,10 +120,10 @@ public class FreeChipMain : MonoBehaviour {
 			else if (cmd == ConstantData.CMD_RECEIVE_FREE_CHIP) 
 			{
 				int money = data.GetInt ("money");
-				GameObject g = GameObject.Instantiate (popupNotice);
-				g.GetComponent<PopupErrorScript>().SetTitle(LanguageHelper.GetText(LanguageHelper.NOTICE,"Notice"));
-				g.GetComponent<PopupErrorScript>().SetMessage(string.Format(LanguageHelper.GetText(LanguageHelper.DAILY_LOGIN_RECEIVE_SUCCESS, "You have received {0} chips"), TextUtils.FormatMoney(money)));
-				g.transform.SetParent (this.transform.parent, false);
+				GameObject popup = GameObject.Instantiate (popupNotice);
+				popup.GetComponent<PopupErrorScript>().SetTitle(LanguageHelper.GetText(LanguageHelper.NOTICE,"Notice"));
+				popup.GetComponent<PopupErrorScript>().SetMessage(string.Format(LanguageHelper.GetText(LanguageHelper.DAILY_LOGIN_RECEIVE_SUCCESS, "You have received {0} chips"), TextUtils.FormatMoney(money)));
+				popup.transform.SetParent (this.transform.parent, false);
 
                 GetComponent<Game9KAnimation>().ShowChipFall(Vector3.zero);
 
@@ -133,10 +133,10 @@ public class FreeChipMain : MonoBehaviour {
 			} 
 			else if (cmd == ConstantData.CMD_RECEIVE_GIFT_CODE)
 			{
-				GameObject g = GameObject.Instantiate (popupNotice);
-				g.GetComponent<PopupErrorScript> ().SetTitle (LanguageHelper.GetText (LanguageHelper.NOTICE, "Notice"));
-				g.GetComponent<PopupErrorScript> ().SetMessage(LanguageHelper.GetText(LanguageHelper.MONEY_SENT_INBOX, "Money has sent to your inbox"));
-				g.transform.SetParent (this.transform.parent, false);
+				GameObject popup = GameObject.Instantiate (popupNotice);
+				popup.GetComponent<PopupErrorScript> ().SetTitle (LanguageHelper.GetText (LanguageHelper.NOTICE, "Notice"));
+				popup.GetComponent<PopupErrorScript> ().SetMessage(LanguageHelper.GetText(LanguageHelper.MONEY_SENT_INBOX, "Money has sent to your inbox"));
+				popup.transform.SetParent (this.transform.parent, false);
 
 				textGiftCode.text = string.Empty;
 				close();
@@ -144,11 +144,11 @@ public class FreeChipMain : MonoBehaviour {
 		} 
 		else 
 		{
-			GameObject g = GameObject.Instantiate (popupNotice);
-			g.GetComponent<PopupErrorScript> ().SetTitle (LanguageHelper.GetText (LanguageHelper.NOTICE, "Notice"));
-            g.GetComponent<PopupErrorScript>().SetMessage(LanguageHelper.GetErrText(errorCode, errorMessage)); 
+			GameObject popup = GameObject.Instantiate (popupNotice);
+			popup.GetComponent<PopupErrorScript> ().SetTitle (LanguageHelper.GetText (LanguageHelper.NOTICE, "Notice"));
+            popup.GetComponent<PopupErrorScript>().SetMessage(LanguageHelper.GetErrText(errorCode, errorMessage)); 
             // Error popups are parented to this object, while success popups go under its parent.
-            g.transform.SetParent (this.transform, false);
+            popup.transform.SetParent (this.transform, false);
 		}
 	}
 
