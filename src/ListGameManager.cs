@@ -369,7 +369,7 @@ public class ListGameManager : MonoBehaviour {
     }
 
     public void onCLickShop(){
-        PlayerPrefs.SetString("TVP.Scence.last.shop", "ListGameScene");
+        PlayerPrefs.SetString(ConstantData.KEY_SCENCE_LAST_SHOP, "ListGameScene");
         SceneManager.LoadScene("IAPScene");
     }
 
