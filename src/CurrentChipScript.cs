@@ -38,15 +38,15 @@ public class CurrentChipScript : MonoBehaviour
 
     public void updateMoneyWithAnimation(long newMoney)
     {
-        long oldMone = (long)moneyCurrent;
+        long oldMoney = (long)moneyCurrent;
         moneyCurrent = newMoney;
-        if (newMoney > oldMone)
+        if (newMoney > oldMoney)
         {
-            StartCoroutine(updateMoneyAnimationUp(textCurrentChip, newMoney, oldMone));
+            StartCoroutine(updateMoneyAnimationUp(textCurrentChip, newMoney, oldMoney));
         }
-        else if (newMoney < oldMone)
+        else if (newMoney < oldMoney)
         {
-            StartCoroutine(updateMoneyAnimationDown(textCurrentChip, newMoney, oldMone));
+            StartCoroutine(updateMoneyAnimationDown(textCurrentChip, newMoney, oldMoney));
         }
     }
 
