@@ -37,19 +37,13 @@ public class CustomSwitchScript : MonoBehaviour
 
     void Awake()
     {
-        float switchWidth;
-        {
-            Rect rect = switchObject.GetComponent<RectTransform>().rect;
-            switchWidth = rect.width;
-        }
+        float switchWidth = switchObject.GetComponent<RectTransform>().rect.width;
         float switchPivotPosX = switchObject.GetComponent<RectTransform>().pivot.x;
-        {
-            float switcherWidth = switcherObject.GetComponent<RectTransform>().rect.width;
-            // For example, a switch 100 wide with pivot 0.5, a handle 40 wide and an offset of 5
-            // gives onPosX = 50 - 20 - 5 = 25 and offPosX = -50 + 20 + 5 = -25.
-            onPosX = (1f - switchPivotPosX) * switchWidth - switcherWidth / 2f - handleOffset;
-            offPosX = -(switchPivotPosX * switchWidth) + switcherWidth / 2f + handleOffset;
-        }
+        float switcherWidth = switcherObject.GetComponent<RectTransform>().rect.width;
+        // For example, a switch 100 wide with pivot 0.5, a handle 40 wide and an offset of 5
+        // gives onPosX = 50 - 20 - 5 = 25 and offPosX = -50 + 20 + 5 = -25.
+        onPosX = (1f - switchPivotPosX) * switchWidth - switcherWidth / 2f - handleOffset;
+        offPosX = -(switchPivotPosX * switchWidth) + switcherWidth / 2f + handleOffset;
     }
 
     public void SwitchState(bool isOn)
@@ -101,8 +95,7 @@ public class CustomSwitchScript : MonoBehaviour
 
     private Color SmoothColor(Color startCol, Color endCol)
     {
-        Color backgroundCol = Color.Lerp(startCol, endCol, t += speed * Time.deltaTime);
-        return backgroundCol;
+        return Color.Lerp(startCol, endCol, t += speed * Time.deltaTime);
     }
 
     private CanvasGroup Transparency(GameObject alphaObj, float startAlpha, float endAlpha)
