@@ -39,14 +39,14 @@ public class RuleGameManager : MonoBehaviour
 
     void onLoadRuleGame()
     {
-        string urlToAyetStudio = string.Empty;
+        string ruleUrl = string.Empty;
         if (TextLanguageManager.IsInitialized && TextLanguageManager.MapText.ContainsKey(keyRuleGame))
         {
-            urlToAyetStudio = TextLanguageManager.MapText[keyRuleGame];
+            ruleUrl = TextLanguageManager.MapText[keyRuleGame];
         }
-        if (string.IsNullOrEmpty(urlToAyetStudio))
+        if (string.IsNullOrEmpty(ruleUrl))
         {
-            urlToAyetStudio = this.defaultUrlRule;
+            ruleUrl = this.defaultUrlRule;
         }
     }
 
