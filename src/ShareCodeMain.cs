@@ -66,8 +66,8 @@ public class ShareCodeMain : MonoBehaviour
                 Texture2D textureBackground = LoadAssetBundle.Instance.AssetBundleLang.LoadAsset<Texture2D>(path);
                 // The sprite covers the whole texture, with a centred pivot and 100 pixels per
                 // unit.
-                Sprite oldSprite = Sprite.Create(textureBackground, new Rect(0.0f, 0.0f, textureBackground.width, textureBackground.height), new Vector2(0.5f, 0.5f), 100);
-                ImageDes.sprite = oldSprite;
+                Sprite bannerSprite = Sprite.Create(textureBackground, new Rect(0.0f, 0.0f, textureBackground.width, textureBackground.height), new Vector2(0.5f, 0.5f), 100);
+                ImageDes.sprite = bannerSprite;
             }
         }
     }
