@@ -37,9 +37,9 @@ public class HistoryManager : MonoBehaviour
             int index = 0;
             foreach (int diceValue in this.listValueDiceCurrent)
             {
-                Image diceSr = transform.GetChild(index).GetComponent<Image>();
-                diceSr.sprite = this.listSpriteDice[diceValue-1];
-                diceSr.enabled=true;
+                Image diceImage = transform.GetChild(index).GetComponent<Image>();
+                diceImage.sprite = this.listSpriteDice[diceValue-1];
+                diceImage.enabled=true;
                 index++;
             }
         }
