@@ -22,7 +22,7 @@ public class PoppulateGrid : MonoBehaviour
     {
         for (int i = 0; i < numberToCreate; i++)
         {
-            GameObject go = (GameObject)Instantiate(prefab, transform);
+            Instantiate(prefab, transform);
         }
     }
 }
