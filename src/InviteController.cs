@@ -71,11 +71,11 @@ public class InviteController : MonoBehaviour
 
     public void onGetUserSuggest(SFSObject dataObject)
     {
-        int err_code = dataObject.GetInt("err_code");
-        if (err_code == 0)
+        int errorCode = dataObject.GetInt("err_code");
+        if (errorCode == 0)
         {
             SFSObject dataResponse = (SFSObject)dataObject.GetSFSObject("data");
-            SFSArray arr = (SFSArray)dataResponse.GetSFSArray("users");
+            SFSArray users = (SFSArray)dataResponse.GetSFSArray("users");
             // Replies with a non-zero err_code are ignored and leave the current rows in place.
             mapUserItemInvite.Clear();
             //remove all
@@ -92,21 +92,21 @@ public class InviteController : MonoBehaviour
 
                 for (int i = 0; i < listGO.Count; i++)
                 {
-                    GameObject goInGame = listGO[i];
-                    Destroy(goInGame);
+                    GameObject oldRow = listGO[i];
+                    Destroy(oldRow);
                 }
             }
 
-            for (int i = 0; i < arr.Size(); i++)
+            for (int i = 0; i < users.Size(); i++)
             {
-                SFSObject data = (SFSObject)arr.GetElementAt(i);
+                SFSObject data = (SFSObject)users.GetElementAt(i);
                 long money = data.GetLong("money");
                 string accountName = data.GetUtfString("accountName");
                 string fullName = data.GetUtfString("fullName");
                 int userId = data.GetInt("userId");
                 int vip = data.GetInt("vip");
-                GameObject go = Instantiate(itemUserInvitePrefab, tranformContentListView);
-                ItemUserInvite itemUser = go.GetComponent<ItemUserInvite>();
+                GameObject row = Instantiate(itemUserInvitePrefab, tranformContentListView);
+                ItemUserInvite itemUser = row.GetComponent<ItemUserInvite>();
                 itemUser.onSetInfoUser(accountName, fullName, money, vip, this);
                 // Dictionary.Add throws if the same accountName appears twice in one reply.
                 mapUserItemInvite.Add(accountName, itemUser);
