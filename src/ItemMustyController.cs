@@ -46,7 +46,7 @@ public class ItemMustyController : MonoBehaviour
             btQuickPlay.onClick.RemoveAllListeners();
             btQuickPlay.onClick.AddListener(() =>
             {
-                ListRoomManager.Instance.onClicQuickPlayItem(quickPlayEntity.moneyReq);
+                ListRoomManager.Instance.onClickQuickPlayItem(quickPlayEntity.moneyReq);
             });
         }
     }

@@ -173,7 +173,7 @@ public class ListRoomManager : MonoBehaviour
 		}
 	}
 
-	public void onClicQuickPlayItem(long moneyRank)
+	public void onClickQuickPlayItem(long moneyRank)
 	{
 		ShowLoading(true);
 		if (AdmodManager.Instance.isInterstitialLoaded())
