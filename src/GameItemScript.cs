@@ -12,7 +12,7 @@ public class GameItemScript : MonoBehaviour
     public Image imageGameName;
     public GameObject highlight;
 
-    public void SetHasHighligh(bool isHighlight)
+    public void SetHasHighlight(bool isHighlight)
     {
         if (highlight != null)
         {

@@ -428,7 +428,7 @@ public class LobbySceneController : MonoBehaviour {
 			GameObject gameItemObj = Instantiate(gameItemPrefab);
 			GetComponent<GameItemController>().SetGameItem(gameName, gameItemObj.GetComponent<GameItemScript>().imageBackground, gameItemObj.GetComponent<GameItemScript>().imageGameName);
 			if (LobbyManager.Instance.IsGameHighlight(gameName)) {
-				gameItemObj.GetComponent<GameItemScript>().SetHasHighligh(true);
+				gameItemObj.GetComponent<GameItemScript>().SetHasHighlight(true);
 			}
 			//Set button action
 			gameItemObj.GetComponent<Button>().onClick.AddListener(() => {
