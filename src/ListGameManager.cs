@@ -418,7 +418,7 @@ public class ListGameManager : MonoBehaviour {
 		MailController.Instance.onShowMail ();
     }
 
-	public void onClickRecevedMail(int safeId) {
+	public void onClickReceiveMail(int safeId) {
 		ISFSObject dataObject = new SFSObject ();
 		dataObject.PutInt ("safeId", safeId);
 		sfs.Send (new ExtensionRequest (ConstantData.EXT_SAFE_RECEIVE, dataObject));

@@ -143,7 +143,7 @@ public class MailController : MonoBehaviour
         if (itemSelectCurrent != null)
         {
             onToggleMail();
-            ListGameManager.Instance.onClickRecevedMail(itemSelectCurrent.EntMail.safeId);
+            ListGameManager.Instance.onClickReceiveMail(itemSelectCurrent.EntMail.safeId);
         }
     }
     #endregion
