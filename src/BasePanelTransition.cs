@@ -127,7 +127,7 @@ public class BasePanelTransition : MonoBehaviour
 		}
 	}
 
-	IEnumerator WaitToReToogle()
+	IEnumerator WaitToReToggle()
 	{
 		if (!this.IsShowing)
 		{
@@ -147,7 +147,7 @@ public class BasePanelTransition : MonoBehaviour
 		if (isCanToggle)
 		{
 			isCanToggle = false;
-			StartCoroutine(WaitToReToogle());
+			StartCoroutine(WaitToReToggle());
 		}
 	}
 

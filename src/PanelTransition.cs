@@ -72,7 +72,7 @@ public abstract class PanelTransition : MonoBehaviour
     }
 
     private bool canToggle = true;
-    IEnumerator WaitToReToogle()
+    IEnumerator WaitToReToggle()
     {
         if (!IsShowing)
         {
@@ -91,7 +91,7 @@ public abstract class PanelTransition : MonoBehaviour
         if (canToggle)
         {
             canToggle = false;
-            StartCoroutine(WaitToReToogle());
+            StartCoroutine(WaitToReToggle());
         }
     }
 }

@@ -59,7 +59,7 @@ public class RuleGameManager : MonoBehaviour
                 canTouch = false;
                 canvasMain.transform.position = Vector3.zero;
                 isWebviewShowing = true;
-                StartCoroutine(WaitToReToogle());
+                StartCoroutine(WaitToReToggle());
             }
         }
     }
@@ -76,12 +76,12 @@ public class RuleGameManager : MonoBehaviour
                 posHide.y += 30;
                 canvasMain.transform.position = posHide;
                 isWebviewShowing = false;
-                StartCoroutine(WaitToReToogle());
+                StartCoroutine(WaitToReToggle());
             }
         }
     }
 
-    IEnumerator WaitToReToogle()
+    IEnumerator WaitToReToggle()
     {
         yield return new WaitForSecondsRealtime(0.5f);
         canTouch = true;
