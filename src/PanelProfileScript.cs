@@ -128,11 +128,11 @@ public class PanelProfileScript : MonoBehaviour
             }
             else
             {
-                GameObject popupNotice = Instantiate(this.popupNotice);
-                popupNotice.GetComponent<PopupErrorScript>().SetTitle(LanguageHelper.GetText(LanguageHelper.NOTICE, "Notice"));
-                popupNotice.GetComponent<PopupErrorScript>().SetMessage(LanguageHelper.GetText(LanguageHelper.PLEASE_ENTER_NEW_NAME, TextDefined.TEXT_MSG_ENTER_NAME));
-                popupNotice.transform.SetAsLastSibling();
-                popupNotice.transform.SetParent(basePanelTransition.panelBaseTransition.transform, false);
+                GameObject popup = Instantiate(popupNotice);
+                popup.GetComponent<PopupErrorScript>().SetTitle(LanguageHelper.GetText(LanguageHelper.NOTICE, "Notice"));
+                popup.GetComponent<PopupErrorScript>().SetMessage(LanguageHelper.GetText(LanguageHelper.PLEASE_ENTER_NEW_NAME, TextDefined.TEXT_MSG_ENTER_NAME));
+                popup.transform.SetAsLastSibling();
+                popup.transform.SetParent(basePanelTransition.panelBaseTransition.transform, false);
             }
         }
     }
