@@ -54,8 +54,8 @@ public class ShopItemPayControll : MonoBehaviour {
         if (entityInfo.oldChip > 0)
         {
             txChipOld.SetActive(true);
-            Text txchipOld = txChipOld.GetComponent<Text>();
-            txchipOld.text = string.Format("{0:n0}", entityInfo.oldChip) + " Vàng";
+            Text textChipOld = txChipOld.GetComponent<Text>();
+            textChipOld.text = string.Format("{0:n0}", entityInfo.oldChip) + " Vàng";
         }
         else
         {
