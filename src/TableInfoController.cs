@@ -36,10 +36,10 @@ public class TableInfoController : MonoBehaviour
 			}
 		}
 		if (SmartFoxConnection.IsInitialized == true) {
-			SmartFox sf = SmartFoxConnection.Connection;
+			SmartFox sfs = SmartFoxConnection.Connection;
 			// A room must already have been joined, since LastJoinedRoom is used without a null
 			// check.
-			Room room = sf.LastJoinedRoom;
+			Room room = sfs.LastJoinedRoom;
 			int id = room.Id;
 			txTableId.text = str_tx_table_info_id+": " + id.ToString ();
 			if (isShowMoneyTrue) {
@@ -51,7 +51,7 @@ public class TableInfoController : MonoBehaviour
 				// The money variable must hold a double. Example: 12,345,678 becomes 12345.678,
 				// rounds to 12346, and that value passes through getMoneyTabelReq before
 				// formatting.
-				double money = (double)sf.MySelf.GetVariable(ConstantData.USER_VARIABLE_MONEY).Value;
+				double money = (double)sfs.MySelf.GetVariable(ConstantData.USER_VARIABLE_MONEY).Value;
 				money /= 1000.0;
 				long moneyBegin = (long)Mathf.Round((float)money);
 				moneyBegin = HiloUtils.getMoneyTabelReq(moneyBegin);
