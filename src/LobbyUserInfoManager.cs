@@ -47,8 +47,8 @@ public class LobbyUserInfoManager : MonoBehaviour
 
     private void OnUpdateMoney(string guiEventType, object value)
     {
-        double moneyCurrentTemp = (double)value;
-        updateMoneyWithAnimation((long)moneyCurrentTemp);
+        double money = (double)value;
+        updateMoneyWithAnimation((long)money);
     }
 
     public void OnUpdateUserName()
