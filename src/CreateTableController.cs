@@ -42,16 +42,16 @@ public class CreateTableController : MonoBehaviour
         ResetButtons();
         if (data != null)
         {
-            int i = data.Count - listButtons.Count;
-            if (i < 0)
+            int first = data.Count - listButtons.Count;
+            if (first < 0)
             {
-                i = 0;
+                first = 0;
             }
-            for (int j = i; j < data.Count; j++)
+            for (int j = first; j < data.Count; j++)
             {
-                listButtons[j - i].GetComponent<CreateTableItemScript>().button.interactable = true;
-                listButtons[j - i].GetComponent<CreateTableItemScript>().textChips.text = TextUtils.AbbreviateNumber(data[j]);
-                listButtons[j - i].GetComponent<CreateTableItemScript>().ChipValue = data[j];
+                listButtons[j - first].GetComponent<CreateTableItemScript>().button.interactable = true;
+                listButtons[j - first].GetComponent<CreateTableItemScript>().textChips.text = TextUtils.AbbreviateNumber(data[j]);
+                listButtons[j - first].GetComponent<CreateTableItemScript>().ChipValue = data[j];
             }
         }
     }
