@@ -369,7 +369,7 @@ public class ListGameManager : MonoBehaviour {
     }
 
     public void onCLickShop(){
-        PlayerPrefs.SetString("TVP.Scence.last.shop", "ListGameScene");
+        PlayerPrefs.SetString(ConstantData.KEY_SCENCE_LAST_SHOP, "ListGameScene");
         SceneManager.LoadScene("IAPScene");
     }
 
@@ -418,7 +418,7 @@ public class ListGameManager : MonoBehaviour {
 		MailController.Instance.onShowMail ();
     }
 
-	public void onClickRecevedMail(int safeId) {
+	public void onClickReceiveMail(int safeId) {
 		ISFSObject dataObject = new SFSObject ();
 		dataObject.PutInt ("safeId", safeId);
 		sfs.Send (new ExtensionRequest (ConstantData.EXT_SAFE_RECEIVE, dataObject));

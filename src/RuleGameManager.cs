@@ -39,14 +39,14 @@ public class RuleGameManager : MonoBehaviour
 
     void onLoadRuleGame()
     {
-        string urlToAyetStudio = string.Empty;
+        string ruleUrl = string.Empty;
         if (TextLanguageManager.IsInitialized && TextLanguageManager.MapText.ContainsKey(keyRuleGame))
         {
-            urlToAyetStudio = TextLanguageManager.MapText[keyRuleGame];
+            ruleUrl = TextLanguageManager.MapText[keyRuleGame];
         }
-        if (string.IsNullOrEmpty(urlToAyetStudio))
+        if (string.IsNullOrEmpty(ruleUrl))
         {
-            urlToAyetStudio = this.defaultUrlRule;
+            ruleUrl = this.defaultUrlRule;
         }
     }
 
@@ -59,7 +59,7 @@ public class RuleGameManager : MonoBehaviour
                 canTouch = false;
                 canvasMain.transform.position = Vector3.zero;
                 isWebviewShowing = true;
-                StartCoroutine(WaitToReToogle());
+                StartCoroutine(WaitToReToggle());
             }
         }
     }
@@ -76,12 +76,12 @@ public class RuleGameManager : MonoBehaviour
                 posHide.y += 30;
                 canvasMain.transform.position = posHide;
                 isWebviewShowing = false;
-                StartCoroutine(WaitToReToogle());
+                StartCoroutine(WaitToReToggle());
             }
         }
     }
 
-    IEnumerator WaitToReToogle()
+    IEnumerator WaitToReToggle()
     {
         yield return new WaitForSecondsRealtime(0.5f);
         canTouch = true;
