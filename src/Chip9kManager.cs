@@ -131,8 +131,7 @@ public class Chip9kManager : MonoBehaviour
 
         yield return new WaitUntil(() =>
         {
-            bool b = true;
-            return isEndMoveToDealer == b;
+            return isEndMoveToDealer;
         });
         
      
