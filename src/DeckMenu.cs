@@ -125,7 +125,7 @@ public class DeckMenu : MonoBehaviour
         // don't count, so with only those the coming-soon popup shows and they are not invoked.
         if (onRuleClick.GetPersistentEventCount() == 0)
         {
-            GameObject notice = Instantiate(popupNoticePrefab) as GameObject;
+            GameObject notice = Instantiate(popupNoticePrefab);
             notice.GetComponent<PopupErrorScript>().SetTitle(LanguageHelper.GetText(LanguageHelper.NOTICE, "Notice"));
             notice.GetComponent<PopupErrorScript>().SetMessage(LanguageHelper.GetText(LanguageHelper.COMING_SOON, "Coming soon"));
             notice.transform.SetParent(canvasPopup.transform, false);

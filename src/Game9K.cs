@@ -181,7 +181,7 @@ public class Game9K : MonoBehaviour
         pc.onUnDimPlayer();
         foreach (KeyValuePair<int, GameObject> playerItem in this.mapUserOther)
         {
-            GameObject playerClone = (GameObject)playerItem.Value;
+            GameObject playerClone = playerItem.Value;
             PlayerController pc_ = playerClone.GetComponent<PlayerController>();
             pc_.onUnDimPlayer();
         }
@@ -837,7 +837,7 @@ public class Game9K : MonoBehaviour
     {
         if (!mapUserOther.ContainsKey(userOther.PlayerId))
         {
-            GameObject clone = (GameObject)Instantiate(playerPrefab);
+            GameObject clone = Instantiate(playerPrefab);
             clone.name = "player_other_" + userOther.Id;
             clone.transform.position = getPosPlayerBySeatIndex(indexSeat);
             clone.transform.localScale = HiloUtils.Scale_Player_Other;

@@ -535,10 +535,10 @@ public class Game9K2 : MonoBehaviour
     #region betting -------------------------------------------------------------------
     public void RaiseMin()
     {
-        float minMoneyRaise = (float)betMoneyRoom;
+        float minMoneyRaise = betMoneyRoom;
         if (minMoneyRaise > MyMoney)
         {
-            minMoneyRaise = (float)MyMoney;
+            minMoneyRaise = MyMoney;
         }
         SliderMoneyRaise.value = minMoneyRaise;
     }
@@ -547,22 +547,22 @@ public class Game9K2 : MonoBehaviour
         float minMoneyRaise = (float)betMoneyRoom * 2;
         if (minMoneyRaise > MyMoney)
         {
-            minMoneyRaise = (float)MyMoney;
+            minMoneyRaise = MyMoney;
         }
         SliderMoneyRaise.value = minMoneyRaise;
     }
     public void RaisePot()
     {
-        float minMoneyRaise = (float)pot;
+        float minMoneyRaise = pot;
         if (minMoneyRaise > MyMoney)
         {
-            minMoneyRaise = (float)MyMoney;
+            minMoneyRaise = MyMoney;
         }
         SliderMoneyRaise.value = minMoneyRaise;
     }
     public void RaiseAllIn()
     {
-        float minMoneyRaise = (float)MyMoney;
+        float minMoneyRaise = MyMoney;
         SliderMoneyRaise.value = minMoneyRaise;
     }
     public void AutoFold(Boolean valueChange)
