@@ -182,8 +182,8 @@ public class Game9K : MonoBehaviour
         foreach (KeyValuePair<int, GameObject> playerItem in this.mapUserOther)
         {
             GameObject playerClone = playerItem.Value;
-            PlayerController pc_ = playerClone.GetComponent<PlayerController>();
-            pc_.onUnDimPlayer();
+            PlayerController otherPc = playerClone.GetComponent<PlayerController>();
+            otherPc.onUnDimPlayer();
         }
     }
 
@@ -230,12 +230,12 @@ public class Game9K : MonoBehaviour
         foreach (int item in listPlayerIdChipMove)
         {
             Vector3 posPlayer = this.getPosPlayerByPlayerId(item);
-            GameObject tempObject = chip9KManager.onCreateAndChip(betMoneyRoom, posPlayer);
+            GameObject chipParent = chip9KManager.onCreateAndChip(betMoneyRoom, posPlayer);
             totalBetMoney+=betMoneyRoom;
-            tempObject.name = "ChipNear" + item;
-            chips.Add(tempObject);
+            chipParent.name = "ChipNear" + item;
+            chips.Add(chipParent);
             Vector3 posChip = this.getPosChipByPlayerId(item);
-            chip9KManager.onMoveChip(tempObject, posChip,betMoneyRoom);
+            chip9KManager.onMoveChip(chipParent, posChip,betMoneyRoom);
         }
         updateMoneyUserOndeck(listPlayer);
         yield return new WaitForSecondsRealtime(1.0f);
@@ -391,8 +391,8 @@ public class Game9K : MonoBehaviour
         {
             if (user.PlayerId == playerId)
             {
-                SFSObject playerMoney = (SFSObject)user.GetVariable(ConstantData.USER_VARIABLE_PLAYER_INFO).Value;
-                long userMoney = playerMoney.GetLong(ConstantData.USER_VARIABLE_PLAYER_INFO_MONEY_INGAME);
+                SFSObject playerInfo = (SFSObject)user.GetVariable(ConstantData.USER_VARIABLE_PLAYER_INFO).Value;
+                long userMoney = playerInfo.GetLong(ConstantData.USER_VARIABLE_PLAYER_INFO_MONEY_INGAME);
                 //All in
                 if (raiseMoney > 0 && userMoney == 0)
                 {
@@ -512,38 +512,38 @@ public class Game9K : MonoBehaviour
 
     public void RaiseMin()
     {
-        float temp = betMoneyRoom;
-        if(temp > MyMoney)
+        float sliderValue = betMoneyRoom;
+        if(sliderValue > MyMoney)
         {
-            temp = MyMoney;
+            sliderValue = MyMoney;
         }
-        this.SliderMoneyRaise.value = temp;
+        this.SliderMoneyRaise.value = sliderValue;
     }
 
     public void RaiseDouble()
     {
-        float temp = betMoneyRoom * 2;
-        if (temp > MyMoney)
+        float sliderValue = betMoneyRoom * 2;
+        if (sliderValue > MyMoney)
         {
-            temp = MyMoney;
+            sliderValue = MyMoney;
         }
-        this.SliderMoneyRaise.value = temp;
+        this.SliderMoneyRaise.value = sliderValue;
     }
 
     public void RaisePot()
     {
-        float temp = pot;
-        if (temp > MyMoney)
+        float sliderValue = pot;
+        if (sliderValue > MyMoney)
         {
-            temp = MyMoney;
+            sliderValue = MyMoney;
         }
-        this.SliderMoneyRaise.value = temp;
+        this.SliderMoneyRaise.value = sliderValue;
     }
 
     public void RaiseAllIn()
     {
-        float temp = MyMoney;
-        this.SliderMoneyRaise.value = temp;
+        float sliderValue = MyMoney;
+        this.SliderMoneyRaise.value = sliderValue;
     }
 
     public void AutoFold(bool valueChange)
@@ -733,14 +733,14 @@ public class Game9K : MonoBehaviour
                 dicDealerXoeBai.Add(posPlayer,defaultCard);
                 #endregion
 
-                int playerIdRc = player.GetVariable("userId").GetIntValue();
+                int userId = player.GetVariable("userId").GetIntValue();
                 if (playerIdMapUserId.ContainsKey(player.PlayerId))
                 {
-                    playerIdMapUserId[player.PlayerId] = playerIdRc;
+                    playerIdMapUserId[player.PlayerId] = userId;
                 }
                 else
                 {
-                    playerIdMapUserId.Add(player.PlayerId, playerIdRc);
+                    playerIdMapUserId.Add(player.PlayerId, userId);
                 }
             }
         }
