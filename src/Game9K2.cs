@@ -178,8 +178,8 @@ public class Game9K2 : MonoBehaviour
         controller.onUnDimPlayer();
         foreach (var entry in mapUserOther)
         {
-            var objOther = entry.Value;
-            var controllerOther = objOther.GetComponent<PlayerController>();
+            var otherPlayer = entry.Value;
+            var controllerOther = otherPlayer.GetComponent<PlayerController>();
             controllerOther.onUnDimPlayer();
         }
     }
@@ -203,8 +203,8 @@ public class Game9K2 : MonoBehaviour
             User u = listPlayer[i];
             if (!u.IsItMe && playerIdMapSeatIndex.ContainsKey(u.PlayerId))
             {
-                Vector3 pServerPosOtherUser = getPosPlayerByPlayerId(u.PlayerId);
-                listPosOther.Add(pServerPosOtherUser + DeltaPosCardOther);
+                Vector3 posPlayer = getPosPlayerByPlayerId(u.PlayerId);
+                listPosOther.Add(posPlayer + DeltaPosCardOther);
 
                 listPlayerIdChipMove.Add(u.PlayerId);
                 totalBetChip = totalBetChip + betMoneyRoom;
@@ -281,8 +281,8 @@ public class Game9K2 : MonoBehaviour
     {
         if (myPlayerId == playerId)
         {
-            var us = (SFSObject)playerSmartFox.GetVariable(ConstantData.USER_VARIABLE_PLAYER_INFO).Value;
-            Int64 myMoneyInGame = us.GetLong(ConstantData.USER_VARIABLE_PLAYER_INFO_MONEY_INGAME);
+            var playerInfo = (SFSObject)playerSmartFox.GetVariable(ConstantData.USER_VARIABLE_PLAYER_INFO).Value;
+            Int64 myMoneyInGame = playerInfo.GetLong(ConstantData.USER_VARIABLE_PLAYER_INFO_MONEY_INGAME);
             Int64 minRaiseMoney = MaxRaiseMoney;
             if (dicChipRaise.ContainsKey(playerId))
             {
@@ -314,10 +314,10 @@ public class Game9K2 : MonoBehaviour
                 isMyTurn = false;
                 switchPanelButtonLeft();
             }
-            GameObject objOther = null;
-            if (mapUserOther.TryGetValue(playerId, out objOther))
+            GameObject otherPlayer = null;
+            if (mapUserOther.TryGetValue(playerId, out otherPlayer))
             {
-                var playerController = objOther.GetComponent<PlayerController>();
+                var playerController = otherPlayer.GetComponent<PlayerController>();
                 playerController.loadCountDown(time - 2);
                 playerController.RotateAvatar();
             }
@@ -328,8 +328,8 @@ public class Game9K2 : MonoBehaviour
     {
         for (Int32 i = 0; i < panelToggleButtonLeft.transform.childCount; i++)
         {
-            Toggle t = panelToggleButtonLeft.transform.GetChild(i).GetComponent<Toggle>();
-            t.isOn = false;
+            Toggle toggle = panelToggleButtonLeft.transform.GetChild(i).GetComponent<Toggle>();
+            toggle.isOn = false;
         }
     }
     public void switchPanelButtonLeft()
@@ -344,8 +344,8 @@ public class Game9K2 : MonoBehaviour
         StartCoroutine(raiseMoneyRator(playerId, userId, raiseMoney, listPlayer));
         if (myPlayerId != playerId && mapUserOther.ContainsKey(playerId))
         {
-            GameObject objOther = mapUserOther[playerId];
-            var playerController = objOther.GetComponent<PlayerController>();
+            GameObject otherPlayer = mapUserOther[playerId];
+            var playerController = otherPlayer.GetComponent<PlayerController>();
             playerController.stopCountDown(0);
         }
     }
@@ -354,8 +354,8 @@ public class Game9K2 : MonoBehaviour
         if (myPlayerId != playerId && mapUserOther.ContainsKey(playerId))
         {
 
-            GameObject objOther = mapUserOther[playerId];
-            var playerController = objOther.GetComponent<PlayerController>();
+            GameObject otherPlayer = mapUserOther[playerId];
+            var playerController = otherPlayer.GetComponent<PlayerController>();
             playerController.stopCountDown(0);
             playerController.onDimPlayer();
         }
@@ -407,8 +407,8 @@ public class Game9K2 : MonoBehaviour
         {
             if (user.PlayerId == playerId)
             {
-                SFSObject us = (SFSObject)user.GetVariable(ConstantData.USER_VARIABLE_PLAYER_INFO).Value;
-                Int64 moneyInRoom = us.GetLong(ConstantData.USER_VARIABLE_PLAYER_INFO_MONEY_INGAME);
+                SFSObject playerInfo = (SFSObject)user.GetVariable(ConstantData.USER_VARIABLE_PLAYER_INFO).Value;
+                Int64 moneyInRoom = playerInfo.GetLong(ConstantData.USER_VARIABLE_PLAYER_INFO_MONEY_INGAME);
                 if (raiseMoney > 0 && moneyInRoom == 0)
                 {
                     var playerPositionEntity = dicPlayerIdPosition[playerId];
@@ -420,8 +420,8 @@ public class Game9K2 : MonoBehaviour
 
         if (myPlayerId != playerId && mapUserOther.ContainsKey(playerId))
         {
-            GameObject objOther = mapUserOther[playerId];
-            var playerController = objOther.GetComponent<PlayerController>();
+            GameObject otherPlayer = mapUserOther[playerId];
+            var playerController = otherPlayer.GetComponent<PlayerController>();
             playerController.stopCountDown(0);
         }
 
@@ -472,14 +472,14 @@ public class Game9K2 : MonoBehaviour
             Int32 playerId = data.GetInt("playerId");
             Int32 userId = data.GetInt("userId");
             SFSArray cards = (SFSArray)data.GetSFSArray("cards");
-            Int32[] cardIndexChar = CommonUtils.getIntArray(cards);
+            Int32[] cardIndexes = CommonUtils.getIntArray(cards);
             if (playerId == myPlayerId)
             {
                 continue;
             }
 
             Vector3 posCardOther = getPosCardByPlayerId(playerId);
-            distributeCard2.xoeBaiCardOther(playerId, new List<Int32>(cardIndexChar), true);
+            distributeCard2.xoeBaiCardOther(playerId, new List<Int32>(cardIndexes), true);
 
         }
 
@@ -650,8 +650,8 @@ public class Game9K2 : MonoBehaviour
 
     public void updateMyMoney(User playerSmartFox)
     {
-        SFSObject us = (SFSObject)playerSmartFox.GetVariable(ConstantData.USER_VARIABLE_PLAYER_INFO).Value;
-        Int64 moneyInRoom = us.GetLong(ConstantData.USER_VARIABLE_PLAYER_INFO_MONEY_INGAME);
+        SFSObject playerInfo = (SFSObject)playerSmartFox.GetVariable(ConstantData.USER_VARIABLE_PLAYER_INFO).Value;
+        Int64 moneyInRoom = playerInfo.GetLong(ConstantData.USER_VARIABLE_PLAYER_INFO_MONEY_INGAME);
 
         PlayerController playerController = this.Player.GetComponent<PlayerController>();
         playerController.isMoneyInDeck = true;
@@ -663,8 +663,8 @@ public class Game9K2 : MonoBehaviour
     {
         foreach (User playerSmartFox in listPlayer)
         {
-            SFSObject us = (SFSObject)playerSmartFox.GetVariable(ConstantData.USER_VARIABLE_PLAYER_INFO).Value;
-            Int64 moneyInRoom = us.GetLong(ConstantData.USER_VARIABLE_PLAYER_INFO_MONEY_INGAME);
+            SFSObject playerInfo = (SFSObject)playerSmartFox.GetVariable(ConstantData.USER_VARIABLE_PLAYER_INFO).Value;
+            Int64 moneyInRoom = playerInfo.GetLong(ConstantData.USER_VARIABLE_PLAYER_INFO_MONEY_INGAME);
             if (playerSmartFox.IsItMe)
             {
                 this.myMoney = moneyInRoom;
@@ -840,19 +840,19 @@ public class Game9K2 : MonoBehaviour
     {
         if (!mapUserOther.ContainsKey(userOther.PlayerId))
         {
-            GameObject objOther = Instantiate(playerPrefab);
-            objOther.name = "player_other_" + userOther.Id;
-            objOther.transform.position = getPosPlayerBySeatIndex(indexSeat);
-            objOther.transform.localScale = HiloUtils.Scale_Player_Other;
+            GameObject otherPlayer = Instantiate(playerPrefab);
+            otherPlayer.name = "player_other_" + userOther.Id;
+            otherPlayer.transform.position = getPosPlayerBySeatIndex(indexSeat);
+            otherPlayer.transform.localScale = HiloUtils.Scale_Player_Other;
 
-            PlayerController playerController = objOther.GetComponent<PlayerController>();
+            PlayerController playerController = otherPlayer.GetComponent<PlayerController>();
             playerController.IndexSeat = indexSeat;
             playerController.PlayerSmartFox = userOther;
             playerController.isMoneyInDeck = true;
             playerController.viewInfo();
 
-            mapUserOther.Add(userOther.PlayerId, objOther);
-            chatController.addUserToDeck(userOther.Id, objOther);
+            mapUserOther.Add(userOther.PlayerId, otherPlayer);
+            chatController.addUserToDeck(userOther.Id, otherPlayer);
             if (TotalSeat == TABLE_5_SEAT)
             {
                 listTransformSeat5[indexSeat].gameObject.SetActive(false);
