@@ -793,13 +793,13 @@ public class Game9K2 : MonoBehaviour
         {
             dicPlayerIdPosition.Add(playerId, playerPositionEntity);
         }
-        for (Int32 i = 1; i < TotalSeat; i = i + 1)
+        for (Int32 i = 1; i < TotalSeat; i++)
         {
             if (playerId == TotalSeat)
             {
                 playerId = 0;
             }
-            playerIdMapSeatIndex[playerId = playerId + 1] = i;
+            playerIdMapSeatIndex[++playerId] = i;
             playerPositionEntity = new PlayerPositionEntity();
             playerPositionEntity.playerId = playerId;
             playerPositionEntity.isItMe = false;
