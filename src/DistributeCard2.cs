@@ -425,9 +425,9 @@ public class DistributeCard2 : MonoBehaviour
 
     private void clearCardTrash()
     {
-        foreach (GameObject obj in listCardTrash)
+        foreach (GameObject card in listCardTrash)
         {
-            Destroy(obj);
+            Destroy(card);
         }
         listCardTrash.Clear();
     }
@@ -506,23 +506,23 @@ public class DistributeCard2 : MonoBehaviour
     public void Reset()
     {
         // Stacks sit in both dicStackCardOther and listCardStackTrash, so both are cleared here.
-        foreach (GameObject obj in dicStackCardOther.Values)
+        foreach (GameObject stackCard in dicStackCardOther.Values)
         {
-            Destroy(obj);
+            Destroy(stackCard);
         }
         dicStackCardOther.Clear();
 
         //Clear Card Trash
-        foreach (GameObject obj in listCardTrash)
+        foreach (GameObject card in listCardTrash)
         {
-            Destroy(obj);
+            Destroy(card);
         }
         listCardTrash.Clear();
 
         //Clear Stack Card create
-        foreach(GameObject obj in listCardStackTrash)
+        foreach(GameObject stackCard in listCardStackTrash)
         {
-            Destroy(obj);
+            Destroy(stackCard);
         }
         listCardStackTrash.Clear();
 
@@ -542,9 +542,9 @@ public class DistributeCard2 : MonoBehaviour
     {
         if(dicStackCardOther != null)
         {
-            foreach (GameObject obj in dicStackCardOther.Values)
+            foreach (GameObject stackCard in dicStackCardOther.Values)
             {
-                Destroy(obj);
+                Destroy(stackCard);
             }
             dicStackCardOther.Clear();
         }
