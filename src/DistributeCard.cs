@@ -130,7 +130,6 @@ public class DistributeCard : MonoBehaviour
                 {
                     var playerPositionEntity = this.dicPlayerIdPosition[playerId];
 
-                    Vector3 scaleDes = scaleCardMe;
                     if (!playerPositionEntity.isItMe)
                     {
                         StartCoroutine(animationOneCard(playerPositionEntity.posCard, scaleOtherFaceDown, false));

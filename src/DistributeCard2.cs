@@ -179,7 +179,6 @@ public class DistributeCard2 : MonoBehaviour
                 if (dicPlayerIdPosition.ContainsKey(playerId))
                 {
                     PlayerPositionEntity playerPositionEntity = dicPlayerIdPosition[playerId];
-                    Vector3 scaleDes = scaleCardMe;
                     if (!playerPositionEntity.isItMe)
                     {
                         StartCoroutine(animationOneCard(playerPositionEntity.posCard, scaleOtherFaceDown, false));
@@ -274,7 +273,6 @@ public class DistributeCard2 : MonoBehaviour
                 if (dicPlayerIdPosition.ContainsKey(playerId))
                 {
                     PlayerPositionEntity playerPositionEntity = dicPlayerIdPosition[playerId];
-                    Vector3 scaleDes = scaleCardMe;
                     if (!playerPositionEntity.isItMe)
                     {
                         StartCoroutine(animationOneCard(playerPositionEntity.posCard, scaleOtherFaceDown, false));
