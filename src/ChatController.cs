@@ -142,7 +142,7 @@ public class ChatController : MonoBehaviour
     /// </summary>
     public void onPublicMessage(BaseEvent evt)
     {
-        Room sender = (Room)evt.Params["room"];
+        Room room = (Room)evt.Params["room"];
         string message = (string)evt.Params["message"];
         User user = (User)evt.Params["sender"];
 
@@ -154,20 +154,20 @@ public class ChatController : MonoBehaviour
             {
                 // show emoticon & chat text & emojimove
                 int type = dataObject.GetInt("type");
-                int des = dataObject.GetInt("value");
+                int index = dataObject.GetInt("value");
 
                 if (type == 0)
                 {
-                    // value = des = index emoji
-                    if (des >= 0 && des < listEmojiPrefab.Count)
+                    // value = index emoji
+                    if (index >= 0 && index < listEmojiPrefab.Count)
                     {
                         if (mapUserPosition.ContainsKey(user.Id))
                         {
-                            GameObject emojiO = Instantiate(listEmojiPrefab[des]);
+                            GameObject emoji = Instantiate(listEmojiPrefab[index]);
                             // The emoji spawns at the sender's avatar image at double scale. No
                             // reference is kept, unlike the local emojiCurrent.
-                            emojiO.transform.position = mapUserPosition[user.Id].GetComponent<PlayerController>().img_avatar.transform.position;
-                            emojiO.transform.localScale = new Vector3(2f, 2f, 2f);
+                            emoji.transform.position = mapUserPosition[user.Id].GetComponent<PlayerController>().img_avatar.transform.position;
+                            emoji.transform.localScale = new Vector3(2f, 2f, 2f);
                         }
                     }
                 }
@@ -176,7 +176,7 @@ public class ChatController : MonoBehaviour
                     // The text is rebuilt from the index into ChatConstantData.listContentChat,
                     // not from the message string, so sender and receiver must hold the same list
                     // in the same order.
-                    if (des >= 0 && des < ChatConstantData.listContentChat.Count)
+                    if (index >= 0 && index < ChatConstantData.listContentChat.Count)
                     {
 
                         // check id user exit
@@ -184,7 +184,7 @@ public class ChatController : MonoBehaviour
                         {
                             GameObject player = mapUserPosition[user.Id];
                             PlayerController playerController = player.GetComponent<PlayerController>();
-                            string content = ChatConstantData.listContentChat[des];
+                            string content = ChatConstantData.listContentChat[index];
                             playerController.viewChatMsg(content);
                         }
 
@@ -196,7 +196,7 @@ public class ChatController : MonoBehaviour
                     int sendto = dataObject.GetInt("sendto");
 
                     // base on index = type emoji
-                    if (des >= 0 && des < listEmojiMoveOrefab.Count)
+                    if (index >= 0 && index < listEmojiMoveOrefab.Count)
                     {
                         // check id user exit
                         if (mapUserPosition.ContainsKey(user.Id) && mapUserPosition.ContainsKey(sendto))
@@ -204,7 +204,7 @@ public class ChatController : MonoBehaviour
                             // Both sender and target must be registered. The emoji starts at the
                             // sender's avatar and EmojiMoveController moves it to the target, with
                             // z set to 0 on both points.
-                            GameObject emojiMove = Instantiate(listEmojiMoveOrefab[des]);
+                            GameObject emojiMove = Instantiate(listEmojiMoveOrefab[index]);
                             Vector3 posStart = mapUserPosition[user.Id].GetComponent<PlayerController>().img_avatar.transform.position;
                             posStart.z = 0;
                             emojiMove.transform.position = posStart;
@@ -212,8 +212,8 @@ public class ChatController : MonoBehaviour
 
                             Vector3 posTarget = mapUserPosition[sendto].GetComponent<PlayerController>().img_avatar.transform.position;
                             posTarget.z = 0;
-                            EmojiMoveController emojiM = emojiMove.GetComponent<EmojiMoveController>();
-                            emojiM.onMoveEmoji(posTarget);
+                            EmojiMoveController emojiMover = emojiMove.GetComponent<EmojiMoveController>();
+                            emojiMover.onMoveEmoji(posTarget);
                         }
                     }
                 }
@@ -286,8 +286,8 @@ public class ChatController : MonoBehaviour
         {
             // send request to sever
             string content = ChatConstantData.listContentChat[index];
-            PlayerController playerCon = player.GetComponent<PlayerController>();
-            playerCon.viewChatMsg(content);
+            PlayerController playerController = player.GetComponent<PlayerController>();
+            playerController.viewChatMsg(content);
 
             // send request to server
             // value = content index
@@ -376,8 +376,8 @@ public class ChatController : MonoBehaviour
                 // start move = popup show posTrans
                 Vector3 posTarget = mapUserPosition[sendtoId].GetComponent<PlayerController>().img_avatar.transform.position;
                 posTarget.z = 0;
-                EmojiMoveController emojiM = emojiMove.GetComponent<EmojiMoveController>();
-                emojiM.onMoveEmoji(posTarget);
+                EmojiMoveController emojiMover = emojiMove.GetComponent<EmojiMoveController>();
+                emojiMover.onMoveEmoji(posTarget);
             }
 
             // close popup
