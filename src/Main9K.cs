@@ -301,8 +301,8 @@ public class Main9K : MonoBehaviour
                 if (game9K.MyPlayerId != playerId)
                 {
                     // update text button call
-                    SFSObject sFSObject = (SFSObject)sfs.MySelf.GetVariable(ConstantData.USER_VARIABLE_PLAYER_INFO).Value;
-                    long moneyIngame = sFSObject.GetLong(ConstantData.USER_VARIABLE_PLAYER_INFO_MONEY_INGAME);
+                    SFSObject playerInfo = (SFSObject)sfs.MySelf.GetVariable(ConstantData.USER_VARIABLE_PLAYER_INFO).Value;
+                    long moneyIngame = playerInfo.GetLong(ConstantData.USER_VARIABLE_PLAYER_INFO_MONEY_INGAME);
                     if (moneyRaise > moneyIngame)
                     {
                         moneyRaise = moneyIngame;
@@ -391,7 +391,7 @@ public class Main9K : MonoBehaviour
             return;
         }
         game9KSound.startSoundClick();
-        SFSObject sFSObject = new SFSObject();
+        SFSObject requestData = new SFSObject();
         long sliderMaxMoney = (long)(SliderMoneyRaise.value);
         SFSObject mySelfPlayerInfo = (SFSObject)sfs.MySelf.GetVariable(ConstantData.USER_VARIABLE_PLAYER_INFO).Value;
         long moneyIngame = mySelfPlayerInfo.GetLong(ConstantData.USER_VARIABLE_PLAYER_INFO_MONEY_INGAME);
@@ -401,8 +401,8 @@ public class Main9K : MonoBehaviour
         }
         if (sliderMaxMoney > 0)
         {
-            sFSObject.PutLong("money", sliderMaxMoney);
-            sfs.Send(new ExtensionRequest(CMD_RAISE, sFSObject, sfs.LastJoinedRoom));
+            requestData.PutLong("money", sliderMaxMoney);
+            sfs.Send(new ExtensionRequest(CMD_RAISE, requestData, sfs.LastJoinedRoom));
             SliderMoneyRaise.value = 0;
             game9K.updateMoneyUserOndeck(sfs.LastJoinedRoom.PlayerList);
             PlayerController playerController = game9K.Player.GetComponent<PlayerController>();
@@ -412,11 +412,11 @@ public class Main9K : MonoBehaviour
     }
     public void AutoAllIn()
     {
-        SFSObject sFSObject = new SFSObject();
+        SFSObject requestData = new SFSObject();
         if (game9K.MyMoney > 0)
         {
-            sFSObject.PutLong("money", game9K.MyMoney);
-            sfs.Send(new ExtensionRequest(CMD_RAISE, sFSObject, sfs.LastJoinedRoom));
+            requestData.PutLong("money", game9K.MyMoney);
+            sfs.Send(new ExtensionRequest(CMD_RAISE, requestData, sfs.LastJoinedRoom));
             game9K.updateMoneyUserOndeck(sfs.LastJoinedRoom.PlayerList);
         }
     }
@@ -476,10 +476,10 @@ public class Main9K : MonoBehaviour
 
     public void Rule()
     {
-        GameObject popupNoticeErorr = Instantiate(popupNoticePrefab);
-        popupNoticeErorr.GetComponent<PopupErrorScript>().SetTitle(LanguageHelper.GetText(LanguageHelper.NOTICE, "Notice"));
-        popupNoticeErorr.GetComponent<PopupErrorScript>().SetMessage(LanguageHelper.GetText(LanguageHelper.COMING_SOON, "Coming soon"));
-        popupNoticeErorr.transform.SetParent(popup.transform.parent, false);
+        GameObject popupNotice = Instantiate(popupNoticePrefab);
+        popupNotice.GetComponent<PopupErrorScript>().SetTitle(LanguageHelper.GetText(LanguageHelper.NOTICE, "Notice"));
+        popupNotice.GetComponent<PopupErrorScript>().SetMessage(LanguageHelper.GetText(LanguageHelper.COMING_SOON, "Coming soon"));
+        popupNotice.transform.SetParent(popup.transform.parent, false);
     }
 
     private void OnExtAutoNotifyIngame(SFSObject dataObject)
