@@ -107,7 +107,7 @@ public class Main9K2 : MonoBehaviour
         {
             return;
         }
-        SliderMoneyRaise.onValueChanged.AddListener((float a) => { SliderMoneyRaiseValueChange(); });
+        SliderMoneyRaise.onValueChanged.AddListener((float value) => { SliderMoneyRaiseValueChange(); });
         Room room = sfs.LastJoinedRoom;
 
         betMoneyRoom = room.GetVariable("moneyReq").GetIntValue();
@@ -172,15 +172,15 @@ public class Main9K2 : MonoBehaviour
 
             if (game9K2.MapUserOther.ContainsKey(user.PlayerId))
             {
-                GameObject userobject = game9K2.MapUserOther[user.PlayerId];
-                if (userobject != null)
+                GameObject otherPlayer = game9K2.MapUserOther[user.PlayerId];
+                if (otherPlayer != null)
                 {
-                    PlayerController playerController = userobject.GetComponent<PlayerController>();
-                    int indexroom = playerController.IndexSeat;
+                    PlayerController playerController = otherPlayer.GetComponent<PlayerController>();
+                    int indexSeat = playerController.IndexSeat;
 
-                    if (userobject != null)
+                    if (otherPlayer != null)
                     {
-                        Destroy(userobject);
+                        Destroy(otherPlayer);
                     }
 
                     game9K2.MapUserOther.Remove(user.PlayerId);
