@@ -45,9 +45,9 @@ public class Game9KAnimation : MonoBehaviour
 
     public void showWin(Vector3 vector)
     {
-        GameObject winnext = GameObject.Instantiate(WinPrefab);
-        winnext.transform.position = vector;
-        StartCoroutine(destroyAnimation(winnext, winTime));
+        GameObject win = GameObject.Instantiate(WinPrefab);
+        win.transform.position = vector;
+        StartCoroutine(destroyAnimation(win, winTime));
     }
 
     public void showLose(Vector3 vector)
@@ -93,9 +93,9 @@ public class Game9KAnimation : MonoBehaviour
     {
         if (waitingInstant == null)
         {
-            GameObject insObj = GameObject.Instantiate(WaitingPrefab);
-            insObj.transform.position = Vector3.zero;
-            waitingInstant = insObj;
+            GameObject waiting = GameObject.Instantiate(WaitingPrefab);
+            waiting.transform.position = Vector3.zero;
+            waitingInstant = waiting;
         }
     }
     public void stopWaiting()
