@@ -55,8 +55,8 @@ public class GameManager : MonoBehaviour
         {
             return;
         }
-        ExtensionRequest isReadyGame = new ExtensionRequest("ready", new SFSObject(), sfs.LastJoinedRoom);
-        sfs.Send(isReadyGame);
+        ExtensionRequest readyRequest = new ExtensionRequest("ready", new SFSObject(), sfs.LastJoinedRoom);
+        sfs.Send(readyRequest);
     }
     // Update is called once per frame
     void Update()
@@ -68,12 +68,12 @@ public class GameManager : MonoBehaviour
     }
     private void OnUserExitRoom(BaseEvent evt)
     {
-        var roomCuuRrent = sfs.LastJoinedRoom;
+        var roomCurrent = sfs.LastJoinedRoom;
         Debug.Log("user exit room");
     }
     private void OnUserEnterRoom(BaseEvent evt)
     {
-        var roomCuuRrent = sfs.LastJoinedRoom;
+        var roomCurrent = sfs.LastJoinedRoom;
         Debug.Log("user join room");
     }
     public void OnExtensionResponse(BaseEvent evt)
@@ -111,8 +111,8 @@ public class GameManager : MonoBehaviour
     void viewRoomInfo(Room roomCurrent)
     {
         //view room info
-        RoomVariable roomVag = roomCurrent.GetVariable(ConstantData.ROOM_VARIABLE_MONEY);
-        int currentMoney = (int)roomVag.Value;
+        RoomVariable moneyVariable = roomCurrent.GetVariable(ConstantData.ROOM_VARIABLE_MONEY);
+        int currentMoney = (int)moneyVariable.Value;
         Text txMuc = GameObject.Find("tx_room_type").GetComponent<Text>();
         txMuc.text = "Cược : " + currentMoney;
         //name
