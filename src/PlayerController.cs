@@ -151,8 +151,8 @@ public class PlayerController : MonoBehaviour
             // Only the local player's seat keeps its chat button.
             if (!playerSmartFox.IsItMe)
             {
-                GameObject objButtonChat = transform.GetChild(0).Find(NODE_BT_CHAT).gameObject;
-                Destroy(objButtonChat);
+                GameObject buttonChat = transform.GetChild(0).Find(NODE_BT_CHAT).gameObject;
+                Destroy(buttonChat);
             }
         }
 
@@ -387,25 +387,25 @@ public class PlayerController : MonoBehaviour
     /// Color is a struct, so each colour is copied, given the new alpha and assigned back. RGB
     /// stays the same and only the six seat graphics change.
     /// </summary>
-    private void changeDimPlayer(float valueA)
+    private void changeDimPlayer(float alpha)
     {
         Color myColor = img_avatar.color;
-        myColor.a = valueA;
+        myColor.a = alpha;
         img_avatar.color = myColor;
         myColor = img_bg_stroke.color;
-        myColor.a = valueA;
+        myColor.a = alpha;
         img_bg_stroke.color = myColor;
         myColor = img_stroke.color;
-        myColor.a = valueA;
+        myColor.a = alpha;
         img_stroke.color = myColor;
         myColor = tx_playerName.color;
-        myColor.a = valueA;
+        myColor.a = alpha;
         tx_playerName.color = myColor;
         myColor = img_vip.color;
-        myColor.a = valueA;
+        myColor.a = alpha;
         img_vip.color = myColor;
         myColor = tx_money.color;
-        myColor.a = valueA;
+        myColor.a = alpha;
         tx_money.color = myColor;
 
     }
