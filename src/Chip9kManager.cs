@@ -17,25 +17,25 @@ public class Chip9kManager : MonoBehaviour
     public void onMoveChip(GameObject chipParent, Vector3 posDes, long money)
     {
         //move chip
-        List<GameObject> list = new List<GameObject>();
+        List<GameObject> listChip = new List<GameObject>();
         for (int i = 0; i < chipParent.transform.childCount; i++)
         {
             GameObject child = chipParent.transform.GetChild(i).gameObject;
-            list.Add(child);
+            listChip.Add(child);
         }
-        StartCoroutine(moveListChip(list, chipParent, posDes, money));
+        StartCoroutine(moveListChip(listChip, chipParent, posDes, money));
     }
     
     public void onMoveChipRaise(ParentChip chipParent, Vector3 posDes, long money)
     {
         //move chip
-        List<GameObject> list = new List<GameObject>();
+        List<GameObject> listChip = new List<GameObject>();
         for (int i = 0; i < chipParent.gameObject.transform.childCount; i++)
         {
             GameObject child = chipParent.gameObject.transform.GetChild(i).gameObject;
-            list.Add(child);
+            listChip.Add(child);
         }
-        StartCoroutine(moveListChipRaise(list, chipParent, posDes, money));
+        StartCoroutine(moveListChipRaise(listChip, chipParent, posDes, money));
     }
 
     public void onMoveToDealerList(GameObject chipDealer, List<GameObject> chipParentList)
@@ -190,9 +190,9 @@ public class Chip9kManager : MonoBehaviour
             yield return new WaitForFixedUpdate();
         }
         //fix parent chip
-        foreach (var item in chipParentList)
+        foreach (var chipParent in chipParentList)
         {
-            processLocalPosChip(item);
+            processLocalPosChip(chipParent);
         }
         
         //wait until move finish
@@ -358,18 +358,18 @@ public class Chip9kManager : MonoBehaviour
     
     public void ResetDealer(GameObject chipDealer)
     {
-        List<GameObject> list = new List<GameObject>();
+        List<GameObject> listChipDealer = new List<GameObject>();
         for (int i = 0; i < chipDealer.transform.childCount; i++)
         {
             GameObject child = chipDealer.transform.GetChild(i).gameObject;
-            list.Add(child);
+            listChipDealer.Add(child);
         }
 
-        for (int i = 0; i < list.Count; i++)
+        for (int i = 0; i < listChipDealer.Count; i++)
         {
-            Destroy(list[i]);
+            Destroy(listChipDealer[i]);
         }
-        list.Clear();
+        listChipDealer.Clear();
     }
     public void ResetParent(GameObject parentChip)
     {
