@@ -227,14 +227,14 @@ public class Game9K : MonoBehaviour
     {
         List<GameObject> chips = new List<GameObject>();
         long totalBetMoney = 0;
-        foreach (int item in listPlayerIdChipMove)
+        foreach (int playerId in listPlayerIdChipMove)
         {
-            Vector3 posPlayer = this.getPosPlayerByPlayerId(item);
+            Vector3 posPlayer = this.getPosPlayerByPlayerId(playerId);
             GameObject chipParent = chip9KManager.onCreateAndChip(betMoneyRoom, posPlayer);
             totalBetMoney+=betMoneyRoom;
-            chipParent.name = "ChipNear" + item;
+            chipParent.name = "ChipNear" + playerId;
             chips.Add(chipParent);
-            Vector3 posChip = this.getPosChipByPlayerId(item);
+            Vector3 posChip = this.getPosChipByPlayerId(playerId);
             chip9KManager.onMoveChip(chipParent, posChip,betMoneyRoom);
         }
         updateMoneyUserOndeck(listPlayer);
