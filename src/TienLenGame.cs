@@ -66,8 +66,8 @@ public class TienLenGame  {
     private void viewRoomInfo(Room roomCurrent) {
         RoomVariable roomVariable = roomCurrent.GetVariable(ConstantData.ROOM_VARIABLE_MONEY);
         int money = (int)roomVariable.Value;
-        Text textRoomName = GameObject.Find("tx_room_type").GetComponent<Text>();
-        textRoomName.text = "Cược : " + money;
+        Text textRoomType = GameObject.Find("tx_room_type").GetComponent<Text>();
+        textRoomType.text = "Cược : " + money;
         int idRoom = roomCurrent.Id;
         Text tx_room_id = GameObject.Find("tx_room_id").GetComponent<Text>();
         tx_room_id.text = "Bàn : " + idRoom;
