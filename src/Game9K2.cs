@@ -15,7 +15,7 @@ public class Game9K2 : MonoBehaviour
     public Int32 AUTO_FOLD = 1;
     public Int32 AUTO_CALL = 2;
     public Int32 AUTO_ALL_IN = 3;
-    public Int32 TotalSeat = 9;
+    public Int32 TotalSeat = TABLE_9_SEAT;
 
 
     public Int32 betMoneyRoom;
