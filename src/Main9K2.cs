@@ -152,7 +152,7 @@ public class Main9K2 : MonoBehaviour
             {
             }
         }
-        bool a = false;
+        bool isUpdateListview = false;
     }
 
     private void OnUserExitRoom(BaseEvent evt)
