@@ -127,7 +127,7 @@ public class PokdengGameState : MonoBehaviour
                     }
                     if (shanButtonController.getIndexButtonSelect() == 1)
                     {
-                        if (isAlowGetMoreCard())
+                        if (isAllowGetMoreCard())
                         {
                             sendDealerGetMoreCardToServer();
                         }
@@ -148,7 +148,7 @@ public class PokdengGameState : MonoBehaviour
         else if (cmd == PokdengUtils.CMD_DECK_DEALING)
         {
             gameState = PokdengUtils.STATE_MSG_DEALCARDS;
-            StartCoroutine(distribuCard(dataObject));
+            StartCoroutine(distributeCard(dataObject));
         }
         else if (cmd == PokdengUtils.CMD_DECK_NEXTCARD)
         {
@@ -254,7 +254,7 @@ public class PokdengGameState : MonoBehaviour
             {
                 if (shanButtonController.getIndexButtonSelect() == 1)
                 {
-                    if (isAlowGetMoreCard())
+                    if (isAllowGetMoreCard())
                     {
                         sendPlayerGetMoreCardToServer();
                     }
@@ -659,7 +659,7 @@ public class PokdengGameState : MonoBehaviour
     }
 
   
-    private IEnumerator distribuCard(SFSObject dataObject)
+    private IEnumerator distributeCard(SFSObject dataObject)
     {
         ShanAnimationController.Instance.stopAniWaiting();
         pokdengPlayerManager.stopCountDownAll();
@@ -697,7 +697,7 @@ public class PokdengGameState : MonoBehaviour
     }
 
 
-    private bool isAlowGetMoreCard()
+    private bool isAllowGetMoreCard()
     {
         User myself = sfs.MySelf;
         int gameState = getGameState();
@@ -925,7 +925,7 @@ public class PokdengGameState : MonoBehaviour
 
     public void onDealerClickGetMoreCard()
     {
-        if (isAlowGetMoreCard())
+        if (isAllowGetMoreCard())
         {
             sendDealerGetMoreCardToServer();
         }
@@ -939,7 +939,7 @@ public class PokdengGameState : MonoBehaviour
 
     public void onPlayerClickGetMoreCard()
     {
-        if (isAlowGetMoreCard())
+        if (isAllowGetMoreCard())
         {
             sendPlayerGetMoreCardToServer();
         }

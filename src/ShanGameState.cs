@@ -121,7 +121,7 @@ public class ShanGameState : MonoBehaviour
                     {
                         if(shanButtonController.getIndexButtonSelect() == 1)
                         {
-                            if(isAlowGetMoreCard())
+                            if(isAllowGetMoreCard())
                             {
                                 sendGetMoreCardToServer();
                             }
@@ -147,7 +147,7 @@ public class ShanGameState : MonoBehaviour
                         }
                         if (shanButtonController.getIndexButtonSelect() == 1)
                         {
-                            if(isAlowGetMoreCard())
+                            if(isAllowGetMoreCard())
                             {
                                 sendGetMoreCardToServer();
                             }
@@ -171,7 +171,7 @@ public class ShanGameState : MonoBehaviour
             else if (cmd == ShanUtils.CMD_DECK_DEALING)
             {
                 gameState = ShanUtils.STATE_MSG_DEALCARDS;
-                StartCoroutine(distribuCard(dataObject));
+                StartCoroutine(distributeCard(dataObject));
             }
             else if (cmd == ShanUtils.CMD_DECK_NEXTCARD)
             {
@@ -668,7 +668,7 @@ public class ShanGameState : MonoBehaviour
         dealerBankController.moveDealerBank(posDes);
         yield return null;
     }
-    private IEnumerator distribuCard(SFSObject dataObject)
+    private IEnumerator distributeCard(SFSObject dataObject)
     {
         ShanAnimationController.Instance.stopAniWaiting();
         shanPlayerManager.stopCountDownAll();
@@ -699,7 +699,7 @@ public class ShanGameState : MonoBehaviour
         shanDistributeCard.viewPointCard(posDesPlayerMe, pointPlayer, true, sfs.MySelf.PlayerId);
         yield return null;
     }
-    private bool isAlowGetMoreCard()
+    private bool isAllowGetMoreCard()
     {
         User user = sfs.MySelf;        
         int gameState = getGameState();
@@ -899,7 +899,7 @@ public class ShanGameState : MonoBehaviour
     }
     public void onClickGetMoreCard()
     {
-        if(isAlowGetMoreCard())
+        if(isAllowGetMoreCard())
         {
             sendGetMoreCardToServer();
         }

@@ -142,7 +142,7 @@ namespace samgong
                         {
                             if (shanButtonController.getIndexButtonSelect() == 1)
                             {
-                                if (isAlowGetMoreCard())
+                                if (isAllowGetMoreCard())
                                 {
                                     sendGetMoreCardToServer();
                                 }
@@ -170,7 +170,7 @@ namespace samgong
 
                             if (shanButtonController.getIndexButtonSelect() == 1)
                             {
-                                if (isAlowGetMoreCard())
+                                if (isAllowGetMoreCard())
                                 {
                                     sendGetMoreCardToServer();
                                 }
@@ -194,7 +194,7 @@ namespace samgong
                 else if (cmd == ShanUtils.CMD_DECK_DEALING)
                 {
                     this.gameState = ShanUtils.STATE_MSG_DEALCARDS;
-                    StartCoroutine(distribuCard(dataObject));
+                    StartCoroutine(distributeCard(dataObject));
                 }
                 else if (cmd == ShanUtils.CMD_DECK_NEXTCARD)
                 {
@@ -756,7 +756,7 @@ namespace samgong
             yield return null;
         }
 
-        IEnumerator distribuCard(SFSObject dataObject)
+        IEnumerator distributeCard(SFSObject dataObject)
         {
             ShanAnimationController.Instance.stopAniWaiting();
             shanPlayerManager.stopCountDownAll();
@@ -800,7 +800,7 @@ namespace samgong
 			yield return null;
         }
 
-        bool isAlowGetMoreCard()
+        bool isAllowGetMoreCard()
         {
             User user = sfs.MySelf;
             int gameState = getGameState();
@@ -1010,7 +1010,7 @@ namespace samgong
         #region onClick
         public void onClickGetMoreCard()
         {
-            if (isAlowGetMoreCard())
+            if (isAllowGetMoreCard())
             {
                 sendGetMoreCardToServer();
             }
