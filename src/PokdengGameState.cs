@@ -125,14 +125,14 @@ public class PokdengGameState : MonoBehaviour
                     {
                         shanButtonController.onHideShow3Card();
                     }
-                    if (shanButtonController.getIndexButtonSelect() == 1)
+                    if (shanButtonController.getIndexButtonSelect() == ShanPanelBtDealer.BT_GET_MORE_CARD)
                     {
                         if (isAllowGetMoreCard())
                         {
                             sendDealerGetMoreCardToServer();
                         }
                     }
-                    else if (shanButtonController.getIndexButtonSelect() == 2)
+                    else if (shanButtonController.getIndexButtonSelect() == ShanPanelBtDealer.BT_SHOW_ALL)
                     {
                         sendShowHandAll();
                     }
@@ -252,14 +252,14 @@ public class PokdengGameState : MonoBehaviour
             }
             if (!shanFunction.isDealer(sfs.MySelf))
             {
-                if (shanButtonController.getIndexButtonSelect() == 1)
+                if (shanButtonController.getIndexButtonSelect() == ShanPanelBtUserNormal.BT_GET_MORE_CARD)
                 {
                     if (isAllowGetMoreCard())
                     {
                         sendPlayerGetMoreCardToServer();
                     }
                 }
-                else if (shanButtonController.getIndexButtonSelect() == 2)
+                else if (shanButtonController.getIndexButtonSelect() == ShanPanelBtUserNormal.BT_CANCEL)
                 {
                     sendCancelGetCard();
                 }

@@ -122,13 +122,13 @@ public class ShanButtonController : MonoBehaviour {
 		
 		public void onLightOnGetMoreCard(){
 			if (isDealer) {
-				if (shanPanelBtDealer.ChoseButton == 1) {
+				if (shanPanelBtDealer.ChoseButton == ShanPanelBtDealer.BT_GET_MORE_CARD) {
 					shanPanelBtDealer.onLightOfGetMoreCard();
 				} else {
 					shanPanelBtDealer.onLightOnGetMoreCard();
 				}
 			} else {
-				if (shanPanelBtUserNormal.ChoseButton == 1) {
+				if (shanPanelBtUserNormal.ChoseButton == ShanPanelBtUserNormal.BT_GET_MORE_CARD) {
 					shanPanelBtUserNormal.onLightOffGetMoreCard();
 				} else {
 					shanPanelBtUserNormal.onLightOnGetMoreCard();
@@ -138,7 +138,7 @@ public class ShanButtonController : MonoBehaviour {
 		
 		public void onLightOnShow3Card(){
 			if (isDealer) {
-				if (shanPanelBtDealer.ChoseButton == 0) {
+				if (shanPanelBtDealer.ChoseButton == ShanPanelBtDealer.BT_SHOW_3_CARD) {
 					shanPanelBtDealer.onLightOfShow3Card();
 				} else {
 					shanPanelBtDealer.onLightShow3Card();
@@ -154,7 +154,7 @@ public class ShanButtonController : MonoBehaviour {
 		
 		public void onLightOnShowAll(){
 			if (isDealer) {
-				if (shanPanelBtDealer.ChoseButton == 2) {
+				if (shanPanelBtDealer.ChoseButton == ShanPanelBtDealer.BT_SHOW_ALL) {
 					shanPanelBtDealer.onLightOfShowAll();
 				} else {
 					shanPanelBtDealer.onLightShowAll();

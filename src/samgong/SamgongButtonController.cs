@@ -160,7 +160,7 @@ namespace samgong
             {
                 switch (shanPanelBtDealer.ChoseButton)
                 {
-                    case 1:
+                    case ShanPanelBtDealer.BT_GET_MORE_CARD:
                         shanPanelBtDealer.onLightOfGetMoreCard();
                         break;
                     default:
@@ -172,7 +172,7 @@ namespace samgong
             {
                 switch (shanPanelBtUserNormal.ChoseButton)
                 {
-                    case 1:
+                    case ShanPanelBtUserNormal.BT_GET_MORE_CARD:
                         shanPanelBtUserNormal.onLightOffGetMoreCard();
                         break;
                     default:
@@ -188,7 +188,7 @@ namespace samgong
             {
                 switch (shanPanelBtDealer.ChoseButton)
                 {
-                    case 0:
+                    case ShanPanelBtDealer.BT_SHOW_3_CARD:
                         shanPanelBtDealer.onLightOfShow3Card();
                         break;
                     default:
@@ -212,7 +212,7 @@ namespace samgong
             {
                 switch (shanPanelBtDealer.ChoseButton)
                 {
-                    case 2:
+                    case ShanPanelBtDealer.BT_SHOW_ALL:
                         shanPanelBtDealer.onLightOfShowAll();
                         break;
                     default:

@@ -140,14 +140,14 @@ namespace samgong
                         }
                         if (!shanFunction.isDealer(sfs.MySelf))
                         {
-                            if (shanButtonController.getIndexButtonSelect() == 1)
+                            if (shanButtonController.getIndexButtonSelect() == ShanPanelBtUserNormal.BT_GET_MORE_CARD)
                             {
                                 if (isAllowGetMoreCard())
                                 {
                                     sendGetMoreCardToServer();
                                 }
                             }
-                            else if (shanButtonController.getIndexButtonSelect() == 2)
+                            else if (shanButtonController.getIndexButtonSelect() == ShanPanelBtUserNormal.BT_CANCEL)
                             {
                                 sendCancelGetCard();
                             }
@@ -168,18 +168,18 @@ namespace samgong
                                 shanButtonController.onHideShow3Card();
                             }
 
-                            if (shanButtonController.getIndexButtonSelect() == 1)
+                            if (shanButtonController.getIndexButtonSelect() == ShanPanelBtDealer.BT_GET_MORE_CARD)
                             {
                                 if (isAllowGetMoreCard())
                                 {
                                     sendGetMoreCardToServer();
                                 }
                             }
-                            else if (shanButtonController.getIndexButtonSelect() == 0)
+                            else if (shanButtonController.getIndexButtonSelect() == ShanPanelBtDealer.BT_SHOW_3_CARD)
                             {
                                 sendShowUser3Card();
                             }
-                            else if (shanButtonController.getIndexButtonSelect() == 2)
+                            else if (shanButtonController.getIndexButtonSelect() == ShanPanelBtDealer.BT_SHOW_ALL)
                             {
                                 sendShowHandAll();
                             }
