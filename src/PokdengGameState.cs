@@ -577,10 +577,10 @@ public class PokdengGameState : MonoBehaviour
         long moneyBank = shanFunction.getMoneyBank(sfs.LastJoinedRoom);
         if (!shanFunction.isDealer(sfs.MySelf))
         {
-            long moneyUser = shanFunction.getMoneyDeck(sfs.LastJoinedRoom);
+            long moneyDeck = shanFunction.getMoneyDeck(sfs.LastJoinedRoom);
             long moneyPlayer = shanFunction.getMoneyUser(sfs.MySelf);
             samgong.SamgongQuickBet shanQuickBet = shanFunction.getQuickBet(sfs.MySelf);
-            shanButtonController.setButtonBet(moneyUser, shanQuickBet);
+            shanButtonController.setButtonBet(moneyDeck, shanQuickBet);
         }
         pokdengChipManager.onDrawMoneyBank(moneyBank);
         if (!shanFunction.isDealer(sfs.MySelf))
@@ -974,8 +974,8 @@ public class PokdengGameState : MonoBehaviour
     {
         if (shanButtonController.isBtRaiseIsBetSummit())
         {
-            long num = shanButtonController.getMoneyRaiseSelect();
-            sendBetToServer(num);
+            long money = shanButtonController.getMoneyRaiseSelect();
+            sendBetToServer(money);
             shanButtonController.onHideButtonBet();
             ShanAudioManager.Instance.startSoundActionClickBTOneShot();
         }
@@ -985,8 +985,8 @@ public class PokdengGameState : MonoBehaviour
     {
         if (!shanFunction.isDealer(sfs.MySelf))
         {
-            long num = shanButtonController.getMoneyBtMin();
-            sendBetToServer(num);
+            long money = shanButtonController.getMoneyBtMin();
+            sendBetToServer(money);
             shanButtonController.onHideButtonBet();
             ShanAudioManager.Instance.startSoundActionClickBTOneShot();
         }
@@ -996,8 +996,8 @@ public class PokdengGameState : MonoBehaviour
     {
         if (!shanFunction.isDealer(sfs.MySelf))
         {
-            long num = shanButtonController.getMoneyBtMedium();
-            sendBetToServer(num);
+            long money = shanButtonController.getMoneyBtMedium();
+            sendBetToServer(money);
             shanButtonController.onHideButtonBet();
             ShanAudioManager.Instance.startSoundActionClickBTOneShot();
         }
@@ -1007,8 +1007,8 @@ public class PokdengGameState : MonoBehaviour
     {
         if (!shanFunction.isDealer(sfs.MySelf))
         {
-            long num = shanButtonController.getMoneyBtBig();
-            sendBetToServer(num);
+            long money = shanButtonController.getMoneyBtBig();
+            sendBetToServer(money);
             shanButtonController.onHideButtonBet();
             ShanAudioManager.Instance.startSoundActionClickBTOneShot();
         }
@@ -1018,8 +1018,8 @@ public class PokdengGameState : MonoBehaviour
     {
         if (!shanFunction.isDealer(sfs.MySelf))
         {
-            long num = shanButtonController.getMoneyMax();
-            sendBetToServer(num);
+            long money = shanButtonController.getMoneyMax();
+            sendBetToServer(money);
             shanButtonController.onHideButtonBet();
             ShanAudioManager.Instance.startSoundActionClickBTOneShot();
         }

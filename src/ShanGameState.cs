@@ -529,14 +529,14 @@ public class ShanGameState : MonoBehaviour
                 listCardIndexDealer.Add(cardValue);
             }
             Vector3 posShowCardDealer = shanPlayerManager.getPosPlayerByPlayerId(playerIdDealer);
-            bool isMe2 = false;
+            bool isMeDealer = false;
             if (playerIdDealer == sfs.MySelf.PlayerId)
             {
-                isMe2 = true;
+                isMeDealer = true;
             }
             if(posShowCardDealer != Vector3.zero)
             {
-                shanDistributeCard.animationShowCardNew(playerIdDealer, listCardIndexDealer, posShowCardDealer, isMe2);
+                shanDistributeCard.animationShowCardNew(playerIdDealer, listCardIndexDealer, posShowCardDealer, isMeDealer);
                 shanDistributeCard.viewPointCard(posShowCardDealer, totalDealer, false, playerIdDealer);
             }
             
@@ -614,8 +614,8 @@ public class ShanGameState : MonoBehaviour
 
     private void onViewTableInfo(SFSObject dataObject)
     {
-        SFSObject d = (SFSObject)dataObject.GetSFSObject("data");
-        int bankerPlayerId = d.GetInt("dealerPlayerId");
+        SFSObject data = (SFSObject)dataObject.GetSFSObject("data");
+        int bankerPlayerId = data.GetInt("dealerPlayerId");
         playerIdDealer = bankerPlayerId;
         if (bankerPlayerId == sfs.MySelf.PlayerId)
         {
@@ -625,7 +625,7 @@ public class ShanGameState : MonoBehaviour
         {
             shanButtonController.IsDealer = false;
         }
-        gameState = d.GetInt("gameState");
+        gameState = data.GetInt("gameState");
         if (!shanFunction.isMePlaying(sfs.MySelf))
         {
             ShanAnimationController.Instance.startAniWaiting();
@@ -641,7 +641,7 @@ public class ShanGameState : MonoBehaviour
         }
         Vector3 posBank = shanPlayerManager.getPosBankByPlayerId(bankerPlayerId);
         dealerBank.transform.position = posBank;
-        long bankMoney = d.GetLong("bankAccount");
+        long bankMoney = data.GetLong("bankAccount");
         shanChipManager.onDrawMoneyBank(bankMoney);
         shanButtonController.onViewMoneyBank(bankMoney);
         shanPlayerManager.processDimUserOnDeck();
@@ -685,7 +685,7 @@ public class ShanGameState : MonoBehaviour
         }
         List<User> listUserPlaying = getListUserPlaying();
         Vector3 posDesPlayerMe = shanPlayerManager.getPosCardByPlayerId(sfs.MySelf.PlayerId);
-        Dictionary<int, Vector3> mapPlayerAndPosCard = getMapPosUserDistribu(listUserPlaying);
+        Dictionary<int, Vector3> mapPlayerAndPosCard = getMapPosUserDistribute(listUserPlaying);
         shanDistributeCard.animationDistributeCardSort(listCardIndex, sfs.MySelf.PlayerId, mapPlayerAndPosCard);
         foreach(int item in mapPlayerAndPosCard.Keys)
         {
@@ -769,10 +769,10 @@ public class ShanGameState : MonoBehaviour
         }
     }
     //Tra ve vi tri hien tai nguoi choi theo thu tu phat bai
-    private Dictionary<int, Vector3> getMapPosUserDistribu(List<User> listUser)
+    private Dictionary<int, Vector3> getMapPosUserDistribute(List<User> listUser)
     {
         Dictionary<int, Vector3> mapPlayerPosCard = new Dictionary<int, Vector3>();
-        int indexPlayerDealer = -1;
+        int dealerPlayerId = -1;
         // ghi lai 
         foreach (User user in listUser)
         {
@@ -780,11 +780,11 @@ public class ShanGameState : MonoBehaviour
             mapPlayerPosCard.Add(user.PlayerId, posCard);
             if (shanFunction.isDealer(user))
             {
-                indexPlayerDealer = user.PlayerId;
+                dealerPlayerId = user.PlayerId;
             }
         }
 
-        int indexPlayerSeatDealer = shanPlayerManager.getSeatIndexByPlayerId(indexPlayerDealer);
+        int indexPlayerSeatDealer = shanPlayerManager.getSeatIndexByPlayerId(dealerPlayerId);
 
         Dictionary<int, int> mapIndexPlayer = new Dictionary<int, int>();
         foreach (int item in mapPlayerPosCard.Keys)

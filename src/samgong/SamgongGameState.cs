@@ -667,12 +667,12 @@ namespace samgong
 
             if (!shanFunction.isDealer(sfs.MySelf))
             {
-                long moneyBankDealer = shanFunction.getMoneyDeck(sfs.LastJoinedRoom);
+                long moneyDeck = shanFunction.getMoneyDeck(sfs.LastJoinedRoom);
                 long moneyPlayer = shanFunction.getMoneyUser(sfs.MySelf);
                 SamgongQuickBet quickBet = shanFunction.getQuickBet(sfs.MySelf);
                 if (quickBet != null)
                 {
-                    shanButtonController.setButtonBet(moneyBankDealer, quickBet);
+                    shanButtonController.setButtonBet(moneyDeck, quickBet);
                 }
             }
 
@@ -897,18 +897,18 @@ namespace samgong
 
         List<Vector3> getListPosUserOther(List<User> listUser, List<int> listPlayerId)
         {
-            List<Vector3> listVt = new List<Vector3>();
+            List<Vector3> listPos = new List<Vector3>();
             
             foreach (User user in listUser)
             {
                 if (!user.IsItMe)
                 {
                     Vector3 posDes = shanPlayerManager.getPosCardByPlayerId(user.PlayerId);
-                    listVt.Add(posDes);
+                    listPos.Add(posDes);
                     listPlayerId.Add(user.PlayerId);
                 }
             }
-            return listVt;
+            return listPos;
         }
 
         void onHideButtonStateChange()
