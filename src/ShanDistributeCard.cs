@@ -344,8 +344,8 @@ public class ShanDistributeCard : MonoBehaviour
             }
             else
             {
-                GameObject cardStack = stackCardMe.transform.GetChild(cardCount).gameObject;
-                posDes = cardStack.transform.position;
+                GameObject cardMe = stackCardMe.transform.GetChild(cardCount).gameObject;
+                posDes = cardMe.transform.position;
 
                 scaleDes = new Vector3(1, 1, 1);
                 float angleRota = -10;
@@ -354,11 +354,11 @@ public class ShanDistributeCard : MonoBehaviour
                     angleRota *= -1;
                 }
 
-                cardStack.transform.position = posCreateCard;
-                cardStack.GetComponent<SpriteRenderer>().enabled = true;
-                cardStack.transform.localScale = new Vector3(scaleOtherFaceDown.x / stackCardMe.transform.localScale.x
+                cardMe.transform.position = posCreateCard;
+                cardMe.GetComponent<SpriteRenderer>().enabled = true;
+                cardMe.transform.localScale = new Vector3(scaleOtherFaceDown.x / stackCardMe.transform.localScale.x
                     , scaleOtherFaceDown.y / stackCardMe.transform.localScale.y, 1);
-                StartCoroutine(animationOneCardNew(cardStack, posDes, scaleDes, angleRota));              
+                StartCoroutine(animationOneCardNew(cardMe, posDes, scaleDes, angleRota));              
             }
                         
             yield return new WaitForSeconds(timedeltaCard);
@@ -469,8 +469,8 @@ public class ShanDistributeCard : MonoBehaviour
                 }
                 else
                 {
-                    GameObject cardStack = stackCardMe.transform.GetChild(cardCount).gameObject;
-                    Vector3 posDes = cardStack.transform.position;
+                    GameObject cardMe = stackCardMe.transform.GetChild(cardCount).gameObject;
+                    Vector3 posDes = cardMe.transform.position;
                     
                     scaleDes = new Vector3(1, 1, 1);
                     float angleRota = -10;
@@ -479,11 +479,11 @@ public class ShanDistributeCard : MonoBehaviour
                         angleRota *= -1;
                     }
 
-                    cardStack.transform.position = posCreateCard;
-                    cardStack.GetComponent<SpriteRenderer>().enabled = true;
-                    cardStack.transform.localScale = new Vector3(scaleOtherFaceDown.x / stackCardMe.transform.localScale.x
+                    cardMe.transform.position = posCreateCard;
+                    cardMe.GetComponent<SpriteRenderer>().enabled = true;
+                    cardMe.transform.localScale = new Vector3(scaleOtherFaceDown.x / stackCardMe.transform.localScale.x
                         , scaleOtherFaceDown.y / stackCardMe.transform.localScale.y, 1);
-                    StartCoroutine(animationOneCardNew(cardStack, posDes, scaleDes, angleRota));
+                    StartCoroutine(animationOneCardNew(cardMe, posDes, scaleDes, angleRota));
                 }
             }
             
@@ -615,9 +615,9 @@ public class ShanDistributeCard : MonoBehaviour
         int count = 0;
         foreach (int cardIndex in listCard)
         {
-            CardModel cardModelOther = this.stackCardMe.transform.GetChild(count).GetComponent<CardModel>();
-            cardModelOther.cardIndex = cardIndex;
-            cardModelOther.isFaceUp = true;
+            CardModel cardModelMe = this.stackCardMe.transform.GetChild(count).GetComponent<CardModel>();
+            cardModelMe.cardIndex = cardIndex;
+            cardModelMe.isFaceUp = true;
             count++;
         }
         yield return new WaitForEndOfFrame();
@@ -671,9 +671,9 @@ public class ShanDistributeCard : MonoBehaviour
 
                 // update scale
                 float scaleDeltaX = Mathf.Abs(scaleDes.x - 1);
-                float scaleDeltyY = Mathf.Abs(scaleDes.y - 1);
+                float scaleDeltaY = Mathf.Abs(scaleDes.y - 1);
                 scaleDeltaX *= scale;
-                scaleDeltyY *= scale;
+                scaleDeltaY *= scale;
                 Vector3 scaleToUp = scaleDes;
                 cardCopy.transform.localScale = scaleToUp;
                 if(cardCopy.transform.position == posMe)
@@ -688,9 +688,9 @@ public class ShanDistributeCard : MonoBehaviour
         int count = 0;
         foreach(int cardIndex in listCard)
         {
-            CardModel cardModelOther = stackCardMe.transform.GetChild(count).GetComponent<CardModel>();
-            cardModelOther.cardIndex = cardIndex;
-            cardModelOther.isFaceUp = true;
+            CardModel cardModelMe = stackCardMe.transform.GetChild(count).GetComponent<CardModel>();
+            cardModelMe.cardIndex = cardIndex;
+            cardModelMe.isFaceUp = true;
             count++;
         }
         yield return new WaitForEndOfFrame();
@@ -882,18 +882,18 @@ public class ShanDistributeCard : MonoBehaviour
 
                     // update scale
                     float scaleDeltaX = Mathf.Abs(scaleDes.x - localScaleStart.x);
-                    float scaleDeltyY = Mathf.Abs(scaleDes.y - localScaleStart.y);
+                    float scaleDeltaY = Mathf.Abs(scaleDes.y - localScaleStart.y);
                     scaleDeltaX *= valueRatioDistance;
-                    scaleDeltyY *= valueRatioDistance;
+                    scaleDeltaY *= valueRatioDistance;
                     Vector3 scaleToUp = Vector3.zero;
 
                     if (scaleDes.x > localScaleStart.x)
                     {
-                        scaleToUp = new Vector3(localScaleStart.x + scaleDeltaX, localScaleStart.y + scaleDeltyY, localScaleStart.z);
+                        scaleToUp = new Vector3(localScaleStart.x + scaleDeltaX, localScaleStart.y + scaleDeltaY, localScaleStart.z);
                     }
                     else
                     {
-                        scaleToUp = new Vector3(localScaleStart.x - scaleDeltaX, localScaleStart.y - scaleDeltyY, localScaleStart.z);
+                        scaleToUp = new Vector3(localScaleStart.x - scaleDeltaX, localScaleStart.y - scaleDeltaY, localScaleStart.z);
                     }
 
                     cardStack.transform.localScale = scaleToUp;
@@ -926,8 +926,8 @@ public class ShanDistributeCard : MonoBehaviour
         foreach (int cardIndex in listCardIndex)
         {
             GameObject cardModelOtherObject = cardStack.transform.GetChild(count).gameObject;
-            SpriteRenderer spr = cardModelOtherObject.GetComponent<SpriteRenderer>();
-            spr.enabled = true;
+            SpriteRenderer spriteRenderer = cardModelOtherObject.GetComponent<SpriteRenderer>();
+            spriteRenderer.enabled = true;
             CardModel cardModelOther = cardModelOtherObject.GetComponent<CardModel>();            
             cardModelOther.cardIndex = cardIndex;
             cardModelOther.isFaceUp = true;
@@ -974,10 +974,10 @@ public class ShanDistributeCard : MonoBehaviour
 
                 // update scale
                 float scaleDeltaX = Mathf.Abs(scaleDes.x - scaleCurrent.x);
-                float scaleDeltyY = Mathf.Abs(scaleDes.y - scaleCurrent.y);
+                float scaleDeltaY = Mathf.Abs(scaleDes.y - scaleCurrent.y);
                 scaleDeltaX *= scale;
-                scaleDeltyY *= scale;
-                Vector3 scaleToUp = new Vector3(scaleCurrent.x + scaleDeltaX, scaleCurrent.y + scaleDeltyY, 1);
+                scaleDeltaY *= scale;
+                Vector3 scaleToUp = new Vector3(scaleCurrent.x + scaleDeltaX, scaleCurrent.y + scaleDeltaY, 1);
                 cardStack.transform.localScale = scaleToUp;
                 yield return new WaitForFixedUpdate();
                 if (cardStack.transform.position == posShowCard)
@@ -993,8 +993,8 @@ public class ShanDistributeCard : MonoBehaviour
         foreach (int cardIndex in listCardIndex)
         {
             GameObject cardModelOtherObject = cardStack.transform.GetChild(count).gameObject;
-            SpriteRenderer spr = cardModelOtherObject.GetComponent<SpriteRenderer>();
-            spr.enabled = true;
+            SpriteRenderer spriteRenderer = cardModelOtherObject.GetComponent<SpriteRenderer>();
+            spriteRenderer.enabled = true;
             CardModel cardModelOther = cardModelOtherObject.GetComponent<CardModel>();
             cardModelOther.cardIndex = cardIndex;
             cardModelOther.isFaceUp = true;
@@ -1046,9 +1046,9 @@ public class ShanDistributeCard : MonoBehaviour
 
                 // update scale
                 float scaleDeltaX = Mathf.Abs(scaleDes.x - 1);
-                float scaleDeltyY = Mathf.Abs(scaleDes.y - 1);
+                float scaleDeltaY = Mathf.Abs(scaleDes.y - 1);
                 scaleDeltaX *= scale;
-                scaleDeltyY *= scale;
+                scaleDeltaY *= scale;
                 Vector3 scaleToUp = scaleTo;
                 cardCopy.transform.localScale = scaleToUp;
                 if (cardCopy.transform.position == posDes)
@@ -1091,9 +1091,9 @@ public class ShanDistributeCard : MonoBehaviour
 
                 // update scale
                 float scaleDeltaX = Mathf.Abs(scaleDes.x - 1);
-                float scaleDeltyY = Mathf.Abs(scaleDes.y - 1);
+                float scaleDeltaY = Mathf.Abs(scaleDes.y - 1);
                 scaleDeltaX *= scale;
-                scaleDeltyY *= scale;
+                scaleDeltaY *= scale;
                 Vector3 scaleToUp = scaleTo;
                 cardCopy.transform.localScale = scaleToUp;                                
             }
@@ -1119,8 +1119,8 @@ public class ShanDistributeCard : MonoBehaviour
             time += Time.deltaTime * speedMove;
             if (cardCopy != null)
             {                
-                Vector2 nextPositon = ShanUtils.Parabola(posCreateCard, posDes, 1, time);
-                cardCopy.transform.position = nextPositon;
+                Vector2 nextPosition = ShanUtils.Parabola(posCreateCard, posDes, 1, time);
+                cardCopy.transform.position = nextPosition;
 
                 Vector3 vectorKhoangCachMove = cardCopy.transform.position - posCreateCard;
                 float khoangCachMove = Vector3.SqrMagnitude(vectorKhoangCachMove);
@@ -1128,23 +1128,22 @@ public class ShanDistributeCard : MonoBehaviour
 
                 // update scale
                 float scaleDeltaX = Mathf.Abs(scaleDes.x - localScaleStart.x);
-                float scaleDeltyY = Mathf.Abs(scaleDes.y - localScaleStart.y);
+                float scaleDeltaY = Mathf.Abs(scaleDes.y - localScaleStart.y);
                 scaleDeltaX *= valueRatioDistance;
-                scaleDeltyY *= valueRatioDistance;
+                scaleDeltaY *= valueRatioDistance;
                 Vector3 scaleToUp = Vector3.zero;
                 if(scaleDes.x > localScaleStart.x)
                 {
-                    scaleToUp = new Vector3(localScaleStart.x + scaleDeltaX, localScaleStart.y + scaleDeltyY, localScaleStart.z);
+                    scaleToUp = new Vector3(localScaleStart.x + scaleDeltaX, localScaleStart.y + scaleDeltaY, localScaleStart.z);
                 }
                 else
                 {
-                    scaleToUp = new Vector3(localScaleStart.x - scaleDeltaX, localScaleStart.y - scaleDeltyY, localScaleStart.z);
+                    scaleToUp = new Vector3(localScaleStart.x - scaleDeltaX, localScaleStart.y - scaleDeltaY, localScaleStart.z);
                 }
 
                 cardCopy.transform.localScale = scaleToUp;
 
-                float valueAngle = angleRota;
-                float valueRotaDe = valueAngle * valueRatioDistance;
+                float valueRotaDe = angleRota * valueRatioDistance;
                 Quaternion rota = Quaternion.AngleAxis(valueRotaDe, Vector3.back);
                 cardCopy.transform.rotation = rota;
             }
