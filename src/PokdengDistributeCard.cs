@@ -369,13 +369,13 @@ public class PokdengDistributeCard : MonoBehaviour {
 
         int countIndex = 0;
         foreach (Vector3 posOther in listPosOther) {
-            GameObject obj = Instantiate(cardStackPrefab);
-            obj.transform.parent = trash.transform;
-            obj.transform.position = posOther;
-            obj.transform.localScale = scaleOtherFaceDown;
-            obj.GetComponent<Animator>().enabled = false;
-            listStackCardOther.Add(obj);
-            mapPlayerIdCardStack.Add(listPlayerId[countIndex], obj);
+            GameObject stackOther = Instantiate(cardStackPrefab);
+            stackOther.transform.parent = trash.transform;
+            stackOther.transform.position = posOther;
+            stackOther.transform.localScale = scaleOtherFaceDown;
+            stackOther.GetComponent<Animator>().enabled = false;
+            listStackCardOther.Add(stackOther);
+            mapPlayerIdCardStack.Add(listPlayerId[countIndex], stackOther);
             countIndex++;
         }
         yield return new WaitForEndOfFrame();
@@ -477,14 +477,14 @@ public class PokdengDistributeCard : MonoBehaviour {
 
         int countIndex = 0;
         foreach (Vector3 posOther in listPosOther) {
-            GameObject obj = Instantiate(cardStackPrefab);
-            obj.transform.parent = trash.transform;
-            obj.transform.position = posOther;
-            obj.transform.localScale = scaleOtherFaceDown;
-            shanStackCardController = obj.GetComponent<ShanStackCardController>();
+            GameObject stackOther = Instantiate(cardStackPrefab);
+            stackOther.transform.parent = trash.transform;
+            stackOther.transform.position = posOther;
+            stackOther.transform.localScale = scaleOtherFaceDown;
+            shanStackCardController = stackOther.GetComponent<ShanStackCardController>();
             shanStackCardController.startXoeBai();
-            listStackCardOther.Add(obj);
-            mapPlayerIdCardStack.Add(listPlayerId[countIndex], obj);
+            listStackCardOther.Add(stackOther);
+            mapPlayerIdCardStack.Add(listPlayerId[countIndex], stackOther);
             countIndex++;
         }
         yield return new WaitForSeconds(timeAnimaShowCard);
@@ -573,9 +573,9 @@ public class PokdengDistributeCard : MonoBehaviour {
         //show 2 card len
         int count = 0;
         foreach (int cardIndex in listCard) {
-            CardModel cardModel2 = stackCardMe.transform.GetChild(count).GetComponent<CardModel>();
-            cardModel2.cardIndex = cardIndex;
-            cardModel2.isFaceUp = true;
+            CardModel cardModelMe = stackCardMe.transform.GetChild(count).GetComponent<CardModel>();
+            cardModelMe.cardIndex = cardIndex;
+            cardModelMe.isFaceUp = true;
             count++;
         }
         yield return new WaitForEndOfFrame();
@@ -701,10 +701,10 @@ public class PokdengDistributeCard : MonoBehaviour {
             if(countCardView != listCardIndex.Count) {
                 int countCard = 0;
                 foreach (int cardIndex in listCardIndex) {
-                    CardModel cardModel2 = stackCardMe.transform.GetChild(countCard).GetComponent<CardModel>();
-                    cardModel2.cardIndex = cardIndex;
-                    cardModel2.ToggleFace(true);
-                    cardModel2.hideShowSpriteRenderer(true);
+                    CardModel cardModelMe = stackCardMe.transform.GetChild(countCard).GetComponent<CardModel>();
+                    cardModelMe.cardIndex = cardIndex;
+                    cardModelMe.ToggleFace(true);
+                    cardModelMe.hideShowSpriteRenderer(true);
                     countCard++;
                 }
             }
@@ -925,8 +925,7 @@ public class PokdengDistributeCard : MonoBehaviour {
                 }
                 cardCopy.transform.localScale = nextScale;
 
-                float angleToRota = angleRota;
-                float tile = angleToRota * percent;
+                float tile = angleRota * percent;
                 Quaternion newRotation = Quaternion.AngleAxis(tile, Vector3.back);
                 cardCopy.transform.rotation = newRotation;
             }
