@@ -67,7 +67,7 @@ namespace samgong
 
         private List<GameObject> listCardTrash;
         private GameObject stackCardMe;
-        private Dictionary<int, UnityEngine.GameObject> mapPlayerPointView = new Dictionary<int, UnityEngine.GameObject>();
+        private Dictionary<int, GameObject> mapPlayerPointView = new Dictionary<int, GameObject>();
         private List<GameObject> listStackCardOther;
         private Dictionary<int, GameObject> mapPlayerIdCardStack;
         private Dictionary<int, int> mapUserCountCard;
@@ -103,9 +103,9 @@ namespace samgong
         {
             foreach (int playerId in mapUserCountCard.Keys)
             {
-                int count1 = mapUserCountCard[playerId];
+                int countCard = mapUserCountCard[playerId];
 
-                if (count1 > 2)
+                if (countCard > 2)
                 {
                     return false;
                 }
@@ -118,9 +118,9 @@ namespace samgong
         {
             foreach (int playerId in mapUserCountCard.Keys)
             {
-                int count1 = mapUserCountCard[playerId];
+                int countCard = mapUserCountCard[playerId];
 
-                if (playerId != playerIdDealer && count1 == 2)
+                if (playerId != playerIdDealer && countCard == 2)
                 {
                     return false;
                 }
@@ -128,7 +128,7 @@ namespace samgong
             return true;
         }
 
-        public void animationDistributeCardNew(List<int> listIndexCardMe, UnityEngine.Vector3 posMe, List<UnityEngine.Vector3> listPosOther, List<int> listPlayerId)
+        public void animationDistributeCardNew(List<int> listIndexCardMe, Vector3 posMe, List<Vector3> listPosOther, List<int> listPlayerId)
         {
             if (this.ienumeratorDistributeCard == null)
             {
@@ -144,7 +144,7 @@ namespace samgong
         {
             if (posView != Vector3.zero)
             {
-                GameObject youWin = Instantiate(youWinPrefab) as GameObject;
+                GameObject youWin = Instantiate(youWinPrefab);
                 listAnimaWinLose.Add(youWin);
 
                 posView.y += 3.5f;
@@ -158,7 +158,7 @@ namespace samgong
         {
             if (posView != Vector3.zero)
             {
-                GameObject youLose = Instantiate(youLosePrefab) as GameObject;
+                GameObject youLose = Instantiate(youLosePrefab);
                 listAnimaWinLose.Add(youLose);
 
                 posView.y += 3.5f;
@@ -182,7 +182,7 @@ namespace samgong
         {
             if (posView != Vector3.zero)
             {
-                GameObject youDraw = Instantiate(youDrawPrefab) as GameObject;
+                GameObject youDraw = Instantiate(youDrawPrefab);
                 listAnimaWinLose.Add(youDraw);
 
                 posView.y += 3.5f;
@@ -208,7 +208,7 @@ namespace samgong
         {
             if (xCount > 1)
             {
-                GameObject xCountChip = Instantiate(xCountChipPrefab) as GameObject;
+                GameObject xCountChip = Instantiate(xCountChipPrefab);
                 listAnimaWinLose.Add(xCountChip);
                 ShanXCountChip shanXCountChip = xCountChip.GetComponent<ShanXCountChip>();
                 shanXCountChip.setXCountChipView(xCount);
@@ -241,31 +241,31 @@ namespace samgong
                 }
 
                 bool isPoint = false;
-                GameObject pointCard1 = null;
+                GameObject pointCardObject = null;
                 if (typeCard == SamgongUtils.TYPE_CARD_XIBAN)
                 {
-                    pointCard1 = Instantiate(xiBanPrefab) as GameObject;
-                    pointCard1.name = "xiban";
+                    pointCardObject = Instantiate(xiBanPrefab);
+                    pointCardObject.name = "xiban";
                 }
                 else if (typeCard == SamgongUtils.TYPE_CARD_XILAT)
                 {
-                    pointCard1 = Instantiate(xiLatPrefab) as GameObject;
-                    pointCard1.name = "xilat";
+                    pointCardObject = Instantiate(xiLatPrefab);
+                    pointCardObject.name = "xilat";
                 }
                 else if (typeCard == SamgongUtils.TYPE_CARD_NGULINH)
                 {
-                    pointCard1 = Instantiate(nguLinhPrefab) as GameObject;
-                    pointCard1.name = "ngulinh";
+                    pointCardObject = Instantiate(nguLinhPrefab);
+                    pointCardObject.name = "ngulinh";
                 }
                 else if (typeCard == SamgongUtils.TYPE_CARD_QUAC)
                 {
-                    pointCard1 = Instantiate(quacPrefab) as GameObject;
-                    pointCard1.name = "quac";
+                    pointCardObject = Instantiate(quacPrefab);
+                    pointCardObject.name = "quac";
                 }
                 else//point
                 {
-                    pointCard1 = Instantiate(pointCardPrefab) as GameObject;
-                    pointCard1.name = "point";
+                    pointCardObject = Instantiate(pointCardPrefab);
+                    pointCardObject.name = "point";
 
                     isPoint = true;
                 }
@@ -278,16 +278,16 @@ namespace samgong
                 }
    
 
-                pointCard1.transform.position = posView;
-                pointCard1.transform.localScale = scale;
+                pointCardObject.transform.position = posView;
+                pointCardObject.transform.localScale = scale;
 
                 if(isPoint)
                 {
-                    PokdengPointCardController shanPointCardController = pointCard1.GetComponent<PokdengPointCardController>();
+                    PokdengPointCardController shanPointCardController = pointCardObject.GetComponent<PokdengPointCardController>();
                     shanPointCardController.viewPointCard(pointCard);
                 }
        
-                mapPlayerPointView.Add(playerId, pointCard1);
+                mapPlayerPointView.Add(playerId, pointCardObject);
             }
         }
 
@@ -306,13 +306,13 @@ namespace samgong
 
                     Vector3 scale = this.scalePointMe;
 
-                    GameObject pointCard1 = Instantiate(xiLatPrefab) as GameObject;
-                    pointCard1.name = "xilat";
+                    GameObject pointCardObject = Instantiate(xiLatPrefab);
+                    pointCardObject.name = "xilat";
 
-                    pointCard1.transform.position = posViewPoint;
-                    pointCard1.transform.localScale = scale;
+                    pointCardObject.transform.position = posViewPoint;
+                    pointCardObject.transform.localScale = scale;
 
-                    this.mapPlayerPointView.Add(playerId, pointCard1);
+                    this.mapPlayerPointView.Add(playerId, pointCardObject);
                 }
                 else if (typeCard == SamgongUtils.TYPE_CARD_XIBAN)
                 {
@@ -323,13 +323,13 @@ namespace samgong
 
                     Vector3 scale = this.scalePointMe;
 
-                    GameObject pointCard1 = Instantiate(xiBanPrefab) as GameObject;
-                    pointCard1.name = "xiban";
+                    GameObject pointCardObject = Instantiate(xiBanPrefab);
+                    pointCardObject.name = "xiban";
 
-                    pointCard1.transform.position = posViewPoint;
-                    pointCard1.transform.localScale = scale;
+                    pointCardObject.transform.position = posViewPoint;
+                    pointCardObject.transform.localScale = scale;
 
-                    this.mapPlayerPointView.Add(playerId, pointCard1);
+                    this.mapPlayerPointView.Add(playerId, pointCardObject);
                 }
                 else if (typeCard == SamgongUtils.TYPE_CARD_NGULINH)
                 {
@@ -340,13 +340,13 @@ namespace samgong
 
                     Vector3 scale = this.scalePointMe;
 
-                    GameObject pointCard1 = Instantiate(nguLinhPrefab) as GameObject;
-                    pointCard1.name = "ngulinh";
+                    GameObject pointCardObject = Instantiate(nguLinhPrefab);
+                    pointCardObject.name = "ngulinh";
 
-                    pointCard1.transform.position = posViewPoint;
-                    pointCard1.transform.localScale = scale;
+                    pointCardObject.transform.position = posViewPoint;
+                    pointCardObject.transform.localScale = scale;
 
-                    this.mapPlayerPointView.Add(playerId, pointCard1);
+                    this.mapPlayerPointView.Add(playerId, pointCardObject);
                 }
                 else if (typeCard == SamgongUtils.TYPE_CARD_QUAC)
                 {
@@ -357,13 +357,13 @@ namespace samgong
 
                     Vector3 scale = this.scalePointMe;
 
-                    GameObject pointCard1 = Instantiate(quacPrefab) as GameObject;
-                    pointCard1.name = "quac";
+                    GameObject pointCardObject = Instantiate(quacPrefab);
+                    pointCardObject.name = "quac";
 
-                    pointCard1.transform.position = posViewPoint;
-                    pointCard1.transform.localScale = scale;
+                    pointCardObject.transform.position = posViewPoint;
+                    pointCardObject.transform.localScale = scale;
 
-                    this.mapPlayerPointView.Add(playerId, pointCard1);
+                    this.mapPlayerPointView.Add(playerId, pointCardObject);
                 }
                 else//point
                 {
@@ -402,12 +402,12 @@ namespace samgong
             return posView;
         }
 
-        private IEnumerator animationStackCardNew(List<int> listIndexCardMe, UnityEngine.Vector3 posMe, List<UnityEngine.Vector3> listPosOther, List<int> listPlayerId)
+        private IEnumerator animationStackCardNew(List<int> listIndexCardMe, Vector3 posMe, List<Vector3> listPosOther, List<int> listPlayerId)
         {
             this.isDistributeDone = false;
             ShanAudioManager.Instance.startSoundActionDisCards();
 
-            stackCardMe = Instantiate(cardStackPrefab) as GameObject;
+            stackCardMe = Instantiate(cardStackPrefab);
             stackCardMe.transform.parent = trash.transform;
             stackCardMe.transform.position = posMe;
             stackCardMe.transform.localScale = this.scaleCardMe;
@@ -426,7 +426,7 @@ namespace samgong
             int countIndex = 0;
             foreach (Vector3 posOther in listPosOther)
             {
-                GameObject stackOther = Instantiate(cardStackPrefab) as GameObject;
+                GameObject stackOther = Instantiate(cardStackPrefab);
                 stackOther.transform.parent = trash.transform;
                 stackOther.transform.position = posOther;
                 stackOther.transform.localScale = this.scaleOtherFaceDown;
@@ -518,7 +518,7 @@ namespace samgong
             int indexChildCard = listCard.Count - 1;
             Vector3 posDes = stackCardMe.transform.GetChild(indexChildCard).position;
 
-            GameObject cardCopy = Instantiate(this.cardPrefab) as GameObject;
+            GameObject cardCopy = Instantiate(this.cardPrefab);
             cardCopy.transform.position = this.posCreateCard;
             Destroy(cardCopy, 5f);
             listCardTrash.Add(cardCopy);
@@ -575,7 +575,7 @@ namespace samgong
                 cardModelCard3.ToggleFace();
 
 
-                GameObject cardCopy = Instantiate(this.cardPrefab) as GameObject;
+                GameObject cardCopy = Instantiate(this.cardPrefab);
                 cardCopy.transform.position = this.posCreateCard;
                 Destroy(cardCopy, 5f);
                 listCardTrash.Add(cardCopy);
@@ -628,7 +628,7 @@ namespace samgong
         {
             if (this.stackCardMe == null)
             {
-                stackCardMe = Instantiate(cardStackPrefab) as GameObject;
+                stackCardMe = Instantiate(cardStackPrefab);
                 stackCardMe.transform.parent = trash.transform;
                 stackCardMe.transform.position = posMe;
                 stackCardMe.transform.localScale = this.scaleCardMe;
@@ -729,8 +729,8 @@ namespace samgong
                     }
                     else
                     {
-                        Vector3 nextPosition = Vector3.MoveTowards(cardStack.transform.localScale, scaleDes, speedMoveCardStack);
-                        cardStack.transform.localScale = nextPosition;
+                        Vector3 nextScale = Vector3.MoveTowards(cardStack.transform.localScale, scaleDes, speedMoveCardStack);
+                        cardStack.transform.localScale = nextScale;
 
                         Vector3 vectorKhoang = scaleDes - cardStack.transform.localScale;
                         float khoangCachScale = vectorKhoang.sqrMagnitude;
@@ -856,7 +856,7 @@ namespace samgong
 
         private IEnumerator animationMoreCardMe(Vector3 posDes, Vector3 scaleDes, bool isToMe)
         {
-            GameObject cardCopy = Instantiate(cardPrefab) as GameObject;
+            GameObject cardCopy = Instantiate(cardPrefab);
             cardCopy.transform.position = posCreateCard;
 
             CardModel cardModel = cardCopy.GetComponent<CardModel>();
@@ -982,7 +982,7 @@ namespace samgong
 
         public void Reset()
         {
-            List<UnityEngine.GameObject> listCardTrashScene = new List<GameObject>();
+            List<GameObject> listCardTrashScene = new List<GameObject>();
             for (int i = 0; i < this.trash.transform.childCount; i++)
             {
                 listCardTrashScene.Add(this.trash.transform.GetChild(i).gameObject);
