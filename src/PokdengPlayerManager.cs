@@ -129,13 +129,13 @@ public class PokdengPlayerManager : MonoBehaviour {
 		} else {
 			// remove deck user other
 			if(mapUserOther.ContainsKey(user.Id)){
-				GameObject gameOb = mapUserOther [user.Id];
-				if (gameOb != null) {
-					PlayerController playerCtrl = gameOb.GetComponent<PlayerController> ();
+				GameObject objRemove = mapUserOther [user.Id];
+				if (objRemove != null) {
+					PlayerController playerCtrl = objRemove.GetComponent<PlayerController> ();
 					int seatIndex = playerCtrl.IndexSeat;
 
-					if (gameOb != null) {
-						Destroy (gameOb);
+					if (objRemove != null) {
+						Destroy (objRemove);
 					}
 					mapUserOther.Remove (user.Id);
 

@@ -75,8 +75,8 @@ public class ShanChipManager: MonoBehaviour {
 	public void onDrawChipBetBackToUser(int playerId,Vector3 posPlayer)
 	{
 		if (mapPlayerChipBet.ContainsKey(playerId)) {
-			GameObject chiPlayer = mapPlayerChipBet[playerId];
-			onMoveChip(chiPlayer,posPlayer);
+			GameObject chipPlayer = mapPlayerChipBet[playerId];
+			onMoveChip(chipPlayer,posPlayer);
 		}
 
 		if (mapPlayerViewBet.ContainsKey(playerId)) {
@@ -90,10 +90,10 @@ public class ShanChipManager: MonoBehaviour {
 	public void onDrawChipBetToBank(int playerId)
 	{
 		if (mapPlayerChipBet.ContainsKey(playerId)) {
-			GameObject chiPlayer = mapPlayerChipBet[playerId];
-			listChipTrash.Add(chiPlayer);
+			GameObject chipPlayer = mapPlayerChipBet[playerId];
+			listChipTrash.Add(chipPlayer);
 			List<GameObject> lstObj = new List<GameObject> ();
-			lstObj.Add (chiPlayer);
+			lstObj.Add (chipPlayer);
 			onMoveToDealerList(lstObj);
 		}
 

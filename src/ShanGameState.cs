@@ -1029,7 +1029,7 @@ public class ShanGameState : MonoBehaviour
         {
             string msg = data.GetUtfString("content");
             /*  Show notify  */
-            GameObject notifyInGame = Instantiate(ingameNotifyPrefab) as GameObject;
+            GameObject notifyInGame = Instantiate(ingameNotifyPrefab);
             IngameNotifyController ingameController = notifyInGame.GetComponent<IngameNotifyController>();
             ingameController.Show(msg, 1);
             notifyInGame.transform.SetParent(CanvasPopup.transform, false);

@@ -220,7 +220,7 @@ public class ShanPlayerManager : MonoBehaviour {
 	private void cloneViewOtherPlayer(int indexSeat, User userOther) {
 		if(!mapUserOther.ContainsKey(userOther.Id)) {
 			// hien thi player khac trong deck
-			GameObject objOtherPlayerInDeck = Instantiate(playerPrefab) as GameObject;
+			GameObject objOtherPlayerInDeck = Instantiate(playerPrefab);
 			objOtherPlayerInDeck.name = "player_other_" + userOther.Id;
 			// vi tri theo ghden
 			objOtherPlayerInDeck.transform.position = getPosPlayerOther(indexSeat);
@@ -320,9 +320,9 @@ public class ShanPlayerManager : MonoBehaviour {
 							PlayerController playerController = player.GetComponent<PlayerController>();
 							playerController.loadCountDown(time);
 						} else {
-							GameObject objUserOhter = getGameObjectUserOtherById(userInList.Id);
-							if(objUserOhter != null) {
-								PlayerController playerController = objUserOhter.GetComponent<PlayerController>();
+							GameObject objUserOther = getGameObjectUserOtherById(userInList.Id);
+							if(objUserOther != null) {
+								PlayerController playerController = objUserOther.GetComponent<PlayerController>();
 								playerController.loadCountDown(time);
 							}
 						}
@@ -345,8 +345,8 @@ public class ShanPlayerManager : MonoBehaviour {
 								PlayerController playerController = player.GetComponent<PlayerController>();
 								playerController.loadCountDown(time);
 							} else {
-								GameObject objUserOhter = getGameObjectUserOtherById(userInList.Id);
-								PlayerController playerController = objUserOhter.GetComponent<PlayerController>();
+								GameObject objUserOther = getGameObjectUserOtherById(userInList.Id);
+								PlayerController playerController = objUserOther.GetComponent<PlayerController>();
 								playerController.loadCountDown(time);
 							}
 							break;
@@ -368,8 +368,8 @@ public class ShanPlayerManager : MonoBehaviour {
 							PlayerController playerController = player.GetComponent<PlayerController>();
 							playerController.stopCountDown();
 						} else {
-							GameObject objUserOhter = getGameObjectUserOtherById(userInList.Id);
-							PlayerController playerController = objUserOhter.GetComponent<PlayerController>();
+							GameObject objUserOther = getGameObjectUserOtherById(userInList.Id);
+							PlayerController playerController = objUserOther.GetComponent<PlayerController>();
 							playerController.stopCountDown();
 						}
 						break;
@@ -383,8 +383,8 @@ public class ShanPlayerManager : MonoBehaviour {
 			PlayerController playerController = player.GetComponent<PlayerController>();
 			playerController.stopCountDown();
 		} else {
-			GameObject objUserOhter = getGameObjectUserOtherById(user.Id);
-			PlayerController playerController = objUserOhter.GetComponent<PlayerController>();
+			GameObject objUserOther = getGameObjectUserOtherById(user.Id);
+			PlayerController playerController = objUserOther.GetComponent<PlayerController>();
 			playerController.stopCountDown();
 		}
 	}
@@ -435,8 +435,8 @@ public class ShanPlayerManager : MonoBehaviour {
 							if(userInList.IsItMe) {
 								pos = player.transform.position;
 							} else {
-								GameObject objUserOhter = getGameObjectUserOtherById(userInList.Id);
-								pos = objUserOhter.transform.position;
+								GameObject objUserOther = getGameObjectUserOtherById(userInList.Id);
+								pos = objUserOther.transform.position;
 							}
 						}
 				}
@@ -454,9 +454,9 @@ public class ShanPlayerManager : MonoBehaviour {
 				if(userInList.IsItMe) {
 					pos = player.transform.position;
 				} else {
-					GameObject objUserOhter = getGameObjectUserOtherById(userInList.Id);
-					if(objUserOhter != null) {
-						pos = objUserOhter.transform.position;
+					GameObject objUserOther = getGameObjectUserOtherById(userInList.Id);
+					if(objUserOther != null) {
+						pos = objUserOther.transform.position;
 					}
 				}
 				break;
@@ -479,9 +479,9 @@ public class ShanPlayerManager : MonoBehaviour {
 					playerController.updateMoneyWithAnimation(money);
 					playerController.updateVip(vip);
 				} else {
-					GameObject objUserOhter = getGameObjectUserOtherById(userInList.Id);
-					if(objUserOhter != null) {
-						PlayerController playerController = objUserOhter.GetComponent<PlayerController>();
+					GameObject objUserOther = getGameObjectUserOtherById(userInList.Id);
+					if(objUserOther != null) {
+						PlayerController playerController = objUserOther.GetComponent<PlayerController>();
 						playerController.updateMoneyWithAnimation(money);
 						playerController.updateVip(vip);
 					}
@@ -514,9 +514,9 @@ public class ShanPlayerManager : MonoBehaviour {
 				PlayerController playerController = player.GetComponent<PlayerController>();
 				playerController.onDimPlayer();
 			} else {
-				GameObject objUserOhter = getGameObjectUserOtherById(user.Id);
-				if(objUserOhter != null) {
-					PlayerController playerController = objUserOhter.GetComponent<PlayerController>();
+				GameObject objUserOther = getGameObjectUserOtherById(user.Id);
+				if(objUserOther != null) {
+					PlayerController playerController = objUserOther.GetComponent<PlayerController>();
 					playerController.onDimPlayer();
 				}
 			}
@@ -529,9 +529,9 @@ public class ShanPlayerManager : MonoBehaviour {
 				PlayerController playerController = player.GetComponent<PlayerController>();
 				playerController.onUnDimPlayer();
 			} else {
-				GameObject objUserOhter = getGameObjectUserOtherById(user.Id);
-				if(objUserOhter != null) {
-					PlayerController playerController = objUserOhter.GetComponent<PlayerController>();
+				GameObject objUserOther = getGameObjectUserOtherById(user.Id);
+				if(objUserOther != null) {
+					PlayerController playerController = objUserOther.GetComponent<PlayerController>();
 					playerController.onUnDimPlayer();
 				}
 			}

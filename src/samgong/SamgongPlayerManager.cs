@@ -146,15 +146,15 @@ namespace samgong
            else if (mapUserOther.ContainsKey(userOther.Id))
             {
                 // Destroy player GameObject
-                GameObject g = mapUserOther[userOther.Id];
-                if (g != null)
+                GameObject objRemove = mapUserOther[userOther.Id];
+                if (objRemove != null)
                 {
-                    PlayerController playerController = g.GetComponent<PlayerController>();
+                    PlayerController playerController = objRemove.GetComponent<PlayerController>();
                     int  indexSeat = playerController.IndexSeat;
 
 
-                    if (g != null)
-                        Destroy(g);
+                    if (objRemove != null)
+                        Destroy(objRemove);
                     mapUserOther.Remove(userOther.Id);
                     chatController.removeUserOnDeck(userOther.Id);
                 }
