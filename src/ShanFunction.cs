@@ -87,16 +87,16 @@ public class ShanFunction : MonoBehaviour
         {
             quickBet = new samgong.SamgongQuickBet();
            
-            ISFSObject user_quickBetto = (SFSObject) playerInfo.GetSFSObject("shanQuickBet");
+            ISFSObject userQuickBet = (SFSObject) playerInfo.GetSFSObject("shanQuickBet");
 
-            long maxBet = user_quickBetto.GetLong("shanVolumeToBet");
+            long maxBet = userQuickBet.GetLong("shanVolumeToBet");
 
-            ISFSArray quickBet_arr = (SFSArray) user_quickBetto.GetSFSArray("shanArrQuickBetSize");
+            ISFSArray arrQuickBet = (SFSArray) userQuickBet.GetSFSArray("shanArrQuickBetSize");
             List<long> listBetPlayerQuickBet = new List<long>();
-            for (int i = 0; i < quickBet_arr.Size(); i++)
+            for (int i = 0; i < arrQuickBet.Size(); i++)
             {
-                long valueBetSelecttion = (long) quickBet_arr.GetElementAt(i);
-                listBetPlayerQuickBet.Add(valueBetSelecttion);
+                long valueBetSelection = (long) arrQuickBet.GetElementAt(i);
+                listBetPlayerQuickBet.Add(valueBetSelection);
             }
             
             quickBet.maxBet = maxBet;

@@ -75,16 +75,16 @@ namespace samgong
             SamgongQuickBet samgongQuickBet = new SamgongQuickBet();
                
 
-              SFSObject _playerInfo1 =(SFSObject) user.GetVariable("playerInfo").Value;
+              SFSObject playerInfo =(SFSObject) user.GetVariable("playerInfo").Value;
 
-              SFSObject quickBet = (SFSObject)_playerInfo1.GetSFSObject("samgongQuickBet");
+              SFSObject quickBet = (SFSObject)playerInfo.GetSFSObject("samgongQuickBet");
               long samgongVolumeToBet = quickBet.GetLong("samgongVolumeToBet");
               SFSArray samgongArrQuickBetSize = (SFSArray)quickBet.GetSFSArray("samgongArrQuickBetSize");
               List<long> list = new List<long>();
               for (int i = 0; i < samgongArrQuickBetSize.Size(); i++)
               {
-                  long num = (long)samgongArrQuickBetSize.GetElementAt(i);
-                  list.Add(num);
+                  long quickBetSize = (long)samgongArrQuickBetSize.GetElementAt(i);
+                  list.Add(quickBetSize);
               }
               samgongQuickBet.maxBet = samgongVolumeToBet;
               samgongQuickBet.listQuickBet = list;
