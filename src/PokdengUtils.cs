@@ -95,10 +95,10 @@ public class PokdengUtils : MonoBehaviour {
 		if (money < 1000) {
 			strView = string.Format ("{0:n0}", money);
 		} else if (money >= 1000 && money < 1000000) {
-			double moneyK = System.Math.Round(money / ((double)1000), 2);
+			double moneyK = System.Math.Round(money / 1000.0, 2);
 			strView = moneyK + "K";
 		} else if (money >= 1000000) {
-			double moneyM = System.Math.Round(money / ((double)1000000), 2);
+			double moneyM = System.Math.Round(money / 1000000.0, 2);
 			strView = moneyM + "M";
 		}
 		return strView;

@@ -330,16 +330,16 @@ namespace samgong
             string strMoneyView = string.Format("{0:n0}", moneyDeck);
             textMoneyRaise.text = "$ " + strMoneyView;
             sliderRaise.minValue = moneyDeck;
-            sliderRaise.value = (float)moneyDeck;
+            sliderRaise.value = moneyDeck;
             moneySelectRaise = moneyDeck;
             if (moneyUser <= moneyBank)
             {
-                sliderRaise.maxValue = (float)moneyUser;
+                sliderRaise.maxValue = moneyUser;
                 moneyAllIn = moneyUser;
             }
             else
             {
-                sliderRaise.maxValue = (float)moneyBank;
+                sliderRaise.maxValue = moneyBank;
                 moneyAllIn = moneyBank;
             }
             // % moneybank, chia 100 ve sô nguyên sau do lại nahn 100
@@ -363,7 +363,7 @@ namespace samgong
             string strMoneyView = string.Format("{0:n0}", moneyDeck);
             textMoneyRaise.text = "$ " + strMoneyView;
             sliderRaise.minValue = moneyDeck;
-            sliderRaise.value = (float)moneyDeck;
+            sliderRaise.value = moneyDeck;
             moneySelectRaise = moneyDeck;
             sliderRaise.maxValue = samgongQuickBet.maxBet;
             moneyAllIn = samgongQuickBet.maxBet;
@@ -424,8 +424,8 @@ namespace samgong
             }
             else
             {
-                long temp = moneyInput % 100;
-                long result = moneyInput - temp;
+                long remainder = moneyInput % 100;
+                long result = moneyInput - remainder;
                 return result;
             }
         }
