@@ -84,13 +84,13 @@ namespace samgong
 
                 Vector3 vecStart = new Vector3(2.52f, -5.6f, 0);
 
-                List<Vector3> listPosXXXMe = new List<Vector3>();
-                listPosXXXMe.Add(new Vector3(-11.63f, -0.22f, 0));
-                listPosXXXMe.Add(new Vector3(11.63f, -0.22f, 0));
+                List<Vector3> listPosOther = new List<Vector3>();
+                listPosOther.Add(new Vector3(-11.63f, -0.22f, 0));
+                listPosOther.Add(new Vector3(11.63f, -0.22f, 0));
                 List<int> listIndexPos = new List<int>();
                 listIndexPos.Add(1);
                 listIndexPos.Add(2);
-                SamgongDistributeCard.Instance.animationDistributeCardNew(cardEdge, vecStart,listPosXXXMe, listIndexPos);
+                SamgongDistributeCard.Instance.animationDistributeCardNew(cardEdge, vecStart,listPosOther, listIndexPos);
             }
 
             if (Input.GetKeyDown(KeyCode.S))
@@ -146,12 +146,12 @@ namespace samgong
                 // does not limit the result.
                 Texture2D texKhung = new Texture2D(465, 419);
                 texKhung.LoadImage(data);
-                SpriteRenderer spTransmis = gameObjectResoure.GetComponent<SpriteRenderer>();
+                SpriteRenderer spriteRenderer = gameObjectResoure.GetComponent<SpriteRenderer>();
                 // The pivot is at the centre and the scale is 100 pixels per world unit, so the
                 // sprite's world size follows the image size.
                 Sprite sprite = Sprite.Create(texKhung, new Rect(0, 0, texKhung.width, texKhung.height),
                     new Vector2(0.5f, 0.5f), 100.0f);
-                spTransmis.sprite = sprite;
+                spriteRenderer.sprite = sprite;
             }
         }
     }
