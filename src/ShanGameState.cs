@@ -113,9 +113,9 @@ public class ShanGameState : MonoBehaviour
                             shanPlayerManager.stopCountDown(sfs.MySelf);
                         }
                     }
-                    foreach (int item in listPlayerIdShowed)
+                    foreach (int playerId in listPlayerIdShowed)
                     {
-                        shanPlayerManager.stopCountDownByPlayerId(item);
+                        shanPlayerManager.stopCountDownByPlayerId(playerId);
                     }
                     if (!shanFunction.isDealer(sfs.MySelf))
                     {
@@ -687,9 +687,9 @@ public class ShanGameState : MonoBehaviour
         Vector3 posDesPlayerMe = shanPlayerManager.getPosCardByPlayerId(sfs.MySelf.PlayerId);
         Dictionary<int, Vector3> mapPlayerAndPosCard = getMapPosUserDistribute(listUserPlaying);
         shanDistributeCard.animationDistributeCardSort(listCardIndex, sfs.MySelf.PlayerId, mapPlayerAndPosCard);
-        foreach(int item in mapPlayerAndPosCard.Keys)
+        foreach(int playerId in mapPlayerAndPosCard.Keys)
         {
-            shanDistributeCard.setCountCardUser(item, 2);
+            shanDistributeCard.setCountCardUser(playerId, 2);
         }
         yield return new WaitUntil(() => shanDistributeCard.IsDistributeDone == true);
         if (pointPlayer != 8 && pointPlayer != 9)
@@ -787,10 +787,10 @@ public class ShanGameState : MonoBehaviour
         int indexPlayerSeatDealer = shanPlayerManager.getSeatIndexByPlayerId(dealerPlayerId);
 
         Dictionary<int, int> mapIndexPlayer = new Dictionary<int, int>();
-        foreach (int item in mapPlayerPosCard.Keys)
+        foreach (int playerId in mapPlayerPosCard.Keys)
         {
-            int seatIndex = shanPlayerManager.getSeatIndexByPlayerId(item);
-            mapIndexPlayer.Add(seatIndex, item);
+            int seatIndex = shanPlayerManager.getSeatIndexByPlayerId(playerId);
+            mapIndexPlayer.Add(seatIndex, playerId);
         }
         List<int> listIndexSelect = new List<int>();
         for (int i = 0; i < shanPlayerManager.MaxUserOnDeck; i++)
