@@ -191,13 +191,13 @@ public class PokdengDistributeCard : MonoBehaviour {
     /// <param name="xCount"></param>
     public void viewXCountChip(Vector3 posView, bool isMe, int xCount) {
         if (xCount > 1) {
-            GameObject objChipPrefab = Instantiate(xCountChipPrefab);
-            listAnimaWinLose.Add(objChipPrefab);
-            ShanXCountChip shanXCountChip = objChipPrefab.GetComponent<ShanXCountChip>();
+            GameObject xCountChip = Instantiate(xCountChipPrefab);
+            listAnimaWinLose.Add(xCountChip);
+            ShanXCountChip shanXCountChip = xCountChip.GetComponent<ShanXCountChip>();
             shanXCountChip.setXCountChipView(xCount);
             posView.x += 2;
             posView.y += 2;
-            objChipPrefab.transform.position = posView;
+            xCountChip.transform.position = posView;
         }
     }
 
