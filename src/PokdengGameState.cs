@@ -125,14 +125,14 @@ public class PokdengGameState : MonoBehaviour
                     {
                         shanButtonController.onHideShow3Card();
                     }
-                    if (shanButtonController.getIndexButtonSelect() == 1)
+                    if (shanButtonController.getIndexButtonSelect() == ShanPanelBtDealer.BT_GET_MORE_CARD)
                     {
-                        if (isAlowGetMoreCard())
+                        if (isAllowGetMoreCard())
                         {
                             sendDealerGetMoreCardToServer();
                         }
                     }
-                    else if (shanButtonController.getIndexButtonSelect() == 2)
+                    else if (shanButtonController.getIndexButtonSelect() == ShanPanelBtDealer.BT_SHOW_ALL)
                     {
                         sendShowHandAll();
                     }
@@ -148,7 +148,7 @@ public class PokdengGameState : MonoBehaviour
         else if (cmd == PokdengUtils.CMD_DECK_DEALING)
         {
             gameState = PokdengUtils.STATE_MSG_DEALCARDS;
-            StartCoroutine(distribuCard(dataObject));
+            StartCoroutine(distributeCard(dataObject));
         }
         else if (cmd == PokdengUtils.CMD_DECK_NEXTCARD)
         {
@@ -252,14 +252,14 @@ public class PokdengGameState : MonoBehaviour
             }
             if (!shanFunction.isDealer(sfs.MySelf))
             {
-                if (shanButtonController.getIndexButtonSelect() == 1)
+                if (shanButtonController.getIndexButtonSelect() == ShanPanelBtUserNormal.BT_GET_MORE_CARD)
                 {
-                    if (isAlowGetMoreCard())
+                    if (isAllowGetMoreCard())
                     {
                         sendPlayerGetMoreCardToServer();
                     }
                 }
-                else if (shanButtonController.getIndexButtonSelect() == 2)
+                else if (shanButtonController.getIndexButtonSelect() == ShanPanelBtUserNormal.BT_CANCEL)
                 {
                     sendCancelGetCard();
                 }
@@ -577,10 +577,10 @@ public class PokdengGameState : MonoBehaviour
         long moneyBank = shanFunction.getMoneyBank(sfs.LastJoinedRoom);
         if (!shanFunction.isDealer(sfs.MySelf))
         {
-            long moneyUser = shanFunction.getMoneyDeck(sfs.LastJoinedRoom);
+            long moneyDeck = shanFunction.getMoneyDeck(sfs.LastJoinedRoom);
             long moneyPlayer = shanFunction.getMoneyUser(sfs.MySelf);
             samgong.SamgongQuickBet shanQuickBet = shanFunction.getQuickBet(sfs.MySelf);
-            shanButtonController.setButtonBet(moneyUser, shanQuickBet);
+            shanButtonController.setButtonBet(moneyDeck, shanQuickBet);
         }
         pokdengChipManager.onDrawMoneyBank(moneyBank);
         if (!shanFunction.isDealer(sfs.MySelf))
@@ -659,7 +659,7 @@ public class PokdengGameState : MonoBehaviour
     }
 
   
-    private IEnumerator distribuCard(SFSObject dataObject)
+    private IEnumerator distributeCard(SFSObject dataObject)
     {
         ShanAnimationController.Instance.stopAniWaiting();
         pokdengPlayerManager.stopCountDownAll();
@@ -697,7 +697,7 @@ public class PokdengGameState : MonoBehaviour
     }
 
 
-    private bool isAlowGetMoreCard()
+    private bool isAllowGetMoreCard()
     {
         User myself = sfs.MySelf;
         int gameState = getGameState();
@@ -925,7 +925,7 @@ public class PokdengGameState : MonoBehaviour
 
     public void onDealerClickGetMoreCard()
     {
-        if (isAlowGetMoreCard())
+        if (isAllowGetMoreCard())
         {
             sendDealerGetMoreCardToServer();
         }
@@ -939,7 +939,7 @@ public class PokdengGameState : MonoBehaviour
 
     public void onPlayerClickGetMoreCard()
     {
-        if (isAlowGetMoreCard())
+        if (isAllowGetMoreCard())
         {
             sendPlayerGetMoreCardToServer();
         }
@@ -974,8 +974,8 @@ public class PokdengGameState : MonoBehaviour
     {
         if (shanButtonController.isBtRaiseIsBetSummit())
         {
-            long num = shanButtonController.getMoneyRaiseSelect();
-            sendBetToServer(num);
+            long money = shanButtonController.getMoneyRaiseSelect();
+            sendBetToServer(money);
             shanButtonController.onHideButtonBet();
             ShanAudioManager.Instance.startSoundActionClickBTOneShot();
         }
@@ -985,8 +985,8 @@ public class PokdengGameState : MonoBehaviour
     {
         if (!shanFunction.isDealer(sfs.MySelf))
         {
-            long num = shanButtonController.getMoneyBtMin();
-            sendBetToServer(num);
+            long money = shanButtonController.getMoneyBtMin();
+            sendBetToServer(money);
             shanButtonController.onHideButtonBet();
             ShanAudioManager.Instance.startSoundActionClickBTOneShot();
         }
@@ -996,8 +996,8 @@ public class PokdengGameState : MonoBehaviour
     {
         if (!shanFunction.isDealer(sfs.MySelf))
         {
-            long num = shanButtonController.getMoneyBtMedium();
-            sendBetToServer(num);
+            long money = shanButtonController.getMoneyBtMedium();
+            sendBetToServer(money);
             shanButtonController.onHideButtonBet();
             ShanAudioManager.Instance.startSoundActionClickBTOneShot();
         }
@@ -1007,8 +1007,8 @@ public class PokdengGameState : MonoBehaviour
     {
         if (!shanFunction.isDealer(sfs.MySelf))
         {
-            long num = shanButtonController.getMoneyBtBig();
-            sendBetToServer(num);
+            long money = shanButtonController.getMoneyBtBig();
+            sendBetToServer(money);
             shanButtonController.onHideButtonBet();
             ShanAudioManager.Instance.startSoundActionClickBTOneShot();
         }
@@ -1018,8 +1018,8 @@ public class PokdengGameState : MonoBehaviour
     {
         if (!shanFunction.isDealer(sfs.MySelf))
         {
-            long num = shanButtonController.getMoneyMax();
-            sendBetToServer(num);
+            long money = shanButtonController.getMoneyMax();
+            sendBetToServer(money);
             shanButtonController.onHideButtonBet();
             ShanAudioManager.Instance.startSoundActionClickBTOneShot();
         }

@@ -113,20 +113,20 @@ public class ShanGameState : MonoBehaviour
                             shanPlayerManager.stopCountDown(sfs.MySelf);
                         }
                     }
-                    foreach (int item in listPlayerIdShowed)
+                    foreach (int playerId in listPlayerIdShowed)
                     {
-                        shanPlayerManager.stopCountDownByPlayerId(item);
+                        shanPlayerManager.stopCountDownByPlayerId(playerId);
                     }
                     if (!shanFunction.isDealer(sfs.MySelf))
                     {
-                        if(shanButtonController.getIndexButtonSelect() == 1)
+                        if(shanButtonController.getIndexButtonSelect() == ShanPanelBtUserNormal.BT_GET_MORE_CARD)
                         {
-                            if(isAlowGetMoreCard())
+                            if(isAllowGetMoreCard())
                             {
                                 sendGetMoreCardToServer();
                             }
                         }
-                        else if(shanButtonController.getIndexButtonSelect() == 2)
+                        else if(shanButtonController.getIndexButtonSelect() == ShanPanelBtUserNormal.BT_CANCEL)
                         {
                             sendCancelGetCard();
                         }
@@ -145,18 +145,18 @@ public class ShanGameState : MonoBehaviour
                         {
                             shanButtonController.onHideShow3Card();
                         }
-                        if (shanButtonController.getIndexButtonSelect() == 1)
+                        if (shanButtonController.getIndexButtonSelect() == ShanPanelBtDealer.BT_GET_MORE_CARD)
                         {
-                            if(isAlowGetMoreCard())
+                            if(isAllowGetMoreCard())
                             {
                                 sendGetMoreCardToServer();
                             }
                         }
-                        else if (shanButtonController.getIndexButtonSelect() == 0)
+                        else if (shanButtonController.getIndexButtonSelect() == ShanPanelBtDealer.BT_SHOW_3_CARD)
                         {
                             sendShowUser3Card();
                         }
-                        else if (shanButtonController.getIndexButtonSelect() == 2)
+                        else if (shanButtonController.getIndexButtonSelect() == ShanPanelBtDealer.BT_SHOW_ALL)
                         {
                             sendShowHandAll();
                         }
@@ -171,7 +171,7 @@ public class ShanGameState : MonoBehaviour
             else if (cmd == ShanUtils.CMD_DECK_DEALING)
             {
                 gameState = ShanUtils.STATE_MSG_DEALCARDS;
-                StartCoroutine(distribuCard(dataObject));
+                StartCoroutine(distributeCard(dataObject));
             }
             else if (cmd == ShanUtils.CMD_DECK_NEXTCARD)
             {
@@ -529,14 +529,14 @@ public class ShanGameState : MonoBehaviour
                 listCardIndexDealer.Add(cardValue);
             }
             Vector3 posShowCardDealer = shanPlayerManager.getPosPlayerByPlayerId(playerIdDealer);
-            bool isMe2 = false;
+            bool isMeDealer = false;
             if (playerIdDealer == sfs.MySelf.PlayerId)
             {
-                isMe2 = true;
+                isMeDealer = true;
             }
             if(posShowCardDealer != Vector3.zero)
             {
-                shanDistributeCard.animationShowCardNew(playerIdDealer, listCardIndexDealer, posShowCardDealer, isMe2);
+                shanDistributeCard.animationShowCardNew(playerIdDealer, listCardIndexDealer, posShowCardDealer, isMeDealer);
                 shanDistributeCard.viewPointCard(posShowCardDealer, totalDealer, false, playerIdDealer);
             }
             
@@ -614,8 +614,8 @@ public class ShanGameState : MonoBehaviour
 
     private void onViewTableInfo(SFSObject dataObject)
     {
-        SFSObject d = (SFSObject)dataObject.GetSFSObject("data");
-        int bankerPlayerId = d.GetInt("dealerPlayerId");
+        SFSObject data = (SFSObject)dataObject.GetSFSObject("data");
+        int bankerPlayerId = data.GetInt("dealerPlayerId");
         playerIdDealer = bankerPlayerId;
         if (bankerPlayerId == sfs.MySelf.PlayerId)
         {
@@ -625,7 +625,7 @@ public class ShanGameState : MonoBehaviour
         {
             shanButtonController.IsDealer = false;
         }
-        gameState = d.GetInt("gameState");
+        gameState = data.GetInt("gameState");
         if (!shanFunction.isMePlaying(sfs.MySelf))
         {
             ShanAnimationController.Instance.startAniWaiting();
@@ -641,7 +641,7 @@ public class ShanGameState : MonoBehaviour
         }
         Vector3 posBank = shanPlayerManager.getPosBankByPlayerId(bankerPlayerId);
         dealerBank.transform.position = posBank;
-        long bankMoney = d.GetLong("bankAccount");
+        long bankMoney = data.GetLong("bankAccount");
         shanChipManager.onDrawMoneyBank(bankMoney);
         shanButtonController.onViewMoneyBank(bankMoney);
         shanPlayerManager.processDimUserOnDeck();
@@ -668,7 +668,7 @@ public class ShanGameState : MonoBehaviour
         dealerBankController.moveDealerBank(posDes);
         yield return null;
     }
-    private IEnumerator distribuCard(SFSObject dataObject)
+    private IEnumerator distributeCard(SFSObject dataObject)
     {
         ShanAnimationController.Instance.stopAniWaiting();
         shanPlayerManager.stopCountDownAll();
@@ -685,11 +685,11 @@ public class ShanGameState : MonoBehaviour
         }
         List<User> listUserPlaying = getListUserPlaying();
         Vector3 posDesPlayerMe = shanPlayerManager.getPosCardByPlayerId(sfs.MySelf.PlayerId);
-        Dictionary<int, Vector3> mapPlayerAndPosCard = getMapPosUserDistribu(listUserPlaying);
+        Dictionary<int, Vector3> mapPlayerAndPosCard = getMapPosUserDistribute(listUserPlaying);
         shanDistributeCard.animationDistributeCardSort(listCardIndex, sfs.MySelf.PlayerId, mapPlayerAndPosCard);
-        foreach(int item in mapPlayerAndPosCard.Keys)
+        foreach(int playerId in mapPlayerAndPosCard.Keys)
         {
-            shanDistributeCard.setCountCardUser(item, 2);
+            shanDistributeCard.setCountCardUser(playerId, 2);
         }
         yield return new WaitUntil(() => shanDistributeCard.IsDistributeDone == true);
         if (pointPlayer != 8 && pointPlayer != 9)
@@ -699,7 +699,7 @@ public class ShanGameState : MonoBehaviour
         shanDistributeCard.viewPointCard(posDesPlayerMe, pointPlayer, true, sfs.MySelf.PlayerId);
         yield return null;
     }
-    private bool isAlowGetMoreCard()
+    private bool isAllowGetMoreCard()
     {
         User user = sfs.MySelf;        
         int gameState = getGameState();
@@ -769,10 +769,10 @@ public class ShanGameState : MonoBehaviour
         }
     }
     //Tra ve vi tri hien tai nguoi choi theo thu tu phat bai
-    private Dictionary<int, Vector3> getMapPosUserDistribu(List<User> listUser)
+    private Dictionary<int, Vector3> getMapPosUserDistribute(List<User> listUser)
     {
         Dictionary<int, Vector3> mapPlayerPosCard = new Dictionary<int, Vector3>();
-        int indexPlayerDealer = -1;
+        int dealerPlayerId = -1;
         // ghi lai 
         foreach (User user in listUser)
         {
@@ -780,17 +780,17 @@ public class ShanGameState : MonoBehaviour
             mapPlayerPosCard.Add(user.PlayerId, posCard);
             if (shanFunction.isDealer(user))
             {
-                indexPlayerDealer = user.PlayerId;
+                dealerPlayerId = user.PlayerId;
             }
         }
 
-        int indexPlayerSeatDealer = shanPlayerManager.getSeatIndexByPlayerId(indexPlayerDealer);
+        int indexPlayerSeatDealer = shanPlayerManager.getSeatIndexByPlayerId(dealerPlayerId);
 
         Dictionary<int, int> mapIndexPlayer = new Dictionary<int, int>();
-        foreach (int item in mapPlayerPosCard.Keys)
+        foreach (int playerId in mapPlayerPosCard.Keys)
         {
-            int seatIndex = shanPlayerManager.getSeatIndexByPlayerId(item);
-            mapIndexPlayer.Add(seatIndex, item);
+            int seatIndex = shanPlayerManager.getSeatIndexByPlayerId(playerId);
+            mapIndexPlayer.Add(seatIndex, playerId);
         }
         List<int> listIndexSelect = new List<int>();
         for (int i = 0; i < shanPlayerManager.MaxUserOnDeck; i++)
@@ -899,7 +899,7 @@ public class ShanGameState : MonoBehaviour
     }
     public void onClickGetMoreCard()
     {
-        if(isAlowGetMoreCard())
+        if(isAllowGetMoreCard())
         {
             sendGetMoreCardToServer();
         }
@@ -1029,7 +1029,7 @@ public class ShanGameState : MonoBehaviour
         {
             string msg = data.GetUtfString("content");
             /*  Show notify  */
-            GameObject notifyInGame = Instantiate(ingameNotifyPrefab) as GameObject;
+            GameObject notifyInGame = Instantiate(ingameNotifyPrefab);
             IngameNotifyController ingameController = notifyInGame.GetComponent<IngameNotifyController>();
             ingameController.Show(msg, 1);
             notifyInGame.transform.SetParent(CanvasPopup.transform, false);

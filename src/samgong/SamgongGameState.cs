@@ -140,14 +140,14 @@ namespace samgong
                         }
                         if (!shanFunction.isDealer(sfs.MySelf))
                         {
-                            if (shanButtonController.getIndexButtonSelect() == 1)
+                            if (shanButtonController.getIndexButtonSelect() == ShanPanelBtUserNormal.BT_GET_MORE_CARD)
                             {
-                                if (isAlowGetMoreCard())
+                                if (isAllowGetMoreCard())
                                 {
                                     sendGetMoreCardToServer();
                                 }
                             }
-                            else if (shanButtonController.getIndexButtonSelect() == 2)
+                            else if (shanButtonController.getIndexButtonSelect() == ShanPanelBtUserNormal.BT_CANCEL)
                             {
                                 sendCancelGetCard();
                             }
@@ -168,18 +168,18 @@ namespace samgong
                                 shanButtonController.onHideShow3Card();
                             }
 
-                            if (shanButtonController.getIndexButtonSelect() == 1)
+                            if (shanButtonController.getIndexButtonSelect() == ShanPanelBtDealer.BT_GET_MORE_CARD)
                             {
-                                if (isAlowGetMoreCard())
+                                if (isAllowGetMoreCard())
                                 {
                                     sendGetMoreCardToServer();
                                 }
                             }
-                            else if (shanButtonController.getIndexButtonSelect() == 0)
+                            else if (shanButtonController.getIndexButtonSelect() == ShanPanelBtDealer.BT_SHOW_3_CARD)
                             {
                                 sendShowUser3Card();
                             }
-                            else if (shanButtonController.getIndexButtonSelect() == 2)
+                            else if (shanButtonController.getIndexButtonSelect() == ShanPanelBtDealer.BT_SHOW_ALL)
                             {
                                 sendShowHandAll();
                             }
@@ -194,7 +194,7 @@ namespace samgong
                 else if (cmd == ShanUtils.CMD_DECK_DEALING)
                 {
                     this.gameState = ShanUtils.STATE_MSG_DEALCARDS;
-                    StartCoroutine(distribuCard(dataObject));
+                    StartCoroutine(distributeCard(dataObject));
                 }
                 else if (cmd == ShanUtils.CMD_DECK_NEXTCARD)
                 {
@@ -667,12 +667,12 @@ namespace samgong
 
             if (!shanFunction.isDealer(sfs.MySelf))
             {
-                long moneyBankDealer = shanFunction.getMoneyDeck(sfs.LastJoinedRoom);
+                long moneyDeck = shanFunction.getMoneyDeck(sfs.LastJoinedRoom);
                 long moneyPlayer = shanFunction.getMoneyUser(sfs.MySelf);
                 SamgongQuickBet quickBet = shanFunction.getQuickBet(sfs.MySelf);
                 if (quickBet != null)
                 {
-                    shanButtonController.setButtonBet(moneyBankDealer, quickBet);
+                    shanButtonController.setButtonBet(moneyDeck, quickBet);
                 }
             }
 
@@ -756,7 +756,7 @@ namespace samgong
             yield return null;
         }
 
-        IEnumerator distribuCard(SFSObject dataObject)
+        IEnumerator distributeCard(SFSObject dataObject)
         {
             ShanAnimationController.Instance.stopAniWaiting();
             shanPlayerManager.stopCountDownAll();
@@ -800,7 +800,7 @@ namespace samgong
 			yield return null;
         }
 
-        bool isAlowGetMoreCard()
+        bool isAllowGetMoreCard()
         {
             User user = sfs.MySelf;
             int gameState = getGameState();
@@ -897,18 +897,18 @@ namespace samgong
 
         List<Vector3> getListPosUserOther(List<User> listUser, List<int> listPlayerId)
         {
-            List<Vector3> listVt = new List<Vector3>();
+            List<Vector3> listPos = new List<Vector3>();
             
             foreach (User user in listUser)
             {
                 if (!user.IsItMe)
                 {
                     Vector3 posDes = shanPlayerManager.getPosCardByPlayerId(user.PlayerId);
-                    listVt.Add(posDes);
+                    listPos.Add(posDes);
                     listPlayerId.Add(user.PlayerId);
                 }
             }
-            return listVt;
+            return listPos;
         }
 
         void onHideButtonStateChange()
@@ -1010,7 +1010,7 @@ namespace samgong
         #region onClick
         public void onClickGetMoreCard()
         {
-            if (isAlowGetMoreCard())
+            if (isAllowGetMoreCard())
             {
                 sendGetMoreCardToServer();
             }
