@@ -111,7 +111,7 @@ public class BauCuaGameState : MonoBehaviour
     IEnumerator processViewChip()
     {
         yield return new WaitForSeconds(1);
-        if (stateInt == HiloUtils.STATE_GAME_RUNING)
+        if (stateInt == HiloUtils.STATE_GAME_RUNNING)
         {
             List<User> listUserInRoom = sfs.LastJoinedRoom.PlayerList;
             foreach (User userOther in listUserInRoom)
@@ -212,7 +212,7 @@ public class BauCuaGameState : MonoBehaviour
             {
                 OnExtAutoNotifyIngame(dataObject);
             }
-            else if (cmd.Equals(HiloUtils.CMD_DECK_REUQEST_EXIT_ROOM))
+            else if (cmd.Equals(HiloUtils.CMD_DECK_REQUEST_EXIT_ROOM))
             {
                 hiloGameController.userMeExitRoom(dataObject);
             }
@@ -281,7 +281,7 @@ public class BauCuaGameState : MonoBehaviour
             else
             {
                 clockController.isShowCount = true;
-                stateInt = HiloUtils.STATE_GAME_RUNING;
+                stateInt = HiloUtils.STATE_GAME_RUNNING;
                 isAlowPit = true;
             }
             clockController.countDown(timeBetting);
@@ -303,7 +303,7 @@ public class BauCuaGameState : MonoBehaviour
         clockController.isShowCount = true;
         hiloAnimaController.startBetNow();
         isAlowPit = true;
-        stateInt = HiloUtils.STATE_GAME_RUNING;
+        stateInt = HiloUtils.STATE_GAME_RUNNING;
     }
 
     void onDoubleBet(SFSObject dataObject)
@@ -482,7 +482,7 @@ public class BauCuaGameState : MonoBehaviour
         clockController.isShowCount = true;
         hiloAnimaController.startBetNow();
         isAlowPit = true;
-        stateInt = HiloUtils.STATE_GAME_RUNING;
+        stateInt = HiloUtils.STATE_GAME_RUNNING;
         StartCoroutine(processViewChip());
         yield return new WaitForSecondsRealtime(21);
         isAlowPit = false;

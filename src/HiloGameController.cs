@@ -216,7 +216,7 @@ public class HiloGameController : MonoBehaviour
     {
         if(DeckMenu.Instance.IsReserveQuit)
         {
-            string strCmd = HiloUtils.CMD_DECK_REUQEST_EXIT_ROOM;
+            string strCmd = HiloUtils.CMD_DECK_REQUEST_EXIT_ROOM;
             ISFSObject data = new SFSObject();
             Room lastRoom = sfs.LastJoinedRoom;
             ExtensionRequest request = new ExtensionRequest(strCmd, data, lastRoom);

@@ -110,7 +110,7 @@ public class HiloGameState : MonoBehaviour
     IEnumerator processViewChip()
     {
         yield return new WaitForSeconds(1f);
-        if(stateInt == HiloUtils.STATE_GAME_RUNING)
+        if(stateInt == HiloUtils.STATE_GAME_RUNNING)
         {
             List<User> userList = sfs.LastJoinedRoom.PlayerList;
             foreach (User user in userList)
@@ -212,7 +212,7 @@ public class HiloGameState : MonoBehaviour
             else if(cmd.Equals(ConstantData.EXT_AUTO_NOTIFY_INGAME))
             {
                 OnExtAutoNotifyIngame(data);
-            } else if(cmd.Equals(HiloUtils.CMD_DECK_REUQEST_EXIT_ROOM))
+            } else if(cmd.Equals(HiloUtils.CMD_DECK_REQUEST_EXIT_ROOM))
             {
                 hiloGameController.userMeExitRoom(data);
             }
@@ -282,7 +282,7 @@ public class HiloGameState : MonoBehaviour
             else
             {
                 clockController.isShowCount = true;
-                stateInt = HiloUtils.STATE_GAME_RUNING;
+                stateInt = HiloUtils.STATE_GAME_RUNNING;
                 isAlowPit = true;
             }
             clockController.countDown(ccTimeBetting);
@@ -305,7 +305,7 @@ public class HiloGameState : MonoBehaviour
         clockController.isShowCount = true;
         hiloAnimaController.startBetNow();
         isAlowPit = true;
-        stateInt = HiloUtils.STATE_GAME_RUNING;
+        stateInt = HiloUtils.STATE_GAME_RUNNING;
     }
 
     private void onDoubleBet(SFSObject dataObject)
@@ -480,7 +480,7 @@ public class HiloGameState : MonoBehaviour
         clockController.isShowCount = true;
         hiloAnimaController.startBetNow();
         isAlowPit = true;
-        stateInt = HiloUtils.STATE_GAME_RUNING;
+        stateInt = HiloUtils.STATE_GAME_RUNNING;
         StartCoroutine(processViewChip());
         yield return new WaitForSecondsRealtime(18f);
         isAlowPit = false;

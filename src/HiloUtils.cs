@@ -1,6 +1,6 @@
 /*
  * Static shared data for the Hilo game: layout constants, server extension command names, state
- * and exit-reason codes, and the chip and table money tiers. getIndexMusty and getMoneyTabelReq
+ * and exit-reason codes, and the chip and table money tiers. getIndexMusty and getMoneyTableReq
  * map a money amount onto these tier lists.
  */
 using System.Collections.Generic;
@@ -31,7 +31,7 @@ public class HiloUtils : MonoBehaviour
     /// Rounds money down to the largest table tier that does not exceed it. For example, 7500 gives
     /// 5000, 5000000 or more gives 5000000, and anything under 100 still gives 100.
     /// </summary>
-    public static long getMoneyTabelReq(long money)
+    public static long getMoneyTableReq(long money)
     {
         long result = listMoneyTableReq[0];
         if (money >= listMoneyTableReq[listMoneyTableReq.Count - 1])
@@ -67,9 +67,9 @@ public class HiloUtils : MonoBehaviour
     public static string CMD_DECK_TODRAWBETINFO = "todrawBetInfo";
     public static string CMD_DECK_DOUBLEBET = "doubleBet";
     public static string CMD_DECK_USER_SUGGEST = "getUsersSuggest";
-    public static string CMD_DECK_REUQEST_EXIT_ROOM = "requestExitRoom";
+    public static string CMD_DECK_REQUEST_EXIT_ROOM = "requestExitRoom";
 
-    public static int STATE_GAME_RUNING = 0;
+    public static int STATE_GAME_RUNNING = 0;
     public static int STATE_GAME_BUMPS = 1;
     public static int STATE_GAME_PAYBACK = 2;
 

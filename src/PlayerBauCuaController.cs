@@ -246,7 +246,7 @@ public class PlayerBauCuaController : MonoBehaviour {
         // The exit request goes out only when DeckMenu reports IsReserveQuit. It carries an empty
         // SFSObject and targets the last joined room.
         if (!DeckMenu.Instance.IsReserveQuit) return;
-        sfs.Send(new ExtensionRequest(HiloUtils.CMD_DECK_REUQEST_EXIT_ROOM, new SFSObject(), sfs.LastJoinedRoom));
+        sfs.Send(new ExtensionRequest(HiloUtils.CMD_DECK_REQUEST_EXIT_ROOM, new SFSObject(), sfs.LastJoinedRoom));
     }
 
     /** find index seat null*/

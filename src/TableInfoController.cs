@@ -49,12 +49,12 @@ public class TableInfoController : MonoBehaviour
 
 			} else {
 				// The money variable must hold a double. Example: 12,345,678 becomes 12345.678,
-				// rounds to 12346, and that value passes through getMoneyTabelReq before
+				// rounds to 12346, and that value passes through getMoneyTableReq before
 				// formatting.
 				double money = (double)sf.MySelf.GetVariable(ConstantData.USER_VARIABLE_MONEY).Value;
 				money /= 1000.0;
 				long moneyBegin = (long)Mathf.Round((float)money);
-				moneyBegin = HiloUtils.getMoneyTabelReq(moneyBegin);
+				moneyBegin = HiloUtils.getMoneyTableReq(moneyBegin);
 				string strFormatted = ShanUtils.getStringViewMoneyShort(moneyBegin);
 				txTableAmount.text = str_tx_table_info_amount +": "+ strFormatted;
 
