@@ -41,7 +41,7 @@ public class HiloAnimaController : MonoBehaviour
         StartCoroutine(this.startDestroy(this.timeStartGame, startGameCreated));
         this.audioHiloManager.startSoundStartGame();
     }
-    public void startEndBetAniam()
+    public void startEndBetAnima()
     {
         GameObject endBetCreated = Instantiate(this.endBetPrefab);
         endBetCreated.transform.position = Vector3.zero;

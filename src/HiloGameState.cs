@@ -494,7 +494,7 @@ public class HiloGameState : MonoBehaviour
         isAlowPit = false;
         stateInt = HiloUtils.STATE_GAME_PAYBACK;
         clockController.countDown(0);
-        hiloAnimaController.startEndBetAniam();
+        hiloAnimaController.startEndBetAnima();
         yield return new WaitForSeconds(hiloAnimaController.timeEndBet);
         SFSObject data = (SFSObject)dataObject.GetSFSObject("data");
 
