@@ -25,7 +25,7 @@ public class BauCuaGameState : MonoBehaviour
     private BowlBaucuaController bowlController;
     private BetFastController betFastController;
     private int stateInt = -1;
-    private bool isAlowPit = false;
+    private bool isAllowPit = false;
     private float timeAnimationBump = 3;
     private bool isPointerDown = false;
     private int maxBet = 20;
@@ -186,7 +186,7 @@ public class BauCuaGameState : MonoBehaviour
             }
             else if (cmd == HiloUtils.CMD_DECK_SENDBETINFO)
             {
-                onBetingUse(dataObject);
+                onBettingUser(dataObject);
             }
             else if (cmd == HiloUtils.CMD_DECK_HISTORY)
             {
@@ -282,7 +282,7 @@ public class BauCuaGameState : MonoBehaviour
             {
                 clockController.isShowCount = true;
                 stateInt = HiloUtils.STATE_GAME_RUNNING;
-                isAlowPit = true;
+                isAllowPit = true;
             }
             clockController.countDown(timeBetting);
         }
@@ -302,7 +302,7 @@ public class BauCuaGameState : MonoBehaviour
         }
         clockController.isShowCount = true;
         hiloAnimaController.startBetNow();
-        isAlowPit = true;
+        isAllowPit = true;
         stateInt = HiloUtils.STATE_GAME_RUNNING;
     }
 
@@ -334,7 +334,7 @@ public class BauCuaGameState : MonoBehaviour
         }
     }
 
-    void onBetingUse(SFSObject dataObject)
+    void onBettingUser(SFSObject dataObject)
     {
         SFSObject data = (SFSObject)dataObject.GetSFSObject("data");
         int userId = (int)data.GetInt("userId");
@@ -481,18 +481,18 @@ public class BauCuaGameState : MonoBehaviour
         yield return new WaitForSecondsRealtime(hiloAnimaController.timeStartGame);
         clockController.isShowCount = true;
         hiloAnimaController.startBetNow();
-        isAlowPit = true;
+        isAllowPit = true;
         stateInt = HiloUtils.STATE_GAME_RUNNING;
         StartCoroutine(processViewChip());
         yield return new WaitForSecondsRealtime(21);
-        isAlowPit = false;
+        isAllowPit = false;
         stateInt = HiloUtils.STATE_GAME_PAYBACK;
         yield return null;
     }
 
     IEnumerator EndGame(SFSObject dataObject)
     {
-        isAlowPit = false;
+        isAllowPit = false;
         stateInt = HiloUtils.STATE_GAME_PAYBACK;
         clockController.countDown(0);
         hiloAnimaController.startEndBetAnima();
@@ -520,7 +520,7 @@ public class BauCuaGameState : MonoBehaviour
         }
 
         SFSArray endBetArray = (SFSArray)data.GetSFSArray("endBet");
-        List<BettingInfoEntity> bettingInfloList = new List<BettingInfoEntity>();
+        List<BettingInfoEntity> bettingInfoList = new List<BettingInfoEntity>();
         long sumMoneyUserEnd = 0;
         List<BettingInfoEntity> bettingInfoMe = new List<BettingInfoEntity>();
         for (int i = 0; i < endBetArray.Size(); i++)
@@ -540,7 +540,7 @@ public class BauCuaGameState : MonoBehaviour
                 bettingInfoEntity.door = bettingInfoSObject.GetInt("door");
                 bettingInfoEntity.money = bettingInfoSObject.GetLong("money");
                 bettingInfoEntity.count = bettingInfoSObject.GetInt("count");
-                bettingInfloList.Add(bettingInfoEntity);
+                bettingInfoList.Add(bettingInfoEntity);
                 if (userIdWin == userIdItMe)
                 {
                     bettingInfoMe.Add(bettingInfoEntity);
@@ -570,7 +570,7 @@ public class BauCuaGameState : MonoBehaviour
         processChipSumChip(mapGateWinWithRate);
         yield return new WaitForSeconds(0.5f);
         // from between gate, banker to gate between, but about player will be pangolin to player
-        processPayBack(mapGateWinWithRate, bettingInfloList);
+        processPayBack(mapGateWinWithRate, bettingInfoList);
         yield return new WaitForSeconds(0.5f);
         // chip collects between the first bowl
         HiloMoneyBetManager.Instance.hideAllBetView();
@@ -905,7 +905,7 @@ public class BauCuaGameState : MonoBehaviour
 
     void betChip(int gate)
     {
-        if (isAlowPit && isAlowMaxCountBet())
+        if (isAllowPit && isAllowMaxCountBet())
         {
             long money = hiloMustyManager.moneySelectCurrent;
             if (hiloMustyManager.indexBTSelect == 4)
@@ -914,7 +914,7 @@ public class BauCuaGameState : MonoBehaviour
                 double moneyCurrent = (double)sfs.MySelf.GetVariable("money").Value;
                 money = (long)moneyCurrent;
             }
-            if (isEnoughtMoney(money))
+            if (isEnoughMoney(money))
             {
                 if (hiloMustyManager.indexBTSelect == 4)
                 {
@@ -933,13 +933,13 @@ public class BauCuaGameState : MonoBehaviour
                 }
 
                 double moneyEndBet = (double)sfs.MySelf.GetVariable("money").Value;
-                double moneyToUpadte = moneyEndBet - money;
-                hiloGameController.updateMoneyUserMe((long)moneyToUpadte);
+                double moneyToUpdate = moneyEndBet - money;
+                hiloGameController.updateMoneyUserMe((long)moneyToUpdate);
             }
         }
         else
         {
-            if (!isAlowMaxCountBet() && isAlowPit)
+            if (!isAllowMaxCountBet() && isAllowPit)
             {
                 HiloPopupManager.Instance.OnPopupNoticeMaxBet(maxBet);
             }
@@ -948,7 +948,7 @@ public class BauCuaGameState : MonoBehaviour
 
     public void onClickReBet()
     {
-        if (betFastController.ListBettingInfo.Count > 0 && isAlowPit && betFastController.CountRebet < 1)
+        if (betFastController.ListBettingInfo.Count > 0 && isAllowPit && betFastController.CountRebet < 1)
         {
             ISFSObject sfsObject = new SFSObject();
             sfs.Send(new ExtensionRequest(HiloUtils.CMD_DECK_TODRAWBETINFO, sfsObject, sfs.LastJoinedRoom));
@@ -978,8 +978,8 @@ public class BauCuaGameState : MonoBehaviour
                 moneyRebet = moneyRebet + (bettingInfoEntity.money * bettingInfoEntity.count);
 
                 double moneyExitUser = (double)sfs.MySelf.GetVariable("money").Value;
-                double moneyToUpadte = moneyExitUser - moneyRebet;
-                hiloGameController.updateMoneyUserMe((long)moneyToUpadte);
+                double moneyToUpdate = moneyExitUser - moneyRebet;
+                hiloGameController.updateMoneyUserMe((long)moneyToUpdate);
             }
         }
     }
@@ -988,7 +988,7 @@ public class BauCuaGameState : MonoBehaviour
     {
         // remove all chip and gate , gui yeu cau rut cuoc
         // clear local
-        if (isAlowPit)
+        if (isAllowPit)
         {
             User mySelf = sfs.MySelf;
             SFSArray bettingInfoSArray = (SFSArray)mySelf.GetVariable("bettingInfo").Value;
@@ -1011,8 +1011,8 @@ public class BauCuaGameState : MonoBehaviour
                 moneyDrawBet = moneyDrawBet + (bettingInfoEntity.money * bettingInfoEntity.count);
             }
             double moneyCurrent = (double)sfs.MySelf.GetVariable("money").Value;
-            double moneyToUpadte = moneyCurrent + moneyDrawBet;
-            hiloGameController.updateMoneyUserMe((long)moneyToUpadte);
+            double moneyToUpdate = moneyCurrent + moneyDrawBet;
+            hiloGameController.updateMoneyUserMe((long)moneyToUpdate);
 
             /**
              * Clear local
@@ -1035,7 +1035,7 @@ public class BauCuaGameState : MonoBehaviour
 
     public void onClickDouble()
     {
-        if (isAlowPit && betFastController.CountMaxDouble == 0)
+        if (isAllowPit && betFastController.CountMaxDouble == 0)
         {
             User mySelf = sfs.MySelf;
             SFSArray bettingInfoSArray = (SFSArray)mySelf.GetVariable("bettingInfo").Value;
@@ -1054,14 +1054,14 @@ public class BauCuaGameState : MonoBehaviour
                 ISFSObject sfsObject = new SFSObject();
                 sfs.Send(new ExtensionRequest(HiloUtils.CMD_DECK_DOUBLEBET, sfsObject, sfs.LastJoinedRoom));
 
-                double moneyToUpadte = moneyCurrent - sumMoney;
-                hiloGameController.updateMoneyUserMe((long)moneyToUpadte);
+                double moneyToUpdate = moneyCurrent - sumMoney;
+                hiloGameController.updateMoneyUserMe((long)moneyToUpdate);
                 betFastController.CountMaxDouble += 1;
             }
         }
     }
 
-    bool isEnoughtMoney(long moneyBet)
+    bool isEnoughMoney(long moneyBet)
     {
         double money = (double)sfs.MySelf.GetVariable(ConstantData.USER_VARIABLE_MONEY).Value;
         if (money >= moneyBet)
@@ -1091,7 +1091,7 @@ public class BauCuaGameState : MonoBehaviour
         betFastController.CountAllIn += 1;
     }
 
-    bool isAlowMaxCountBet()
+    bool isAllowMaxCountBet()
     {
         if (betFastController.CountBet < maxBet)
         {

@@ -14,7 +14,7 @@ public class HiloGameState : MonoBehaviour
     public static HiloGameState Instance;
 
     private SmartFox sfs;
-    bool isAlowPit;
+    bool isAllowPit;
     public GameObject chipPrefab;
     private HiloMustyManager hiloMustyManager;
     private Dictionary<int, List<GameObject>> mapChipClone;
@@ -188,7 +188,7 @@ public class HiloGameState : MonoBehaviour
             }
             else if (cmd == HiloUtils.CMD_DECK_SENDBETINFO)
             {
-                onBetingUse(data);
+                onBettingUser(data);
             }
             else if (cmd == HiloUtils.CMD_DECK_HISTORY)
             {
@@ -283,7 +283,7 @@ public class HiloGameState : MonoBehaviour
             {
                 clockController.isShowCount = true;
                 stateInt = HiloUtils.STATE_GAME_RUNNING;
-                isAlowPit = true;
+                isAllowPit = true;
             }
             clockController.countDown(ccTimeBetting);
         }
@@ -304,7 +304,7 @@ public class HiloGameState : MonoBehaviour
 
         clockController.isShowCount = true;
         hiloAnimaController.startBetNow();
-        isAlowPit = true;
+        isAllowPit = true;
         stateInt = HiloUtils.STATE_GAME_RUNNING;
     }
 
@@ -341,7 +341,7 @@ public class HiloGameState : MonoBehaviour
 
 
 
-    private void onBetingUse(SFSObject dataObject)
+    private void onBettingUser(SFSObject dataObject)
     {
         SFSObject dataResponse = (SFSObject)dataObject.GetSFSObject("data");
         //lay du lieu
@@ -479,11 +479,11 @@ public class HiloGameState : MonoBehaviour
         yield return new WaitForSecondsRealtime(timeAnimationBump);
         clockController.isShowCount = true;
         hiloAnimaController.startBetNow();
-        isAlowPit = true;
+        isAllowPit = true;
         stateInt = HiloUtils.STATE_GAME_RUNNING;
         StartCoroutine(processViewChip());
         yield return new WaitForSecondsRealtime(18f);
-        isAlowPit = false;
+        isAllowPit = false;
         stateInt = HiloUtils.STATE_GAME_PAYBACK;
         yield return null;
     }
@@ -491,7 +491,7 @@ public class HiloGameState : MonoBehaviour
     IEnumerator EndGame(SFSObject dataObject)
     {
 
-        isAlowPit = false;
+        isAllowPit = false;
         stateInt = HiloUtils.STATE_GAME_PAYBACK;
         clockController.countDown(0);
         hiloAnimaController.startEndBetAnima();
@@ -519,7 +519,7 @@ public class HiloGameState : MonoBehaviour
         }
 
         SFSArray endBetArray = (SFSArray)data.GetSFSArray("endBet");
-        List<BettingInfoEntity> bettingInfloList = new List<BettingInfoEntity>();
+        List<BettingInfoEntity> bettingInfoList = new List<BettingInfoEntity>();
 
         long sumMoneyUserEnd = 0;
 
@@ -542,7 +542,7 @@ public class HiloGameState : MonoBehaviour
                 bettingInfoEntity.door = bettingInfoObject.GetInt("door");
                 bettingInfoEntity.money = bettingInfoObject.GetLong("money");
                 bettingInfoEntity.count = bettingInfoObject.GetInt("count");
-                bettingInfloList.Add(bettingInfoEntity);
+                bettingInfoList.Add(bettingInfoEntity);
                 if (userIdEnd == userIdItMe)
                 {
                     bettingInfoMe.Add(bettingInfoEntity);
@@ -577,7 +577,7 @@ public class HiloGameState : MonoBehaviour
 
         yield return new WaitForSeconds(0.5f);
         //process payback
-        processPayBack(mapGateWinWithRate, bettingInfloList);
+        processPayBack(mapGateWinWithRate, bettingInfoList);
 
         yield return new WaitForSeconds(0.5f);
         //process gate->user
@@ -908,7 +908,7 @@ public class HiloGameState : MonoBehaviour
 
     private void betChip(int gate)
     {
-        if (isAlowPit && isAlowMaxCountBet())
+        if (isAllowPit && isAllowMaxCountBet())
         {
             long moneyBet = hiloMustyManager.moneySelectCurrent;
             if (hiloMustyManager.indexBTSelect == 4)
@@ -917,7 +917,7 @@ public class HiloGameState : MonoBehaviour
                 moneyBet = (long)moneyUserme;
             }
             
-            if (isEnoughtMoney(moneyBet))
+            if (isEnoughMoney(moneyBet))
             {
                 if (hiloMustyManager.indexBTSelect == 4)
                 {
@@ -940,7 +940,7 @@ public class HiloGameState : MonoBehaviour
                 hiloGameController.updateMoneyUserMe((long)moneyView);
             }
         }
-        else if (!isAlowMaxCountBet() && isAlowPit)
+        else if (!isAllowMaxCountBet() && isAllowPit)
         {
             HiloPopupManager.Instance.OnPopupNoticeMaxBet(maxBet);
         }
@@ -948,7 +948,7 @@ public class HiloGameState : MonoBehaviour
 
     public void onClickReBet()
     {
-        if (betFastController.ListBettingInfo.Count > 0 && isAlowPit && betFastController.CountRebet < 1)
+        if (betFastController.ListBettingInfo.Count > 0 && isAllowPit && betFastController.CountRebet < 1)
         {
             sfs.Send(new ExtensionRequest(HiloUtils.CMD_DECK_TODRAWBETINFO, new SFSObject(), sfs.LastJoinedRoom));
             //reset UI deck
@@ -984,7 +984,7 @@ public class HiloGameState : MonoBehaviour
 
     public void onClickCancel()
     {
-        if (isAlowPit)
+        if (isAllowPit)
         {
             User mySelf = sfs.MySelf;
             SFSArray bettingInfo = (SFSArray)mySelf.GetVariable("bettingInfo").Value;
@@ -1027,7 +1027,7 @@ public class HiloGameState : MonoBehaviour
 
     public void onClickDouble()
     {
-        if (isAlowPit && betFastController.CountMaxDouble == 0)
+        if (isAllowPit && betFastController.CountMaxDouble == 0)
         {
             User mySelf = sfs.MySelf;
             SFSArray bettingInfo = (SFSArray)mySelf.GetVariable("bettingInfo").Value;
@@ -1055,7 +1055,7 @@ public class HiloGameState : MonoBehaviour
         }
     }
 
-    private bool isEnoughtMoney(long moneyBet)
+    private bool isEnoughMoney(long moneyBet)
     {
         double moneyCurrent = (double)sfs.MySelf.GetVariable(ConstantData.USER_VARIABLE_MONEY).Value;
         if (moneyCurrent >= moneyBet)
@@ -1084,7 +1084,7 @@ public class HiloGameState : MonoBehaviour
         betFastController.CountAllIn += 1;
     }
 
-    private bool isAlowMaxCountBet()
+    private bool isAllowMaxCountBet()
     {
         if (betFastController.CountBet < maxBet)
         {
