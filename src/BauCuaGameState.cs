@@ -19,7 +19,7 @@ public class BauCuaGameState : MonoBehaviour
     private Dictionary<int, List<GameObject>> mapChipClone;
     private Dictionary<int, List<GameObject>> mapUserWithChipClone;
     private Dictionary<string, List<GameObject>> mapUserGateChipClone;
-    private PlayerBauCuaController hiloGameController;
+    private PlayerBauCuaController playerBauCuaController;
     private HiloAnimaController hiloAnimaController;
     private HiloMustyManager hiloMustyManager;
     private BowlBaucuaController bowlController;
@@ -63,7 +63,7 @@ public class BauCuaGameState : MonoBehaviour
         hiloMustyManager = GetComponent<HiloMustyManager>();
         bowlController = bowl.GetComponent<BowlBaucuaController>();
         betFastController = GetComponent<BetFastController>();
-        hiloGameController = GetComponent<PlayerBauCuaController>();
+        playerBauCuaController = GetComponent<PlayerBauCuaController>();
         hiloAnimaController = GetComponent<HiloAnimaController>();
 
         sfs.AddEventListener(SFSEvent.EXTENSION_RESPONSE, OnExtensionResponse);
@@ -138,7 +138,7 @@ public class BauCuaGameState : MonoBehaviour
                             mapGateWithBetingInfo.Add(bettingInfoEntity.door, listTemp);
                         }
                     }
-                    hiloGameController.updateMoneyUserOther(userOther);
+                    playerBauCuaController.updateMoneyUserOther(userOther);
                     foreach (int gate in mapGateWithBetingInfo.Keys)
                     {
                         string keyMapUserChipClone = gate + "|" + userId;
@@ -214,7 +214,7 @@ public class BauCuaGameState : MonoBehaviour
             }
             else if (cmd.Equals(HiloUtils.CMD_DECK_REQUEST_EXIT_ROOM))
             {
-                hiloGameController.userMeExitRoom(dataObject);
+                playerBauCuaController.userMeExitRoom(dataObject);
             }
 
         }
@@ -237,7 +237,7 @@ public class BauCuaGameState : MonoBehaviour
         {
             HiloMoneyBetManager.Instance.updateMoneyBet(sfs.MySelf);
         }
-        hiloGameController.updateMoneyUserOndeck();
+        playerBauCuaController.updateMoneyUserOndeck();
     }
 
     void viewHistory(SFSObject dataObject)
@@ -330,7 +330,7 @@ public class BauCuaGameState : MonoBehaviour
                     drawBetOtherUser(money, door, count, userBet);
                 }
             }
-            hiloGameController.updateMoneyUserOndeck();
+            playerBauCuaController.updateMoneyUserOndeck();
         }
     }
 
@@ -346,7 +346,7 @@ public class BauCuaGameState : MonoBehaviour
             int count = data.GetInt("count");
             drawBetUserMe(money, door, count);
             double moneyCurrent = (double)sfs.MySelf.GetVariable("money").Value;
-            hiloGameController.updateMoneyUserMe((long)moneyCurrent);
+            playerBauCuaController.updateMoneyUserMe((long)moneyCurrent);
             HiloMoneyBetManager.Instance.updateMoneyBet(sfs.MySelf);
         }
         else
@@ -358,7 +358,7 @@ public class BauCuaGameState : MonoBehaviour
                 long money = data.GetLong("money");
                 int door = data.GetInt("door");
                 int count = data.GetInt("count");
-                hiloGameController.updateMoneyUserOther(userBet);
+                playerBauCuaController.updateMoneyUserOther(userBet);
                 // xu ly chip user khac
                 drawBetOtherUser(money, door, count, userBet);
             }
@@ -369,7 +369,7 @@ public class BauCuaGameState : MonoBehaviour
     {
         int userId = (int)userBet.GetVariable(ConstantData.USER_VARIABLE_USERID).Value;
         int index = -1;
-        GameObject userAvatar = hiloGameController.getUserById(userBet.Id);
+        GameObject userAvatar = playerBauCuaController.getUserById(userBet.Id);
         if (userAvatar != null)
         {
             //xu ly chip
@@ -397,7 +397,7 @@ public class BauCuaGameState : MonoBehaviour
     {
         int userId = userIdItMe;
         int indexMusty = HiloUtils.getIndexMusty(money);
-        GameObject userAvatar = hiloGameController.player;
+        GameObject userAvatar = playerBauCuaController.player;
         if (userAvatar != null)
         {
             //process view chip draw
@@ -429,10 +429,10 @@ public class BauCuaGameState : MonoBehaviour
     {
         int userId = (int)userBet.GetVariable(ConstantData.USER_VARIABLE_USERID).Value;
         int indexMusty = HiloUtils.getIndexMusty(money);
-        Vector3 posUserAvatarOther = hiloGameController.getPosUserById(userBet.Id);
+        Vector3 posUserAvatarOther = playerBauCuaController.getPosUserById(userBet.Id);
         if (posUserAvatarOther == Vector3.zero)
         {
-            posUserAvatarOther = hiloGameController.getPosGroupUser();
+            posUserAvatarOther = playerBauCuaController.getPosGroupUser();
         }
         audioHiloManager.startSoundBetChip(); //open sound
         for (int i = 0; i < count; i++)
@@ -575,7 +575,7 @@ public class BauCuaGameState : MonoBehaviour
         // chip collects between the first bowl
         HiloMoneyBetManager.Instance.hideAllBetView();
         processChipToUser(mapGateWinWithRate);
-        hiloGameController.updateMoneyUserOndeck();
+        playerBauCuaController.updateMoneyUserOndeck();
         // Show history
         HistoryManager historyManager = img_history.GetComponent<HistoryManager>();
         historyManager.ListValueDiceCurrent = listDiceValue;
@@ -596,10 +596,10 @@ public class BauCuaGameState : MonoBehaviour
 
             if (userIdF >= 0)
             {
-                Vector3 posUserAvatarOther = hiloGameController.getPosUserById(userIdF);
+                Vector3 posUserAvatarOther = playerBauCuaController.getPosUserById(userIdF);
                 if (posUserAvatarOther == Vector3.zero)
                 {
-                    posUserAvatarOther = hiloGameController.getPosGroupUser();
+                    posUserAvatarOther = playerBauCuaController.getPosGroupUser();
                 }
                 //  from gate to between ban (win)
                 StartCoroutine(moveListChip(mapUserWithChipClone[userId], posUserAvatarOther));
@@ -617,7 +617,7 @@ public class BauCuaGameState : MonoBehaviour
             else
             {
                 // userId k có trong phòng
-                Vector3 posUserAvatarOther = hiloGameController.getPosGroupUser();
+                Vector3 posUserAvatarOther = playerBauCuaController.getPosGroupUser();
                 StartCoroutine(moveListChip(mapUserWithChipClone[userId], posUserAvatarOther));
 
                 // từ cửa -> user 
@@ -934,7 +934,7 @@ public class BauCuaGameState : MonoBehaviour
 
                 double moneyEndBet = (double)sfs.MySelf.GetVariable("money").Value;
                 double moneyToUpdate = moneyEndBet - money;
-                hiloGameController.updateMoneyUserMe((long)moneyToUpdate);
+                playerBauCuaController.updateMoneyUserMe((long)moneyToUpdate);
             }
         }
         else
@@ -979,7 +979,7 @@ public class BauCuaGameState : MonoBehaviour
 
                 double moneyExitUser = (double)sfs.MySelf.GetVariable("money").Value;
                 double moneyToUpdate = moneyExitUser - moneyRebet;
-                hiloGameController.updateMoneyUserMe((long)moneyToUpdate);
+                playerBauCuaController.updateMoneyUserMe((long)moneyToUpdate);
             }
         }
     }
@@ -1012,7 +1012,7 @@ public class BauCuaGameState : MonoBehaviour
             }
             double moneyCurrent = (double)sfs.MySelf.GetVariable("money").Value;
             double moneyToUpdate = moneyCurrent + moneyDrawBet;
-            hiloGameController.updateMoneyUserMe((long)moneyToUpdate);
+            playerBauCuaController.updateMoneyUserMe((long)moneyToUpdate);
 
             /**
              * Clear local
@@ -1055,7 +1055,7 @@ public class BauCuaGameState : MonoBehaviour
                 sfs.Send(new ExtensionRequest(HiloUtils.CMD_DECK_DOUBLEBET, sfsObject, sfs.LastJoinedRoom));
 
                 double moneyToUpdate = moneyCurrent - sumMoney;
-                hiloGameController.updateMoneyUserMe((long)moneyToUpdate);
+                playerBauCuaController.updateMoneyUserMe((long)moneyToUpdate);
                 betFastController.CountMaxDouble += 1;
             }
         }
