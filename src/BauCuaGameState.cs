@@ -83,7 +83,6 @@ public class BauCuaGameState : MonoBehaviour
         {
             return;
         }
-        User user = sfs.MySelf;
         double money = (double)sfs.MySelf.GetVariable(ConstantData.USER_VARIABLE_MONEY).Value;
         hiloMustyManager.processMustyByChip((long)money);
     }
@@ -224,10 +223,10 @@ public class BauCuaGameState : MonoBehaviour
     void onBettingAllIn(SFSObject dataObject)
     {
         SFSObject data = (SFSObject)dataObject.GetSFSObject("data");
-        int door = (int)data.GetInt("door");
-        long money = (long)data.GetLong("money");
-        int count = (int)data.GetInt("count");
-        int userId = (int)data.GetInt("userId");
+        int door = data.GetInt("door");
+        long money = data.GetLong("money");
+        int count = data.GetInt("count");
+        int userId = data.GetInt("userId");
         User userBet = findUserByUserId(userId);
         if (userBet != null)
         {
@@ -313,8 +312,8 @@ public class BauCuaGameState : MonoBehaviour
         for (int i = 0; i < bettingInfoSArray.Size(); i++)
         {
             SFSObject bettingInfoSFSObject = (SFSObject)bettingInfoSArray.GetElementAt(i);
-            int door = (int)bettingInfoSFSObject.GetInt("door");
-            long money = (long)bettingInfoSFSObject.GetLong("money");
+            int door = bettingInfoSFSObject.GetInt("door");
+            long money = bettingInfoSFSObject.GetLong("money");
             int count = bettingInfoSFSObject.GetInt("count");
             int userId = bettingInfoSFSObject.GetInt("userId");
             if (userId == userIdItMe)
@@ -337,7 +336,7 @@ public class BauCuaGameState : MonoBehaviour
     void onBettingUser(SFSObject dataObject)
     {
         SFSObject data = (SFSObject)dataObject.GetSFSObject("data");
-        int userId = (int)data.GetInt("userId");
+        int userId = data.GetInt("userId");
         if (userIdItMe == userId)
         {
             // xu ly chip cua minh
@@ -499,13 +498,11 @@ public class BauCuaGameState : MonoBehaviour
         yield return new WaitForSeconds(hiloAnimaController.timeEndBet);
         SFSObject data = (SFSObject)dataObject.GetSFSObject("data");
         SFSArray dicesArray = (SFSArray)data.GetSFSArray("cdices");
-        string diceStr = string.Empty;
         List<int> listDiceValue = new List<int>();
         for (int i = 0; i < dicesArray.Size(); i++)
         {
-            int count = (int)dicesArray.GetElementAt(i);
-            diceStr += count + " ";
-            listDiceValue.Add(count);
+            int diceValue = (int)dicesArray.GetElementAt(i);
+            listDiceValue.Add(diceValue);
         }
 
         SFSArray gateWinArray = (SFSArray)data.GetSFSArray("doorWin");
@@ -514,7 +511,7 @@ public class BauCuaGameState : MonoBehaviour
         for (int i = 0; i < gateWinArray.Size(); i++)
         {
             SFSObject gateWinObject = (SFSObject)gateWinArray.GetElementAt(i);
-            int gate = (int)gateWinObject.GetInt("door");
+            int gate = gateWinObject.GetInt("door");
             int rate = gateWinObject.GetInt("rate");
             mapGateWinWithRate.Add(gate, rate);
         }
@@ -854,7 +851,7 @@ public class BauCuaGameState : MonoBehaviour
 
     GameObject cloneChipNotAnimation(Vector3 posCreate, int indexMusty, int gate)
     {
-        GameObject chipClone = Instantiate(chipPrefab) as GameObject;
+        GameObject chipClone = Instantiate(chipPrefab);
         chipClone.transform.position = posCreate;
         ChipController chipController = chipClone.GetComponent<ChipController>();
         chipController.indexView = indexMusty;
@@ -876,7 +873,7 @@ public class BauCuaGameState : MonoBehaviour
 
     GameObject betChipUserAnimation(Vector3 posCreate, int indexMusty, int gate, bool isFast)
     {
-        GameObject chipClone = Instantiate(chipPrefab) as GameObject;
+        GameObject chipClone = Instantiate(chipPrefab);
         chipClone.transform.position = posCreate;
         ChipController chipController = chipClone.GetComponent<ChipController>();
         chipController.indexView = indexMusty;
