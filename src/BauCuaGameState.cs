@@ -563,13 +563,13 @@ public class BauCuaGameState : MonoBehaviour
         {
             viewGateWin(gate);
         }
-        // chip such outside to bowl
+        // chips on losing doors go to the dealer
         processChipSumChip(mapGateWinWithRate);
         yield return new WaitForSeconds(0.5f);
-        // from between gate, banker to gate between, but about player will be pangolin to player
+        // the dealer pays each winning door, and each payout is kept for its player
         processPayBack(mapGateWinWithRate, bettingInfoList);
         yield return new WaitForSeconds(0.5f);
-        // chip collects between the first bowl
+        // chips on winning doors go to their players
         HiloMoneyBetManager.Instance.hideAllBetView();
         processChipToUser(mapGateWinWithRate);
         playerBauCuaController.updateMoneyUserOndeck();
@@ -589,16 +589,16 @@ public class BauCuaGameState : MonoBehaviour
     {
         foreach (int userId in mapUserWithChipClone.Keys)
         {
-            int userIdF = findIdByUserId(sfs.LastJoinedRoom, userId);
+            int roomUserId = findIdByUserId(sfs.LastJoinedRoom, userId);
 
-            if (userIdF >= 0)
+            if (roomUserId >= 0)
             {
-                Vector3 posUserAvatarOther = playerBauCuaController.getPosUserById(userIdF);
+                Vector3 posUserAvatarOther = playerBauCuaController.getPosUserById(roomUserId);
                 if (posUserAvatarOther == Vector3.zero)
                 {
                     posUserAvatarOther = playerBauCuaController.getPosGroupUser();
                 }
-                //  from gate to between ban (win)
+                // payout chips (win) go to the player
                 StartCoroutine(moveListChip(mapUserWithChipClone[userId], posUserAvatarOther));
 
                 // từ cửa -> user 
@@ -745,10 +745,10 @@ public class BauCuaGameState : MonoBehaviour
         if (listChip.Count > 70)
         {
             // trên 70 == rất nhiều, > 300 thì 100 chip mỗi 0.05s
-            int tile = 10;
+            int chipsPerPause = 10;
             if (listChip.Count > 300)
             {
-                tile = 100;
+                chipsPerPause = 100;
             }
             int count = 0;
             foreach (GameObject chipClone in listChip)
@@ -757,7 +757,7 @@ public class BauCuaGameState : MonoBehaviour
                 chipController.move_speed = 4;
                 chipController.moveToDes(posDes);
                 count++;
-                if (count % tile == 0)
+                if (count % chipsPerPause == 0)
                 {
                     yield return new WaitForSeconds(timeDelay);
                 }
