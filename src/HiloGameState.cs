@@ -247,21 +247,21 @@ public class HiloGameState : MonoBehaviour
         List<List<int>> listHist = new List<List<int>>();
         for (int i = 0; i < history.Size(); i++)
         {
-            SFSArray siub = (SFSArray)history.GetElementAt(i);
+            SFSArray diceArray = (SFSArray)history.GetElementAt(i);
             List<int> values = new List<int>();
-            for (int j = 0; j < siub.Size(); j++)
+            for (int j = 0; j < diceArray.Size(); j++)
             {
-                int t = (int)siub.GetElementAt(j);
-                values.Add(t);
+                int diceValue = (int)diceArray.GetElementAt(j);
+                values.Add(diceValue);
             }
             listHist.Add(values);
         }
 
         if (listHist.Count > 0)
         {
-            HistoryManager history_manager = img_history.GetComponent<HistoryManager>();
-            history_manager.ListValueDiceCurrent = listHist[listHist.Count - 1];
-            history_manager.togleShowHis();
+            HistoryManager historyManager = img_history.GetComponent<HistoryManager>();
+            historyManager.ListValueDiceCurrent = listHist[listHist.Count - 1];
+            historyManager.togleShowHis();
         }
 
     }
@@ -312,10 +312,10 @@ public class HiloGameState : MonoBehaviour
     {
         SFSObject dataResponse = (SFSObject)dataObject.GetSFSObject("data");
 
-        SFSArray betingInfo = (SFSArray)dataResponse.GetSFSArray("betingInfo");
-        for (int index = 0; index < betingInfo.Size(); index++)
+        SFSArray bettingInfo = (SFSArray)dataResponse.GetSFSArray("betingInfo");
+        for (int index = 0; index < bettingInfo.Size(); index++)
         {
-            SFSObject bettingObject = (SFSObject)betingInfo.GetElementAt(index);
+            SFSObject bettingObject = (SFSObject)bettingInfo.GetElementAt(index);
             int door = bettingObject.GetInt("door");
             long money = bettingObject.GetLong("money");
             int count = bettingObject.GetInt("count");
@@ -504,8 +504,8 @@ public class HiloGameState : MonoBehaviour
         List<int> listDiceValue = new List<int>();
         for (int j = 0; j < dicesArray.Size(); j++)
         {
-            int t = (int)dicesArray.GetElementAt(j);
-            listDiceValue.Add(t);
+            int diceValue = (int)dicesArray.GetElementAt(j);
+            listDiceValue.Add(diceValue);
         }
 
         SFSArray gateWinArray = (SFSArray)data.GetSFSArray("doorWin");
@@ -513,9 +513,9 @@ public class HiloGameState : MonoBehaviour
         for (int i = 0; i < gateWinArray.Size(); i++)
         {
             SFSObject gateObject = (SFSObject)gateWinArray.GetElementAt(i);
-            int gk = gateObject.GetInt("door");
-            int rk = gateObject.GetInt("rate");
-            mapGateWinWithRate.Add(gk, rk);
+            int gate = gateObject.GetInt("door");
+            int rate = gateObject.GetInt("rate");
+            mapGateWinWithRate.Add(gate, rate);
         }
 
         SFSArray endBetArray = (SFSArray)data.GetSFSArray("endBet");
@@ -586,9 +586,9 @@ public class HiloGameState : MonoBehaviour
 
         hiloGameController.updateMoneyUserOndeck();
 
-        HistoryManager history_manager = img_history.GetComponent<HistoryManager>();
-        history_manager.ListValueDiceCurrent = listDiceValue;
-        history_manager.togleShowHis();
+        HistoryManager historyManager = img_history.GetComponent<HistoryManager>();
+        historyManager.ListValueDiceCurrent = listDiceValue;
+        historyManager.togleShowHis();
 
         double moneyCurrent = (double)sfs.MySelf.GetVariable("money").Value;
         hiloMustyManager.processReviewMusty((long)moneyCurrent);
@@ -702,7 +702,7 @@ public class HiloGameState : MonoBehaviour
 
     private Dictionary<int, List<GameObject>> payBackToGate(Dictionary<int, int> mapGateWinWithRate, BettingInfoEntity bettingEntity)
     {
-        Dictionary<int, List<GameObject>> rs = new Dictionary<int, List<GameObject>>();
+        Dictionary<int, List<GameObject>> mapGateChip = new Dictionary<int, List<GameObject>>();
 
         for (int i = 0; i < bettingEntity.count; i++)
         {
@@ -711,15 +711,15 @@ public class HiloGameState : MonoBehaviour
             {
                 GameObject chipClone = cloneChipNotAnimation(seatDealer.transform.position, indexMusty, bettingEntity.door);
                 //map chip loi theo gate
-                if (rs.ContainsKey(bettingEntity.door))
+                if (mapGateChip.ContainsKey(bettingEntity.door))
                 {
-                    rs[bettingEntity.door].Add(chipClone);
+                    mapGateChip[bettingEntity.door].Add(chipClone);
                 }
                 else
                 {
                     List<GameObject> value = new List<GameObject>();
                     value.Add(chipClone);
-                    rs.Add(bettingEntity.door, value);
+                    mapGateChip.Add(bettingEntity.door, value);
 
                 }
                 if (mapUserWithChipClone.ContainsKey(bettingEntity.userId))
@@ -735,7 +735,7 @@ public class HiloGameState : MonoBehaviour
             }
         }
 
-        return rs;
+        return mapGateChip;
 
     }
 
@@ -745,10 +745,10 @@ public class HiloGameState : MonoBehaviour
 
         if (listChip.Count > 70)
         {
-            int tile = 10;
+            int chipsPerPause = 10;
             if (listChip.Count > 300)
             {
-                tile = 100;
+                chipsPerPause = 100;
             }
 
             int count = 0;
@@ -758,7 +758,7 @@ public class HiloGameState : MonoBehaviour
                 chipController.move_speed = 4f;
                 chipController.moveToDes(posDes);
                 count++;
-                if (count % tile == 0)
+                if (count % chipsPerPause == 0)
                 {
                     yield return new WaitForSeconds(timeDelay);
                 }
@@ -785,8 +785,8 @@ public class HiloGameState : MonoBehaviour
     {
         if (gate < listGateWin.Count)
         {
-            SpriteRenderer winRndd = listGateWin[gate].GetComponent<SpriteRenderer>();
-            winRndd.enabled = true;
+            SpriteRenderer winRenderer = listGateWin[gate].GetComponent<SpriteRenderer>();
+            winRenderer.enabled = true;
         }
     }
 
@@ -809,8 +809,8 @@ public class HiloGameState : MonoBehaviour
         for (int i = 0; i < listGateWin.Count; i++)
         {
             GameObject gateItem = listGateWin[i];
-            SpriteRenderer winRndd = gateItem.GetComponent<SpriteRenderer>();
-            winRndd.enabled = false;
+            SpriteRenderer winRenderer = gateItem.GetComponent<SpriteRenderer>();
+            winRenderer.enabled = false;
         }
 
         hiloAnimaController.stopWaiting();
@@ -913,8 +913,8 @@ public class HiloGameState : MonoBehaviour
             long moneyBet = hiloMustyManager.moneySelectCurrent;
             if (hiloMustyManager.indexBTSelect == 4)
             {
-                double moneyUserme = (double)sfs.MySelf.GetVariable("money").Value;
-                moneyBet = (long)moneyUserme;
+                double moneyUserMe = (double)sfs.MySelf.GetVariable("money").Value;
+                moneyBet = (long)moneyUserMe;
             }
             
             if (isEnoughMoney(moneyBet))
