@@ -95,7 +95,6 @@ public class HiloGameController : MonoBehaviour
         if (userOther.IsItMe) { }
         else
         {
-            Room roomLobby = sfs.LastJoinedRoom;
             int indexSeat = getIndexSeatUser();
             cloneViewOtherPlayer(indexSeat, userOther);
         }
@@ -136,8 +135,8 @@ public class HiloGameController : MonoBehaviour
 
                     if(mapUserOther.Count > 8)
                     {
-                        int a = mapUserOther.Count - 8;
-                        tx_totalUserHide.text = a + string.Empty;
+                        int hiddenCount = mapUserOther.Count - 8;
+                        tx_totalUserHide.text = hiddenCount + string.Empty;
                     }
                     else
                     {
@@ -150,9 +149,9 @@ public class HiloGameController : MonoBehaviour
 
     public void userMeExitRoom(SFSObject dataObject)
     {
-        SFSObject dataSwf = (SFSObject)dataObject.GetSFSObject("data");
-        int lobbyAfter = dataSwf.GetInt("lobby");
-        int reason = dataSwf.GetInt("reason");
+        SFSObject dataResponse = (SFSObject)dataObject.GetSFSObject("data");
+        int lobbyAfter = dataResponse.GetInt("lobby");
+        int reason = dataResponse.GetInt("reason");
         if (reason == HiloUtils.REASON_EXIT_ROOM_USER_OUT_OF_MONEY)
         {
             PlayerPrefs.SetInt("SELRILIA.showpopup_outmoney", 1);
@@ -244,30 +243,30 @@ public class HiloGameController : MonoBehaviour
     {
         if(!mapUserOther.ContainsKey(userOther.Id))
         {
-            GameObject objectInstantiate = Instantiate(playerPrefab);
-            objectInstantiate.name = "player_other_" + userOther.Id;
-            objectInstantiate.transform.position = getPosPlayerOther(indexSeat);
+            GameObject playerOther = Instantiate(playerPrefab);
+            playerOther.name = "player_other_" + userOther.Id;
+            playerOther.transform.position = getPosPlayerOther(indexSeat);
 
-            objectInstantiate.transform.localScale = scalePlayer;
+            playerOther.transform.localScale = scalePlayer;
 
             if (!listSeatUsed.Contains(indexSeat))
             {
                 listSeatUsed.Add(indexSeat);
             }
 
-            PlayerController pc = objectInstantiate.GetComponent<PlayerController>();
+            PlayerController pc = playerOther.GetComponent<PlayerController>();
             pc.IndexSeat = indexSeat;
             pc.PlayerSmartFox = userOther;
             pc.viewInfo();
 
-            mapUserOther.Add(userOther.Id, objectInstantiate);
+            mapUserOther.Add(userOther.Id, playerOther);
 
-            chatController.addUserToDeck(userOther.Id, objectInstantiate);
+            chatController.addUserToDeck(userOther.Id, playerOther);
 
             if(mapUserOther.Count > 8)
             {
-                int a = mapUserOther.Count - 8;
-                tx_totalUserHide.text = a + string.Empty;
+                int hiddenCount = mapUserOther.Count - 8;
+                tx_totalUserHide.text = hiddenCount + string.Empty;
                 if (indexSeat < 1 || indexSeat > 8)
                 {
                     listUserOutDeck.Add(userOther.Id);
