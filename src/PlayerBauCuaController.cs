@@ -23,7 +23,7 @@ public class PlayerBauCuaController : MonoBehaviour {
 
     public GameObject player;
 
-    /** Prefab esse clone other user*/
+    /** Prefab cloned for each other user*/
     public GameObject playerPrefab;
 
     /** List trans position seat for user*/
@@ -140,7 +140,7 @@ public class PlayerBauCuaController : MonoBehaviour {
                     // next player who joins.
                     int indexSeatRemove = playerCon.IndexSeat;
 
-                    // next index list saet
+                    // free the seat for the next player
                     if (listSeatUsed.Contains(indexSeatRemove))
                     {
                         listSeatUsed.Remove(indexSeatRemove);
@@ -165,8 +165,8 @@ public class PlayerBauCuaController : MonoBehaviour {
                     // remaining others shows 3, and 8 or fewer shows 0.
                     if (mapUserOther.Count > 8)
                     {
-                        int num = mapUserOther.Count - 8;
-                        this.tx_totalUserHide.text = num + "";
+                        int hiddenCount = mapUserOther.Count - 8;
+                        this.tx_totalUserHide.text = hiddenCount + "";
                     }
                     else
                     {
@@ -185,9 +185,9 @@ public class PlayerBauCuaController : MonoBehaviour {
     /// loads ListGameScene, and any other value leaves the scene as it is.
     /// </summary>
     public void userMeExitRoom(SFSObject dataObject) {
-        SFSObject resObject = (SFSObject)dataObject.GetSFSObject("data");
-        int response = resObject.GetInt("lobby");
-        if (response == HiloUtils.EXIT_ROOM_SCENE_LIST_GAME) {
+        SFSObject dataResponse = (SFSObject)dataObject.GetSFSObject("data");
+        int lobbyAfter = dataResponse.GetInt("lobby");
+        if (lobbyAfter == HiloUtils.EXIT_ROOM_SCENE_LIST_GAME) {
             SceneManager.LoadScene("ListGameScene");
         }
     }
@@ -228,8 +228,7 @@ public class PlayerBauCuaController : MonoBehaviour {
         User user = (User)evt.Params["user"];
         if (!user.IsItMe)
         {
-            Room room = sfs.LastJoinedRoom;
-            // find seat and saet down
+            // find seat and sit down
             int indexSeat = getIndexSeatUser();
             cloneViewOtherPlayer(indexSeat, user);
         }
@@ -303,8 +302,8 @@ public class PlayerBauCuaController : MonoBehaviour {
             // check size user outside deck
             if (mapUserOther.Count > 8)
             {
-                int num = mapUserOther.Count - 8;
-                this.tx_totalUserHide.text = num + "";
+                int hiddenCount = mapUserOther.Count - 8;
+                this.tx_totalUserHide.text = hiddenCount + "";
                 // Users seated off the eight visible seats are remembered here, and getPosUserById
                 // returns the group marker for them instead of their off-table avatar.
                 if (indexSeat < 1 || indexSeat > 8)
