@@ -35,28 +35,28 @@ public class HiloMoneyBetManager : MonoBehaviour
     {
     }
 
-    public void updateMoneyBet(Sfs2X.Entities.User userMe)
+    public void updateMoneyBet(User userMe)
     {
         // The variable must exist and hold an SFSArray of SFSObjects, or the casts and calls fail.
-        SFSArray arr = (SFSArray)userMe.GetVariable("bettingInfo").Value;
+        SFSArray bettingInfo = (SFSArray)userMe.GetVariable("bettingInfo").Value;
         Dictionary<int, long> mapDoorUpdate = new Dictionary<int, long>();
-        for (int i = 0; i < arr.Size(); i++)
+        for (int i = 0; i < bettingInfo.Size(); i++)
         {
-            SFSObject data = (SFSObject)arr.GetElementAt(i);
-            BettingInfoEntity obj = new BettingInfoEntity();
-            obj.userId = data.GetInt("userId");
-            obj.door = data.GetInt("door");
-            obj.money = data.GetLong("money");
-            obj.count = data.GetInt("count");
+            SFSObject betObject = (SFSObject)bettingInfo.GetElementAt(i);
+            BettingInfoEntity betInfo = new BettingInfoEntity();
+            betInfo.userId = betObject.GetInt("userId");
+            betInfo.door = betObject.GetInt("door");
+            betInfo.money = betObject.GetLong("money");
+            betInfo.count = betObject.GetInt("count");
             // Records for the same door add up: door 1 with entries of 100×3 and 500×2 shows 1300.
-            if (mapDoorUpdate.ContainsKey(obj.door))
+            if (mapDoorUpdate.ContainsKey(betInfo.door))
             {
-                mapDoorUpdate[obj.door] = mapDoorUpdate[obj.door] + obj.money * obj.count;
+                mapDoorUpdate[betInfo.door] = mapDoorUpdate[betInfo.door] + betInfo.money * betInfo.count;
             }
             else
             {
-                long moneyObj = obj.money * obj.count;
-                mapDoorUpdate.Add(obj.door, moneyObj);
+                long moneyDoor = betInfo.money * betInfo.count;
+                mapDoorUpdate.Add(betInfo.door, moneyDoor);
             }
         }
 
