@@ -140,7 +140,7 @@ public class HiloMustyManager : MonoBehaviour
                         sprite = listSpriteMustySelect[indexMusty];
                     }
 
-                    go.GetComponent<UnityEngine.UI.Button>().GetComponent<UnityEngine.UI.Image>().sprite = sprite;
+                    go.GetComponent<Button>().GetComponent<Image>().sprite = sprite;
                     go.transform.localScale = vectorScaleSelect;
                 }
                 else
@@ -151,7 +151,7 @@ public class HiloMustyManager : MonoBehaviour
                         sprite = listSpriteMustyNormal[indexMusty];
                     }
 
-                    go.GetComponent<UnityEngine.UI.Button>().GetComponent<UnityEngine.UI.Image>().sprite = sprite;
+                    go.GetComponent<Button>().GetComponent<Image>().sprite = sprite;
                     go.transform.localScale = new Vector3(1, 1, 1);
                 }
 
