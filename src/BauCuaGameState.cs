@@ -119,26 +119,24 @@ public class BauCuaGameState : MonoBehaviour
                 {
                     SFSArray bettingInfoSArray = (SFSArray)userOther.GetVariable("bettingInfo").Value;
                     int userId = (int)userOther.GetVariable(ConstantData.USER_VARIABLE_USERID).Value;
-                    Dictionary<int, List<BettingInfoEntity>> mapGateWithBetingInfo = new Dictionary<int, List<BettingInfoEntity>>();
-                    long money = 0;
+                    Dictionary<int, List<BettingInfoEntity>> mapGateWithBettingInfo = new Dictionary<int, List<BettingInfoEntity>>();
                     for (int i = 0; i < bettingInfoSArray.Size(); i++)
                     {
                         SFSObject bettingInfoSObject = (SFSObject)bettingInfoSArray.GetElementAt(i);
                         BettingInfoEntity bettingInfoEntity = new BettingInfoEntity(bettingInfoSObject);
-                        money = money + bettingInfoEntity.money * bettingInfoEntity.count;
-                        if (mapGateWithBetingInfo.ContainsKey(bettingInfoEntity.door))
+                        if (mapGateWithBettingInfo.ContainsKey(bettingInfoEntity.door))
                         {
-                            mapGateWithBetingInfo[bettingInfoEntity.door].Add(bettingInfoEntity);
+                            mapGateWithBettingInfo[bettingInfoEntity.door].Add(bettingInfoEntity);
                         }
                         else
                         {
                             List<BettingInfoEntity> listTemp = new List<BettingInfoEntity>();
                             listTemp.Add(bettingInfoEntity);
-                            mapGateWithBetingInfo.Add(bettingInfoEntity.door, listTemp);
+                            mapGateWithBettingInfo.Add(bettingInfoEntity.door, listTemp);
                         }
                     }
                     playerBauCuaController.updateMoneyUserOther(userOther);
-                    foreach (int gate in mapGateWithBetingInfo.Keys)
+                    foreach (int gate in mapGateWithBettingInfo.Keys)
                     {
                         string keyMapUserChipClone = gate + "|" + userId;
                         if (mapUserGateChipClone.ContainsKey(keyMapUserChipClone))
@@ -147,7 +145,7 @@ public class BauCuaGameState : MonoBehaviour
                         }
                         else
                         {
-                            List<BettingInfoEntity> valueMapBetInfo = mapGateWithBetingInfo[gate];
+                            List<BettingInfoEntity> valueMapBetInfo = mapGateWithBettingInfo[gate];
                             foreach (BettingInfoEntity betInfoEntity in valueMapBetInfo)
                             {
                                 drawBetOtherUser(betInfoEntity.money, betInfoEntity.door, betInfoEntity.count, userOther);
