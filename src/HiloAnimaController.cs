@@ -28,7 +28,7 @@ public class HiloAnimaController : MonoBehaviour
     }
     public void startBetNow()
     {
-        //locaton for prefab
+        //location for prefab
         GameObject betNowCreated = Instantiate(this.betNowPrefab);
         betNowCreated.transform.position = Vector3.zero;
         StartCoroutine(this.startDestroy(this.timeBetNow,betNowCreated));
