@@ -19,13 +19,13 @@ public class BauCuaGameState : MonoBehaviour
     private Dictionary<int, List<GameObject>> mapChipClone;
     private Dictionary<int, List<GameObject>> mapUserWithChipClone;
     private Dictionary<string, List<GameObject>> mapUserGateChipClone;
-    private PlayerBauCuaController hiloGameController;
+    private PlayerBauCuaController playerBauCuaController;
     private HiloAnimaController hiloAnimaController;
     private HiloMustyManager hiloMustyManager;
     private BowlBaucuaController bowlController;
     private BetFastController betFastController;
     private int stateInt = -1;
-    private bool isAlowPit = false;
+    private bool isAllowPit = false;
     private float timeAnimationBump = 3;
     private bool isPointerDown = false;
     private int maxBet = 20;
@@ -63,7 +63,7 @@ public class BauCuaGameState : MonoBehaviour
         hiloMustyManager = GetComponent<HiloMustyManager>();
         bowlController = bowl.GetComponent<BowlBaucuaController>();
         betFastController = GetComponent<BetFastController>();
-        hiloGameController = GetComponent<PlayerBauCuaController>();
+        playerBauCuaController = GetComponent<PlayerBauCuaController>();
         hiloAnimaController = GetComponent<HiloAnimaController>();
 
         sfs.AddEventListener(SFSEvent.EXTENSION_RESPONSE, OnExtensionResponse);
@@ -83,7 +83,6 @@ public class BauCuaGameState : MonoBehaviour
         {
             return;
         }
-        User user = sfs.MySelf;
         double money = (double)sfs.MySelf.GetVariable(ConstantData.USER_VARIABLE_MONEY).Value;
         hiloMustyManager.processMustyByChip((long)money);
     }
@@ -111,7 +110,7 @@ public class BauCuaGameState : MonoBehaviour
     IEnumerator processViewChip()
     {
         yield return new WaitForSeconds(1);
-        if (stateInt == HiloUtils.STATE_GAME_RUNING)
+        if (stateInt == HiloUtils.STATE_GAME_RUNNING)
         {
             List<User> listUserInRoom = sfs.LastJoinedRoom.PlayerList;
             foreach (User userOther in listUserInRoom)
@@ -120,26 +119,24 @@ public class BauCuaGameState : MonoBehaviour
                 {
                     SFSArray bettingInfoSArray = (SFSArray)userOther.GetVariable("bettingInfo").Value;
                     int userId = (int)userOther.GetVariable(ConstantData.USER_VARIABLE_USERID).Value;
-                    Dictionary<int, List<BettingInfoEntity>> mapGateWithBetingInfo = new Dictionary<int, List<BettingInfoEntity>>();
-                    long money = 0;
+                    Dictionary<int, List<BettingInfoEntity>> mapGateWithBettingInfo = new Dictionary<int, List<BettingInfoEntity>>();
                     for (int i = 0; i < bettingInfoSArray.Size(); i++)
                     {
                         SFSObject bettingInfoSObject = (SFSObject)bettingInfoSArray.GetElementAt(i);
                         BettingInfoEntity bettingInfoEntity = new BettingInfoEntity(bettingInfoSObject);
-                        money = money + bettingInfoEntity.money * bettingInfoEntity.count;
-                        if (mapGateWithBetingInfo.ContainsKey(bettingInfoEntity.door))
+                        if (mapGateWithBettingInfo.ContainsKey(bettingInfoEntity.door))
                         {
-                            mapGateWithBetingInfo[bettingInfoEntity.door].Add(bettingInfoEntity);
+                            mapGateWithBettingInfo[bettingInfoEntity.door].Add(bettingInfoEntity);
                         }
                         else
                         {
                             List<BettingInfoEntity> listTemp = new List<BettingInfoEntity>();
                             listTemp.Add(bettingInfoEntity);
-                            mapGateWithBetingInfo.Add(bettingInfoEntity.door, listTemp);
+                            mapGateWithBettingInfo.Add(bettingInfoEntity.door, listTemp);
                         }
                     }
-                    hiloGameController.updateMoneyUserOther(userOther);
-                    foreach (int gate in mapGateWithBetingInfo.Keys)
+                    playerBauCuaController.updateMoneyUserOther(userOther);
+                    foreach (int gate in mapGateWithBettingInfo.Keys)
                     {
                         string keyMapUserChipClone = gate + "|" + userId;
                         if (mapUserGateChipClone.ContainsKey(keyMapUserChipClone))
@@ -148,7 +145,7 @@ public class BauCuaGameState : MonoBehaviour
                         }
                         else
                         {
-                            List<BettingInfoEntity> valueMapBetInfo = mapGateWithBetingInfo[gate];
+                            List<BettingInfoEntity> valueMapBetInfo = mapGateWithBettingInfo[gate];
                             foreach (BettingInfoEntity betInfoEntity in valueMapBetInfo)
                             {
                                 drawBetOtherUser(betInfoEntity.money, betInfoEntity.door, betInfoEntity.count, userOther);
@@ -186,7 +183,7 @@ public class BauCuaGameState : MonoBehaviour
             }
             else if (cmd == HiloUtils.CMD_DECK_SENDBETINFO)
             {
-                onBetingUse(dataObject);
+                onBettingUser(dataObject);
             }
             else if (cmd == HiloUtils.CMD_DECK_HISTORY)
             {
@@ -212,9 +209,9 @@ public class BauCuaGameState : MonoBehaviour
             {
                 OnExtAutoNotifyIngame(dataObject);
             }
-            else if (cmd.Equals(HiloUtils.CMD_DECK_REUQEST_EXIT_ROOM))
+            else if (cmd.Equals(HiloUtils.CMD_DECK_REQUEST_EXIT_ROOM))
             {
-                hiloGameController.userMeExitRoom(dataObject);
+                playerBauCuaController.userMeExitRoom(dataObject);
             }
 
         }
@@ -224,10 +221,10 @@ public class BauCuaGameState : MonoBehaviour
     void onBettingAllIn(SFSObject dataObject)
     {
         SFSObject data = (SFSObject)dataObject.GetSFSObject("data");
-        int door = (int)data.GetInt("door");
-        long money = (long)data.GetLong("money");
-        int count = (int)data.GetInt("count");
-        int userId = (int)data.GetInt("userId");
+        int door = data.GetInt("door");
+        long money = data.GetLong("money");
+        int count = data.GetInt("count");
+        int userId = data.GetInt("userId");
         User userBet = findUserByUserId(userId);
         if (userBet != null)
         {
@@ -237,7 +234,7 @@ public class BauCuaGameState : MonoBehaviour
         {
             HiloMoneyBetManager.Instance.updateMoneyBet(sfs.MySelf);
         }
-        hiloGameController.updateMoneyUserOndeck();
+        playerBauCuaController.updateMoneyUserOndeck();
     }
 
     void viewHistory(SFSObject dataObject)
@@ -281,8 +278,8 @@ public class BauCuaGameState : MonoBehaviour
             else
             {
                 clockController.isShowCount = true;
-                stateInt = HiloUtils.STATE_GAME_RUNING;
-                isAlowPit = true;
+                stateInt = HiloUtils.STATE_GAME_RUNNING;
+                isAllowPit = true;
             }
             clockController.countDown(timeBetting);
         }
@@ -302,8 +299,8 @@ public class BauCuaGameState : MonoBehaviour
         }
         clockController.isShowCount = true;
         hiloAnimaController.startBetNow();
-        isAlowPit = true;
-        stateInt = HiloUtils.STATE_GAME_RUNING;
+        isAllowPit = true;
+        stateInt = HiloUtils.STATE_GAME_RUNNING;
     }
 
     void onDoubleBet(SFSObject dataObject)
@@ -313,8 +310,8 @@ public class BauCuaGameState : MonoBehaviour
         for (int i = 0; i < bettingInfoSArray.Size(); i++)
         {
             SFSObject bettingInfoSFSObject = (SFSObject)bettingInfoSArray.GetElementAt(i);
-            int door = (int)bettingInfoSFSObject.GetInt("door");
-            long money = (long)bettingInfoSFSObject.GetLong("money");
+            int door = bettingInfoSFSObject.GetInt("door");
+            long money = bettingInfoSFSObject.GetLong("money");
             int count = bettingInfoSFSObject.GetInt("count");
             int userId = bettingInfoSFSObject.GetInt("userId");
             if (userId == userIdItMe)
@@ -330,14 +327,14 @@ public class BauCuaGameState : MonoBehaviour
                     drawBetOtherUser(money, door, count, userBet);
                 }
             }
-            hiloGameController.updateMoneyUserOndeck();
+            playerBauCuaController.updateMoneyUserOndeck();
         }
     }
 
-    void onBetingUse(SFSObject dataObject)
+    void onBettingUser(SFSObject dataObject)
     {
         SFSObject data = (SFSObject)dataObject.GetSFSObject("data");
-        int userId = (int)data.GetInt("userId");
+        int userId = data.GetInt("userId");
         if (userIdItMe == userId)
         {
             // xu ly chip cua minh
@@ -346,7 +343,7 @@ public class BauCuaGameState : MonoBehaviour
             int count = data.GetInt("count");
             drawBetUserMe(money, door, count);
             double moneyCurrent = (double)sfs.MySelf.GetVariable("money").Value;
-            hiloGameController.updateMoneyUserMe((long)moneyCurrent);
+            playerBauCuaController.updateMoneyUserMe((long)moneyCurrent);
             HiloMoneyBetManager.Instance.updateMoneyBet(sfs.MySelf);
         }
         else
@@ -358,7 +355,7 @@ public class BauCuaGameState : MonoBehaviour
                 long money = data.GetLong("money");
                 int door = data.GetInt("door");
                 int count = data.GetInt("count");
-                hiloGameController.updateMoneyUserOther(userBet);
+                playerBauCuaController.updateMoneyUserOther(userBet);
                 // xu ly chip user khac
                 drawBetOtherUser(money, door, count, userBet);
             }
@@ -369,7 +366,7 @@ public class BauCuaGameState : MonoBehaviour
     {
         int userId = (int)userBet.GetVariable(ConstantData.USER_VARIABLE_USERID).Value;
         int index = -1;
-        GameObject userAvatar = hiloGameController.getUserById(userBet.Id);
+        GameObject userAvatar = playerBauCuaController.getUserById(userBet.Id);
         if (userAvatar != null)
         {
             //xu ly chip
@@ -397,7 +394,7 @@ public class BauCuaGameState : MonoBehaviour
     {
         int userId = userIdItMe;
         int indexMusty = HiloUtils.getIndexMusty(money);
-        GameObject userAvatar = hiloGameController.player;
+        GameObject userAvatar = playerBauCuaController.player;
         if (userAvatar != null)
         {
             //process view chip draw
@@ -429,10 +426,10 @@ public class BauCuaGameState : MonoBehaviour
     {
         int userId = (int)userBet.GetVariable(ConstantData.USER_VARIABLE_USERID).Value;
         int indexMusty = HiloUtils.getIndexMusty(money);
-        Vector3 posUserAvatarOther = hiloGameController.getPosUserById(userBet.Id);
+        Vector3 posUserAvatarOther = playerBauCuaController.getPosUserById(userBet.Id);
         if (posUserAvatarOther == Vector3.zero)
         {
-            posUserAvatarOther = hiloGameController.getPosGroupUser();
+            posUserAvatarOther = playerBauCuaController.getPosGroupUser();
         }
         audioHiloManager.startSoundBetChip(); //open sound
         for (int i = 0; i < count; i++)
@@ -481,31 +478,29 @@ public class BauCuaGameState : MonoBehaviour
         yield return new WaitForSecondsRealtime(hiloAnimaController.timeStartGame);
         clockController.isShowCount = true;
         hiloAnimaController.startBetNow();
-        isAlowPit = true;
-        stateInt = HiloUtils.STATE_GAME_RUNING;
+        isAllowPit = true;
+        stateInt = HiloUtils.STATE_GAME_RUNNING;
         StartCoroutine(processViewChip());
         yield return new WaitForSecondsRealtime(21);
-        isAlowPit = false;
+        isAllowPit = false;
         stateInt = HiloUtils.STATE_GAME_PAYBACK;
         yield return null;
     }
 
     IEnumerator EndGame(SFSObject dataObject)
     {
-        isAlowPit = false;
+        isAllowPit = false;
         stateInt = HiloUtils.STATE_GAME_PAYBACK;
         clockController.countDown(0);
-        hiloAnimaController.startEndBetAniam();
+        hiloAnimaController.startEndBetAnima();
         yield return new WaitForSeconds(hiloAnimaController.timeEndBet);
         SFSObject data = (SFSObject)dataObject.GetSFSObject("data");
         SFSArray dicesArray = (SFSArray)data.GetSFSArray("cdices");
-        string diceStr = string.Empty;
         List<int> listDiceValue = new List<int>();
         for (int i = 0; i < dicesArray.Size(); i++)
         {
-            int count = (int)dicesArray.GetElementAt(i);
-            diceStr += count + " ";
-            listDiceValue.Add(count);
+            int diceValue = (int)dicesArray.GetElementAt(i);
+            listDiceValue.Add(diceValue);
         }
 
         SFSArray gateWinArray = (SFSArray)data.GetSFSArray("doorWin");
@@ -514,13 +509,13 @@ public class BauCuaGameState : MonoBehaviour
         for (int i = 0; i < gateWinArray.Size(); i++)
         {
             SFSObject gateWinObject = (SFSObject)gateWinArray.GetElementAt(i);
-            int gate = (int)gateWinObject.GetInt("door");
+            int gate = gateWinObject.GetInt("door");
             int rate = gateWinObject.GetInt("rate");
             mapGateWinWithRate.Add(gate, rate);
         }
 
         SFSArray endBetArray = (SFSArray)data.GetSFSArray("endBet");
-        List<BettingInfoEntity> bettingInfloList = new List<BettingInfoEntity>();
+        List<BettingInfoEntity> bettingInfoList = new List<BettingInfoEntity>();
         long sumMoneyUserEnd = 0;
         List<BettingInfoEntity> bettingInfoMe = new List<BettingInfoEntity>();
         for (int i = 0; i < endBetArray.Size(); i++)
@@ -540,7 +535,7 @@ public class BauCuaGameState : MonoBehaviour
                 bettingInfoEntity.door = bettingInfoSObject.GetInt("door");
                 bettingInfoEntity.money = bettingInfoSObject.GetLong("money");
                 bettingInfoEntity.count = bettingInfoSObject.GetInt("count");
-                bettingInfloList.Add(bettingInfoEntity);
+                bettingInfoList.Add(bettingInfoEntity);
                 if (userIdWin == userIdItMe)
                 {
                     bettingInfoMe.Add(bettingInfoEntity);
@@ -566,16 +561,16 @@ public class BauCuaGameState : MonoBehaviour
         {
             viewGateWin(gate);
         }
-        // chip such outside to bowl
+        // chips on losing doors go to the dealer
         processChipSumChip(mapGateWinWithRate);
         yield return new WaitForSeconds(0.5f);
-        // from between gate, banker to gate between, but about player will be pangolin to player
-        processPayBack(mapGateWinWithRate, bettingInfloList);
+        // the dealer pays each winning door, and each payout is kept for its player
+        processPayBack(mapGateWinWithRate, bettingInfoList);
         yield return new WaitForSeconds(0.5f);
-        // chip collects between the first bowl
+        // chips on winning doors go to their players
         HiloMoneyBetManager.Instance.hideAllBetView();
         processChipToUser(mapGateWinWithRate);
-        hiloGameController.updateMoneyUserOndeck();
+        playerBauCuaController.updateMoneyUserOndeck();
         // Show history
         HistoryManager historyManager = img_history.GetComponent<HistoryManager>();
         historyManager.ListValueDiceCurrent = listDiceValue;
@@ -592,16 +587,16 @@ public class BauCuaGameState : MonoBehaviour
     {
         foreach (int userId in mapUserWithChipClone.Keys)
         {
-            int userIdF = findIdByUserId(sfs.LastJoinedRoom, userId);
+            int roomUserId = findIdByUserId(sfs.LastJoinedRoom, userId);
 
-            if (userIdF >= 0)
+            if (roomUserId >= 0)
             {
-                Vector3 posUserAvatarOther = hiloGameController.getPosUserById(userIdF);
+                Vector3 posUserAvatarOther = playerBauCuaController.getPosUserById(roomUserId);
                 if (posUserAvatarOther == Vector3.zero)
                 {
-                    posUserAvatarOther = hiloGameController.getPosGroupUser();
+                    posUserAvatarOther = playerBauCuaController.getPosGroupUser();
                 }
-                //  from gate to between ban (win)
+                // payout chips (win) go to the player
                 StartCoroutine(moveListChip(mapUserWithChipClone[userId], posUserAvatarOther));
 
                 // từ cửa -> user 
@@ -617,7 +612,7 @@ public class BauCuaGameState : MonoBehaviour
             else
             {
                 // userId k có trong phòng
-                Vector3 posUserAvatarOther = hiloGameController.getPosGroupUser();
+                Vector3 posUserAvatarOther = playerBauCuaController.getPosGroupUser();
                 StartCoroutine(moveListChip(mapUserWithChipClone[userId], posUserAvatarOther));
 
                 // từ cửa -> user 
@@ -748,10 +743,10 @@ public class BauCuaGameState : MonoBehaviour
         if (listChip.Count > 70)
         {
             // trên 70 == rất nhiều, > 300 thì 100 chip mỗi 0.05s
-            int tile = 10;
+            int chipsPerPause = 10;
             if (listChip.Count > 300)
             {
-                tile = 100;
+                chipsPerPause = 100;
             }
             int count = 0;
             foreach (GameObject chipClone in listChip)
@@ -760,7 +755,7 @@ public class BauCuaGameState : MonoBehaviour
                 chipController.move_speed = 4;
                 chipController.moveToDes(posDes);
                 count++;
-                if (count % tile == 0)
+                if (count % chipsPerPause == 0)
                 {
                     yield return new WaitForSeconds(timeDelay);
                 }
@@ -854,7 +849,7 @@ public class BauCuaGameState : MonoBehaviour
 
     GameObject cloneChipNotAnimation(Vector3 posCreate, int indexMusty, int gate)
     {
-        GameObject chipClone = Instantiate(chipPrefab) as GameObject;
+        GameObject chipClone = Instantiate(chipPrefab);
         chipClone.transform.position = posCreate;
         ChipController chipController = chipClone.GetComponent<ChipController>();
         chipController.indexView = indexMusty;
@@ -876,7 +871,7 @@ public class BauCuaGameState : MonoBehaviour
 
     GameObject betChipUserAnimation(Vector3 posCreate, int indexMusty, int gate, bool isFast)
     {
-        GameObject chipClone = Instantiate(chipPrefab) as GameObject;
+        GameObject chipClone = Instantiate(chipPrefab);
         chipClone.transform.position = posCreate;
         ChipController chipController = chipClone.GetComponent<ChipController>();
         chipController.indexView = indexMusty;
@@ -905,7 +900,7 @@ public class BauCuaGameState : MonoBehaviour
 
     void betChip(int gate)
     {
-        if (isAlowPit && isAlowMaxCountBet())
+        if (isAllowPit && isAllowMaxCountBet())
         {
             long money = hiloMustyManager.moneySelectCurrent;
             if (hiloMustyManager.indexBTSelect == 4)
@@ -914,7 +909,7 @@ public class BauCuaGameState : MonoBehaviour
                 double moneyCurrent = (double)sfs.MySelf.GetVariable("money").Value;
                 money = (long)moneyCurrent;
             }
-            if (isEnoughtMoney(money))
+            if (isEnoughMoney(money))
             {
                 if (hiloMustyManager.indexBTSelect == 4)
                 {
@@ -933,13 +928,13 @@ public class BauCuaGameState : MonoBehaviour
                 }
 
                 double moneyEndBet = (double)sfs.MySelf.GetVariable("money").Value;
-                double moneyToUpadte = moneyEndBet - money;
-                hiloGameController.updateMoneyUserMe((long)moneyToUpadte);
+                double moneyToUpdate = moneyEndBet - money;
+                playerBauCuaController.updateMoneyUserMe((long)moneyToUpdate);
             }
         }
         else
         {
-            if (!isAlowMaxCountBet() && isAlowPit)
+            if (!isAllowMaxCountBet() && isAllowPit)
             {
                 HiloPopupManager.Instance.OnPopupNoticeMaxBet(maxBet);
             }
@@ -948,7 +943,7 @@ public class BauCuaGameState : MonoBehaviour
 
     public void onClickReBet()
     {
-        if (betFastController.ListBettingInfo.Count > 0 && isAlowPit && betFastController.CountRebet < 1)
+        if (betFastController.ListBettingInfo.Count > 0 && isAllowPit && betFastController.CountRebet < 1)
         {
             ISFSObject sfsObject = new SFSObject();
             sfs.Send(new ExtensionRequest(HiloUtils.CMD_DECK_TODRAWBETINFO, sfsObject, sfs.LastJoinedRoom));
@@ -978,8 +973,8 @@ public class BauCuaGameState : MonoBehaviour
                 moneyRebet = moneyRebet + (bettingInfoEntity.money * bettingInfoEntity.count);
 
                 double moneyExitUser = (double)sfs.MySelf.GetVariable("money").Value;
-                double moneyToUpadte = moneyExitUser - moneyRebet;
-                hiloGameController.updateMoneyUserMe((long)moneyToUpadte);
+                double moneyToUpdate = moneyExitUser - moneyRebet;
+                playerBauCuaController.updateMoneyUserMe((long)moneyToUpdate);
             }
         }
     }
@@ -988,7 +983,7 @@ public class BauCuaGameState : MonoBehaviour
     {
         // remove all chip and gate , gui yeu cau rut cuoc
         // clear local
-        if (isAlowPit)
+        if (isAllowPit)
         {
             User mySelf = sfs.MySelf;
             SFSArray bettingInfoSArray = (SFSArray)mySelf.GetVariable("bettingInfo").Value;
@@ -1011,8 +1006,8 @@ public class BauCuaGameState : MonoBehaviour
                 moneyDrawBet = moneyDrawBet + (bettingInfoEntity.money * bettingInfoEntity.count);
             }
             double moneyCurrent = (double)sfs.MySelf.GetVariable("money").Value;
-            double moneyToUpadte = moneyCurrent + moneyDrawBet;
-            hiloGameController.updateMoneyUserMe((long)moneyToUpadte);
+            double moneyToUpdate = moneyCurrent + moneyDrawBet;
+            playerBauCuaController.updateMoneyUserMe((long)moneyToUpdate);
 
             /**
              * Clear local
@@ -1035,7 +1030,7 @@ public class BauCuaGameState : MonoBehaviour
 
     public void onClickDouble()
     {
-        if (isAlowPit && betFastController.CountMaxDouble == 0)
+        if (isAllowPit && betFastController.CountMaxDouble == 0)
         {
             User mySelf = sfs.MySelf;
             SFSArray bettingInfoSArray = (SFSArray)mySelf.GetVariable("bettingInfo").Value;
@@ -1054,14 +1049,14 @@ public class BauCuaGameState : MonoBehaviour
                 ISFSObject sfsObject = new SFSObject();
                 sfs.Send(new ExtensionRequest(HiloUtils.CMD_DECK_DOUBLEBET, sfsObject, sfs.LastJoinedRoom));
 
-                double moneyToUpadte = moneyCurrent - sumMoney;
-                hiloGameController.updateMoneyUserMe((long)moneyToUpadte);
+                double moneyToUpdate = moneyCurrent - sumMoney;
+                playerBauCuaController.updateMoneyUserMe((long)moneyToUpdate);
                 betFastController.CountMaxDouble += 1;
             }
         }
     }
 
-    bool isEnoughtMoney(long moneyBet)
+    bool isEnoughMoney(long moneyBet)
     {
         double money = (double)sfs.MySelf.GetVariable(ConstantData.USER_VARIABLE_MONEY).Value;
         if (money >= moneyBet)
@@ -1091,7 +1086,7 @@ public class BauCuaGameState : MonoBehaviour
         betFastController.CountAllIn += 1;
     }
 
-    bool isAlowMaxCountBet()
+    bool isAllowMaxCountBet()
     {
         if (betFastController.CountBet < maxBet)
         {

@@ -14,7 +14,7 @@ public class HiloGameState : MonoBehaviour
     public static HiloGameState Instance;
 
     private SmartFox sfs;
-    bool isAlowPit;
+    bool isAllowPit;
     public GameObject chipPrefab;
     private HiloMustyManager hiloMustyManager;
     private Dictionary<int, List<GameObject>> mapChipClone;
@@ -110,7 +110,7 @@ public class HiloGameState : MonoBehaviour
     IEnumerator processViewChip()
     {
         yield return new WaitForSeconds(1f);
-        if(stateInt == HiloUtils.STATE_GAME_RUNING)
+        if(stateInt == HiloUtils.STATE_GAME_RUNNING)
         {
             List<User> userList = sfs.LastJoinedRoom.PlayerList;
             foreach (User user in userList)
@@ -188,7 +188,7 @@ public class HiloGameState : MonoBehaviour
             }
             else if (cmd == HiloUtils.CMD_DECK_SENDBETINFO)
             {
-                onBetingUse(data);
+                onBettingUser(data);
             }
             else if (cmd == HiloUtils.CMD_DECK_HISTORY)
             {
@@ -212,7 +212,7 @@ public class HiloGameState : MonoBehaviour
             else if(cmd.Equals(ConstantData.EXT_AUTO_NOTIFY_INGAME))
             {
                 OnExtAutoNotifyIngame(data);
-            } else if(cmd.Equals(HiloUtils.CMD_DECK_REUQEST_EXIT_ROOM))
+            } else if(cmd.Equals(HiloUtils.CMD_DECK_REQUEST_EXIT_ROOM))
             {
                 hiloGameController.userMeExitRoom(data);
             }
@@ -247,21 +247,21 @@ public class HiloGameState : MonoBehaviour
         List<List<int>> listHist = new List<List<int>>();
         for (int i = 0; i < history.Size(); i++)
         {
-            SFSArray siub = (SFSArray)history.GetElementAt(i);
+            SFSArray diceArray = (SFSArray)history.GetElementAt(i);
             List<int> values = new List<int>();
-            for (int j = 0; j < siub.Size(); j++)
+            for (int j = 0; j < diceArray.Size(); j++)
             {
-                int t = (int)siub.GetElementAt(j);
-                values.Add(t);
+                int diceValue = (int)diceArray.GetElementAt(j);
+                values.Add(diceValue);
             }
             listHist.Add(values);
         }
 
         if (listHist.Count > 0)
         {
-            HistoryManager history_manager = img_history.GetComponent<HistoryManager>();
-            history_manager.ListValueDiceCurrent = listHist[listHist.Count - 1];
-            history_manager.togleShowHis();
+            HistoryManager historyManager = img_history.GetComponent<HistoryManager>();
+            historyManager.ListValueDiceCurrent = listHist[listHist.Count - 1];
+            historyManager.togleShowHis();
         }
 
     }
@@ -282,8 +282,8 @@ public class HiloGameState : MonoBehaviour
             else
             {
                 clockController.isShowCount = true;
-                stateInt = HiloUtils.STATE_GAME_RUNING;
-                isAlowPit = true;
+                stateInt = HiloUtils.STATE_GAME_RUNNING;
+                isAllowPit = true;
             }
             clockController.countDown(ccTimeBetting);
         }
@@ -304,18 +304,18 @@ public class HiloGameState : MonoBehaviour
 
         clockController.isShowCount = true;
         hiloAnimaController.startBetNow();
-        isAlowPit = true;
-        stateInt = HiloUtils.STATE_GAME_RUNING;
+        isAllowPit = true;
+        stateInt = HiloUtils.STATE_GAME_RUNNING;
     }
 
     private void onDoubleBet(SFSObject dataObject)
     {
         SFSObject dataResponse = (SFSObject)dataObject.GetSFSObject("data");
 
-        SFSArray betingInfo = (SFSArray)dataResponse.GetSFSArray("betingInfo");
-        for (int index = 0; index < betingInfo.Size(); index++)
+        SFSArray bettingInfo = (SFSArray)dataResponse.GetSFSArray("betingInfo");
+        for (int index = 0; index < bettingInfo.Size(); index++)
         {
-            SFSObject bettingObject = (SFSObject)betingInfo.GetElementAt(index);
+            SFSObject bettingObject = (SFSObject)bettingInfo.GetElementAt(index);
             int door = bettingObject.GetInt("door");
             long money = bettingObject.GetLong("money");
             int count = bettingObject.GetInt("count");
@@ -341,7 +341,7 @@ public class HiloGameState : MonoBehaviour
 
 
 
-    private void onBetingUse(SFSObject dataObject)
+    private void onBettingUser(SFSObject dataObject)
     {
         SFSObject dataResponse = (SFSObject)dataObject.GetSFSObject("data");
         //lay du lieu
@@ -479,11 +479,11 @@ public class HiloGameState : MonoBehaviour
         yield return new WaitForSecondsRealtime(timeAnimationBump);
         clockController.isShowCount = true;
         hiloAnimaController.startBetNow();
-        isAlowPit = true;
-        stateInt = HiloUtils.STATE_GAME_RUNING;
+        isAllowPit = true;
+        stateInt = HiloUtils.STATE_GAME_RUNNING;
         StartCoroutine(processViewChip());
         yield return new WaitForSecondsRealtime(18f);
-        isAlowPit = false;
+        isAllowPit = false;
         stateInt = HiloUtils.STATE_GAME_PAYBACK;
         yield return null;
     }
@@ -491,10 +491,10 @@ public class HiloGameState : MonoBehaviour
     IEnumerator EndGame(SFSObject dataObject)
     {
 
-        isAlowPit = false;
+        isAllowPit = false;
         stateInt = HiloUtils.STATE_GAME_PAYBACK;
         clockController.countDown(0);
-        hiloAnimaController.startEndBetAniam();
+        hiloAnimaController.startEndBetAnima();
         yield return new WaitForSeconds(hiloAnimaController.timeEndBet);
         SFSObject data = (SFSObject)dataObject.GetSFSObject("data");
 
@@ -504,8 +504,8 @@ public class HiloGameState : MonoBehaviour
         List<int> listDiceValue = new List<int>();
         for (int j = 0; j < dicesArray.Size(); j++)
         {
-            int t = (int)dicesArray.GetElementAt(j);
-            listDiceValue.Add(t);
+            int diceValue = (int)dicesArray.GetElementAt(j);
+            listDiceValue.Add(diceValue);
         }
 
         SFSArray gateWinArray = (SFSArray)data.GetSFSArray("doorWin");
@@ -513,13 +513,13 @@ public class HiloGameState : MonoBehaviour
         for (int i = 0; i < gateWinArray.Size(); i++)
         {
             SFSObject gateObject = (SFSObject)gateWinArray.GetElementAt(i);
-            int gk = gateObject.GetInt("door");
-            int rk = gateObject.GetInt("rate");
-            mapGateWinWithRate.Add(gk, rk);
+            int gate = gateObject.GetInt("door");
+            int rate = gateObject.GetInt("rate");
+            mapGateWinWithRate.Add(gate, rate);
         }
 
         SFSArray endBetArray = (SFSArray)data.GetSFSArray("endBet");
-        List<BettingInfoEntity> bettingInfloList = new List<BettingInfoEntity>();
+        List<BettingInfoEntity> bettingInfoList = new List<BettingInfoEntity>();
 
         long sumMoneyUserEnd = 0;
 
@@ -542,7 +542,7 @@ public class HiloGameState : MonoBehaviour
                 bettingInfoEntity.door = bettingInfoObject.GetInt("door");
                 bettingInfoEntity.money = bettingInfoObject.GetLong("money");
                 bettingInfoEntity.count = bettingInfoObject.GetInt("count");
-                bettingInfloList.Add(bettingInfoEntity);
+                bettingInfoList.Add(bettingInfoEntity);
                 if (userIdEnd == userIdItMe)
                 {
                     bettingInfoMe.Add(bettingInfoEntity);
@@ -577,7 +577,7 @@ public class HiloGameState : MonoBehaviour
 
         yield return new WaitForSeconds(0.5f);
         //process payback
-        processPayBack(mapGateWinWithRate, bettingInfloList);
+        processPayBack(mapGateWinWithRate, bettingInfoList);
 
         yield return new WaitForSeconds(0.5f);
         //process gate->user
@@ -586,9 +586,9 @@ public class HiloGameState : MonoBehaviour
 
         hiloGameController.updateMoneyUserOndeck();
 
-        HistoryManager history_manager = img_history.GetComponent<HistoryManager>();
-        history_manager.ListValueDiceCurrent = listDiceValue;
-        history_manager.togleShowHis();
+        HistoryManager historyManager = img_history.GetComponent<HistoryManager>();
+        historyManager.ListValueDiceCurrent = listDiceValue;
+        historyManager.togleShowHis();
 
         double moneyCurrent = (double)sfs.MySelf.GetVariable("money").Value;
         hiloMustyManager.processReviewMusty((long)moneyCurrent);
@@ -702,7 +702,7 @@ public class HiloGameState : MonoBehaviour
 
     private Dictionary<int, List<GameObject>> payBackToGate(Dictionary<int, int> mapGateWinWithRate, BettingInfoEntity bettingEntity)
     {
-        Dictionary<int, List<GameObject>> rs = new Dictionary<int, List<GameObject>>();
+        Dictionary<int, List<GameObject>> mapGateChip = new Dictionary<int, List<GameObject>>();
 
         for (int i = 0; i < bettingEntity.count; i++)
         {
@@ -711,15 +711,15 @@ public class HiloGameState : MonoBehaviour
             {
                 GameObject chipClone = cloneChipNotAnimation(seatDealer.transform.position, indexMusty, bettingEntity.door);
                 //map chip loi theo gate
-                if (rs.ContainsKey(bettingEntity.door))
+                if (mapGateChip.ContainsKey(bettingEntity.door))
                 {
-                    rs[bettingEntity.door].Add(chipClone);
+                    mapGateChip[bettingEntity.door].Add(chipClone);
                 }
                 else
                 {
                     List<GameObject> value = new List<GameObject>();
                     value.Add(chipClone);
-                    rs.Add(bettingEntity.door, value);
+                    mapGateChip.Add(bettingEntity.door, value);
 
                 }
                 if (mapUserWithChipClone.ContainsKey(bettingEntity.userId))
@@ -735,7 +735,7 @@ public class HiloGameState : MonoBehaviour
             }
         }
 
-        return rs;
+        return mapGateChip;
 
     }
 
@@ -745,10 +745,10 @@ public class HiloGameState : MonoBehaviour
 
         if (listChip.Count > 70)
         {
-            int tile = 10;
+            int chipsPerPause = 10;
             if (listChip.Count > 300)
             {
-                tile = 100;
+                chipsPerPause = 100;
             }
 
             int count = 0;
@@ -758,7 +758,7 @@ public class HiloGameState : MonoBehaviour
                 chipController.move_speed = 4f;
                 chipController.moveToDes(posDes);
                 count++;
-                if (count % tile == 0)
+                if (count % chipsPerPause == 0)
                 {
                     yield return new WaitForSeconds(timeDelay);
                 }
@@ -785,8 +785,8 @@ public class HiloGameState : MonoBehaviour
     {
         if (gate < listGateWin.Count)
         {
-            SpriteRenderer winRndd = listGateWin[gate].GetComponent<SpriteRenderer>();
-            winRndd.enabled = true;
+            SpriteRenderer winRenderer = listGateWin[gate].GetComponent<SpriteRenderer>();
+            winRenderer.enabled = true;
         }
     }
 
@@ -809,8 +809,8 @@ public class HiloGameState : MonoBehaviour
         for (int i = 0; i < listGateWin.Count; i++)
         {
             GameObject gateItem = listGateWin[i];
-            SpriteRenderer winRndd = gateItem.GetComponent<SpriteRenderer>();
-            winRndd.enabled = false;
+            SpriteRenderer winRenderer = gateItem.GetComponent<SpriteRenderer>();
+            winRenderer.enabled = false;
         }
 
         hiloAnimaController.stopWaiting();
@@ -908,16 +908,16 @@ public class HiloGameState : MonoBehaviour
 
     private void betChip(int gate)
     {
-        if (isAlowPit && isAlowMaxCountBet())
+        if (isAllowPit && isAllowMaxCountBet())
         {
             long moneyBet = hiloMustyManager.moneySelectCurrent;
             if (hiloMustyManager.indexBTSelect == 4)
             {
-                double moneyUserme = (double)sfs.MySelf.GetVariable("money").Value;
-                moneyBet = (long)moneyUserme;
+                double moneyUserMe = (double)sfs.MySelf.GetVariable("money").Value;
+                moneyBet = (long)moneyUserMe;
             }
             
-            if (isEnoughtMoney(moneyBet))
+            if (isEnoughMoney(moneyBet))
             {
                 if (hiloMustyManager.indexBTSelect == 4)
                 {
@@ -940,7 +940,7 @@ public class HiloGameState : MonoBehaviour
                 hiloGameController.updateMoneyUserMe((long)moneyView);
             }
         }
-        else if (!isAlowMaxCountBet() && isAlowPit)
+        else if (!isAllowMaxCountBet() && isAllowPit)
         {
             HiloPopupManager.Instance.OnPopupNoticeMaxBet(maxBet);
         }
@@ -948,7 +948,7 @@ public class HiloGameState : MonoBehaviour
 
     public void onClickReBet()
     {
-        if (betFastController.ListBettingInfo.Count > 0 && isAlowPit && betFastController.CountRebet < 1)
+        if (betFastController.ListBettingInfo.Count > 0 && isAllowPit && betFastController.CountRebet < 1)
         {
             sfs.Send(new ExtensionRequest(HiloUtils.CMD_DECK_TODRAWBETINFO, new SFSObject(), sfs.LastJoinedRoom));
             //reset UI deck
@@ -984,7 +984,7 @@ public class HiloGameState : MonoBehaviour
 
     public void onClickCancel()
     {
-        if (isAlowPit)
+        if (isAllowPit)
         {
             User mySelf = sfs.MySelf;
             SFSArray bettingInfo = (SFSArray)mySelf.GetVariable("bettingInfo").Value;
@@ -1027,7 +1027,7 @@ public class HiloGameState : MonoBehaviour
 
     public void onClickDouble()
     {
-        if (isAlowPit && betFastController.CountMaxDouble == 0)
+        if (isAllowPit && betFastController.CountMaxDouble == 0)
         {
             User mySelf = sfs.MySelf;
             SFSArray bettingInfo = (SFSArray)mySelf.GetVariable("bettingInfo").Value;
@@ -1055,7 +1055,7 @@ public class HiloGameState : MonoBehaviour
         }
     }
 
-    private bool isEnoughtMoney(long moneyBet)
+    private bool isEnoughMoney(long moneyBet)
     {
         double moneyCurrent = (double)sfs.MySelf.GetVariable(ConstantData.USER_VARIABLE_MONEY).Value;
         if (moneyCurrent >= moneyBet)
@@ -1084,7 +1084,7 @@ public class HiloGameState : MonoBehaviour
         betFastController.CountAllIn += 1;
     }
 
-    private bool isAlowMaxCountBet()
+    private bool isAllowMaxCountBet()
     {
         if (betFastController.CountBet < maxBet)
         {
