@@ -115,7 +115,7 @@ namespace Tests
             Assert.True(Harness.RunUntil(() => Badge("facecard") && Harness.Shows("x3") && Harness.Shows("4,400"), 5));
             Assert.True(Harness.RunUntil(() => Harness.Shows("$ 100,600"), 5));
 
-            UnityEngine.Vector3 noticeAt = new UnityEngine.Vector3(0, 300, 0);
+            Vector3 noticeAt = new Vector3(0, 300, 0);
             DeckMenu.Instance.posShowNotice.position = noticeAt;
             DeckMenu.Instance.OnQuitClick();
             DeckMenu.Instance.OnQuitClick();
