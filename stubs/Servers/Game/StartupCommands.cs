@@ -1,6 +1,6 @@
 // Stand-in for the SmartFox 2X game server: the table of extension commands (cmd → handler) and the handlers of
 // the start-up, login and preload flow (getProfiler, getListGame, topVip, getReqBuddy) and of room-group
-// subscription (subcribeGroup, unSubcribeGroup). Later commands add their own Register... method beside these.
+// subscription (subcribeGroup, unSubcribeGroup). The other files here register the other commands.
 using System.Collections.Generic;
 using Servers.Game;
 using Sfs2X.Entities.Data;
