@@ -3,7 +3,7 @@ using UnityEngine.UI;
 
 public class ChangeAvatarController : MonoBehaviour
 {
-	public static ChangeAvatarController Instane;
+	public static ChangeAvatarController Instance;
 	public Animator animatorControll;
 
 	public GameObject item_avatar_prefab;
@@ -12,7 +12,7 @@ public class ChangeAvatarController : MonoBehaviour
 	private int currentAvatarIndex;
 	// Use this for initialization
 	void Awake () {
-		Instane = this;
+		Instance = this;
 	}
 
 	private void Start()
@@ -49,13 +49,13 @@ public class ChangeAvatarController : MonoBehaviour
         {
             currentAvatarIndex = LobbyManager.Instance.UserProfile.avatarType;
         }
-		for (int i = 0; i < ConstantListGame.Instane.listAvatarSprite.Count; i++)
+		for (int i = 0; i < ConstantListGame.Instance.listAvatarSprite.Count; i++)
         {
-			if (ConstantListGame.Instane.listAvatarSprite[i] != null)
+			if (ConstantListGame.Instance.listAvatarSprite[i] != null)
             {
 				GameObject avatarItem = Instantiate(item_avatar_prefab);
 				AvatarItemController avatarItemController = avatarItem.GetComponent<AvatarItemController>();
-				avatarItemController.onSetAvatarItem(ConstantListGame.Instane.listAvatarSprite[i]);
+				avatarItemController.onSetAvatarItem(ConstantListGame.Instance.listAvatarSprite[i]);
 				avatarItemController.Index = i;
 
                 if (currentAvatarIndex == i){

@@ -3,11 +3,11 @@ using UnityEngine.UI;
 using System.Collections.Generic;
 public class ConstantListGame : MonoBehaviour
 {
-	public static ConstantListGame Instane;
+	public static ConstantListGame Instance;
     public List<Sprite> listAvatarSprite;
     // Use this for initialization
     void Awake () {
-        Instane = this;
+        Instance = this;
     }
 
 	// Update is called once per frame

@@ -130,17 +130,17 @@ public class LobbyUserInfoManager : MonoBehaviour
             }
             else
             {
-                imgAvatar.sprite = ConstantListGame.Instane.listAvatarSprite[0];
+                imgAvatar.sprite = ConstantListGame.Instance.listAvatarSprite[0];
             }
         }
         else
         {
             int avatarTypeTemp = avatarType;
-            if (avatarTypeTemp < 0 || avatarTypeTemp > ConstantListGame.Instane.listAvatarSprite.Count - 1)
+            if (avatarTypeTemp < 0 || avatarTypeTemp > ConstantListGame.Instance.listAvatarSprite.Count - 1)
             {
                 avatarTypeTemp = 0;
             }
-            imgAvatar.sprite = ConstantListGame.Instane.listAvatarSprite[avatarTypeTemp];
+            imgAvatar.sprite = ConstantListGame.Instance.listAvatarSprite[avatarTypeTemp];
         }
     }
 

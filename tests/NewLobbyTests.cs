@@ -92,7 +92,7 @@ namespace Tests
             Assert.Equal(Harness.Me.FullName, TopBar.txUserName.text);
             Assert.Equal("VIP 0", TopBar.txVip.text);
             Assert.Equal(Chips(100000), TopBar.txChip.text);
-            Assert.Same(ConstantListGame.Instane.listAvatarSprite[0], TopBar.imgAvatar.sprite);
+            Assert.Same(ConstantListGame.Instance.listAvatarSprite[0], TopBar.imgAvatar.sprite);
         }
 
         [Fact]
@@ -324,7 +324,7 @@ namespace Tests
             avatars.onShowSetting();
             avatars.transformListAvatar.GetChild(1).GetComponent<AvatarItemController>().OnClickItemAvatar();
             avatars.onClickSetDoneAvatar();
-            Assert.True(Harness.RunUntil(() => TopBar.imgAvatar.sprite == ConstantListGame.Instane.listAvatarSprite[1]));
+            Assert.True(Harness.RunUntil(() => TopBar.imgAvatar.sprite == ConstantListGame.Instance.listAvatarSprite[1]));
             Assert.Equal(1, Harness.Me.AvatarType);
         }
 
@@ -371,7 +371,7 @@ namespace Tests
             SetMine("avatarType", 1);
             Assert.True(Harness.RunUntil(() => TopBar.txChip.text == Chips(250000)));
             Assert.Equal("3", Lobby.tx_notiMail.text);
-            Assert.Same(ConstantListGame.Instane.listAvatarSprite[1], TopBar.imgAvatar.sprite);
+            Assert.Same(ConstantListGame.Instance.listAvatarSprite[1], TopBar.imgAvatar.sprite);
             SetMine("fullName", "Big Boss");
             SetMine("vip", 2);
             // the new lobby draws the name and the VIP level when it opens
