@@ -108,9 +108,9 @@ public class PokdengPlayerManager : MonoBehaviour {
 	public void OnClickExitRoom()
 	{
 		if (!DeckMenu.Instance.IsReserveQuit) {
-			sfs.Send (new ExtensionRequest (PokdengUtils.SEND_DECK_REUQEST_CANCEL_EXIT_ROOM, new SFSObject (), sfs.LastJoinedRoom));
+			sfs.Send (new ExtensionRequest (PokdengUtils.SEND_DECK_REQUEST_CANCEL_EXIT_ROOM, new SFSObject (), sfs.LastJoinedRoom));
 		} else {
-			sfs.Send (new ExtensionRequest (PokdengUtils.SEND_DECK_REUQEST_EXIT_ROOM, new SFSObject (), sfs.LastJoinedRoom));
+			sfs.Send (new ExtensionRequest (PokdengUtils.SEND_DECK_REQUEST_EXIT_ROOM, new SFSObject (), sfs.LastJoinedRoom));
 		}
 
 

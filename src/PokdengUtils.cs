@@ -47,8 +47,8 @@ public class PokdengUtils : MonoBehaviour {
 	public static string SEND_DECK_PLAYER_BET = "playerBet";
 
 
-	public static string SEND_DECK_REUQEST_EXIT_ROOM = "userRequestExitRoom";
-	public static string SEND_DECK_REUQEST_CANCEL_EXIT_ROOM = "userCancelRequestExitRoom";
+	public static string SEND_DECK_REQUEST_EXIT_ROOM = "userRequestExitRoom";
+	public static string SEND_DECK_REQUEST_CANCEL_EXIT_ROOM = "userCancelRequestExitRoom";
 
 
 

@@ -9,8 +9,8 @@ public class SamgongUtils : MonoBehaviour
     public static string CMD_DECK_PLAYER_BET = "playerBet";
 
     //Command send
-    public static string SEND_DECK_REUQEST_CANCEL_EXIT_ROOM = "userCancelRequestExitRoom";
-    public static string SEND_DECK_REUQEST_EXIT_ROOM = "userRequestExitRoom";
+    public static string SEND_DECK_REQUEST_CANCEL_EXIT_ROOM = "userCancelRequestExitRoom";
+    public static string SEND_DECK_REQUEST_EXIT_ROOM = "userRequestExitRoom";
 
     public static int STATE_MSG_PLAYER_BET = 1;
     public static int STATE_MSG_DEAL_CARDS = 2;

@@ -26,8 +26,8 @@ public class ShanUtils : MonoBehaviour  {
     public static string SEND_DECK_SHOWHAND_ALL = "dealerChoseShowDown";    
     public static string SEND_DECK_PLAYER_BET = "playerBet";
     public static string SEND_DECK_PLAYER_CANCEL_CARD = "playerDoNotDealMoreCard";
-    public static string SEND_DECK_REUQEST_EXIT_ROOM = "userRequestExitRoom";
-    public static string SEND_DECK_REUQEST_CANCEL_EXIT_ROOM = "userCancelRequestExitRoom";
+    public static string SEND_DECK_REQUEST_EXIT_ROOM = "userRequestExitRoom";
+    public static string SEND_DECK_REQUEST_CANCEL_EXIT_ROOM = "userCancelRequestExitRoom";
 
     public static List<long> listMoneyMusty = new List<long>    (new long[]{
             100,
