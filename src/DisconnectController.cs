@@ -1,6 +1,6 @@
 /*
  * Shows a single waiting overlay while the connection is retrying and removes it when the
- * connection resumes. Two GUIManager events, registered in Start, drive it. waitingInstant is the
+ * connection resumes. Two GUIManager events, registered in Start, drive it. waitingInstance is the
  * only state: repeated retry events reuse the existing overlay, and a resume with no overlay does
  * nothing.
  */
@@ -9,7 +9,7 @@ using UnityEngine;
 public class DisconnectController : MonoBehaviour
 {
     public GameObject WaitingPrefab;
-    private GameObject waitingInstant;
+    private GameObject waitingInstance;
 
     private void Start ()
     {
@@ -19,21 +19,21 @@ public class DisconnectController : MonoBehaviour
 
     private void OnConnectionResume(string guiEventType, object value)
     {
-        if (waitingInstant != null)
+        if (waitingInstance != null)
         {
-            Destroy(waitingInstant);
-            waitingInstant = null;
+            Destroy(waitingInstance);
+            waitingInstance = null;
         }
     }
 
     private void OnConnectionRetry(string guiEventType, object value)
     {
-        if (waitingInstant == null)
+        if (waitingInstance == null)
         {
             GameObject instant = Instantiate(WaitingPrefab);
             // The overlay is placed at the world origin.
             instant.transform.position = Vector3.zero;
-            waitingInstant = instant;
+            waitingInstance = instant;
         }
     }
 }

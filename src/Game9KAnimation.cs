@@ -15,7 +15,7 @@ public class Game9KAnimation : MonoBehaviour
     public GameObject AllInPrefab;
 
 
-    private GameObject waitingInstant;
+    private GameObject waitingInstance;
     public float WinnerTime = 1.0f;
     public float StartTime = 2.0f;
     public float winTime = 1.0f;
@@ -91,19 +91,19 @@ public class Game9KAnimation : MonoBehaviour
     /// </summary>
     public void startWaiting()
     {
-        if (waitingInstant == null)
+        if (waitingInstance == null)
         {
             GameObject waiting = GameObject.Instantiate(WaitingPrefab);
             waiting.transform.position = Vector3.zero;
-            waitingInstant = waiting;
+            waitingInstance = waiting;
         }
     }
     public void stopWaiting()
     {
-        if (waitingInstant != null)
+        if (waitingInstance != null)
         {
-            Destroy(waitingInstant);
-            waitingInstant = null;
+            Destroy(waitingInstance);
+            waitingInstance = null;
         }
     }
 

@@ -9,7 +9,7 @@ public class HiloAnimaController : MonoBehaviour
     public GameObject betNowPrefab, startGamePrefab, endBetPrefab, youLosePrefab, youWinPrefab, chipFailPrefab;
     public AudioClip soundChipFail;
     public GameObject waitingPrefab;
-    private GameObject waitingInstant;
+    private GameObject waitingInstance;
     public AudioHiloManager audioHiloManager;
     public float timeBetNow = 0.25f, timeStartGame = 1.5f, timeEndBet = 1.5f, timeYouLose = 1.5f, timeYouWin = 1.5f, timeChipFail=1.5f;
     // Use this for initialization
@@ -79,19 +79,19 @@ public class HiloAnimaController : MonoBehaviour
     }
     public void startWaiting()
     {
-        if (waitingInstant == null)
+        if (waitingInstance == null)
         {
             GameObject waitingCreated = Instantiate(this.waitingPrefab);
             waitingCreated.transform.position = Vector3.zero;
-            this.waitingInstant = waitingCreated;
+            this.waitingInstance = waitingCreated;
         }
     }
     public void stopWaiting()
     {
-        if (waitingInstant != null)
+        if (waitingInstance != null)
         {
-            Destroy(waitingInstant);
-            waitingInstant = null;
+            Destroy(waitingInstance);
+            waitingInstance = null;
         }
     }
     IEnumerator startDestroy(float timeWait,GameObject itemDestroy)

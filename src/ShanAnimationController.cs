@@ -14,7 +14,7 @@ public class ShanAnimationController : MonoBehaviour
     public GameObject meWinPrefab, meLosePrefab, meDrawPrefab, chipFailPrefab;
     public float timeMeWin = 1.5f, timeMeLose = 1.5f, timeMeDraw = 1.5f, timeChipFail = 1.5f;
     public GameObject waitingPrefab;
-    private GameObject waitingInstant;
+    private GameObject waitingInstance;
     // Use this for initialization
     void Awake()
     {
@@ -60,20 +60,20 @@ public class ShanAnimationController : MonoBehaviour
     public void startAniWaiting()
     {
         // Only one waiting object at a time, however often the table info arrives.
-        if (waitingInstant == null)
+        if (waitingInstance == null)
         {
             GameObject waitingCreated = Instantiate(waitingPrefab);
             waitingCreated.transform.position = Vector3.zero;
-            waitingInstant = waitingCreated;
+            waitingInstance = waitingCreated;
         }
     }
 
     public void stopAniWaiting()
     {
-        if (waitingInstant != null)
+        if (waitingInstance != null)
         {
-            Destroy(waitingInstant);
-            waitingInstant = null;
+            Destroy(waitingInstance);
+            waitingInstance = null;
         }
     }
 
