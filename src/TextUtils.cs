@@ -15,7 +15,7 @@ public class TextUtils : MonoBehaviour
     /// <summary>
     /// Sorted by threshold, so reading from the last index down tests B before M before K.
     /// </summary>
-    private static readonly SortedDictionary<long, string> abbrevations = new SortedDictionary<long, string>
+    private static readonly SortedDictionary<long, string> abbreviations = new SortedDictionary<long, string>
         {
             { 1000, "K" },
             { 1000000, "M" },
@@ -29,9 +29,9 @@ public class TextUtils : MonoBehaviour
     /// </summary>
     public static string AbbreviateNumber(float number)
     {
-        for (int i = abbrevations.Count - 1; i >= 0; i--)
+        for (int i = abbreviations.Count - 1; i >= 0; i--)
         {
-            KeyValuePair<long, string> pair = abbrevations.ElementAt(i);
+            KeyValuePair<long, string> pair = abbreviations.ElementAt(i);
             if (Mathf.Abs(number) >= pair.Key)
             {
                 return Mathf.FloorToInt(number / pair.Key).ToString() + pair.Value;
