@@ -42,7 +42,7 @@ public class ShanChipManager: MonoBehaviour {
 	//toc do di chuyen cua chip
 	public float speedChip = 2f;
 	//so chip toi da tren 1 column
-	private int maxChipColum = 10;
+	private int maxChipColumn = 10;
 
 	// Use this for initialization
 	void Start () {
@@ -168,7 +168,7 @@ public class ShanChipManager: MonoBehaviour {
 		//load lai list moi
 		List<List<int>> listIndexMusty = getListIndexMusty(moneyBank);
 		//chia col
-		int countColum=0;
+		int countColumn=0;
 		foreach(List<int> list in listIndexMusty)
 		{
 			int count = 0;
@@ -186,7 +186,7 @@ public class ShanChipManager: MonoBehaviour {
 				//update y
 				posNew.y = posNew.y + count * deltaPosChip;
 				//update x
-				posNew.x = posNew.x - countColum;
+				posNew.x = posNew.x - countColumn;
 
 				chipNew.transform.position = posNew;
 
@@ -196,7 +196,7 @@ public class ShanChipManager: MonoBehaviour {
 
 				count++;
 			}
-			countColum++;
+			countColumn++;
 		}
 
 	}
@@ -297,7 +297,7 @@ public class ShanChipManager: MonoBehaviour {
 		//load lai tot bo
 		List<List<int>> listIndexMusty = getListIndexMusty(totalMoney);
 		//chia col
-		int countColum=0;
+		int countColumn=0;
 		foreach(List<int> list in listIndexMusty)
 		{
 			int count = 0;
@@ -314,7 +314,7 @@ public class ShanChipManager: MonoBehaviour {
 				//update y
 				posNew.y = posNew.y + count * deltaPosChip;
 				//update x
-				posNew.x = posNew.x - countColum;
+				posNew.x = posNew.x - countColumn;
 				
 				chipNew.transform.position = posNew;
 				
@@ -323,7 +323,7 @@ public class ShanChipManager: MonoBehaviour {
 				
 				count++;
 			}
-			countColum++;
+			countColumn++;
 		}
 		//destroy chip money bank
 		yield return new WaitForSeconds (1);
@@ -382,12 +382,12 @@ public class ShanChipManager: MonoBehaviour {
 
 	private IEnumerator moveListChip(List<GameObject> listChip,GameObject chipParent,Vector3 posDes){
 		int count=0;
-		int countColum = 0;
+		int countColumn = 0;
 
 		float timeDeltaSpeed = deltaTimeChip;
 
 		//neu qua nhieu thi tang toc
-		if(listChip.Count > maxChipColum)
+		if(listChip.Count > maxChipColumn)
 		{
 			timeDeltaSpeed = timeDeltaSpeed * 0.5f;
 		}
@@ -397,11 +397,11 @@ public class ShanChipManager: MonoBehaviour {
 			ChipController chipController = chipCopy.GetComponent<ChipController> ();
 
 			//sau khi vuot qua max thi tang column
-			if(count > maxChipColum)
+			if(count > maxChipColumn)
 			{
-				countColum++;
+				countColumn++;
 
-				posDes.x = posDes.x - countColum;
+				posDes.x = posDes.x - countColumn;
 				count=0;
 			}
 
@@ -488,7 +488,7 @@ public class ShanChipManager: MonoBehaviour {
 			int indexMoneyMax = ShanUtils.getIndexMustyMax(money);
 			long mustyMin = ShanUtils.listMoneyMusty[indexMoneyMax];
 			//support render diff column
-			if(lstMusty.Count > maxChipColum)
+			if(lstMusty.Count > maxChipColumn)
 			{
 				lstList.Add(lstMusty);
 				lstMusty = new List<int>();
