@@ -78,9 +78,9 @@ public class Game9KAnimation : MonoBehaviour
 
     public void ShowChipFall(Vector3 vector)
     {
-        GameObject gameObject = GameObject.Instantiate(ChipFallPrefab);
-        gameObject.transform.position = vector;
-        StartCoroutine(destroyAnimation(gameObject, chipFallTime));
+        GameObject chipFall = GameObject.Instantiate(ChipFallPrefab);
+        chipFall.transform.position = vector;
+        StartCoroutine(destroyAnimation(chipFall, chipFallTime));
     }
     public void ShowAllIn(Vector3 vector)
     {
@@ -109,14 +109,14 @@ public class Game9KAnimation : MonoBehaviour
 
     private void showAnimation(Vector3 vector, GameObject prefab, float time)
     {
-        GameObject gameObject = GameObject.Instantiate(prefab);
-        gameObject.transform.position = vector;
-        StartCoroutine(destroyAnimation(gameObject, time));
+        GameObject animationObject = GameObject.Instantiate(prefab);
+        animationObject.transform.position = vector;
+        StartCoroutine(destroyAnimation(animationObject, time));
     }
-    private IEnumerator destroyAnimation(GameObject gameObject, float time)
+    private IEnumerator destroyAnimation(GameObject animationObject, float time)
     {
         yield return new WaitForSeconds(time);
-        Destroy(gameObject);
+        Destroy(animationObject);
     }
 
 }
