@@ -87,11 +87,11 @@ public class ShanFunction : MonoBehaviour
         {
             quickBet = new samgong.SamgongQuickBet();
            
-            ISFSObject userQuickBet = (SFSObject) playerInfo.GetSFSObject("shanQuickBet");
+            ISFSObject userQuickBet = playerInfo.GetSFSObject("shanQuickBet");
 
             long maxBet = userQuickBet.GetLong("shanVolumeToBet");
 
-            ISFSArray arrQuickBet = (SFSArray) userQuickBet.GetSFSArray("shanArrQuickBetSize");
+            ISFSArray arrQuickBet = userQuickBet.GetSFSArray("shanArrQuickBetSize");
             List<long> listBetPlayerQuickBet = new List<long>();
             for (int i = 0; i < arrQuickBet.Size(); i++)
             {

@@ -207,7 +207,7 @@ namespace samgong
                 else if (cmd == ShanUtils.CMD_DECK_ALL_PLAYER_BET)
                 {
                     SFSObject data = (SFSObject)dataObject.GetSFSObject("data");
-                    ISFSArray arrBet = (SFSArray)data.GetSFSArray("arrBet");
+                    ISFSArray arrBet = data.GetSFSArray("arrBet");
 
                     for (int i = 0; i < arrBet.Size(); i++)
                     {
@@ -335,7 +335,7 @@ namespace samgong
             }
             int pointCard = data.GetInt("total");
             int typeCard = data.GetInt("handType");
-            ISFSArray cardsArray = (SFSArray)data.GetSFSArray("cards");
+            ISFSArray cardsArray = data.GetSFSArray("cards");
             List<int> listCardIndex = new List<int>();
             for (int i = 0; i < cardsArray.Size(); i++)
             {
@@ -361,7 +361,7 @@ namespace samgong
 
             SFSObject data = (SFSObject)dataObject.GetSFSObject("data");
 
-            ISFSArray endGameInfo = (SFSArray)data.GetSFSArray("endGameArrInfo");
+            ISFSArray endGameInfo = data.GetSFSArray("endGameArrInfo");
             long moneyBackDealer = data.GetLong("dealerWithdrawMoney");
             List<SamgongPlayerEndInfoEntity> listEndInfo = new List<SamgongPlayerEndInfoEntity>();
             SamgongPlayerEndInfoEntity playerDealer = null;
@@ -524,7 +524,7 @@ namespace samgong
             int playerId = data.GetInt("playerId");
             int pointCard = data.GetInt("total");
             int typeCard = data.GetInt("handType");
-            ISFSArray listCardSFSarray = (SFSArray)data.GetSFSArray("playerCards");
+            ISFSArray listCardSFSarray = data.GetSFSArray("playerCards");
             List<int> listCardIndex = new List<int>();
             for (int i = 0; i < listCardSFSarray.Size(); i++)
             {
@@ -575,7 +575,7 @@ namespace samgong
 
             if (data.ContainsKey("dealerCards"))
             {
-                ISFSArray dealerCardSFSarray = (SFSArray)data.GetSFSArray("dealerCards");
+                ISFSArray dealerCardSFSarray = data.GetSFSArray("dealerCards");
                 int totalDealer = data.GetInt("totalDealer");
                 int handTypeDealer = data.GetInt("handType");
                 List<int> listDealerCardIndex = new List<int>();
@@ -761,7 +761,7 @@ namespace samgong
             ShanAnimationController.Instance.stopAniWaiting();
             shanPlayerManager.stopCountDownAll();
             SFSObject data = (SFSObject)dataObject.GetSFSObject("data");
-            ISFSArray listCard = (SFSArray)data.GetSFSArray("cards");
+            ISFSArray listCard = data.GetSFSArray("cards");
             int pointPlayer = data.GetInt("total");
             int typeCard = data.GetInt("handType");
             pointCardPlayerMe = pointPlayer;
@@ -824,7 +824,7 @@ namespace samgong
         void addOneMoreCard(SFSObject dataObject)
         {
             SFSObject data = (SFSObject)dataObject.GetSFSObject("data");
-            ISFSArray listPlayerId = (SFSArray)data.GetSFSArray("listPlayerDrawMoreCard");
+            ISFSArray listPlayerId = data.GetSFSArray("listPlayerDrawMoreCard");
             foreach (int playerId in listPlayerId)
             {
                 Vector3 posDes = shanPlayerManager.getPosCardByPlayerId(playerId);
